@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+[CreateAssetMenu(fileName = "New Skill", menuName = "Database/Skill/BaseSkill")]
+public abstract class BaseSkill : ScriptableObject
+{
+
+}

@@ -1,0 +1,9 @@
+namespace Dravirel.Buildings
+{
+    public class BuildingState
+    {
+        public string id;
+        public string token;
+        public float currentHp;
+    }
+}

@@ -1,0 +1,110 @@
+using UnityEngine;
+using Mirror;
+using Dravirel.DefinitiveCombat.Scriptable;
+using Dravirel.DefinitiveCombat.Events;
+
+namespace Dravirel.DefinitiveCombat
+{
+    public class NetworkSimpleHitter : MonoBehaviour
+    {
+        public event OnAttackDamage OnHit;
+        public bool isServer = false;
+        public NetworkIdentity identity;
+        public Skill skill;
+        Unit unit;
+        public NetworkDamager networkDamager;
+
+        public LayerMask whatIsEnemy;
+        public bool turnOff = false;
+        [Header("Stay")]
+        public bool onStay;
+        private float hitRate = 0.8f;
+        public float lastHit = 0;
+
+        void Start()
+        {
+            unit = identity.GetComponent<Unit>();
+            OnHit += networkDamager.ApplyDamage;
+        }
+        private void OnTriggerEnter2D(Collider2D other)
+        {
+            if (onStay)
+                return;
+
+            if (unit.dead)
+                return;
+
+            bool b = false;
+
+            if (isServer)
+            {
+                b = identity.isServer;
+            }
+            else
+            {
+                b = identity.hasAuthority;
+            }
+
+            if (b)
+            {
+                if (turnOff)
+                    return;
+                if (whatIsEnemy == (whatIsEnemy | (1 << other.gameObject.layer)))
+                {
+                    var go = other.gameObject;
+                    var unit = other.GetComponent<Unit>();
+                    if (unit)
+                    {
+                        Attack atk = new Attack(skill, this.unit, unit, Attack.IsLeftOfTheTarget(transform, go.transform));
+
+                        if (OnHit != null)
+                            OnHit(atk);
+                    }
+                }
+            }
+        }
+
+        private void OnTriggerStay2D(Collider2D other)
+        {
+            if (!onStay)
+                return;
+
+            if (unit.dead)
+                return;
+
+            bool b = false;
+            if (isServer)
+            {
+                b = identity.isServer;
+            }
+            else
+            {
+                b = identity.hasAuthority;
+            }
+
+            if (b)
+            {
+                if (turnOff)
+                    return;
+
+                if (whatIsEnemy == (whatIsEnemy | (1 << other.gameObject.layer)))
+                {
+                    if (Time.time < lastHit + hitRate)
+                    {
+                        return;
+                    }
+                    lastHit = Time.time;
+                    var go = other.gameObject;
+                    var unit = other.GetComponent<Unit>();
+                    if (unit)
+                    {
+                        Attack atk = new Attack(skill, this.unit, unit, Attack.IsLeftOfTheTarget(transform, go.transform));
+
+                        if (OnHit != null)
+                            OnHit(atk);
+                    }
+                }
+            }
+        }
+    }
+}

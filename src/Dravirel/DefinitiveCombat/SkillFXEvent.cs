@@ -1,0 +1,10 @@
+using UnityEngine.Events;
+
+namespace Dravirel.DefinitiveCombat
+{
+    [System.Serializable]
+    public class SkillFXEvent : UnityEvent<bool>
+    {
+
+    }
+}

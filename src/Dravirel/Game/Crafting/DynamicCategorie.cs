@@ -1,0 +1,103 @@
+using Dravirel.Buff;
+using Dravirel.Combat;
+using Dravirel.Global;
+using Dravirel.Misc;
+using Dravirel.Singletons;
+using ootii.Messages;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Dravirel.Game.Crafting
+{
+    /// <summary>
+    /// Station category button: unlocked only while the player stands in the matching crafting
+    /// area, or always when uiCategory is empty.
+    /// </summary>
+    public class DynamicCategorie : MonoBehaviour
+    {
+        #region fields
+        public GameObject children;
+        public GameObject locker;
+        public string uiCategory;
+        Button button;
+
+        public CategorySelector CategorySelector;
+        #endregion
+
+        #region update
+        void Awake()
+        {
+            button = GetComponent<Button>();
+            // Rebuilds the selector's navigation so the button's state is counted from the start.
+            CategorySelector.UpdateNavigation();
+        }
+
+        private void OnEnable()
+        {
+            bool uiLocker = false;
+            switch (uiCategory)
+            {
+                case "Anvil":
+                    if (PlayerManager.unit.anvilArea)
+                    {
+                        uiLocker = true;
+                    }
+                    break;
+                case "Alchemy":
+                    if (PlayerManager.unit.alchemyArea)
+                    {
+                        uiLocker = true;
+                    }
+                    break;
+                case "Cooking":
+                    if (PlayerManager.unit.cookingArea)
+                    {
+                        uiLocker = true;
+                    }
+                    break;
+                case "Farm":
+                    if (PlayerManager.unit.farmArea)
+                    {
+                        uiLocker = true;
+                    }
+                    break;
+                case "Mill":
+                    if (PlayerManager.unit.millArea)
+                    {
+                        uiLocker = true;
+                    }
+                    break;
+                case "Furnace":
+                    if (PlayerManager.unit.furnaceArea)
+                    {
+                        uiLocker = true;
+                    }
+                    break;
+                case "":
+                    uiLocker = true;
+                    break;
+                // An unknown category name stays locked.
+                default:
+                    break;
+            }
+
+            button.interactable = uiLocker;
+            if (locker != null) locker.SetActive(!uiLocker);
+            // Navigation is relinked so focus skips this button while it is locked.
+            CategorySelector.UpdateNavigation();
+        }
+
+        /// <summary>
+        /// Toggles the sub-list; does nothing if none is set.
+        /// </summary>
+        public void Open()
+        {
+            if (children != null)
+            {
+                children.SetActive(!children.activeSelf);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dravirel.Item
+{
+    /// <summary>
+    /// Process-wide table from item ID to item definition, plus the prefabs used when spawning
+    /// dropped loot.
+    /// </summary>
+    public static class GlobalItemManager
+    {
+        public static Dictionary<string, Item.Scriptable.Item> items = new Dictionary<string, Item.Scriptable.Item>();
+
+        public static GameObject itemPrefab;
+
+        public static GameObject copperCoinPrefab;
+        
+        public static GameObject goldCoinPrefab;
+        
+        public static GameObject silverCoinPrefab;
+        
+        public static void Reset() {
+            // Replaces the dictionary instead of clearing it, so references taken earlier keep the
+            // old entries.
+            items = new Dictionary<string, Scriptable.Item>();
+        }
+
+        /// <summary>
+        /// Items are added on top of what is already loaded; null entries are skipped silently.
+        /// </summary>
+        public static void LoadDatabase(List<Item.Scriptable.Item> itemList) {
+            foreach(Item.Scriptable.Item buff in itemList) {
+                if (buff != null) {
+                    if (buff.ID != null) {
+                        if (!buff.ID.Equals("")) {
+                            // On a duplicate ID the first item loaded stays and the later one is
+                            // only logged.
+                            if (!items.ContainsKey(buff.ID)) {
+                                items.Add(buff.ID, buff);
+                            }
+                            else {
+                                Debug.Log(string.Format("<size='18'>Duplicate BUFF ID on: {0} || The {1} already has this ID </size>", buff, items[buff.ID]));
+                            }
+                        }
+                        else {
+                            Debug.Log(string.Format("<size='18'>BUFF: {0} has an invalid ID</size>", buff));
+                        }
+                    }
+                    else {
+                        Debug.Log(string.Format("<size='18'>BUFF: {0} has an invalid ID</size>", buff));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns null for an unknown key; a null key makes ContainsKey throw.
+        /// </summary>
+        public static Item.Scriptable.Item Get(string key) {
+            if (items.ContainsKey(key)) {
+                return items[key];
+            }
+            return null;
+        }
+    }
+}

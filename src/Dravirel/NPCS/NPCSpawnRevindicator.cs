@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Dravirel.NPCS
+{
+    /// <summary>
+    /// Holds no data or behaviour of its own.
+    /// </summary>
+    public class NPCSpawnRevindicator : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,51 @@
+using HutongGames.PlayMaker;
+using Dravirel.Singletons;
+using UnityEngine;
+
+namespace Dravirel.PlayMakerActions
+{
+    [ActionCategory("Unit - Dravirel")]
+    [ActionTarget(typeof(GameObject), "targetProperty", false)]
+    [ActionTarget(typeof(Component), "targetProperty", false)]
+    public class GetPlayerUnit : FsmStateAction
+    {
+        public FsmObject storeResult;
+
+        public bool everyFrame;
+
+        public override void Reset()
+        {
+            
+            everyFrame = false;
+        }
+
+        public override void OnEnter()
+        {
+            if(PlayerManager.unit != null)
+            {
+                storeResult.Value = PlayerManager.unit;
+            }
+            else
+            {
+                storeResult.Value = null;
+            }
+            
+
+            if(!everyFrame)
+                Finish();
+        }
+
+
+        public override void OnUpdate()
+        {
+            if(PlayerManager.unit != null)
+            {
+                storeResult.Value = PlayerManager.unit;
+            }
+            else
+            {
+                storeResult.Value = null;
+            }
+        }        
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dravirel.ReactiveGathering
+{
+    public enum GatherType
+    {
+        Wood, Ore
+    }
+}

@@ -1,0 +1,23 @@
+using Dravirel.Events;
+using UnityEngine;
+
+namespace Dravirel.Scriptable
+{
+    [System.Serializable]
+    public class LevelSpan
+    {
+        public int min;
+        public int max;
+    }
+
+    [System.Serializable]
+    public class GatherSetting 
+    {
+        public EntityType type;
+        public DayPhaseSpawn dayPhase;
+        public float chance;
+        public LevelSpan levelSpan;
+        public EventTypes onEvent;
+        public GameObject prefab;
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Dravirel.SpawnSystem
+{
+    /// <summary>
+    /// Day phase rule for mob spawns; member order differs from DayPhaseSpawn, so do not cast
+    /// between them.
+    /// </summary>
+    public enum MobSpawnDayPhase
+    {
+        Both,
+        Day,
+        Night
+    }
+}

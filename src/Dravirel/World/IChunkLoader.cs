@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Dravirel.World
+{
+    public interface IChunkLoader
+    {
+        void LoadChunks();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dravirel.World
+{
+    public interface IChunkUnloader
+    {
+        void UnloadChunks();
+    }
+}

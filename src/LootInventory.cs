@@ -1,0 +1,18 @@
+using UnityEngine;
+
+using Dravirel.InventorySystem;
+using Noyah.InventorySystem;
+
+public class LootInventory : MonoBehaviour
+{
+	/// <summary>
+	/// Empty lifecycle methods; nothing runs here.
+	/// </summary>
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+[CreateAssetMenu(fileName = "New Creature", menuName = "Database/Creature/NPC")]
+public class NPC : BaseCreature
+{
+}

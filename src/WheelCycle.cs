@@ -1,0 +1,33 @@
+using UnityEngine;
+
+using Dravirel.Time;
+
+public class WheelCycle : MonoBehaviour
+{
+    public float speed = 300f;
+
+    private void Start()
+    {
+        
+    }
+
+    public float ClockToRadian()
+    {
+        float angle = TimeCounter.Instance.TimeInFloat;
+        float pi = Mathf.PI;
+        float pmr = 60 * 12 / 60;
+        float r = (angle * pi / pmr);
+
+        return r;
+    }
+
+    void Update()
+    {
+        Quaternion rotation = new Quaternion();
+        // Simplifies to 15 * time * speed degrees. With speed 300, each clock unit turns the wheel
+        // 4500 degrees.
+        rotation.eulerAngles = new Vector3(0f, 0f, (180f / Mathf.PI) * ClockToRadian() * speed);
+
+        transform.rotation = rotation;
+    }
+}

@@ -1,5 +1,4 @@
 using System;
-using MistsOfNoyah.Helpers.MyClass;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Random = UnityEngine.Random;

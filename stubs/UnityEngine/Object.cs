@@ -1,0 +1,179 @@
+// Stand-in for Unity's UnityEngine.Object: names, fake null after Destroy, Instantiate as a deep copy, finds.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public partial class Object
+    {
+        static int nextId = 1;
+        readonly int instanceId = nextId++;
+        internal bool destroyed;
+        string objectName;
+
+        public virtual string name { get => objectName; set => objectName = value; }
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() => instanceId;
+        public override int GetHashCode() => instanceId;
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
+        public override string ToString() => name + " (" + GetType().Name + ")";
+
+        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !IsNull(o);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            if (t > 0f) { Player.Schedule(Time.time + t, () => Destroy(obj)); return; }
+            Player.pendingDestroy.Add(obj);
+        }
+        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            if (IsNull(obj)) return;
+            obj.DestroyNow();
+        }
+        internal virtual void DestroyNow() { destroyed = true; }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+            => (T)Find(typeof(T), includeInactive).FirstOrDefault();
+        public static Object FindObjectOfType(Type type) => Find(type, false).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+            => Find(typeof(T), includeInactive).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type) => Find(type, false).ToArray();
+
+        static IEnumerable<Object> Find(Type type, bool includeInactive)
+        {
+            foreach (var go in GameObject.all.ToArray())
+            {
+                if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
+                if (type.IsInstanceOfType(go)) yield return go;
+                foreach (var c in go.components.ToArray())
+                    if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
+            }
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+            => (T)Instantiate((Object)original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+            => Instantiate(original, position, rotation, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            var copy = (T)Instantiate((Object)original, parent, false);
+            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+            if (t != null) { t.position = position; t.rotation = rotation; }
+            return copy;
+        }
+        public static Object Instantiate(Object original) => Instantiate(original, null, false);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+            => Instantiate<Object>(original, position, rotation, null);
+
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        {
+            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is GameObject go) return Cloner.Clone(go, parent);
+            if (original is Component c) return Cloner.Clone(c.gameObject, parent).GetComponent(c.GetType());
+            return Cloner.CloneAsset(original);
+        }
+
+        /// <summary>Copies a hierarchy: objects, components and their fields; references into the copied
+        /// hierarchy are pointed at the copies.</summary>
+        static class Cloner
+        {
+            public static GameObject Clone(GameObject original, Transform parent)
+            {
+                var map = new Dictionary<object, object>();
+                var copy = CopyTree(original, parent, map);
+                foreach (var pair in map)
+                    if (pair.Value is Component comp) Remap(comp, map);
+                copy.name = original.name + "(Clone)";
+                Player.Activate(copy);
+                return copy;
+            }
+
+            static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map)
+            {
+                var go = new GameObject(src.name, true);
+                map[src] = go;
+                map[src.transform] = go.transform;
+                go.tag = src.tag;
+                go.layer = src.layer;
+                go.selfActive = src.activeSelf;
+                go.transform.CopyLocal(src.transform);
+                if (parent != null) go.transform.SetParent(parent, false);
+                foreach (var c in src.components)
+                {
+                    if (c is Transform) continue;
+                    var cc = (Component)c.CloneFields();
+                    cc.AttachTo(go);
+                    map[c] = cc;
+                }
+                foreach (Transform child in src.transform.children.ToArray())
+                    CopyTree(child.gameObject, go.transform, map);
+                return go;
+            }
+
+            static void Remap(object obj, Dictionary<object, object> map)
+            {
+                for (var t = obj.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var v = f.GetValue(obj);
+                        if (v == null) continue;
+                        if (map.TryGetValue(v, out var m)) f.SetValue(obj, m);
+                        else if (v is Array arr && !f.FieldType.GetElementType().IsValueType)
+                        {
+                            var na = (Array)arr.Clone();
+                            for (int i = 0; i < na.Length; i++)
+                                if (na.GetValue(i) is object e && map.TryGetValue(e, out var me)) na.SetValue(me, i);
+                            f.SetValue(obj, na);
+                        }
+                        else if (v is System.Collections.IList list && f.FieldType.IsGenericType && !list.IsFixedSize)
+                        {
+                            var nl = (System.Collections.IList)Activator.CreateInstance(v.GetType());
+                            foreach (var e in list) nl.Add(e != null && map.TryGetValue(e, out var me) ? me : e);
+                            f.SetValue(obj, nl);
+                        }
+                    }
+            }
+
+            public static Object CloneAsset(Object original)
+            {
+                var copy = (Object)original.CloneFields();
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+        }
+
+        internal object CloneFields()
+        {
+            var copy = (Object)MemberwiseClone();
+            typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, nextId++);
+            return copy;
+        }
+    }
+
+    [Flags]
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+}

@@ -1,0 +1,209 @@
+// Stand-in for the Unity player loop: the host (start/, a test) advances frames; scripts get their messages in Unity's order.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    /// <summary>The host's side of the engine: frames run only when the host asks.</summary>
+    public static class Player
+    {
+        internal static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<(float due, Action action)> scheduled = new List<(float, Action)>();
+        static int loading;
+        static readonly List<GameObject> loaded = new List<GameObject>();
+
+        /// <summary>Runs once per fixed step, before the scripts' FixedUpdate (physics lives here).</summary>
+        public static event Action FixedStep;
+        /// <summary>Runs once per frame, after the scripts' Update and before their LateUpdate.</summary>
+        public static event Action FrameStep;
+        /// <summary>Set by Application.Quit: the host stops running frames.</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        internal sealed class Invocation
+        {
+            public readonly string method;
+            public float due;
+            public readonly float repeat;
+            public Invocation(string method, float due, float repeat) { this.method = method; this.due = due; this.repeat = repeat; }
+        }
+
+        /// <summary>Ends every object and timer, as a new run of the player would start.</summary>
+        public static void Reset()
+        {
+            foreach (var go in GameObject.all.ToArray()) go.DestroyNow();
+            GameObject.all.Clear();
+            behaviours.Clear();
+            pendingDestroy.Clear();
+            scheduled.Clear();
+            FixedStep = null;
+            FrameStep = null;
+            QuitRequested = false;
+            loading = 0;
+            loaded.Clear();
+            Time.Reset();
+            SceneManagement.SceneManager.Forget();
+        }
+
+        /// <summary>Builds objects as a scene load does: their fields are set before any Awake runs.</summary>
+        public static void Load(Action build)
+        {
+            loading++;
+            try { build(); }
+            finally { loading--; }
+            if (loading == 0)
+            {
+                var gos = loaded.ToArray();
+                loaded.Clear();
+                foreach (var go in gos) if (!go.destroyed) Activate(go);
+            }
+        }
+
+        public static void Schedule(float dueTime, Action action) => scheduled.Add((dueTime, action));
+
+        internal static void Activate(GameObject go)
+        {
+            if (loading > 0) { loaded.Add(go); return; }
+            if (!go.activeInHierarchy) return;
+            foreach (var c in go.GetComponentsInChildren<Component>()) Wake(c);
+        }
+
+        internal static void ComponentAdded(Component c)
+        {
+            if (loading > 0) return;
+            if (c.gameObject.activeInHierarchy) Wake(c);
+        }
+
+        static void Wake(Component c)
+        {
+            if (c.destroyed) return;
+            if (!c.awoken)
+            {
+                c.awoken = true;
+                if (c is MonoBehaviour mb) behaviours.Add(mb);
+                if (c is Behaviour) Messages.Invoke(c, "Awake", null);
+            }
+            if (c is Behaviour b && b.enabled && !c.enabledCalled && !c.destroyed && c.gameObject.activeInHierarchy)
+            {
+                c.enabledCalled = true;
+                Messages.Invoke(c, "OnEnable", null);
+            }
+        }
+
+        internal static void ActiveChanged(GameObject go, bool nowActive)
+        {
+            if (nowActive) { Activate(go); return; }
+            foreach (var c in go.GetComponentsInChildren<Component>(true)) Disable(c);
+        }
+
+        internal static void EnabledChanged(Behaviour b)
+        {
+            if (!b.gameObject.activeInHierarchy || !b.awoken) return;
+            if (b.enabled) Wake(b); else Disable(b);
+        }
+
+        static void Disable(Component c)
+        {
+            if (!c.enabledCalled) return;
+            c.enabledCalled = false;
+            if (c is MonoBehaviour mb) { foreach (var co in mb.coroutines.ToArray()) co.Stop(); }
+            Messages.Invoke(c, "OnDisable", null);
+        }
+
+        internal static void ComponentRemoved(Component c)
+        {
+            if (c.awoken)
+            {
+                Disable(c);
+                if (c is Behaviour) Messages.Invoke(c, "OnDestroy", null);
+            }
+            if (c is MonoBehaviour mb) { behaviours.Remove(mb); mb.coroutines.Clear(); mb.invocations.Clear(); }
+        }
+
+        /// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines and invokes, LateUpdate, then destroys and scene loads.</summary>
+        public static void Step()
+        {
+            if (QuitRequested) return;
+            Time.BeginFrame();
+            foreach (var b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Messages.Invoke(b, "Start", null); }
+            FixedStep?.Invoke();
+            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "FixedUpdate", null);
+            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "Update", null);
+            foreach (var s in scheduled.Where(s => s.due <= Time.time).ToArray()) { scheduled.Remove(s); s.action(); }
+            foreach (var b in Live())
+            {
+                foreach (var inv in b.invocations.Where(i => i.due <= Time.time).ToArray())
+                {
+                    if (inv.repeat < 0f) b.invocations.Remove(inv); else inv.due += Math.Max(inv.repeat, Time.deltaTime);
+                    if (b.isActiveAndEnabled || inv.repeat < 0f) Messages.Invoke(b, inv.method, null);
+                }
+                foreach (var co in b.coroutines.ToArray()) if (b.isActiveAndEnabled) co.Step();
+            }
+            FrameStep?.Invoke();
+            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "LateUpdate", null);
+            foreach (var b in Live()) foreach (var co in b.coroutines.ToArray()) co.StepEndOfFrame();
+            EndFrame();
+        }
+
+        static MonoBehaviour[] Live() => behaviours.Where(b => !b.destroyed).ToArray();
+
+        internal static void EndFrame()
+        {
+            while (pendingDestroy.Count > 0)
+            {
+                var list = pendingDestroy.ToArray();
+                pendingDestroy.Clear();
+                foreach (var o in list) o.DestroyNow();
+            }
+            SceneManagement.SceneManager.LoadPending();
+        }
+
+        /// <summary>Runs frames until the given seconds of game time have passed or the game quits.</summary>
+        public static void RunSeconds(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (Time.time < end - 1e-5f && !QuitRequested) Step();
+        }
+
+        public static void RunFrames(int frames)
+        {
+            for (int i = 0; i < frames && !QuitRequested; i++) Step();
+        }
+    }
+
+    /// <summary>Unity's messages: methods found by name, private ones too.</summary>
+    internal static class Messages
+    {
+        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+
+        internal static MethodInfo Find(Type type, string name)
+        {
+            if (cache.TryGetValue((type, name), out var m)) return m;
+            for (var t = type; t != null && m == null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                     .Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
+                     .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+            return cache[(type, name)] = m;
+        }
+
+        internal static object Call(object target, string name, object value)
+        {
+            var m = Find(target.GetType(), name);
+            if (m == null) return null;
+            var ps = m.GetParameters();
+            try { return m.Invoke(target, ps.Length == 0 ? null : new[] { value }); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+        }
+
+        internal static bool Invoke(object target, string name, object value)
+        {
+            if (Find(target.GetType(), name) == null) return false;
+            var r = Call(target, name, value);
+            if (r is System.Collections.IEnumerator routine && target is MonoBehaviour mb && mb.isActiveAndEnabled)
+                mb.StartCoroutine(routine);
+            return true;
+        }
+    }
+}

@@ -51,10 +51,32 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(this);
             Player.ComponentAdded(c);
             return c;
+        }
+
+        /// <summary>A RectTransform takes the place of the plain Transform, as in Unity.</summary>
+        Component ReplaceTransform(Type type)
+        {
+            if (type.IsInstanceOfType(ownTransform)) return ownTransform;
+            var old = ownTransform;
+            var t = (Transform)Activator.CreateInstance(type, true);
+            t.CopyLocal(old);
+            t.AttachTo(this);
+            components.Remove(t);
+            components[components.IndexOf(old)] = t;
+            var parent = old.parent;
+            int index = old.GetSiblingIndex();
+            foreach (var child in old.children.ToArray()) child.SetParent(t, false);
+            old.SetParent(null, false);
+            ownTransform = t;
+            t.SetParent(parent, false);
+            t.SetSiblingIndex(index);
+            old.destroyed = true;
+            return t;
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

@@ -52,6 +52,9 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    if (need != null && need != type && GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
             var c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(this);
             Player.ComponentAdded(c);

@@ -61,6 +61,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs the static methods marked [RuntimeInitializeOnLoadMethod] in an assembly, as the player does at start.</summary>
+        public static void RunInitializeOnLoadMethods(Assembly assembly)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            var methods = types.SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()))
+                .Where(x => x.a != null && x.m.GetParameters().Length == 0)
+                .OrderBy(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad ? 1 : 0).ToArray();
+            foreach (var (m, _) in methods) m.Invoke(null, null);
+        }
+
         public static void Schedule(float dueTime, Action action) => scheduled.Add((dueTime, action));
 
         internal static void Activate(GameObject go)

@@ -1,0 +1,215 @@
+// Stand-in for Unity's Animator: parameters, the current state of each layer (set by Play/CrossFade) and its state behaviours; no clips are sampled.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+        public int nameHash => Animator.StringToHash(name);
+        public AnimatorControllerParameterType type { get; set; }
+        public float defaultFloat { get; set; }
+        public int defaultInt { get; set; }
+        public bool defaultBool { get; set; }
+    }
+
+    public sealed partial class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public float frameRate { get; set; } = 60f;
+        public bool isLooping { get; set; }
+    }
+
+    /// <summary>A controller as the host builds it: its parameters, its states (the first is the default) with their
+    /// lengths, and the state behaviours attached to each state.</summary>
+    public partial class RuntimeAnimatorController : Object
+    {
+        internal readonly List<AnimatorControllerParameter> parameterList = new List<AnimatorControllerParameter>();
+        internal readonly List<(string name, float length, bool loop)> states = new List<(string, float, bool)>();
+        internal readonly Dictionary<string, List<StateMachineBehaviour>> behaviours = new Dictionary<string, List<StateMachineBehaviour>>();
+        public AnimationClip[] animationClips => states.Select(s => new AnimationClip { name = s.name, length = s.length, isLooping = s.loop }).ToArray();
+
+        public void AddParameter(string name, AnimatorControllerParameterType type) => parameterList.Add(new AnimatorControllerParameter { name = name, type = type });
+        public void AddState(string name, float length, bool loop) => states.Add((name, length, loop));
+        public void AddStateBehaviour(string state, StateMachineBehaviour behaviour)
+        {
+            if (!behaviours.TryGetValue(state, out var list)) behaviours[state] = list = new List<StateMachineBehaviour>();
+            list.Add(behaviour);
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        internal float started, stateLength, stateSpeed;
+        internal bool looping;
+
+        public int shortNameHash => Animator.StringToHash(stateName ?? "");
+        public int fullPathHash => Animator.StringToHash("Base Layer." + stateName);
+        public int nameHash => fullPathHash;
+        public int tagHash => 0;
+        public float length => stateLength;
+        public float speed => stateSpeed;
+        public float speedMultiplier => 1f;
+        public bool loop => looping;
+        public float normalizedTime => stateLength <= 0f ? 0f : (Time.time - started) * stateSpeed / stateLength;
+        public bool IsName(string name) => stateName != null && (name == stateName || name == "Base Layer." + stateName || Animator.StringToHash(name) == shortNameHash);
+        public bool IsTag(string tag) => false;
+    }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; internal set; }
+        public float weight { get; internal set; }
+    }
+
+    public partial class Animator : Behaviour
+    {
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        readonly Dictionary<int, AnimatorStateInfo> layers = new Dictionary<int, AnimatorStateInfo>();
+        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
+        RuntimeAnimatorController controller;
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                uint h = 2166136261;
+                foreach (char c in name) h = (h ^ c) * 16777619;
+                int hash = (int)h;
+                names[hash] = name;
+                return hash;
+            }
+        }
+        static string NameOf(int hash) => names.TryGetValue(hash, out var n) ? n : hash.ToString();
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => controller;
+            set { controller = value; values.Clear(); layers.Clear(); }
+        }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public bool keepAnimatorControllerStateOnDisable { get; set; }
+        public bool isInitialized => controller != null;
+        public int layerCount => 1 + weights.Keys.Where(k => k > 0).DefaultIfEmpty(0).Max();
+        public bool hasBoundPlayables => controller != null;
+
+        public AnimatorControllerParameter[] parameters
+        {
+            get
+            {
+                var list = controller?.parameterList.ToList() ?? new List<AnimatorControllerParameter>();
+                foreach (var pair in values)
+                    if (!list.Any(p => p.name == pair.Key))
+                        list.Add(new AnimatorControllerParameter { name = pair.Key, type = pair.Value is float ? AnimatorControllerParameterType.Float : pair.Value is int ? AnimatorControllerParameterType.Int : AnimatorControllerParameterType.Bool });
+                return list.ToArray();
+            }
+        }
+        public int parameterCount => parameters.Length;
+
+        T Get<T>(string name, T fallback) => values.TryGetValue(name, out var v) && v is T t ? t : fallback;
+        public void SetBool(string name, bool value) => values[name] = value;
+        public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
+        public bool GetBool(string name) => Get(name, false);
+        public bool GetBool(int id) => GetBool(NameOf(id));
+        public void SetFloat(string name, float value) => values[name] = value;
+        public void SetFloat(int id, float value) => SetFloat(NameOf(id), value);
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+        public float GetFloat(string name) => Get(name, 0f);
+        public float GetFloat(int id) => GetFloat(NameOf(id));
+        public void SetInteger(string name, int value) => values[name] = value;
+        public void SetInteger(int id, int value) => SetInteger(NameOf(id), value);
+        public int GetInteger(string name) => Get(name, 0);
+        public int GetInteger(int id) => GetInteger(NameOf(id));
+        /// <summary>A trigger stays set until ResetTrigger (no transition graph consumes it here).</summary>
+        public void SetTrigger(string name) => values[name] = true;
+        public void SetTrigger(int id) => SetTrigger(NameOf(id));
+        public void ResetTrigger(string name) => values[name] = false;
+        public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
+
+        AnimatorStateInfo Current(int layer)
+        {
+            if (layers.TryGetValue(layer, out var s)) return s;
+            if (layer == 0 && controller != null && controller.states.Count > 0) { Enter(0, controller.states[0].name, 0f); return layers[0]; }
+            return new AnimatorStateInfo { stateSpeed = speed };
+        }
+
+        void Enter(int layer, string state, float normalizedTime)
+        {
+            var old = layers.TryGetValue(layer, out var o) ? o : default;
+            float length = 1f; bool loop = false;
+            var def = controller?.states.FirstOrDefault(s => s.name == state);
+            if (def != null && def.Value.name != null) { length = def.Value.length; loop = def.Value.loop; }
+            var info = new AnimatorStateInfo { stateName = state, stateLength = length, stateSpeed = speed, looping = loop };
+            info.started = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * length / Mathf.Max(speed, 1e-4f);
+            if (old.stateName != null && old.stateName != state) CallBehaviours(old, layer, false);
+            layers[layer] = info;
+            if (old.stateName != state) CallBehaviours(info, layer, true);
+        }
+
+        void CallBehaviours(AnimatorStateInfo info, int layer, bool enter)
+        {
+            if (controller == null || !controller.behaviours.TryGetValue(info.stateName, out var list)) return;
+            foreach (var b in list.ToArray())
+            {
+                try { if (enter) b.OnStateEnter(this, info, layer); else b.OnStateExit(this, info, layer); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
+        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            var name = stateName.StartsWith("Base Layer.") ? stateName.Substring("Base Layer.".Length) : stateName;
+            Enter(Math.Max(layer, 0), name, normalizedTime);
+        }
+        public void Play(int stateNameHash) => Play(NameOf(stateNameHash));
+        public void Play(int stateNameHash, int layer) => Play(NameOf(stateNameHash), layer);
+        public void Play(int stateNameHash, int layer, float normalizedTime) => Play(NameOf(stateNameHash), layer, normalizedTime);
+        public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
+        public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer);
+        public void CrossFadeInFixedTime(string stateName, float transitionDuration) => Play(stateName);
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Current(layerIndex);
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
+        public bool IsInTransition(int layerIndex) => false;
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            var s = Current(layerIndex);
+            return s.stateName == null ? new AnimatorClipInfo[0]
+                : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = s.stateName, length = s.length, isLooping = s.loop }, weight = 1f } };
+        }
+        public bool HasState(int layerIndex, int stateID) => controller != null && controller.states.Any(s => StringToHash(s.name) == stateID || StringToHash("Base Layer." + s.name) == stateID);
+        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : weights.TryGetValue(layerIndex, out var w) ? w : 0f;
+        public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
+        public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
+
+        public T GetBehaviour<T>() where T : StateMachineBehaviour => GetBehaviours<T>().FirstOrDefault();
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
+            => controller == null ? new T[0] : controller.behaviours.Values.SelectMany(l => l).OfType<T>().ToArray();
+
+        public void Rebind() { values.Clear(); layers.Clear(); }
+        public void StartPlayback() { }
+        public void StopPlayback() { }
+        public void Update(float deltaTime) { }
+    }
+
+    /// <summary>Scripts on an animator state; the Animator calls them as its states change.</summary>
+    public abstract partial class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+}

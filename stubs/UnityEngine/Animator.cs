@@ -72,9 +72,16 @@ namespace UnityEngine
     public partial class Animator : Behaviour
     {
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        readonly Dictionary<int, AnimatorStateInfo> layers = new Dictionary<int, AnimatorStateInfo>();
-        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
+        Dictionary<string, object> values = new Dictionary<string, object>();
+        Dictionary<int, AnimatorStateInfo> layers = new Dictionary<int, AnimatorStateInfo>();
+        Dictionary<int, float> weights = new Dictionary<int, float>();
+
+        internal override void Cloned()
+        {
+            values = new Dictionary<string, object>(values);
+            layers = new Dictionary<int, AnimatorStateInfo>();
+            weights = new Dictionary<int, float>(weights);
+        }
         RuntimeAnimatorController controller;
 
         public static int StringToHash(string name)

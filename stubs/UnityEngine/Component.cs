@@ -10,6 +10,9 @@ namespace UnityEngine
         GameObject owner;
         internal bool awoken, started, enabledCalled;
 
+        /// <summary>Called once when a built-in component that is not a Behaviour becomes live (colliders, particles).</summary>
+        internal virtual void Live() { }
+
         internal void AttachTo(GameObject go)
         {
             owner = go;

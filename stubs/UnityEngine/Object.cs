@@ -45,6 +45,8 @@ namespace UnityEngine
             obj.DestroyNow();
         }
         internal virtual void DestroyNow() { destroyed = true; }
+        /// <summary>Called on a fresh copy made by Instantiate: a stand-in gives the copy its own inner state.</summary>
+        internal virtual void Cloned() { }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -170,6 +172,7 @@ namespace UnityEngine
         {
             var copy = (Object)MemberwiseClone();
             typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, nextId++);
+            copy.Cloned();
             return copy;
         }
     }

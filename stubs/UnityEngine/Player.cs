@@ -96,6 +96,7 @@ namespace UnityEngine
                 c.awoken = true;
                 if (c is MonoBehaviour mb) behaviours.Add(mb);
                 if (c is Behaviour) Messages.Invoke(c, "Awake", null);
+                else c.Live();
             }
             if (c is Behaviour b && b.enabled && !c.enabledCalled && !c.destroyed && c.gameObject.activeInHierarchy)
             {

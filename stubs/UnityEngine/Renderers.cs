@@ -18,6 +18,7 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public bool isVisible => isEnabled && gameObject.activeInHierarchy;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        internal override void Cloned() => mats = (Material[])mats.Clone();
         public void GetPropertyBlock(MaterialPropertyBlock block) { }
         public void SetPropertyBlock(MaterialPropertyBlock block) { }
     }
@@ -67,6 +68,7 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[2];
         public int positionCount { get => points.Length; set => System.Array.Resize(ref points, value); }
+        internal override void Cloned() { base.Cloned(); points = (Vector3[])points.Clone(); }
         public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position) => points[index] = position;
         public Vector3 GetPosition(int index) => points[index];

@@ -1,0 +1,398 @@
+// Stand-in for Unity's Physics2D: queries against the live colliders with layer masks, the physics step, and trigger/collision messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public partial struct RaycastHit2D
+    {
+        public Vector2 centroid { get; set; }
+        public Vector2 point { get; set; }
+        public Vector2 normal { get; set; }
+        public float distance { get; set; }
+        public float fraction { get; set; }
+        public Collider2D collider { get; set; }
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Transform transform => collider != null ? collider.transform : null;
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public struct ColliderDistance2D
+    {
+        public Vector2 pointA { get; set; }
+        public Vector2 pointB { get; set; }
+        public Vector2 normal { get; set; }
+        public float distance { get; set; }
+        public bool isOverlapped => distance < 0f;
+        public bool isValid { get; set; }
+    }
+
+    public partial struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+        public Vector2 normal { get; internal set; }
+        public float separation { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
+    }
+
+    /// <summary>What OnCollision*2D receives: the other collider and the contact.</summary>
+    public partial class Collision2D
+    {
+        internal ContactPoint2D[] contactList = new ContactPoint2D[0];
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
+        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Transform transform => collider != null ? collider.transform : null;
+        public Vector2 relativeVelocity { get; internal set; }
+        public bool enabled => true;
+        public ContactPoint2D[] contacts => (ContactPoint2D[])contactList.Clone();
+        public int contactCount => contactList.Length;
+        public ContactPoint2D GetContact(int index) => contactList[index];
+        public int GetContacts(ContactPoint2D[] contacts) { int n = Math.Min(contacts.Length, contactList.Length); Array.Copy(contactList, contacts, n); return n; }
+    }
+
+    [Serializable]
+    public partial struct ContactFilter2D
+    {
+        public bool useTriggers, useLayerMask, useDepth, useOutsideDepth, useNormalAngle, useOutsideNormalAngle;
+        public LayerMask layerMask;
+        public float minDepth, maxDepth, minNormalAngle, maxNormalAngle;
+        public bool isFiltering => !useTriggers || useLayerMask || useDepth || useNormalAngle;
+
+        public ContactFilter2D NoFilter()
+        {
+            useTriggers = true; useLayerMask = useDepth = useOutsideDepth = useNormalAngle = useOutsideNormalAngle = false;
+            layerMask = Physics2D.AllLayers; minDepth = minNormalAngle = float.NegativeInfinity; maxDepth = maxNormalAngle = float.PositiveInfinity;
+            return this;
+        }
+        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
+        public void ClearLayerMask() => useLayerMask = false;
+        public void SetDepth(float min, float max) { minDepth = min; maxDepth = max; useDepth = true; }
+        public void ClearDepth() => useDepth = false;
+        public void SetNormalAngle(float min, float max) { minNormalAngle = min; maxNormalAngle = max; useNormalAngle = true; }
+        public void ClearNormalAngle() => useNormalAngle = false;
+        public bool IsFilteringTrigger(Collider2D collider) => !useTriggers && collider.isTrigger;
+        public bool IsFilteringLayerMask(GameObject obj) => useLayerMask && (layerMask.value & (1 << obj.layer)) == 0;
+        public bool IsFilteringDepth(GameObject obj) => useDepth && (obj.transform.position.z < minDepth || obj.transform.position.z > maxDepth);
+        public bool IsFilteringNormalAngle(Vector2 normal)
+        {
+            if (!useNormalAngle) return false;
+            float a = Mathf.Repeat(Mathf.Atan2(normal.y, normal.x) * Mathf.Rad2Deg, 360f);
+            bool inside = a >= minNormalAngle && a <= maxNormalAngle;
+            return useOutsideNormalAngle ? inside : !inside;
+        }
+        internal bool Accepts(Collider2D c) => !IsFilteringTrigger(c) && !IsFilteringLayerMask(c.gameObject) && !IsFilteringDepth(c.gameObject);
+
+        /// <summary>The filter the plain queries use: a layer mask and Physics2D.queriesHitTriggers.</summary>
+        internal static ContactFilter2D Legacy(int layerMask, float minDepth, float maxDepth)
+        {
+            var f = new ContactFilter2D().NoFilter();
+            f.useTriggers = Physics2D.queriesHitTriggers;
+            f.SetLayerMask(layerMask);
+            if (minDepth != float.NegativeInfinity || maxDepth != float.PositiveInfinity) f.SetDepth(minDepth, maxDepth);
+            return f;
+        }
+        internal static ContactFilter2D Default() => Legacy(Physics2D.AllLayers, float.NegativeInfinity, float.PositiveInfinity);
+    }
+
+    public static partial class Physics2D
+    {
+        public const int IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+        const float ContactMargin = 0.02f, Skin = 0.005f;
+
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+        public static bool queriesHitTriggers { get; set; } = true;
+        public static bool queriesStartInColliders { get; set; } = true;
+        public static bool callbacksOnDisable { get; set; } = true;
+        public static bool autoSimulation { get; set; } = true;
+
+        static readonly List<Collider2D> colliders = new List<Collider2D>();
+        static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+        static readonly int[] layerMasks = Enumerable.Repeat(-1, 32).ToArray();
+        static readonly HashSet<(int, int)> ignoredPairs = new HashSet<(int, int)>();
+        static Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
+
+        static (int, int) Key(Collider2D a, Collider2D b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
+
+        static void Hook() { Player.FixedStep -= AutoStep; Player.FixedStep += AutoStep; }
+        static void AutoStep() { if (autoSimulation && Time.timeScale > 0f) Simulate(Time.fixedDeltaTime); }
+
+        internal static void Register(Collider2D c) { if (!colliders.Contains(c)) colliders.Add(c); Hook(); }
+        internal static void Register(Rigidbody2D rb) { if (!bodies.Contains(rb)) bodies.Add(rb); Hook(); }
+        internal static void Unregister(Collider2D c)
+        {
+            colliders.Remove(c);
+            var gone = contacts.Where(p => p.Value.a == (object)c || p.Value.b == (object)c).ToArray();
+            foreach (var p in gone) contacts.Remove(p.Key);
+            if (!callbacksOnDisable) return;
+            foreach (var p in gone) Dispatch(p.Value.a, p.Value.b, p.Value.trigger, "Exit");
+        }
+
+        // ---- layers and ignored pairs ----
+        public static int GetLayerCollisionMask(int layer) => layerMasks[layer];
+        public static void SetLayerCollisionMask(int layer, int layerMask) => layerMasks[layer] = layerMask;
+        public static void IgnoreLayerCollision(int layer1, int layer2) => IgnoreLayerCollision(layer1, layer2, true);
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            if (ignore) { layerMasks[layer1] &= ~(1 << layer2); layerMasks[layer2] &= ~(1 << layer1); }
+            else { layerMasks[layer1] |= 1 << layer2; layerMasks[layer2] |= 1 << layer1; }
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (layerMasks[layer1] & (1 << layer2)) == 0;
+        public static void IgnoreCollision(Collider2D a, Collider2D b) => IgnoreCollision(a, b, true);
+        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore) { if (ignore) ignoredPairs.Add(Key(a, b)); else ignoredPairs.Remove(Key(a, b)); }
+        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) => ignoredPairs.Contains(Key(a, b));
+
+        static bool Collides(Collider2D a, Collider2D b)
+        {
+            if (a == (object)b) return false;
+            var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
+            if (ra != null && ra == rb) return false;
+            if ((layerMasks[a.gameObject.layer] & (1 << b.gameObject.layer)) == 0) return false;
+            return !ignoredPairs.Contains(Key(a, b));
+        }
+
+        // ---- helpers for results ----
+        internal static int Fill<T>(IEnumerable<T> found, T[] results)
+        {
+            int n = 0;
+            foreach (var f in found) { if (n >= results.Length) break; results[n++] = f; }
+            return n;
+        }
+        internal static int Fill<T>(IEnumerable<T> found, List<T> results) { results.Clear(); results.AddRange(found); return results.Count; }
+
+        static IEnumerable<Collider2D> Live(ContactFilter2D filter) => colliders.ToArray().Where(c => c && c.Live && filter.Accepts(c));
+
+        // ---- overlap queries ----
+        internal static IEnumerable<Collider2D> Overlapping(Shape2D[] probe, ContactFilter2D filter, Collider2D self)
+        {
+            foreach (var c in Live(filter))
+            {
+                if (c == (object)self) continue;
+                var shapes = c.WorldShapes().ToArray();
+                if (shapes.Any(s => probe.Any(p => s.AabbOverlaps(p, 0f) && s.Distance(p, out _, out _) <= 0f))) yield return c;
+            }
+        }
+        static IEnumerable<Collider2D> Overlap(Shape2D probe, int layerMask, float minDepth, float maxDepth)
+            => Overlapping(new[] { probe }, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null);
+
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Overlap(Shape2D.Circle(point, 0f), layerMask, minDepth, maxDepth).FirstOrDefault();
+        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Overlap(Shape2D.Circle(point, 0f), layerMask, minDepth, maxDepth).ToArray();
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth).FirstOrDefault();
+        public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results)
+            => Fill(Overlapping(new[] { Shape2D.Circle(point, radius) }, contactFilter, null), results);
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth).ToArray();
+        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Fill(Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth), results);
+        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Overlap(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth).FirstOrDefault();
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Overlap(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth).ToArray();
+        public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Fill(Overlap(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth), results);
+        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => OverlapBox((pointA + pointB) * 0.5f, new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)), 0f, layerMask, minDepth, maxDepth);
+        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => OverlapBoxAll((pointA + pointB) * 0.5f, new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)), 0f, layerMask, minDepth, maxDepth);
+
+        // ---- rays and casts ----
+        static IEnumerable<RaycastHit2D> Ray(Vector2 origin, Vector2 direction, float distance, ContactFilter2D filter)
+        {
+            var dir = direction.normalized;
+            if (dir == Vector2.zero) yield break;
+            var hits = new List<RaycastHit2D>();
+            foreach (var c in Live(filter))
+            {
+                float best = float.MaxValue; Vector2 normal = Vector2.zero;
+                foreach (var s in c.WorldShapes())
+                    if (s.Raycast(origin, dir, distance, out var t, out var n) && t < best) { best = t; normal = n; }
+                if (best == float.MaxValue || (best == 0f && !queriesStartInColliders)) continue;
+                var p = origin + dir * best;
+                if (filter.IsFilteringNormalAngle(normal)) continue;
+                hits.Add(new RaycastHit2D { collider = c, point = p, centroid = p, normal = normal, distance = best, fraction = float.IsInfinity(distance) ? best : best / distance });
+            }
+            foreach (var h in hits.OrderBy(h => h.distance)) yield return h;
+        }
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Ray(origin, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth)).FirstOrDefault();
+        public static int Raycast(Vector2 origin, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
+            => Fill(Ray(origin, direction, distance, contactFilter), results);
+        public static int Raycast(Vector2 origin, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity)
+            => Fill(Ray(origin, direction, distance, contactFilter), results);
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Ray(origin, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth)).ToArray();
+        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Fill(Ray(origin, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth)), results);
+        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => Raycast(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => RaycastAll(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
+
+        internal static IEnumerable<RaycastHit2D> CastShapes(Shape2D[] shapes, Vector2 direction, float distance, ContactFilter2D filter, Rigidbody2D ownBody, Collider2D self)
+        {
+            var dir = direction.normalized;
+            if (dir == Vector2.zero || shapes.Length == 0) yield break;
+            var hits = new List<RaycastHit2D>();
+            foreach (var c in Live(filter))
+            {
+                if (c == (object)self || (ownBody != null && c.attachedRigidbody == ownBody)) continue;
+                float best = float.MaxValue; Vector2 point = Vector2.zero, normal = Vector2.zero;
+                foreach (var other in c.WorldShapes())
+                    foreach (var s in shapes)
+                        if (s.Cast(other, dir, distance, out var t, out var p, out var n) && t < best) { best = t; point = p; normal = n; }
+                if (best == float.MaxValue || filter.IsFilteringNormalAngle(normal)) continue;
+                var centroid = (Vector2)((shapes[0].min + shapes[0].max) * 0.5f) + dir * best;
+                hits.Add(new RaycastHit2D { collider = c, point = point, normal = normal, centroid = centroid, distance = best, fraction = float.IsInfinity(distance) ? best : best / distance });
+            }
+            foreach (var h in hits.OrderBy(h => h.distance)) yield return h;
+        }
+
+        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => CastShapes(new[] { Shape2D.Circle(origin, radius) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).FirstOrDefault();
+        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => CastShapes(new[] { Shape2D.Circle(origin, radius) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).ToArray();
+        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => CastShapes(new[] { Shape2D.Box(origin, size, angle) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).FirstOrDefault();
+        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+            => CastShapes(new[] { Shape2D.Box(origin, size, angle) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).ToArray();
+
+        // ---- distances and contacts ----
+        public static ColliderDistance2D Distance(Collider2D a, Collider2D b)
+        {
+            var r = new ColliderDistance2D { distance = float.MaxValue };
+            if (a == null || b == null) return r;
+            foreach (var sa in a.WorldShapes())
+                foreach (var sb in b.WorldShapes())
+                {
+                    float d = sa.Distance(sb, out var pa, out var pb);
+                    if (d < r.distance) r = new ColliderDistance2D { distance = d, pointA = pa, pointB = pb, normal = (pb - pa).normalized, isValid = true };
+                }
+            return r;
+        }
+        public static bool IsTouching(Collider2D a, Collider2D b)
+            => a != null && b != null && a.Live && b.Live && Collides(a, b) && Distance(a, b).distance <= (a.isTrigger || b.isTrigger ? 0f : ContactMargin);
+        public static bool IsTouchingLayers(Collider2D collider, int layerMask = AllLayers) => collider.IsTouchingLayers(layerMask);
+        internal static IEnumerable<Collider2D> Touching(Collider2D c)
+            => contacts.Values.Where(p => p.a == (object)c || p.b == (object)c).Select(p => p.a == (object)c ? p.b : p.a).Where(o => o);
+
+        // ---- the step ----
+        /// <summary>Moves one dynamic body by delta, stopping at solid colliders and sliding along them.</summary>
+        internal static void SweepMove(Rigidbody2D body, Vector2 delta)
+        {
+            var own = body.Colliders().Where(c => c.Live && !c.isTrigger).ToArray();
+            if (own.Length == 0) { body.position += delta; return; }
+            for (int pass = 0; pass < 3 && delta.sqrMagnitude > 1e-12f; pass++)
+            {
+                var shapes = own.SelectMany(c => c.WorldShapes()).ToArray();
+                float dist = delta.magnitude; var dir = delta / dist;
+                float best = dist; Vector2 normal = Vector2.zero;
+                foreach (var other in colliders.ToArray())
+                {
+                    if (!other || !other.Live || other.isTrigger || other.attachedRigidbody == body) continue;
+                    if (!own.Any(o => Collides(o, other))) continue;
+                    foreach (var os in other.WorldShapes())
+                        foreach (var s in shapes)
+                        {
+                            if (!s.Moved(delta).AabbOverlaps(os, ContactMargin) && !s.AabbOverlaps(os, ContactMargin)) continue;
+                            if (s.Distance(os, out _, out _) <= 0f) continue;
+                            if (s.Cast(os, dir, dist, out var t, out _, out var n) && t < best && Vector2.Dot(n, dir) < 0f) { best = t; normal = n; }
+                        }
+                }
+                if (normal == Vector2.zero) { body.position += delta; return; }
+                float move = Math.Max(0f, best - Skin);
+                body.position += dir * move;
+                var v = body.velocity;
+                float into = Vector2.Dot(v, normal);
+                if (into < 0f) body.velocity = v - normal * into;
+                var rest = delta - dir * move;
+                delta = rest - normal * Vector2.Dot(rest, normal);
+            }
+        }
+
+        /// <summary>Runs one physics step: bodies move, then contacts begin, stay or end with their messages.</summary>
+        public static void Simulate(float step)
+        {
+            bodies.RemoveAll(b => ReferenceEquals(b, null) || b.destroyed);
+            foreach (var b in bodies.ToArray())
+                if (b && b.simulated && b.gameObject.activeInHierarchy) b.Step(step);
+            UpdateContacts();
+        }
+
+        static void UpdateContacts()
+        {
+            var live = colliders.Where(c => c && c.Live).ToArray();
+            var shapes = live.Select(c => c.WorldShapes().ToArray()).ToArray();
+            var now = new Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)>();
+            for (int i = 0; i < live.Length; i++)
+                for (int j = i + 1; j < live.Length; j++)
+                {
+                    Collider2D a = live[i], b = live[j];
+                    var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
+                    if (ra == null && rb == null) continue;
+                    if (!Collides(a, b)) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && !(Dynamic(ra) || Dynamic(rb) || (ra != null && ra.useFullKinematicContacts) || (rb != null && rb.useFullKinematicContacts))) continue;
+                    float margin = trigger ? 0f : ContactMargin;
+                    bool touching = false;
+                    foreach (var sa in shapes[i])
+                    {
+                        foreach (var sb in shapes[j])
+                            if (sa.AabbOverlaps(sb, margin) && sa.Distance(sb, out _, out _) <= margin) { touching = true; break; }
+                        if (touching) break;
+                    }
+                    if (touching) now[Key(a, b)] = (a, b, trigger);
+                }
+            var before = contacts;
+            contacts = now;
+            var events = new List<((Collider2D a, Collider2D b, bool trigger) pair, string phase)>();
+            foreach (var p in now) events.Add((p.Value, before.ContainsKey(p.Key) ? "Stay" : "Enter"));
+            foreach (var p in before) if (!now.ContainsKey(p.Key)) events.Add((p.Value, "Exit"));
+            foreach (var e in events) Dispatch(e.pair.a, e.pair.b, e.pair.trigger, e.phase);
+        }
+
+        static bool Dynamic(Rigidbody2D rb) => rb != null && rb.bodyType == RigidbodyType2D.Dynamic;
+
+        static void Dispatch(Collider2D a, Collider2D b, bool trigger, string phase)
+        {
+            if (trigger)
+            {
+                Send(a, "OnTrigger" + phase + "2D", b);
+                Send(b, "OnTrigger" + phase + "2D", a);
+                return;
+            }
+            Send(a, "OnCollision" + phase + "2D", MakeCollision(a, b));
+            Send(b, "OnCollision" + phase + "2D", MakeCollision(b, a));
+        }
+
+        static Collision2D MakeCollision(Collider2D self, Collider2D other)
+        {
+            var d = Distance(other, self);
+            var va = self.attachedRigidbody != null ? self.attachedRigidbody.velocity : Vector2.zero;
+            var vb = other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector2.zero;
+            var contact = new ContactPoint2D { point = d.pointA, normal = d.normal == Vector2.zero ? Vector2.up : d.normal, separation = d.distance, collider = other, otherCollider = self, relativeVelocity = vb - va };
+            return new Collision2D { collider = other, otherCollider = self, relativeVelocity = vb - va, contactList = new[] { contact } };
+        }
+
+        static void Send(Collider2D self, string message, object arg)
+        {
+            if (ReferenceEquals(self, null) || self.gameObject == null || self.gameObject.destroyed) return;
+            self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            var rb = self.attachedRigidbody;
+            if (rb != null && rb.gameObject != self.gameObject && !rb.gameObject.destroyed)
+                rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using DebuggingEssentials;
 using UnityEngine;
 
 /// <summary>
@@ -24,7 +25,7 @@ public static class LineReader
                 return !Player.QuitRequested;
             default:
                 if (line.StartsWith(":")) Console.WriteLine("Unknown host command: " + parts[0]);
-                else Console.WriteLine("Unknown command: " + parts[0]);
+                else RuntimeConsole.Execute(line);
                 break;
         }
         Player.Step();

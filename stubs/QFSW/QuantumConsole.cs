@@ -9,6 +9,14 @@ namespace QFSW.QC
     }
 }
 
-namespace QFSW.QC.Utilities { }
+namespace QFSW.QC.Utilities
+{
+    // The game imports this namespace and takes nothing from it.
+    internal static class NamespaceMarker { }
+}
 
-namespace QFSW.QC.Actions { }
+namespace QFSW.QC.Actions
+{
+    // The game imports this namespace and takes nothing from it.
+    internal static class NamespaceMarker { }
+}

@@ -1,0 +1,58 @@
+// Stand-in for Doozy's UIButton: its click and right-click behaviours run their UnityEvent and send their game events.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace Doozy.Engine.UI
+{
+    [System.Serializable]
+    public class UIAction
+    {
+        public UnityEvent Event = new UnityEvent();
+        public List<string> GameEvents = new List<string>();
+
+        public void Invoke(GameObject source)
+        {
+            Event.Invoke();
+            foreach (var e in GameEvents.ToArray()) GameEventMessage.SendEvent(e, source);
+        }
+    }
+
+    [System.Serializable]
+    public class UIButtonBehavior
+    {
+        public bool Enabled = true;
+        public UIAction OnTrigger = new UIAction();
+    }
+
+    public class UIButton : MonoBehaviour
+    {
+        public UIButtonBehavior OnClick = new UIButtonBehavior();
+        public UIButtonBehavior OnRightClick = new UIButtonBehavior();
+
+        /// <summary>A Unity Button on the same object triggers the click behaviour, as Doozy wires it.</summary>
+        void Awake()
+        {
+            var button = GetComponent<UnityEngine.UI.Button>();
+            if (button != null) button.onClick.AddListener(() => ExecuteClick());
+        }
+
+        public void ExecuteClick(bool debug = false) => Execute(OnClick, "click", debug);
+        public void ExecuteRightClick(bool debug = false) => Execute(OnRightClick, "right click", debug);
+
+        void Execute(UIButtonBehavior behavior, string what, bool debug)
+        {
+            if (!behavior.Enabled || !isActiveAndEnabled) return;
+            if (debug) Debug.Log("UIButton " + name + ": " + what);
+            behavior.OnTrigger.Invoke(gameObject);
+        }
+
+        /// <summary>Drops the selection when this button holds it.</summary>
+        public void DeselectButton()
+        {
+            var es = EventSystem.current;
+            if (es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
+        }
+    }
+}

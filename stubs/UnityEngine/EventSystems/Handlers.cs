@@ -1,0 +1,28 @@
+// Stand-in for Unity's UI event handler interfaces and ExecuteEvents, which sends an event to the handlers on an object.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        /// <summary>Calls the function on every live, enabled handler of type T on the object; true when one ran.</summary>
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            if (target == null || !target.activeInHierarchy) return false;
+            var handlers = new List<T>();
+            foreach (var h in target.GetComponents<T>())
+                if (!(h is Behaviour b) || b.isActiveAndEnabled) handlers.Add(h);
+            foreach (var h in handlers) functor(h, eventData);
+            return handlers.Count > 0;
+        }
+    }
+}

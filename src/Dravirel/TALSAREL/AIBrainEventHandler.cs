@@ -1,0 +1,4 @@
+namespace Dravirel.TALSAREL
+{
+    public delegate void AIBrainEventHandler(TALSARELState state, AIBrain brain);
+}

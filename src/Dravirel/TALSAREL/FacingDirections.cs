@@ -1,0 +1,8 @@
+namespace Dravirel.TALSAREL
+{
+    public enum FacingDirections
+    {
+        Left,
+        Right
+    }
+}

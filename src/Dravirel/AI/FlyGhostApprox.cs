@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Dravirel.AI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Flying ghost controller: cycles wandering and idle on timers, breaks into a hit state when
     /// damaged, and switches to an approach combat state on TransitToAttack.

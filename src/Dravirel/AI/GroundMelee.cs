@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.AI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Ground enemy controller: the same wander/idle cycle, hit and death handling as
     /// FlyGhostApprox, without a combat state.

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.AI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Cooldown-gated skill: Use starts it, Update ends it after animTime and then counts cooldown
     /// from that end before canUse is set again.

@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Flies toward the target on both axes until it is in attack range.
     /// </summary>

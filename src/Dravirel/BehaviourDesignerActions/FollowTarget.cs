@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     // Continous action
     class FollowTarget : Action
     {

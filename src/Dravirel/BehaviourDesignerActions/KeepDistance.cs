@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Backs the mob away from where the target stood when the task started, until it is at least
     /// distanceToKeep away and timeInKd has passed.

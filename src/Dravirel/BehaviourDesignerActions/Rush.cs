@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Dashes toward where the target stood at start; succeeds once within 1 unit and timeInRush
     /// has passed, fails if it ends up more than 2 units away after arriving.

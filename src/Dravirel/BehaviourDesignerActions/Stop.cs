@@ -5,6 +5,7 @@ using TordeVel.Movement;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Zeroes horizontal speed while keeping vertical, so a falling mob keeps falling.
     /// </summary>

@@ -5,6 +5,7 @@ using Dravirel.AI;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Hit reaction: cancels the mob skill, holds the mob still with the Damage flag on for
     /// timeTakingDamage seconds, then succeeds.

@@ -5,6 +5,7 @@ using TordeVel.Movement;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Walks in a random direction for timeWandering seconds, facing the way it walks, then stops
     /// and succeeds.

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Dravirel.Buff
 {
+    using Time = UnityEngine.Time;
     [Serializable]
     public class Buff
     {

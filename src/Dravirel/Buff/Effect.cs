@@ -6,6 +6,7 @@ using System;
 
 namespace Dravirel.Buff
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Plain serializable data, so effects can be edited inline on a Buff asset. Live per-target
     /// copies are made through the copy constructor.

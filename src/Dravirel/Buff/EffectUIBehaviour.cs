@@ -3,6 +3,7 @@ using Dravirel.Singletons;
 
 namespace Dravirel.Buff
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Panel that mirrors one unit's buff list as child icons and reconciles them every frame.
     /// </summary>

@@ -13,6 +13,7 @@ using UniRx;
 
 namespace Dravirel.City
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Growth state of one farm plot and its link to the visual camp.
     /// </summary>

@@ -13,6 +13,7 @@ using Dravirel.Misc;
 using Dravirel.UI;
 
 namespace Dravirel.City {
+    using Time = UnityEngine.Time;
     [Serializable]
     public class Tower {
         public GameObject instance;

@@ -4,6 +4,7 @@ using UnityEngine.Events;
 
 namespace Dravirel.Combat
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Takes hits, tracks health, runs the immunity window and raises death once. When a Unit is
     /// present, health mirrors the Unit's values.

@@ -5,6 +5,7 @@ using UnityEngine.Events;
 
 namespace Dravirel.Combat
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Raises onHit on enemies in whatEnemy layers in one of three modes: once on enter, repeatedly
     /// while staying (continuos), or by a timed overlap query (smartHitter).

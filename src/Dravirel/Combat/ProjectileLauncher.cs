@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Dravirel.Combat
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Spawns a projectile from origin and gives it a straight, gravity-free velocity.
     /// </summary>

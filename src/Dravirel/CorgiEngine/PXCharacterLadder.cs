@@ -11,6 +11,7 @@ using UnityEngine;
 
 namespace Dravirel.CorgiEngine
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Ladder ability driven only on the client with authority: entering from the bottom with up
     /// input, animated entry from the top with down input, and animated exit when touching the top

@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace Dravirel.CorgiEngine
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Add this component to a Character and it'll be able to dash.
     /// It'll need an input to trigger it, either from your Character ability, or from another script.

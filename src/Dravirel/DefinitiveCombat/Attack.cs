@@ -10,7 +10,7 @@ namespace Dravirel.DefinitiveCombat {
         /// <summary>
         /// Skill that describes the Attack Sampled from a monobehaviour that references a Scriptable Object
         /// </summary>
-        public Skill skill;
+        public Scriptable.Skill skill;
 
         /// <summary>
         /// Origin of the Attack
@@ -32,7 +32,7 @@ namespace Dravirel.DefinitiveCombat {
         /// </summary>
         public bool isLeftOfTheTarget;
 
-        public Attack(Skill skill, Unit origin, Unit target, bool isLeftOfTheTarget) {
+        public Attack(Scriptable.Skill skill, Unit origin, Unit target, bool isLeftOfTheTarget) {
             this.skill = skill;
             this.origin = origin;
             this.target = target;

@@ -10,18 +10,18 @@ namespace Dravirel.DefinitiveCombat {
     /// </summary>
     public static class GlobalSkillManager {
         #region Static
-        public static Dictionary<string, Skill> skills = new Dictionary<string, Skill>();
+        public static Dictionary<string, Scriptable.Skill> skills = new Dictionary<string, Scriptable.Skill>();
 
         public static void Reset() {
-            skills = new Dictionary<string, Skill>();
+            skills = new Dictionary<string, Scriptable.Skill>();
         }
 
         /// <summary>
         /// Null skills and empty IDs are skipped; on a duplicate ID the first one loaded is kept
         /// and the later one is only logged.
         /// </summary>
-        public static void LoadDatabase(List<Skill> skillList) {
-            foreach (Skill skill in skillList) {
+        public static void LoadDatabase(List<Scriptable.Skill> skillList) {
+            foreach (Scriptable.Skill skill in skillList) {
                
                 if (skill == null) continue;
                 if (skill.ID == null || skill.ID.Equals("")) {
@@ -36,7 +36,7 @@ namespace Dravirel.DefinitiveCombat {
         /// <summary>
         /// Returns null for an unknown key; a null key throws from ContainsKey.
         /// </summary>
-        public static Skill Get(string key) {
+        public static Scriptable.Skill Get(string key) {
             if (skills.ContainsKey(key)) {
                 return skills[key];
             } else {

@@ -5,6 +5,7 @@ using Rewired;
 using Mirror;
 
 namespace Dravirel.DefinitiveCombat {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Local three-hit melee combo with a hit-freeze that is replayed on the other clients.
     /// </summary>

@@ -5,6 +5,7 @@ using Rewired;
 using Mirror;
 
 namespace Dravirel.DefinitiveCombat {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Combo variant that drives localSnare instead of localAttacking and does not freeze between
     /// buffered hits.

@@ -4,6 +4,7 @@ using Dravirel.Physics;
 
 namespace Dravirel.DefinitiveCombat
 {
+    using Time = UnityEngine.Time;
     public class Launcher : NetworkBehaviour
     {
         public Unit unit;

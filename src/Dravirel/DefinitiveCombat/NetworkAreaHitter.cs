@@ -10,7 +10,7 @@ namespace Dravirel.DefinitiveCombat
         public bool isOneShoot = false;
         bool hasShoot = false;
 
-        public Skill skill;
+        public Scriptable.Skill skill;
         public Unit unit;
         public NetworkDamager networkDamager;
 

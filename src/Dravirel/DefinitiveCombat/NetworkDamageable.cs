@@ -45,7 +45,7 @@ namespace Dravirel.DefinitiveCombat
         public void HitRPC(string skillId, float damage, bool isLeftOfTheTarget,Element element, FactionKind faction,
             float currentHp, float currentArmor, float currentCritical, float currentMana, float currentAttackSpeed, float currentFishingPower, float currentGatheringPower, float currentMagicArmor, float currentMoveSpeed)
         {
-            Skill skill = GlobalSkillManager.Get(skillId);
+            Scriptable.Skill skill = GlobalSkillManager.Get(skillId);
             if (skill != null)
             {
                 Unit u = AccessUtility.MockUnit;

@@ -9,7 +9,7 @@ namespace Dravirel.DefinitiveCombat
         public event OnAttackDamage OnHit;
         public int currentHits = 0;
         public int maxHit = 1;
-        public Skill skill;
+        public Scriptable.Skill skill;
         public Unit unit;
         public NetworkDamager networkDamager;
 

@@ -10,7 +10,7 @@ namespace Dravirel.DefinitiveCombat
         public event OnAttackDamage OnHit;
         public bool isServer = false;
         public NetworkIdentity identity;
-        public Skill skill;
+        public Scriptable.Skill skill;
         Unit unit;
         public NetworkDamager networkDamager;
 

@@ -14,6 +14,7 @@ using UnityEngine;
 
 namespace Dravirel.DefinitiveNetwork
 {
+    using Inventory = Dravirel.Item.Inventory;
     /// <summary>
     /// Sets up the local player (camera, inventory, saves, power-ups); copies owned by others
     /// become kinematic triggers.

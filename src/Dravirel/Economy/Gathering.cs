@@ -16,6 +16,7 @@ using UnityEngine;
 
 namespace Dravirel.Economy
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     public class Gathering : NetworkBehaviour
     {
         public static Gathering Instance;

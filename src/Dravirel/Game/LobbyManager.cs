@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Dravirel.Game
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Photon lobby: connects to a region, creates online or offline rooms, and mirrors the room
     /// list into a fixed pool of GameRoom entries.

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Dravirel.Inventory
 {
+    using Camera = UnityEngine.Camera;
     public class DragNDrop : MonoBehaviour
     {
         public static DragNDrop Instance;

@@ -117,7 +117,7 @@ namespace Dravirel.Item
         }
     }
 
-    public class ItemStack {
+    public class ItemEntityStack {
         public ItemEntity item;
         public int amount = 1;
         public bool empty;

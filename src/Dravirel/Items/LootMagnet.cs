@@ -8,6 +8,7 @@ using Dravirel.Singletons;
 
 namespace Dravirel.Items
 {
+    using Time = UnityEngine.Time;
     public class LootMagnet : NetworkBehaviour
     {
         public bool collectable;

@@ -8,6 +8,7 @@ using Dravirel.Economy;
 
 namespace Dravirel.Items
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Pulls a dropped item toward the first player whose trigger touches it, credits that player
     /// once, then destroys the drop.

@@ -30,6 +30,7 @@ using UniRx;
 
 namespace Dravirel.MONNetwork
 {
+    using LevelManager = MoreMountains.CorgiEngine.LevelManager;
     /// <summary>
     /// Restores the owning player's saved character on join by running each loader on a delay after
     /// Start, then sends the player to the tutorial or the city.

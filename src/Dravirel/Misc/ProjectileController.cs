@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Dravirel.Misc
 {
+    using Time = UnityEngine.Time;
     public class ProjectileController : MonoBehaviour
     {
         public float timeAlive = 10f;

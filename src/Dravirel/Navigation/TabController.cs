@@ -10,6 +10,7 @@ using UnityEngine.EventSystems;
 
 namespace Dravirel.Navigation
 {
+    using Inventory = Dravirel.Item.Inventory;
     public class TabController : MonoBehaviour
     {
         public List<Tab> tabs;

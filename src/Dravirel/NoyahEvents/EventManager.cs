@@ -7,6 +7,7 @@ using Dravirel.World;
 using UnityEngine;
 
 namespace Dravirel.NoyahEvents {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Holds the current world event for the local player's biome and applies its particles and
     /// ambience.

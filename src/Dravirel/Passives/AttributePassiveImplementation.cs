@@ -5,6 +5,7 @@ using UnityEngine;
 using Attribute = Dravirel.RPG.Attribute;
 
 namespace Dravirel.Passives {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Runtime side of an attribute passive. Load must run before Init, because the id it builds is
     /// the key used both to add and to remove the modifier.

@@ -4,6 +4,7 @@ using Dravirel.RPG;
 using UnityEngine;
 
 namespace Dravirel.Passives {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Sets the damage range for one element and makes that element the weapon element.
     /// </summary>

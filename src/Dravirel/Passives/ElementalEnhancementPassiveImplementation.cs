@@ -4,6 +4,7 @@ using Dravirel.RPG;
 using UnityEngine;
 
 namespace Dravirel.Passives {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Adds the value to the element's resistance or bonus on apply, and takes away the same value
     /// on remove.

@@ -4,6 +4,7 @@ using Dravirel.RPG;
 using UnityEngine;
 
 namespace Dravirel.Passives {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Adds the value to health or mana on each combo hit, from the moment of Init until
     /// RemovePassive.

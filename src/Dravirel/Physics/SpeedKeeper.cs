@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Dravirel.Physics
 {
+    using Time = UnityEngine.Time;
     public class SpeedKeeper : MonoBehaviour
     {
         private Rigidbody2D _rigidbody;

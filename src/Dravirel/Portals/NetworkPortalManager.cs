@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.Portals
 {
+    using Time = UnityEngine.Time;
     public class NetworkPortalManager : NetworkBehaviour
     {
         public GameObject portal;

@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Timed buff record; startTime is taken from Time.time when the object is built, not when it
     /// is added.

@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Projectile that moves in a fixed direction, ends after maxHits hits or after
     /// maxTimeToDestruction seconds, and is then despawned to the pool or destroyed.

@@ -7,6 +7,7 @@ using Lean.Pool;
 
 namespace Dravirel.RPG
 {
+    using Time = UnityEngine.Time;
     public class Burning : NetworkBehaviour
     {
         [SyncVar] public bool isBurning;

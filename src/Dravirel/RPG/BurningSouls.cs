@@ -10,6 +10,7 @@ using Rewired;
 
 namespace Dravirel.RPG
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Ranged skill. The cast locks the character and makes it immune, then fires a Bullet after
     /// launchBulletDelay, and shows the same shot on other clients.

@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Moves toward end each frame and returns itself to the Lean Pool once it comes close enough.
     /// </summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Detects up, then facing direction, then attack within short windows. Each input stays true
     /// for 0.4 s after it was last seen.

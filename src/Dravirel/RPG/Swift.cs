@@ -7,6 +7,7 @@ using com.ootii.Messages;
 
 namespace Dravirel.RPG
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Status effects for one player: swift, slow, stun, smart stun and stacking cold. Only the
     /// owning client runs the timers and changes Stats; other copies receive the stun and cold

@@ -14,6 +14,7 @@ using Dravirel.MONGeneral;
 
 namespace Dravirel.Rooms
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     public class Passport : NetworkBehaviour
     {
         public static Passport Instance;

@@ -4,6 +4,7 @@ using Dravirel.RPG;
 
 namespace Dravirel.Rooms
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     public class Portal : MonoBehaviour
     {
         public string whereItGoes;

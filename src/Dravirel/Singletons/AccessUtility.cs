@@ -19,6 +19,8 @@ using UnityEngine;
 
 namespace Dravirel.Singletons
 {
+    using Inventory = Dravirel.Item.Inventory;
+    using Network = Dravirel.DefinitiveNetwork.Network;
     /// <summary>
     /// Global access point filled in at runtime; each field is null until its owner assigns it, so
     /// callers must not read them too early.

@@ -3,6 +3,7 @@ using Dravirel.Item;
 using UnityEngine;
 
 namespace Dravirel.Singletons{
+    using Inventory = Dravirel.Item.Inventory;
     //Provider class is meant to provide information referring to the target to anything asks it 
     public static class PlayerManager 
     {

@@ -4,6 +4,7 @@ using UnityEngine;
 using Dravirel.Singletons;
 
 namespace Dravirel.Spawn{
+    using Time = UnityEngine.Time;
 /// <summary>
 /// Server-side spawner that, for each player in turn, tries up to maxTries times to find a spot
 /// near that player which is clear of ground, has ground below it and lies farther than

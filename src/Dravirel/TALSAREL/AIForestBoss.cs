@@ -20,6 +20,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Server-side brain for the forest boss. Cycles between a wander/idle loop and a combat loop
     /// chosen every frame, and fires client RPCs so every peer spawns the same rocks, axe and

@@ -31,7 +31,7 @@ namespace Dravirel.UI
 
 		[SerializeField]
 		private ChestUIController _chestUIController;
-		public Inventory.Inventory _inventory;
+		public Dravirel.Inventory.Inventory _inventory;
 		private InventoryManipulator _inventoryManipulator;
 
         private void Awake()
@@ -44,7 +44,7 @@ namespace Dravirel.UI
 			_grabItemSync = GameObject.FindGameObjectWithTag("LootSynchronizers").GetComponent<GrabItemOnChestSync>();
             // Assumes the slot sits two levels under the ChestUIController.
             _chestUIController = this.transform.parent.parent.gameObject.GetComponent<ChestUIController>();
-			_inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Inventory.Inventory>();
+			_inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
 			_inventoryManipulator = GameObject.FindGameObjectWithTag("Inventory").GetComponent<InventoryManipulator>();
 		}
 

@@ -16,7 +16,7 @@ namespace Dravirel.UI
 
         private IItemSlotGrabber _selectedItemGrabber;
         private IItemSlotGrabber _allItemsGrabber;
-        public Inventory.InventoryManipulator inventoryManipulator;
+        public Dravirel.Inventory.InventoryManipulator inventoryManipulator;
 
         Rewired.Player _player;
 

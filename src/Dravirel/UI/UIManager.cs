@@ -11,13 +11,13 @@ namespace Dravirel.UI
     {
         public IUIController currentUIPartial;
         private UIProvider _provider;
-        private Inventory.Inventory _inventory;
+        private Dravirel.Inventory.Inventory _inventory;
         private void Awake()
         {
             _provider = GetComponent<UIProvider>();
             // Needs an object tagged Inventory in the scene, or GetComponent is called on null
             // when this component wakes.
-            _inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Inventory.Inventory>();
+            _inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
         }
 
         private void Update()

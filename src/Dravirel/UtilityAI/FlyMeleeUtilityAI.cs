@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace Dravirel.UtilityAI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Runs only on the server. Every Update the raw scores are recomputed and passed through their
     /// curves. A self-restarting coroutine picks an action every chooseBehaviourTime3 seconds, and

@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace Dravirel.UtilityAI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Server-only utility AI for a ranged flyer. It adds a keep-distance option to the shared set.
     /// Scores are recomputed every Update, a coroutine picks an action every chooseBehaviourTime3

@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Dravirel.UtilityAI
 {
+    using Time = UnityEngine.Time;
     public class GroundMeleeUtilityAI : NetworkBehaviour
     {
         public bool isBusy;

@@ -11,6 +11,7 @@ using UnityEngine;
 
 namespace Dravirel.UtilityAI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Server-driven enemy brain: every frame each option gets a raw score, which its curve maps to
     /// a weight; every chooseBehaviourTime3 seconds the highest-weighted option becomes the action

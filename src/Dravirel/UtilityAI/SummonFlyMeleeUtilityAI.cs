@@ -10,6 +10,7 @@ using UnityEngine;
 
 namespace Dravirel.UtilityAI
 {
+    using Time = UnityEngine.Time;
 	/// <summary>
 	/// Flying summoned minion: like the ground summoner but moving on both axes; while it has no
 	/// target it follows father instead of wandering at random.

@@ -8,6 +8,7 @@ using Random = System.Random;
 
 namespace Dravirel.Utils
 {
+    using ItemEntity = Project.Framework.Items.ItemEntity;
     public class ItemDropper : NetworkBehaviour
     {
         

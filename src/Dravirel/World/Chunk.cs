@@ -11,6 +11,7 @@ using UnityEngine;
 
 namespace Dravirel.World
 {
+    using NetworkInfo = Dravirel.DefinitiveNetwork.NetworkInfo;
     [System.Serializable]
     public class Chunk
     {

@@ -29,7 +29,7 @@ namespace Dravirel.World
         public static int BIOME_WIDTH = 12;
         public static int BIOME_HEIGHT = 9;
 
-        public static Biome[,] biomes;
+        public static Dravirel.Scriptable.Biome[,] biomes;
         
         /// <summary>
         /// World y grows upward while chunk rows grow downward, hence the negated height and +1.
@@ -98,7 +98,7 @@ namespace Dravirel.World
         /// Any lookup failure, including an unset array or an index outside the grid, yields null
         /// rather than an exception.
         /// </summary>
-        public static Biome GetBiomeObject(WorldCoordinate worldCoordinate)
+        public static Dravirel.Scriptable.Biome GetBiomeObject(WorldCoordinate worldCoordinate)
         {
             try
             {

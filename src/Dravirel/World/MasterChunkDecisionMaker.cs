@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Dravirel.World
 {
+    using Time = UnityEngine.Time;
     public class ChunkLoadClientDecisionMaker : IChunkChargeDecisionMaker
     {
         private IQuadrantObserver _quadrantObserver;

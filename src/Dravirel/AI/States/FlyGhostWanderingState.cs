@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Dravirel.AI.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Drifts diagonally in one random direction chosen on entry and never changes course while in
     /// this state.

@@ -3,6 +3,7 @@ using UnityEngine.Serialization;
 
 namespace Dravirel.AI.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Walks left or right and turns around when the sensor finds it almost stopped, as when
     /// blocked by a wall.

@@ -4,6 +4,7 @@ using Dravirel.Combat;
 
 namespace Dravirel.Buff.Effects
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Periodic damage that ticks at most once per frequency seconds while the effect has not
     /// expired.

@@ -3,6 +3,7 @@ using Dravirel.Combat;
 
 namespace Dravirel.Buff.Effects
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Drains health once in Apply and again every damageFrequency seconds through Renew, healing
     /// the origin each time.

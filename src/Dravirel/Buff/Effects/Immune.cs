@@ -3,6 +3,7 @@ using Dravirel.Combat;
 
 namespace Dravirel.Buff.Effects
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Keeps the target's immune flag on until removal.
     /// </summary>

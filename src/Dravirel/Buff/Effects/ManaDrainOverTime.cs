@@ -3,6 +3,7 @@ using Dravirel.Combat;
 
 namespace Dravirel.Buff.Effects
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Drains mana once in Apply and again every damageFrequency seconds through Renew, giving the
     /// origin drainRate's share each tick.

@@ -3,6 +3,7 @@ using Dravirel.Combat;
 
 namespace Dravirel.Buff.Effects
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Restores currentMana on each Apply or Renew call, at most once per healFrequency seconds.
     /// </summary>

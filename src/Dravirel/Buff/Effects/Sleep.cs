@@ -3,6 +3,7 @@ using Dravirel.Combat;
 
 namespace Dravirel.Buff.Effects
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Holds the target paralized until the duration ends or the target takes damage.
     /// </summary>

@@ -6,6 +6,7 @@ using Dravirel.RPG;
 
 namespace Dravirel.Character.Movement
 {
+    using Time = UnityEngine.Time;
 	public class Footsteps : MonoBehaviour
 	{
 		public Transform stepCheck;

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Dravirel.Character.Movement
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Drives ladder climbing for the locally owned character; climbing state is sent through the
     /// server so other clients see the same isClimbing value.

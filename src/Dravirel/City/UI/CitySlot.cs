@@ -6,6 +6,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.City.UI
 {
+    using Item = Dravirel.Item.Scriptable.Item;
     public class CitySlot : MonoBehaviour
     {
         public BuildingType type;

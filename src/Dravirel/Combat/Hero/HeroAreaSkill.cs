@@ -9,6 +9,7 @@ using UnityEngine.Events;
 
 namespace Dravirel.Combat.Hero
 {
+    using Time = UnityEngine.Time;
     [Serializable]
     public class OnSkillEvent : UnityEvent<float, bool>
     {

@@ -11,6 +11,8 @@ using Photon.Pun;
 
 namespace Dravirel.Combat.Hero
 {
+    using Knockback = Dravirel.Physics.Knockback;
+    using Time = UnityEngine.Time;
     public class HeroMeleeCombat : HeroCombat
     {
         [SerializeField] NetworkIdentity _identity;

@@ -9,6 +9,7 @@ using Dravirel.Character.Movement;
 
 namespace Dravirel.Combat.Hero
 {
+    using Time = UnityEngine.Time;
     [Serializable]
     public class RangeAttackEvent : UnityEvent
     {

@@ -11,6 +11,8 @@ using Dravirel.Character.Movement;
 
 namespace Dravirel.Combat.Hero
 {
+    using Skill = Dravirel.DefinitiveCombat.Scriptable.Skill;
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Chance-triggered special attack: a landed hit may arm it, then up plus forward plus Attack
     /// on the ground fires one of three combo steps chosen by count.

@@ -5,6 +5,7 @@ using TordeVel.DataBinding;
 
 namespace Dravirel.Combat.UI
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Enemy health bar that follows its origin object and stays shown for timeShowing seconds
     /// after a change.

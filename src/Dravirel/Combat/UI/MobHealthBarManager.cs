@@ -13,7 +13,7 @@ namespace Dravirel.Combat.UI
 
         GameObject _instance;
         HealthBar _healthBar;
-        DefinitiveCombat.Unit _unit;
+        Unit _unit;
 
         public Transform pos;
 
@@ -23,7 +23,7 @@ namespace Dravirel.Combat.UI
             // nothing.
             if (!isServer) return;
             
-            _unit = GetComponent<DefinitiveCombat.Unit>();
+            _unit = GetComponent<Unit>();
 
             var canvas = GameObject.FindGameObjectWithTag("IngameCanvas");
             // With no canvas tagged "IngameCanvas" no bar is created and _healthBar stays null.

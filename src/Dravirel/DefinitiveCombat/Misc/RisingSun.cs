@@ -3,6 +3,7 @@ using Mirror;
 
 namespace Dravirel.DefinitiveCombat.Misc
 {
+    using Time = UnityEngine.Time;
 
 	public class RisingSun : NetworkBehaviour
 	{

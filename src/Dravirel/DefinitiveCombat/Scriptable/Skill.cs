@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dravirel.Combat;
-using Probability = Dravirel.FrameworkPX.Probability;
+using Probability = global::Probability;
 using Dravirel.Buff;
 using Dravirel.Buff.Scriptable;
 

@@ -10,6 +10,7 @@ using TordeVel.Internationalization;
 
 namespace Dravirel.Game.Crafting
 {
+    using Navigation = UnityEngine.UI.Navigation;
     /// <summary>
     /// Fills a fixed pool of recipe entries for one category and moves UI focus to that category's
     /// button.

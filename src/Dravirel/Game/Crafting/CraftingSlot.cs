@@ -6,6 +6,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.Game.Crafting
 {
+    using Inventory = Dravirel.Item.Inventory;
     
 public class CraftingSlot : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using Dravirel.Combat;
 using Dravirel.Global;
 using Dravirel.Misc;
 using Dravirel.Singletons;
-using ootii.Messages;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

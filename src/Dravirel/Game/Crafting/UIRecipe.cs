@@ -8,6 +8,7 @@ using Project.Framework.Crafting;
 
 namespace Dravirel.Game.Crafting
 {
+    using Inventory = Dravirel.Item.Inventory;
     
 public class UIRecipe : MonoBehaviour
 {

@@ -17,7 +17,7 @@ namespace Dravirel.Inventory.Network
     public class InventorySync : MonoBehaviour, IPunObservable
     {
         public List<InventoryInfo> inventoryInfo = new List<InventoryInfo>();
-        private Dravirel.Items.Inventory inventory;
+        private Dravirel.Inventory.Inventory inventory;
         private PhotonView _photonView;
 
 
@@ -25,7 +25,7 @@ namespace Dravirel.Inventory.Network
         {
             _photonView = PhotonView.Get(this);
             if (_photonView.IsMine)
-                inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Items.Inventory>();
+                inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
 
             StartInventoryInfo();
         }

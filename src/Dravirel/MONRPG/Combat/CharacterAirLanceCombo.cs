@@ -11,6 +11,7 @@ using Random = UnityEngine.Random;
 
 namespace Dravirel.MONRPG.Combat
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Airborne lance attack that fires on release of the Attack button; its visual effects are
     /// mirrored to the other clients through Mirror.

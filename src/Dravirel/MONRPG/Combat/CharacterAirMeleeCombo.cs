@@ -11,6 +11,7 @@ using Random = UnityEngine.Random;
 
 namespace Dravirel.MONRPG.Combat
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Airborne melee combo that alternates between two attacks from buffered input; the effects
     /// are mirrored over the network.

@@ -17,6 +17,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Dravirel.MONRPG.Combat {
+    using Character = MoreMountains.CorgiEngine.Character;
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Crouch-only melee ability. Input is read from local Rewired player 0 and only the client
     /// with authority runs it; other clients see it only through the replicated effects.

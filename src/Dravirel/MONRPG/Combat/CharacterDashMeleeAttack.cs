@@ -15,6 +15,8 @@ using UnityEngine;
 
 
 namespace Dravirel.MONRPG.Combat {
+    using Character = MoreMountains.CorgiEngine.Character;
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Attack that can start only in a short window after a dash begins, found by matching the dash
     /// message to this character's NoyahID.

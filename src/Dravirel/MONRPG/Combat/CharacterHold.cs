@@ -14,6 +14,8 @@ using Dravirel.MONNetwork.Core;
 using UnityEngine;
 
 namespace Dravirel.MONRPG.Combat {
+    using Character = MoreMountains.CorgiEngine.Character;
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Charge-and-release lance shot. The owning client tracks the hold and asks the server to
     /// spawn the projectile on every client.

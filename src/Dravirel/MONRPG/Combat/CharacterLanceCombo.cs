@@ -11,6 +11,8 @@ using UnityEngine;
 
 namespace Dravirel.MONRPG.Combat
 {
+    using Character = MoreMountains.CorgiEngine.Character;
+    using Time = UnityEngine.Time;
     public class CharacterLanceCombo : CharacterAbility
     {
         [Header("Buffer")]

@@ -16,6 +16,8 @@ using Dravirel.MONNetwork.Core;
 
 namespace Dravirel.MONRPG.Combat
 {
+    using Character = MoreMountains.CorgiEngine.Character;
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Ground melee combo: button presses are buffered into up to three chained attacks. Only the
     /// client with authority runs the processing and the animation callbacks. Attack feedbacks are

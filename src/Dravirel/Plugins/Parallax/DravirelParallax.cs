@@ -2,6 +2,7 @@ using UnityEngine;
 using com.ootii.Messages;
 
 namespace Dravirel.Plugins.Parallax {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Moves a background layer by a fraction of the main camera's movement each frame, smoothed
     /// per axis, so layers drift at different speeds.

@@ -4,6 +4,7 @@ using com.ootii.Messages;
 using Dravirel.Rooms;
 
 namespace Dravirel.Plugins.Parallax {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Keeps a room's parallax set parked under the room while inactive, and attaches it to the
     /// camera while the player is in that room.

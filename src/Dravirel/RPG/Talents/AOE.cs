@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Timed area-effect zone: after a delay the 2D collider is pulsed on every tickRate seconds,
     /// and the object is despawned or destroyed when timeActive ends if despawn is set.

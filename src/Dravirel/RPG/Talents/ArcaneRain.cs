@@ -14,6 +14,7 @@ using System;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Active skill: spends mana, starts a cooldown, casts for castingTime while immune, then drops
     /// a row of projectiles centred on castPoint, spaced by density.

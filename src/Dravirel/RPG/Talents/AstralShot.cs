@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Active skill: on button press it spends mana, starts the cooldown, then after castingTime
     /// turns on an area hitbox that stuns and seals every target it hits.

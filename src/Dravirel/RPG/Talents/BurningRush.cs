@@ -10,6 +10,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Dash skill: after a wind-up delay it tweens the character forward a fixed distance, and
     /// stops early on a frontal collision or when travel starts.

@@ -16,6 +16,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Combustion is a castable area skill: it costs mana, has a cooldown, and spawns a second
     /// ground area when maximized.

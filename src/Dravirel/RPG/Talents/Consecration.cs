@@ -15,6 +15,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Consecration area skill that sets hitbox damage from curves and links the area to Devotion
     /// healing.

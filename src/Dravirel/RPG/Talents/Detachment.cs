@@ -18,6 +18,8 @@ using UnityEngine.Pool;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Held-charge skill: holding the action drains mana once per full second of charge, and on
     /// release fires one shot whose damage scales with the mana drained.

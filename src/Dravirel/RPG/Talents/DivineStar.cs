@@ -13,6 +13,7 @@ using UnityEngine.Pool;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Thrown star: costs mana up front, and on its first hit splits into two replica stars that
     /// damage enemies, heal allies and, at max rank, shield the caster.

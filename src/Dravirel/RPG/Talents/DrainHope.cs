@@ -13,6 +13,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Area strike that hits everything in the hitbox for a short window, then heals the caster for
     /// a share of the total damage dealt.

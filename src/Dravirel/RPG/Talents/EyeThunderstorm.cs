@@ -16,6 +16,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Storm area that damages and slows for areaDuration; when maximized, it also stuns whatever
     /// is inside when it ends.

@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Shield area spawned at the caster the moment the cast starts; when maximized, it also heals
     /// allies inside.

@@ -11,6 +11,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Projectile attack that spends charge; a full charge of 100 fires the maximized bullet.
     /// </summary>

@@ -24,6 +24,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Water-orb skill. The caster pays mana, starts the cooldown and plays the cast; the orb fires
     /// when the cast timer ends. Remote copies only replay the orb visually through

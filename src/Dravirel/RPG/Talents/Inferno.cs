@@ -21,6 +21,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Fire skill. Cast starts a launch timer that sends two waves, one each way, no matter which
     /// way the caster faces.

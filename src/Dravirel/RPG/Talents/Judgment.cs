@@ -21,6 +21,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Area skill. It damages and marks enemies, and JudgmentArea applies the heal-on-hit mark
     /// using this Instance's values.

@@ -16,6 +16,7 @@ using DG.Tweening;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Dash forward, then rise; when maximized, a second press during the rise slams back to the
     /// start height and spawns a damaging area.

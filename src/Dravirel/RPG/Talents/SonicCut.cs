@@ -13,6 +13,7 @@ using TordeVel.Internationalization;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Charge attack: releasing at hold level 1 fires the normal slash, and at level 2 the
     /// maximized slash if maximized.

@@ -15,6 +15,7 @@ using Dravirel.MONNetwork.Core;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Dash skill: a normal cast rushes forward; at the top rank the dash arms a second, proc cast
     /// that must be pressed within 2.5 seconds.

@@ -8,6 +8,7 @@ using Dravirel.Helpers;
 using UnityEngine;
 
 namespace Dravirel.RPG.Talents {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Fires on the "StartDash" message for this player's id, enables a hitbox for a short window
     /// and plays direction-specific feedback.

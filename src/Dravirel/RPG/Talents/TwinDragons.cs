@@ -12,6 +12,7 @@ using Dravirel.MONNetwork.Core;
 using UnityEngine;
 
 namespace Dravirel.RPG.Talents {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Mana-cost area skill with a cooldown; at max level a kill-counting calculator on the hitbox
     /// can reset the cooldown.

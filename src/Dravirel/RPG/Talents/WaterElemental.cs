@@ -15,6 +15,7 @@ using SensorToolkit;
 using UnityEngine;
 
 namespace Dravirel.RPG.Talents {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Summons one water elemental; casting again while it lives heals it and, when maximized,
     /// stacks an attack bonus.

@@ -10,6 +10,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// A shield-and-heal spell: on cast it gives every Health in the proximity sensor a shell and
     /// arms a heal on its TalentManager, then repeats only the visual effect on other clients.

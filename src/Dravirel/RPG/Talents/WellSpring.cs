@@ -10,6 +10,7 @@ using TordeVel.Internationalization;
 
 namespace Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// A passive that gains one charge per qualifying ability use, up to counterLimit, and when
     /// full fires four projectiles on the next Hydro Blast cast.

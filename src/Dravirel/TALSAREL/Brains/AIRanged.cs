@@ -15,6 +15,7 @@ using Dravirel.RPG.Talents;
 
 namespace Dravirel.TALSAREL.Brains
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Server-side brain for a shooter that chases, fires projectiles at its target and backs away
     /// when the target comes within the run sensor.

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Chase state. It moves horizontally at MoveSpeed in whatever direction was faced on entry. It
     /// does not turn again until the state is entered again.

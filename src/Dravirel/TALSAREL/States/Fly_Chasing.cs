@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Flying chase state: glides straight toward a point held above the target, with that point
     /// refreshed on a timer rather than every physics step.

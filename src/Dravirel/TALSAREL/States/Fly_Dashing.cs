@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Dash attack for flyers: after a short pause, it rushes past the target along the line from
     /// its own position to the target.

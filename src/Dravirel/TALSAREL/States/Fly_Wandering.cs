@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Flying wander state: picks a random side on entry and keeps flying horizontally that way.
     /// </summary>

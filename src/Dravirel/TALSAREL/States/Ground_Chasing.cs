@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Ground chase state: walks toward the target and stops when nearly level with it on x, or
     /// when the ledge sensor reports no ground ahead.

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Ground flee state: walks away from the target along x, stopping at ledges or when within
     /// minimumDistance on x.

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Jumps over obstacles detected by jumpSensor while the brain is chasing or wandering. This
     /// runs regardless of which state is current.

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Ground wander state: picks a random side on entry and walks that way until the ledge sensor
     /// finds no ground.

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Chases on x toward the target. It can wait delayToStartChasing seconds first, and its
     /// direction can be locked, for example during a jump.

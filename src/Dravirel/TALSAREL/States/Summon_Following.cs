@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Summon follower: glides toward a point held flyHeight above target and matches the caster's
     /// facing once close.

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Dravirel.TALSAREL.States
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Wanders on x, picking a random direction on entry and again every timeToChooseDirection
     /// seconds.

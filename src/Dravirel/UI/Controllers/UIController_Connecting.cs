@@ -7,6 +7,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.UI.Controllers
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Waits for the player's Stats to exist; shows the disconnect screen if it doesn't appear
     /// within connectionTryTime seconds.

@@ -22,6 +22,7 @@ using Dravirel.Sensors;
 
 namespace Dravirel.UI.Controllers
 {
+    using NumberBox = UW1.NumberBox;
   /// <summary>
   /// Crafting screen: shows recipes per category, fills reagent slots for the chosen recipe and
   /// runs timed crafts into a fixed set of output stacks.

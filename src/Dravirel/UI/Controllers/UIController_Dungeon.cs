@@ -15,6 +15,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.UI.Controllers
 {
+    using Scriptable = Dravirel.Item.Scriptable;
     /// <summary>
     /// Drives the dungeon picker: difficulty toggles, loot and affix previews, recommendations, and
     /// the enter or exit countdown.

@@ -19,6 +19,7 @@ using Sirenix.Utilities;
 
 namespace Dravirel.UI.Controllers
 {
+    using Scriptable = Dravirel.Item.Scriptable;
     /// <summary>
     /// Pairs a stone item with its effect object and the base success chance it grants.
     /// </summary>

@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.UI.Controllers
 {
+    using Scriptable = Dravirel.Item.Scriptable;
     /// <summary>
     /// Lists the seeds in the inventory and plants one into the selected farm plot.
     /// </summary>

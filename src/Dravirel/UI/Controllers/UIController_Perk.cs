@@ -13,6 +13,7 @@ using UnityEngine.UI;
 
 namespace Dravirel.UI.Controllers
 {
+    using RPG = Dravirel.RPG;
     public class UIController_Perk : MonoBehaviour
     {
         public static UIController_Perk Instance;

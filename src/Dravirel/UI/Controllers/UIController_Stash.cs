@@ -14,6 +14,7 @@ using Dravirel.Economy;
 
 namespace Dravirel.UI.Controllers
 {
+    using Navigation = UnityEngine.UI.Navigation;
   /// <summary>
   /// Stash screen: a compacted view of the player's inventory beside a stash split into tiers,
   /// where only the current tier is shown and filled.

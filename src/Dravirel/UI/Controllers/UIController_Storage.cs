@@ -12,6 +12,7 @@ using Dravirel.Economy;
 
 namespace Dravirel.UI.Controllers
 {
+    using Navigation = UnityEngine.UI.Navigation;
   [System.Serializable]
   public class StorageTier
   {

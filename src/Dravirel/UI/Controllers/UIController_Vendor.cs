@@ -12,6 +12,7 @@ using TordeVel.Internationalization;
 
 namespace Dravirel.UI.Controllers
 {
+    using NumberBox = UW1.NumberBox;
     /// <summary>
     /// Shop screen. The left grid sells the player's items and the right grid buys what the
     /// targeted vendor offers.

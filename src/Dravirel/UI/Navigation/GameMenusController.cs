@@ -11,7 +11,7 @@ using Dravirel.GameAudio;
 using Dravirel.GameData;
 using Dravirel.GameInput;
 using Dravirel.Inventory;
-using Dravirel.Project.Game.UI.Controllers;
+using Project.Game.UI.Controllers;
 using Dravirel.Rooms.Dungeons;
 using Dravirel.RPG;
 using Dravirel.Sensors;

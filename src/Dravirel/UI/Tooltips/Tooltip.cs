@@ -7,6 +7,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Dravirel.UI.Tooltips {
+    using Camera = UnityEngine.Camera;
 
     /// <summary>
     /// Positions a tooltip beside its target and flips its pivot so it stays inside the container.

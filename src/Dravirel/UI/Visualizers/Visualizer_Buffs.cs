@@ -7,6 +7,7 @@ using TordeVel.Internationalization;
 
 namespace Dravirel.UI.Visualizers
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// One buff entry. It shows the name, the description and the remaining time.
     /// </summary>

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Dravirel.UI.Visualizers{
+    using Item = Dravirel.Item.Scriptable.Item;
     /// <summary>
     /// Item slot that redraws from the item field every frame, so setting the field is enough to
     /// update it.

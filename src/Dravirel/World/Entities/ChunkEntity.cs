@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Dravirel.World.Entities
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// One entity slot in a chunk. The constructors look up scene objects by tag, so an instance
     /// can only be built while the DynamicEntityQueue and LootSynchronizers objects exist.

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Dravirel.AI.States.Combat
 {
+    using Time = UnityEngine.Time;
     /// <summary>
     /// Flies straight toward the target in both axes and stops moving within 2 units of it.
     /// </summary>

@@ -24,6 +24,7 @@ using MoreMountains.Feedbacks;
 
 namespace Dravirel.Rooms.Dungeons.Bosses
 {
+    using Time = UnityEngine.Time;
 	/// <summary>
 	/// Server-driven boss. Only the server runs the state loop and handles death, while clients
 	/// replay spikes and projectiles through ClientRpcs.

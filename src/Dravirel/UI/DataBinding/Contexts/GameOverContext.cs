@@ -12,6 +12,7 @@ using UnityEngine.SceneManagement;
 
 namespace Dravirel.UI.DataBinding.Contexts
 {
+    using Network = Dravirel.DefinitiveNetwork.Network;
     /// <summary>
     /// Game-over screen context. ExitMenu tears the session down and loads the menu scene, and
     /// daysPassed is bound to the view.

@@ -9,6 +9,7 @@ using Dravirel.RPG.Calculators;
 
 namespace Dravirel.RPG.Talents.Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// A blood explosion that spends a share of the caster's health to damage everything the hitbox
     /// touches and apply Blood Plague, slow and an armor cut.

@@ -13,6 +13,7 @@ using Dravirel.Helpers;
 
 namespace Dravirel.RPG.Talents.Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
 	public class Transfusion : Talent, ISkill
 	{
 		public int RemainTime { get => talentTimer.RemainTime; }

@@ -8,6 +8,7 @@ using Dravirel.Helpers;
 
 namespace Dravirel.RPG.Talents.Dravirel.RPG.Talents
 {
+    using Character = MoreMountains.CorgiEngine.Character;
 	public class Tsunami : Talent, ISkill
 	{
 		public int RemainTime { get => talentTimer.RemainTime; }

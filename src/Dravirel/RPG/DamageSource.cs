@@ -17,5 +17,7 @@ namespace Dravirel.RPG
         public DamageIntent intent;
 
         [Header("If is healing")] public float percentaceOfTargetHealth = 0;
+
+        public static class Intent { public const DamageIntent Attack = DamageIntent.Damage; }
     }
 }

@@ -70,12 +70,12 @@ namespace Dravirel.RPG
 
 		public float GetMagicArmor()
         {
-			return _stats._armor;
+			return _stats._magicArmor;
         }
 
 		public float GetArmor()
         {
-			return _stats._magicArmor;
+			return _stats._armor;
         }
 
         public void ThrowOnDamageApplied(DamageResult result, Hitbox hitbox)

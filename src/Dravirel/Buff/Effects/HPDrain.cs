@@ -76,8 +76,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target = unit;
-                target.NetworkcurrentHp = target.currentHp + healAmount;
+                origin.NetworkcurrentHp = origin.currentHp + healAmount;
             }
         }
 

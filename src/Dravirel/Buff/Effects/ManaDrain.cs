@@ -74,8 +74,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target = unit;
-                target.NetworkcurrentMana = target.currentMana + healAmount;
+                origin.NetworkcurrentMana = origin.currentMana + healAmount;
             }
         }
 

@@ -30,7 +30,7 @@ namespace Dravirel.Buff.Factories
                 case EffectType.HPDrain: e = new HPDrain(effect); break;
                 case EffectType.HPDrainOverTime: e = new HPDrainOverTime(effect); break;
                 case EffectType.ManaDrain: e = new ManaDrain(effect); break;
-                case EffectType.ManaDrainOverTime: e = new ManaOverTime(effect); break;
+                case EffectType.ManaDrainOverTime: e = new ManaDrainOverTime(effect); break;
 
                 case EffectType.Stun: e = new Stun(effect); break;
                 case EffectType.Snare: e = new Snare(effect); break;

@@ -1,0 +1,7 @@
+namespace Dravirel.RPG
+{
+    /// <summary>
+    /// Raised without arguments when a knockback starts.
+    /// </summary>
+    public delegate void GenericKnockbackEventHandler();
+}

@@ -1,0 +1,10 @@
+namespace Dravirel.RPG
+{
+    /// <summary>
+    /// Older name for the HurtBoxType an IHurtBox reports.
+    /// </summary>
+    public static class InstanceType
+    {
+        public const HurtBoxType Enemy = HurtBoxType.Enemy;
+    }
+}

@@ -6,7 +6,7 @@ public class MobDistanceDespawner : MonoBehaviour {
 
     void Start() { }
 
-    public void Init(bool startSpawn) {
+    public void Init(bool startSpawn = false) {
         InvokeRepeating("ShouldDespawn", GodSpawner.Instance.despawnTime * (startSpawn ? 2 : 1), GodSpawner.Instance.despawnTime * (startSpawn ? 2 : 1));
     }
     

@@ -198,7 +198,7 @@ namespace Dravirel.Inventory
             return initialAmount - amount;
         }
 
-        public int AddItemByItemInstance(ItemInstance itemInstance, int amount)
+        public int AddItemByItemInstance(ItemInstance itemInstance, int amount = 1)
         {
             Item.Scriptable.Item item = itemInstance.item;
             var initialAmount = amount;

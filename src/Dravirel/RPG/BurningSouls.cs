@@ -158,7 +158,7 @@ namespace Dravirel.RPG
         void ExitCast()
         {
             Character.Instance.EndCast();
-            Immunity.Instance.EndImmunity(timeToDisappear: 0.3f);
+            Immunity.Instance.EndImmunity(delay: 0.3f);
         }
 
         public void Evaluate()

@@ -300,7 +300,7 @@ namespace Dravirel.RPG
 			return;
 		}
 
-		public void Remove(float value, DamageType type, bool isCritical)
+		public void Remove(float value, DamageType type, bool isCritical = false)
 		{
 			if (FeelInvencible) return;
 

@@ -351,7 +351,7 @@ namespace Dravirel.RPG
                 {
                     
                     float retaliation = Stats.Instance.retaliation.Current;
-                    HitboxManager.Instance.CmdSendHit(retaliation, _stats.GetComponent<NoyahID>().GetID(), DamageType.Magic,isCrit: false, isPoison: false, 0f, 1, Elements.Physic);
+                    HitboxManager.Instance.CmdSendHit(retaliation, _stats.GetComponent<NoyahID>().GetID(), DamageType.Magic,isCritical: false, applyKnockback: false, 0f, 1, Elements.Physic);
                     _stats.GetComponent<DamagePopupManager>().ShowPopup(retaliation, DamageType.Magic);
                 }
             }

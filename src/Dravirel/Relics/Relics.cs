@@ -76,7 +76,7 @@ namespace Dravirel.Relics
         /// Creates a relic as a child of the player and applies it. The icon falls back to the
         /// database sprite when null.
         /// </summary>
-        public void AddRelic(RelicType type, Sprite icon )
+        public void AddRelic(RelicType type, Sprite icon = null)
         {
             var relicData = RelicDatabase.Instance.database.FirstOrDefault(r => r.type == type);
             if(relicData != null)

@@ -137,7 +137,7 @@ namespace Dravirel.Rooms
             }
         }
         
-        public void RequestTravel(string where, string from)
+        public void RequestTravel(string where, string from = "none")
         {
             traveling = true;
             MMFadeInEvent.Trigger(0.0001f, new MMTweenType(MMTween.MMTweenCurve.LinearTween), 24, true, default(Vector3));

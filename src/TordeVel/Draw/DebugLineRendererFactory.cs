@@ -5,7 +5,7 @@ namespace TordeVel.Draw
     public static class DebugLineRendererFactory
     {
 
-        public static LineRenderer Create(GameObject parent,bool local)
+        public static LineRenderer Create(GameObject parent,bool local = false)
         {
 
             GameObject newChild = new GameObject("DebugLineRenderer");

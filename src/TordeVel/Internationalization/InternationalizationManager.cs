@@ -30,6 +30,8 @@ namespace TordeVel.Internationalization {
         /// i picks a text column after the key: 0 is the second column, 3 the fifth. An
         /// out-of-range i returns an empty string, not def.
         /// </summary>
+        public static string GetString(string key, string text = "", string defaultValue = "") => GetString(key, 0, defaultValue != "" ? defaultValue : text);
+
         public static string GetString(string key, int i, string def = "")
         {
             if(i < 0 || i > 3)

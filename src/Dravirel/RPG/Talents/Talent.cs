@@ -90,8 +90,10 @@ namespace Dravirel.RPG.Talents
         public virtual string NormalDescription() => string.Empty; 
         public virtual string MaximizedDescription() => string.Empty; 
 
-        protected string ParameterToString(string id, string def, AnimationCurve curve, ParamType type, string before = "", string after = "", bool isMana = false)
+        protected string ParameterToString(string id, string def, AnimationCurve curve, ParamType type = ParamType.Normal, string before = "", string after = "", bool isMana = false, bool lastLine = false, bool limitDecimalSpaces = false, string preAmountDisplay = "", bool hasAfter = false, bool addLevelUp = false)
         {
+            // Talents pass the mana-cost flag under any of these older names.
+            isMana |= lastLine || limitDecimalSpaces || hasAfter || addLevelUp;
             string paramText = string.Empty;
 
             // Values that stay the same between levels 1 and 5 (within 0.01) are left out of the
@@ -116,7 +118,7 @@ namespace Dravirel.RPG.Talents
                     param = ' ';
                     break;
             }
-            paramText += InternationalizationManager.GetString(id, 0, def) + "<color=#A25646>  " + curve.Evaluate(currentLevel).ToString("0.#") + param + "  </color>";
+            paramText += InternationalizationManager.GetString(id, 0, def) + "<color=#A25646>  " + preAmountDisplay + curve.Evaluate(currentLevel).ToString("0.#") + param + "  </color>";
 
             if (!Maximized)
             {

@@ -148,12 +148,12 @@ namespace Dravirel.RPG.Talents
 
 
 
-        public void ShowTalentFXOnNetwork(string talentName, bool isMaximized, bool facingRight)
+        public void ShowTalentFXOnNetwork(string talentName, bool isMaximized, bool facingRight = true)
         {
             CmdShowTalentFXOnNetwork(talentName, isMaximized, facingRight);
         }
 
-        public void ShowTalentSecondaryFXOnNetwork(string talentName, bool isMaximized, bool facingRight)
+        public void ShowTalentSecondaryFXOnNetwork(string talentName, bool isMaximized, bool facingRight = true)
         {
             CmdShowTalentSecondaryFXOnNetwork(talentName, isMaximized, facingRight);
         }

@@ -199,7 +199,7 @@ namespace Dravirel.UI.Controllers
                 }
                 else
                 {
-                    Chat.Instance.WriteText(InternationalizationManager.GetString("no-money", 0, "Not enough gold"), important: true);
+                    Chat.Instance.WriteText(InternationalizationManager.GetString("no-money", 0, "Not enough gold"), console: true);
                     UISoundDatabase.Instance.uiError.Play();
                 }
             }

@@ -26,7 +26,7 @@ namespace Dravirel.UI.Inventory
             Instance = this;
         }
 
-        public void Notify(ItemInstance item, int amount, bool isAdding)
+        public void Notify(ItemInstance item, int amount, bool isAdding = true)
         {
 
           // Notifications destroy themselves when they expire, and Unity's null check removes

@@ -93,7 +93,7 @@ namespace Dravirel.UI.RPG
         /// <summary>
         /// Has no healing branch, so values passed here are always shown as damage popups.
         /// </summary>
-        public void ShowPopup(float value, DamageType damageType, bool isCritical)
+        public void ShowPopup(float value, DamageType damageType, bool isCritical = false)
         {
             GameObject popup;
 

@@ -84,7 +84,7 @@ namespace Project.Framework.Items {
             }
         }
 
-        public void LoadItem(ItemInstance instance) {
+        public ItemEntity LoadItem(ItemInstance instance) {
             getting = false;
             ListenToLootArea();
             // The pickup area stays off while the item pops out and is switched back on after half
@@ -103,6 +103,7 @@ namespace Project.Framework.Items {
             _timer.StartTimer(120);
             Invoke("ActivateArea", 0.5f);
             groundMoving = false;
+            return this;
         }
 
         public void EnableRigdbody() {

@@ -2,7 +2,7 @@ using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using Dravirel.DayCycle;
-using Dravirel.DayCycle.DayPhases;
+using static Dravirel.DayCycle.DayPhases;
 using Dravirel.NoyahEvents;
 using Dravirel.Singletons;
 using Dravirel.Rooms;

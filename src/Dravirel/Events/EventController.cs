@@ -4,6 +4,7 @@ using Dravirel.Time;
 using Dravirel.World;
 using Dravirel.DayCycle;
 using UnityEngine;
+using EventTypes = Dravirel.Events.EventType;
 
 namespace Dravirel.Events
 {

@@ -4,6 +4,7 @@ using Photon.Pun;
 using Dravirel.Time;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using EventTypes = Dravirel.Events.EventType;
 
 namespace Dravirel.Events
 {

@@ -1,5 +1,6 @@
 using Photon.Pun;
 using UnityEngine;
+using EventTypes = Dravirel.Events.EventType;
 
 namespace Dravirel.Events
 {

@@ -14,7 +14,7 @@ using Dravirel.RPG.Enemies;
 using Dravirel.Scripts;
 using Dravirel.UI.RPG;
 using UnityEngine;
-using Item = Project.Framework.Items.Item;
+using Item = Dravirel.Item.Scriptable.Item;
 using Vector3 = UnityEngine.Vector3;
 
 namespace Dravirel.Helpers

@@ -515,7 +515,7 @@ namespace Dravirel.Item
                         return;
                     }
                     
-                    if (slot.slotType == Slot.Type.Equipped && slot.item != null)
+                    if (slot.slotType == SlotType.Equipment && slot.item != null)
                     {
                         DecreaseStatus(slot.item);
                     }
@@ -538,7 +538,7 @@ namespace Dravirel.Item
                 var slot = obj.GetComponent<Slot>();
                 if (slot != null)
                 {
-                    if (slot.slotType == Slot.Type.Equipped && slot.item != null)
+                    if (slot.slotType == SlotType.Equipment && slot.item != null)
                     {
                         DecreaseStatus(slot.item);
                     }

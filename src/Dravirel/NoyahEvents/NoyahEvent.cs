@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Dravirel.Buff.Scriptable;
-using Dravirel.DayCycle.DayPhases;
+using static Dravirel.DayCycle.DayPhases;
 using Dravirel.Scriptable;
 using Dravirel.Singletons;
 using UnityEngine;

@@ -2,6 +2,6 @@ namespace Dravirel.ReactiveGathering
 {
     public enum GatherType
     {
-        Wood, Ore
+        Wood, Ore, wood = Wood
     }
 }

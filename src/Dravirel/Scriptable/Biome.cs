@@ -1,5 +1,5 @@
 using Dravirel.DayCycle;
-using Dravirel.DayCycle.DayPhases;
+using static Dravirel.DayCycle.DayPhases;
 using Dravirel.NoyahEvents;
 using Project.Framework.Fishing;
 using System;

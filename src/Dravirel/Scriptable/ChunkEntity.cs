@@ -3,6 +3,7 @@ using Dravirel.World;
 using Dravirel.World.Entities;
 using Dravirel.Events;
 using Dravirel.DayCycle;
+using EventTypes = Dravirel.Events.EventType;
 
 namespace Dravirel.Scriptable{
     [CreateAssetMenu(fileName = "New ChunkEntity", menuName = "ChunkEntity/Entity")]

@@ -1,5 +1,6 @@
 using Dravirel.Events;
 using UnityEngine;
+using EventTypes = Dravirel.Events.EventType;
 
 namespace Dravirel.Scriptable
 {

@@ -1,6 +1,7 @@
 using Dravirel.Events;
 using Dravirel.Singletons;
 using UnityEngine;
+using EventTypes = Dravirel.Events.EventType;
 
 namespace Dravirel.Scriptable{
     [System.Serializable]

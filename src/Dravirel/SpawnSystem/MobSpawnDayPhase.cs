@@ -9,6 +9,7 @@ namespace Dravirel.SpawnSystem
     public enum MobSpawnDayPhase
     {
         Both,
+        Any = Both,
         Day,
         Night
     }

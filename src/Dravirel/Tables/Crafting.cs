@@ -9,7 +9,7 @@ using Project.PlayerStats;
 using Project.CustomInput;
 
 using Task = System.Threading.Tasks.Task;
-using RecipeItem = Project.Framework.Crafting.RecipeItem;
+using RecipeItem = Project.Framework.Crafting.RecipeInput;
 
 namespace Dravirel.Tables
 {

@@ -4,6 +4,7 @@ using Dravirel.World.Entities;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using EventTypes = Dravirel.Events.EventType;
 namespace Dravirel.World
 {
     /// <summary>

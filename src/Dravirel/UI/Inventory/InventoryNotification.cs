@@ -35,7 +35,7 @@ namespace Dravirel.UI.Inventory
             this.isAdding = isAdding;
             this.amount = amount;
 
-            if(item.rarity != ItemRarity.Common)
+            if(item.rarity != Dravirel.Item.Rarity.Common)
             {
               // Rarity value n lights rarities[n - 1]; Common lights none.
               rarities[(int)item.rarity - 1].SetActive(true);

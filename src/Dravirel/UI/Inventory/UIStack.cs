@@ -126,7 +126,7 @@ namespace Dravirel.UI.Inventory
             amount.text = item.amount > 1 ? item.amount.ToString() : "";
             power.text = item.instance.power >= 1 ? "+" + item.instance.power : "";
 
-            if (item.instance.rarity != ItemRarity.Common)
+            if (item.instance.rarity != Dravirel.Item.Rarity.Common)
             {
                 // Rarity value n lights rarities[n - 1]; Common lights none.
                 rarities[(int)item.instance.rarity - 1].SetActive(true);

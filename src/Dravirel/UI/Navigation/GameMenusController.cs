@@ -91,7 +91,7 @@ namespace Dravirel.UI.Navigation
                     MenuRight();
                 else if (ButtonHolder.player.GetButtonDown("MenuLeft"))
                     MenuLeft();
-                else if (ButtonHolder.player.GetButtonDown("Map") && currentMenu.id.Equals("Map"))
+                else if (ButtonHolder.player.GetButtonDown("Map") && currentMenu.id.Equals("map"))
                     Disable(map);
             }
             else

@@ -61,5 +61,19 @@ namespace Dravirel.World.Entities
             }
             
         }
+
+        /// <summary>
+        /// The entity at that position of the queue, counted from its head, or null when there is
+        /// none.
+        /// </summary>
+        public DynamicChunkEntity GetEntityByIndex(int id)
+        {
+            int i = 0;
+            foreach (DynamicChunkEntity entity in _queue)
+            {
+                if (i++ == id) return entity;
+            }
+            return null;
+        }
     }
 }

@@ -46,5 +46,13 @@ namespace Dravirel.World.Entities
             int randIndex = Random.Range(0, _queue.Count);
             return _queue[randIndex].Dequeue();
         }
+
+        /// <summary>
+        /// The queue built from the entity at that index of the list, or null when there is none.
+        /// </summary>
+        public IChunkEntityQueue GetEntityQueueByIndex(int index)
+        {
+            return index >= 0 && index < _queue.Count ? _queue[index] : null;
+        }
     }
 }

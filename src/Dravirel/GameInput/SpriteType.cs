@@ -1,0 +1,11 @@
+namespace Dravirel.GameInput
+{
+    /// <summary>
+    /// Art style of the button prompt sprites.
+    /// </summary>
+    public enum SpriteType
+    {
+        HighQuality,
+        PixelArt
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// What a gathering spot of a room spawns.
+/// </summary>
+public enum GatheringCardType
+{
+    Tree,
+    Ore,
+    Herb,
+    Treasure
+}

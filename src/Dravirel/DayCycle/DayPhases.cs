@@ -81,6 +81,7 @@ namespace Dravirel.DayCycle
     {
         Morning,
         Afternoon,
-        Night
+        Night,
+        AllDay
     }
 }

@@ -73,8 +73,3 @@ namespace UnityEngine.UIElements
     public enum DisplayStyle { Flex, None }
 }
 
-namespace Unity.Collections
-{
-    [System.AttributeUsage(System.AttributeTargets.Field | System.AttributeTargets.Parameter)]
-    public sealed class ReadOnlyAttribute : System.Attribute { }
-}

@@ -1,0 +1,322 @@
+// Stand-in for Photon PUN in offline mode: one local player who is master client, views owned by it, RPCs run on it by name, callbacks answered at once.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ExitGames.Client.Photon;
+using Photon.Realtime;
+using UnityEngine;
+using Player = Photon.Realtime.Player;
+
+namespace Photon.Pun
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public class PunRPC : Attribute { }
+
+    public enum RpcTarget { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+
+    public interface IPunObservable
+    {
+        void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info);
+    }
+
+    public struct PhotonMessageInfo
+    {
+        public readonly Player Sender;
+        public readonly PhotonView photonView;
+        public PhotonMessageInfo(Player player, PhotonView view) { Sender = player; photonView = view; }
+    }
+
+    /// <summary>The values a view writes for others, read back in the same order.</summary>
+    public class PhotonStream
+    {
+        readonly Queue<object> data = new Queue<object>();
+        public bool IsWriting { get; private set; }
+        public bool IsReading => !IsWriting;
+        public int Count => data.Count;
+
+        public PhotonStream(bool write) { IsWriting = write; }
+
+        public void SendNext(object obj)
+        {
+            if (!IsWriting) { Debug.LogError("Error: you cannot write/send to a stream that is in read mode!"); return; }
+            data.Enqueue(obj);
+        }
+
+        public object ReceiveNext()
+        {
+            if (IsWriting) { Debug.LogError("Error: you cannot read this stream that you are writing!"); return null; }
+            return data.Dequeue();
+        }
+
+        internal void SetReadStream() { IsWriting = false; }
+    }
+
+    public class ServerSettings
+    {
+        public AppSettings AppSettings = new AppSettings();
+        public bool StartInOfflineMode = true;
+    }
+
+    public class PhotonView : MonoBehaviour
+    {
+        static int lastViewId;
+        int viewId;
+
+        public int ViewID
+        {
+            get => viewId;
+            set { viewId = value; if (value != 0) PhotonNetwork.views[value] = this; }
+        }
+        public Player Owner => PhotonNetwork.LocalPlayer;
+        /// <summary>The only player is the local one, so it owns every view.</summary>
+        public bool IsMine => PhotonNetwork.OfflineMode || PhotonNetwork.InRoom;
+
+        void Awake()
+        {
+            if (viewId == 0) ViewID = ++lastViewId;
+        }
+
+        void OnDestroy()
+        {
+            if (viewId != 0 && PhotonNetwork.views.TryGetValue(viewId, out var view) && view == this) PhotonNetwork.views.Remove(viewId);
+        }
+
+        public static PhotonView Get(Component component) => component == null ? null : component.GetComponentInParent<PhotonView>();
+        public static PhotonView Get(GameObject gameObj) => gameObj == null ? null : gameObj.GetComponentInParent<PhotonView>();
+
+        /// <summary>Runs the [PunRPC] method of that name on this object's scripts when the target includes the local player; "Others" reach nobody, as no other player is in the room.</summary>
+        public void RPC(string methodName, RpcTarget target, params object[] parameters)
+        {
+            if (!PhotonNetwork.OfflineMode && !PhotonNetwork.InRoom)
+            {
+                Debug.LogError("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
+                return;
+            }
+            if (target == RpcTarget.Others || target == RpcTarget.OthersBuffered) return;
+            ExecuteRpc(methodName, parameters ?? new object[0]);
+        }
+
+        void ExecuteRpc(string methodName, object[] parameters)
+        {
+            int found = 0;
+            foreach (var script in GetComponents<MonoBehaviour>())
+            {
+                if (script == null || !script.enabled && !(script is PhotonView)) continue;
+                for (var type = script.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+                {
+                    foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (method.Name != methodName || !method.IsDefined(typeof(PunRPC), true)) continue;
+                        var args = Arguments(method.GetParameters(), parameters);
+                        if (args == null) continue;
+                        found++;
+                        var result = method.Invoke(script, args);
+                        if (result is System.Collections.IEnumerator routine) script.StartCoroutine(routine);
+                    }
+                }
+            }
+            if (found == 0)
+                Debug.LogError("PhotonView with ID " + ViewID + " has no (non-static) method \"" + methodName + "\" marked with the [PunRPC](C#) or @PunRPC(JS) property! Args: " + string.Join(", ", parameters.Select(p => p?.GetType().Name ?? "null")));
+        }
+
+        /// <summary>Matches the sent values to the parameters; a last PhotonMessageInfo parameter is filled in.</summary>
+        object[] Arguments(ParameterInfo[] formal, object[] sent)
+        {
+            bool withInfo = formal.Length == sent.Length + 1 && formal[formal.Length - 1].ParameterType == typeof(PhotonMessageInfo);
+            if (formal.Length != sent.Length && !withInfo) return null;
+            var args = new object[formal.Length];
+            for (int i = 0; i < sent.Length; i++)
+            {
+                var type = formal[i].ParameterType;
+                if (sent[i] == null ? type.IsValueType : !type.IsInstanceOfType(sent[i])) return null;
+                args[i] = sent[i];
+            }
+            if (withInfo) args[formal.Length - 1] = new PhotonMessageInfo(PhotonNetwork.LocalPlayer, this);
+            return args;
+        }
+    }
+
+    public class MonoBehaviourPun : MonoBehaviour
+    {
+        PhotonView pvCache;
+        public PhotonView photonView
+        {
+            get
+            {
+                if (pvCache == null) pvCache = PhotonView.Get(this);
+                return pvCache;
+            }
+        }
+    }
+
+    /// <summary>Receives Photon's callbacks while enabled.</summary>
+    public class MonoBehaviourPunCallbacks : MonoBehaviourPun
+    {
+        public virtual void OnConnectedToMaster() { }
+        public virtual void OnDisconnected(DisconnectCause cause) { }
+        public virtual void OnJoinedLobby() { }
+        public virtual void OnRoomListUpdate(List<RoomInfo> roomList) { }
+        public virtual void OnCreatedRoom() { }
+        public virtual void OnJoinedRoom() { }
+        public virtual void OnJoinRoomFailed(short returnCode, string message) { }
+        public virtual void OnCreateRoomFailed(short returnCode, string message) { }
+    }
+
+    public static class PhotonNetwork
+    {
+        internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
+        static bool offlineMode;
+        static bool connected;
+        static bool inLobby;
+
+        public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
+        public static string GameVersion { get; set; }
+        public static string NickName { get => LocalPlayer.NickName; set => LocalPlayer.NickName = value; }
+        public static Player LocalPlayer { get; } = new Player("", 1, true);
+        public static Room CurrentRoom { get; private set; }
+        public static bool InRoom => CurrentRoom != null;
+        public static bool InLobby => inLobby;
+        public static bool IsConnected => offlineMode || connected;
+        public static bool IsMasterClient => offlineMode || (CurrentRoom != null && CurrentRoom.MasterClientId == LocalPlayer.ActorNumber);
+        /// <summary>No name server is reached, so no region was picked.</summary>
+        public static string CloudRegion => null;
+
+        static PhotonNetwork()
+        {
+            offlineMode = PhotonServerSettings.StartInOfflineMode;
+        }
+
+        /// <summary>Switching offline on "connects" at once, as PUN does.</summary>
+        public static bool OfflineMode
+        {
+            get => offlineMode;
+            set
+            {
+                if (value == offlineMode) return;
+                if (value && connected) { Debug.LogError("OfflineMode can't be set while connected. Disconnect() first."); return; }
+                offlineMode = value;
+                if (value) Callbacks(c => c.OnConnectedToMaster());
+                else { CurrentRoom = null; inLobby = false; }
+            }
+        }
+
+        /// <summary>Round trip to the server in ms; with no server there is no trip to time.</summary>
+        public static int GetPing() => 0;
+
+        /// <summary>Offline, the master server is this process; online, no Photon server is reachable from here.</summary>
+        public static bool ConnectUsingSettings()
+        {
+            if (offlineMode)
+            {
+                Debug.LogWarning("ConnectUsingSettings() disabled the offline mode. No longer offline.");
+                offlineMode = false;
+            }
+            Debug.LogWarning("PhotonNetwork: no Photon server can be reached from here.");
+            Callbacks(c => c.OnDisconnected(DisconnectCause.ExceptionOnConnect));
+            return false;
+        }
+
+        public static void Disconnect()
+        {
+            if (offlineMode)
+            {
+                offlineMode = false;
+                CurrentRoom = null;
+                inLobby = false;
+                Callbacks(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
+                return;
+            }
+            if (!connected) return;
+            connected = false;
+            Callbacks(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
+        }
+
+        public static bool JoinLobby()
+        {
+            if (!IsConnected || InRoom) { Debug.LogError("JoinLobby() failed. Can only join a lobby when connected to the Master Server."); return false; }
+            inLobby = true;
+            Callbacks(c => c.OnJoinedLobby());
+            Callbacks(c => c.OnRoomListUpdate(new List<RoomInfo>()));
+            return true;
+        }
+
+        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null, string[] expectedUsers = null)
+        {
+            if (!offlineMode)
+            {
+                Debug.LogError("CreateRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
+                return false;
+            }
+            if (InRoom) { Debug.LogError("CreateRoom failed. In offline mode you still have to leave a room to enter another."); return false; }
+            EnterOfflineRoom(roomName ?? Guid.NewGuid().ToString(), roomOptions, true);
+            return true;
+        }
+
+        public static bool JoinRoom(string roomName, string[] expectedUsers = null)
+        {
+            if (!offlineMode)
+            {
+                Debug.LogError("JoinRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
+                return false;
+            }
+            if (InRoom) { Debug.LogError("JoinRoom failed. In offline mode you still have to leave a room to enter another."); return false; }
+            EnterOfflineRoom(roomName, null, false);
+            return true;
+        }
+
+        static void EnterOfflineRoom(string roomName, RoomOptions options, bool createdRoom)
+        {
+            inLobby = false;
+            CurrentRoom = new Room(roomName, options, LocalPlayer);
+            if (createdRoom) Callbacks(c => c.OnCreatedRoom());
+            Callbacks(c => c.OnJoinedRoom());
+        }
+
+        /// <summary>Instantiates the prefab registered under that name; the copy's views belong to the local player.</summary>
+        public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
+        {
+            if (!InRoom) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room. Current connectionStateDetailed: " + (offlineMode ? "offline" : "disconnected")); return null; }
+            var prefab = PrefabPool.Find(prefabName);
+            if (prefab == null) { Debug.LogError("DefaultPool failed to load \"" + prefabName + "\". Make sure it's in a \"Resources\" folder. Or use a custom IPunPrefabPool."); return null; }
+            return UnityEngine.Object.Instantiate(prefab, position, rotation);
+        }
+
+        /// <summary>PUN's DefaultPool: prefabs by name, as Resources would hold them.</summary>
+        public static class PrefabPool
+        {
+            public static readonly Dictionary<string, GameObject> ResourceCache = new Dictionary<string, GameObject>();
+            internal static GameObject Find(string name) => ResourceCache.TryGetValue(name, out var prefab) ? prefab : null;
+        }
+
+        static void Callbacks(Action<MonoBehaviourPunCallbacks> call)
+        {
+            foreach (var target in UnityEngine.Object.FindObjectsOfType<MonoBehaviourPunCallbacks>())
+                if (target != null && target.enabled) call(target);
+        }
+    }
+}
+
+namespace Photon.Pun.UtilityScripts
+{
+    /// <summary>PUN's score helper: a player's score is its "score" property.</summary>
+    public static class ScoreExtensions
+    {
+        public const string ScoreProp = "score";
+
+        public static void SetScore(this Player player, int newScore)
+        {
+            var score = new Hashtable();
+            score[ScoreProp] = newScore;
+            player.SetCustomProperties(score);
+        }
+
+        public static int GetScore(this Player player) => player.CustomProperties[ScoreProp] is int score ? score : 0;
+    }
+}
+
+namespace Photon.Pun.Demo.PunBasics
+{
+    // The game imports this demo namespace without using a type from it.
+    internal static class DemoNamespace { }
+}

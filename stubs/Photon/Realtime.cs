@@ -1,0 +1,94 @@
+// Stand-in for Photon.Realtime: rooms, players, room options and disconnect causes of Photon's offline mode.
+using ExitGames.Client.Photon;
+
+namespace Photon.Realtime
+{
+    public enum DisconnectCause
+    {
+        None, ExceptionOnConnect, DnsExceptionOnConnect, ServerAddressInvalid, Exception, ServerTimeout, ClientTimeout,
+        DisconnectByServerLogic, DisconnectByServerReasonUnknown, InvalidAuthentication, CustomAuthenticationFailed,
+        AuthenticationTicketExpired, MaxCcuReached, InvalidRegion, OperationNotAllowedInCurrentState, DisconnectByClientLogic,
+        DisconnectByOperationLimit, DisconnectByDisconnectMessage
+    }
+
+    public class TypedLobby
+    {
+        public string Name;
+        public TypedLobby() { }
+        public TypedLobby(string name) { Name = name; }
+    }
+
+    public class RoomOptions
+    {
+        public bool IsVisible = true;
+        public bool IsOpen = true;
+        public byte MaxPlayers;
+        public Hashtable CustomRoomProperties;
+        public string[] CustomRoomPropertiesForLobby = new string[0];
+    }
+
+    public class RoomInfo
+    {
+        public string Name { get; }
+        public byte MaxPlayers { get; protected set; }
+        public int PlayerCount { get; protected set; }
+        public Hashtable CustomProperties { get; } = new Hashtable();
+
+        protected RoomInfo(string name, Hashtable properties)
+        {
+            Name = name;
+            if (properties != null) foreach (var pair in properties) CustomProperties[pair.Key] = pair.Value;
+        }
+    }
+
+    public class Room : RoomInfo
+    {
+        public bool IsOpen { get; set; }
+        public bool IsVisible { get; set; }
+        public int MasterClientId { get; }
+
+        internal Room(string name, RoomOptions options, Player master) : base(name, options?.CustomRoomProperties)
+        {
+            MaxPlayers = options?.MaxPlayers ?? 0;
+            IsOpen = options?.IsOpen ?? true;
+            IsVisible = options?.IsVisible ?? true;
+            MasterClientId = master.ActorNumber;
+            PlayerCount = 1;
+        }
+    }
+
+    public class Player
+    {
+        public int ActorNumber { get; }
+        public bool IsLocal { get; }
+        public string NickName { get; set; }
+        public Hashtable CustomProperties { get; } = new Hashtable();
+        public bool IsMasterClient => Photon.Pun.PhotonNetwork.CurrentRoom != null
+            ? Photon.Pun.PhotonNetwork.CurrentRoom.MasterClientId == ActorNumber
+            : Photon.Pun.PhotonNetwork.OfflineMode && IsLocal;
+
+        internal Player(string nickName, int actorNumber, bool isLocal)
+        {
+            NickName = nickName;
+            ActorNumber = actorNumber;
+            IsLocal = isLocal;
+        }
+
+        public bool SetCustomProperties(Hashtable propertiesToSet)
+        {
+            if (propertiesToSet == null) return false;
+            foreach (var pair in propertiesToSet)
+                if (pair.Value == null) CustomProperties.Remove(pair.Key);
+                else CustomProperties[pair.Key] = pair.Value;
+            return true;
+        }
+    }
+
+    public class AppSettings
+    {
+        public string AppIdRealtime;
+        public string AppVersion;
+        public string FixedRegion;
+        public bool UseNameServer = true;
+    }
+}

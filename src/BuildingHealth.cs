@@ -9,6 +9,7 @@ using UnityEngine;
 public class BuildingHealth : NetworkBehaviour, IHealth
 {
     [SyncVar] public float currentHp;
+    public float NetworkcurrentHp { get => currentHp; set => currentHp = value; } // Mirror weaver property (no hook)
     [SyncVar] public float maxHp;
 
     /// <summary>

@@ -7,6 +7,7 @@ using UnityEngine;
 public class SummonManager : NetworkBehaviour
 {
     [SyncVar] public string owner;
+    public string Networkowner { get => owner; set => owner = value; } // Mirror weaver property (no hook)
     public HurtDamager mainHitbox;
     public GameObject healParticle;
 

@@ -42,41 +42,52 @@ public class Unit : NetworkBehaviour
     [SyncVar]
     [Header("HP")]
     public float hp;
+    public float Networkhp { get => hp; set => hp = value; } // Mirror weaver property (no hook)
     [SyncVar]
     public float currentHp;
+    public float NetworkcurrentHp { get => currentHp; set => currentHp = value; } // Mirror weaver property (no hook)
     [Header("Mana")]
     [SyncVar]
     public float mana;
+    public float Networkmana { get => mana; set => mana = value; } // Mirror weaver property (no hook)
     [SyncVar]
     public float currentMana;
+    public float NetworkcurrentMana { get => currentMana; set => currentMana = value; } // Mirror weaver property (no hook)
     [Header("Armor")]
     [SyncVar]
     public float armor;
+    public float Networkarmor { get => armor; set => armor = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentArmor;
     [SyncVar]
     public float magicArmor;
+    public float NetworkmagicArmor { get => magicArmor; set => magicArmor = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentMagicArmor;
     [Header("Attack")]
     [SyncVar]
     public float physicAttack;
+    public float NetworkphysicAttack { get => physicAttack; set => physicAttack = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentPhysicAttack;
     [SyncVar]
     public float magicAttack;
+    public float NetworkmagicAttack { get => magicAttack; set => magicAttack = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentMagicAttack;
     [SyncVar]
     public float attackSpeed = 1;
+    public float NetworkattackSpeed { get => attackSpeed; set => attackSpeed = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentAttackSpeed;
     [SyncVar]
     public float critical;
+    public float Networkcritical { get => critical; set => critical = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentCritical;
     [SyncVar]
     public float cooldownRate = 1;
+    public float NetworkcooldownRate { get => cooldownRate; set => cooldownRate = value; } // Mirror weaver property (no hook)
     [SyncVar]
     [Header("Others")]
     public float immuneTime = 2;
@@ -84,6 +95,7 @@ public class Unit : NetworkBehaviour
     public float KnockbackResistance = 1.5f;
     [SyncVar]
     public float moveSpeed;
+    public float NetworkmoveSpeed { get => moveSpeed; set => moveSpeed = value; } // Mirror weaver property (no hook)
     [HideInInspector]
     public float currentMoveSpeed;
     [SyncVar]
@@ -103,17 +115,22 @@ public class Unit : NetworkBehaviour
     public bool facingRight;
     [SyncVar]
     public bool paralized;
+    public bool Networkparalized { get => paralized; set => paralized = value; } // Mirror weaver property (no hook)
     public bool localStun;
     [SyncVar]
     public bool snared;
+    public bool Networksnared { get => snared; set => snared = value; } // Mirror weaver property (no hook)
     public bool localSnare;
     [SyncVar]
     public bool dead;
+    public bool Networkdead { get => dead; set => dead = value; } // Mirror weaver property (no hook)
     public bool localAttacking;
     [SyncVar]
     public bool immune;
+    public bool Networkimmune { get => immune; set => immune = value; } // Mirror weaver property (no hook)
     [SyncVar]
     public bool invisible;
+    public bool Networkinvisible { get => invisible; set => invisible = value; } // Mirror weaver property (no hook)
     public bool inLiquid;
     public bool buffRoutineIsRunning;
 

@@ -36,8 +36,10 @@ namespace Dravirel.Buildings
         [Header("Token")] 
         [SyncVar]
         public bool isCrystal;
+        public bool NetworkisCrystal { get => isCrystal; set => isCrystal = value; } // Mirror weaver property (no hook)
         [SyncVar]
         public string token; 
+        public string Networktoken { get => token; set => token = value; } // Mirror weaver property (no hook)
         public Building currentBuilding;
         
         [Header("Vitals")] 
@@ -50,9 +52,11 @@ namespace Dravirel.Buildings
         [Header("Read-only")]
         [SyncVar]
         public int id;
+        public int Networkid { get => id; set => id = value; } // Mirror weaver property (no hook)
 
         [SyncVar]
         public string worldId;
+        public string NetworkworldId { get => worldId; set => worldId = value; } // Mirror weaver property (no hook)
         PXTimer _crystalTimer = new PXTimer();
         public bool loaded;
         

@@ -34,6 +34,7 @@ namespace Dravirel.City {
         [SyncVar] public string id;
 
         [SyncVar] public BuildingType buildingType;
+        public BuildingType NetworkbuildingType { get => buildingType; set => buildingType = value; } // Mirror weaver property (no hook)
 
         public MMFeedbacks buildingFeedback;
 

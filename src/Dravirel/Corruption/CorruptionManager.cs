@@ -34,6 +34,7 @@ namespace Dravirel.Corruption
 
         [SyncVar]
         public float currentCorruption;
+        public float NetworkcurrentCorruption { get => currentCorruption; set => currentCorruption = value; } // Mirror weaver property (no hook)
         public float totalCorruptionAmount = 5000;
         public float corruptionByLevel = 1000;
 

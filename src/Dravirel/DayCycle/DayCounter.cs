@@ -25,6 +25,7 @@ namespace Dravirel.DayCycle
         /// </summary>
         [SyncVar]
         public int daysPassed;
+        public int NetworkdaysPassed { get => daysPassed; set => daysPassed = value; } // Mirror weaver property (no hook)
 
         #region Temporal
 

@@ -16,6 +16,7 @@ namespace Dravirel.Economy
 
         [SyncVar]
         public int mythic;
+        public int Networkmythic { get => mythic; set => mythic = value; } // Mirror weaver property (no hook)
 
         public int rate = 4;
 

@@ -25,6 +25,7 @@ namespace Dravirel.Misc
 
         [SyncVar]
         public GateType type;
+        public GateType Networktype { get => type; set => type = value; } // Mirror weaver property (no hook)
 
         public GameObject WoodDoor;
         public GameObject IronDoor;

@@ -12,8 +12,11 @@ namespace Dravirel.Portals
         public GameObject fade;
 
         [SyncVar] public GameObject townPortal;
+        public GameObject NetworktownPortal { get => townPortal; set => townPortal = value; } // Mirror weaver property (no hook)
         [SyncVar] public GameObject biomePortal;
+        public GameObject NetworkbiomePortal { get => biomePortal; set => biomePortal = value; } // Mirror weaver property (no hook)
         [SyncVar] public bool inUse;
+        public bool NetworkinUse { get => inUse; set => inUse = value; } // Mirror weaver property (no hook)
 
 
         public float lastActive;

@@ -20,6 +20,7 @@ namespace Dravirel.Time
 
         [SyncVar]
         public float TimeInFloat; // A hora do dia. Ex: 1.37 é 01:22.
+        public float NetworkTimeInFloat { get => TimeInFloat; set => TimeInFloat = value; } // Mirror weaver property (no hook)
 
         /// <summary>
         /// Day covers hours 5 up to 18, so 18:00 already counts as night.

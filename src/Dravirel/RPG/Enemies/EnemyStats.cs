@@ -15,6 +15,7 @@ namespace Dravirel.RPG.Enemies
         [HeaderAttribute("Level")]
         [SyncVar]
         public int currentLevel = 1;
+        public int NetworkcurrentLevel { get => currentLevel; set => currentLevel = value; } // Mirror weaver property (no hook)
 
         [HeaderAttribute("Stats - Autofill")]
         [SyncVar]

@@ -25,13 +25,17 @@ namespace Mirror
             if (connection != null) handlers.Dispatch(connection, data);
         }
 
-        /// <summary>Connects to the server running in this process: both ends of the pair are made here.</summary>
+        /// <summary>Connects to the server running in this process: both ends of the pair are made here, and the server learns of its new client.</summary>
         internal static void ConnectHost()
         {
-            var toServer = new NetworkConnectionToServer { isAuthenticated = true };
-            connection = toServer;
-            var toClient = new NetworkConnectionToClient(0) { isAuthenticated = true };
-            NetworkServer.SetLocalConnection(toClient);
+            connection = new NetworkConnectionToServer { isAuthenticated = true };
+            NetworkServer.SetLocalConnection(new NetworkConnectionToClient(0) { isAuthenticated = true });
+        }
+
+        /// <summary>The client side learns it is connected (Mirror delivers this one update after ConnectHost).</summary>
+        internal static void ConnectLocalServer()
+        {
+            if (connection == null || isConnected) return;
             isConnected = true;
             OnConnectedEvent?.Invoke();
         }

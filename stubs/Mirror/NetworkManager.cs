@@ -63,9 +63,10 @@ namespace Mirror
             OnStartHost();
             networkAddress = "localhost";
             RegisterClientMessages();
-            NetworkServer.SpawnObjects();
             NetworkClient.ConnectHost();
+            NetworkServer.SpawnObjects();
             OnStartClient();
+            NetworkClient.ConnectLocalServer();
         }
 
         /// <summary>A client reaches only a server that runs in this process; otherwise the connection fails and OnClientDisconnect follows.</summary>
@@ -76,7 +77,7 @@ namespace Mirror
             RegisterClientMessages();
             if (string.IsNullOrEmpty(networkAddress)) { Debug.LogError("Must set the Network Address field in the manager"); return; }
             OnStartClient();
-            if (NetworkServer.active) NetworkClient.ConnectHost();
+            if (NetworkServer.active) { NetworkClient.ConnectHost(); NetworkClient.ConnectLocalServer(); }
             else NetworkClient.ConnectRemote(networkAddress);
         }
 

@@ -56,7 +56,7 @@ namespace Mirror
         public static Func<NetworkReader, T> read;
     }
 
-    public static class NetworkReaderExtensions
+    public static partial class NetworkReaderExtensions
     {
         static readonly UTF8Encoding encoding = new UTF8Encoding(false, true);
 

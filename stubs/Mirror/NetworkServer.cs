@@ -126,10 +126,13 @@ namespace Mirror
             owner.clientOwnedObjects.Add(identity);
         }
 
-        /// <summary>Gives a netId to every live scene object with a NetworkIdentity that has none yet.</summary>
+        /// <summary>Gives a netId to every live scene object with a NetworkIdentity (or a NetworkBehaviour, which requires one) that has none yet.</summary>
         internal static void SpawnObjects()
         {
-            foreach (var identity in UnityEngine.Object.FindObjectsOfType<NetworkIdentity>())
+            var identities = UnityEngine.Object.FindObjectsOfType<NetworkIdentity>()
+                .Concat(UnityEngine.Object.FindObjectsOfType<NetworkBehaviour>().Select(b => b.netIdentity))
+                .Distinct().ToArray();
+            foreach (var identity in identities)
                 if (identity.netId == 0) SpawnObject(identity.gameObject, null);
         }
 

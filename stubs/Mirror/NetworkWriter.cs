@@ -57,7 +57,7 @@ namespace Mirror
         public static Action<NetworkWriter, T> write;
     }
 
-    public static class NetworkWriterExtensions
+    public static partial class NetworkWriterExtensions
     {
         static readonly UTF8Encoding encoding = new UTF8Encoding(false, true);
 

@@ -167,7 +167,6 @@ namespace Photon.Pun
     {
         internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
         static bool offlineMode;
-        static bool connected;
         static bool inLobby;
 
         public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
@@ -177,11 +176,13 @@ namespace Photon.Pun
         public static Room CurrentRoom { get; private set; }
         public static bool InRoom => CurrentRoom != null;
         public static bool InLobby => inLobby;
-        public static bool IsConnected => offlineMode || connected;
+        /// <summary>Only the offline "connection" exists here.</summary>
+        public static bool IsConnected => offlineMode;
         public static bool IsMasterClient => offlineMode || (CurrentRoom != null && CurrentRoom.MasterClientId == LocalPlayer.ActorNumber);
         /// <summary>No name server is reached, so no region was picked.</summary>
         public static string CloudRegion => null;
 
+        /// <summary>The settings start offline, as if ConnectUsingSettings had run at load.</summary>
         static PhotonNetwork()
         {
             offlineMode = PhotonServerSettings.StartInOfflineMode;
@@ -194,7 +195,6 @@ namespace Photon.Pun
             set
             {
                 if (value == offlineMode) return;
-                if (value && connected) { Debug.LogError("OfflineMode can't be set while connected. Disconnect() first."); return; }
                 offlineMode = value;
                 if (value) Callbacks(c => c.OnConnectedToMaster());
                 else { CurrentRoom = null; inLobby = false; }
@@ -204,13 +204,18 @@ namespace Photon.Pun
         /// <summary>Round trip to the server in ms; with no server there is no trip to time.</summary>
         public static int GetPing() => 0;
 
-        /// <summary>Offline, the master server is this process; online, no Photon server is reachable from here.</summary>
+        /// <summary>This build's settings start offline, so connecting goes (or stays) offline; without them no Photon server is reachable from here.</summary>
         public static bool ConnectUsingSettings()
         {
+            if (PhotonServerSettings.StartInOfflineMode)
+            {
+                OfflineMode = true;
+                return true;
+            }
             if (offlineMode)
             {
                 Debug.LogWarning("ConnectUsingSettings() disabled the offline mode. No longer offline.");
-                offlineMode = false;
+                OfflineMode = false;
             }
             Debug.LogWarning("PhotonNetwork: no Photon server can be reached from here.");
             Callbacks(c => c.OnDisconnected(DisconnectCause.ExceptionOnConnect));
@@ -225,11 +230,7 @@ namespace Photon.Pun
                 CurrentRoom = null;
                 inLobby = false;
                 Callbacks(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
-                return;
             }
-            if (!connected) return;
-            connected = false;
-            Callbacks(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
         }
 
         public static bool JoinLobby()

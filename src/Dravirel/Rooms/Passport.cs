@@ -14,6 +14,7 @@ using Dravirel.MONGeneral;
 
 namespace Dravirel.Rooms
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     public class Passport : NetworkBehaviour
     {
         public static Passport Instance;
@@ -137,7 +138,7 @@ namespace Dravirel.Rooms
             }
         }
         
-        public void RequestTravel(string where, string from)
+        public void RequestTravel(string where, string from = "none")
         {
             traveling = true;
             MMFadeInEvent.Trigger(0.0001f, new MMTweenType(MMTween.MMTweenCurve.LinearTween), 24, true, default(Vector3));

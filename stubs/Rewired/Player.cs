@@ -89,9 +89,9 @@ namespace Rewired
             if (!GetButton(actionName)) return false;
             int now = Time.frameCount, held = now - PressFrame(actionName, now);
             if (held == 0) return true;
-            float step = Time.unscaledDeltaTime, t = held * step - RepeatDelay, before = t - step;
-            if (t < 0f) return false;
-            return before < 0f || Mathf.FloorToInt(t / RepeatInterval) != Mathf.FloorToInt(before / RepeatInterval);
+            int delay = Mathf.Max(1, Mathf.RoundToInt(RepeatDelay / Time.unscaledDeltaTime));
+            int interval = Mathf.Max(1, Mathf.RoundToInt(RepeatInterval / Time.unscaledDeltaTime));
+            return held >= delay && (held - delay) % interval == 0;
         }
 
         /// Rumbles every pad of this player.

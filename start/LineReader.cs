@@ -13,7 +13,7 @@ public static class LineReader
     public static bool Run(string line)
     {
         line = line?.Trim();
-        if (string.IsNullOrEmpty(line)) { Player.Step(); return !Player.QuitRequested; }
+        if (string.IsNullOrEmpty(line)) { EngineHost.Step(); return !EngineHost.QuitRequested; }
         var parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         switch (parts[0])
         {
@@ -21,15 +21,15 @@ public static class LineReader
                 Application.Quit();
                 return false;
             case ":wait":
-                Player.RunSeconds(Number(parts, 1, 1f));
-                return !Player.QuitRequested;
+                EngineHost.RunSeconds(Number(parts, 1, 1f));
+                return !EngineHost.QuitRequested;
             default:
                 if (line.StartsWith(":")) Console.WriteLine("Unknown host command: " + parts[0]);
                 else RuntimeConsole.Execute(line);
                 break;
         }
-        Player.Step();
-        return !Player.QuitRequested;
+        EngineHost.Step();
+        return !EngineHost.QuitRequested;
     }
 
     static float Number(string[] parts, int index, float fallback)

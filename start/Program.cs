@@ -9,16 +9,16 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadNow(Scenes.Boot);
-        Player.Step();
-        if (Player.QuitRequested)
+        EngineHost.Step();
+        if (EngineHost.QuitRequested)
         {
             Console.WriteLine("The game quit.");
             return 0;
         }
         SceneManager.LoadScene(Scenes.Menu);
-        Player.Step();
+        EngineHost.Step();
         string line;
-        while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
             if (!LineReader.Run(line)) break;
         return 0;
     }

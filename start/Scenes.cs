@@ -40,7 +40,7 @@ public static class Scenes
     /// <summary>Registers the scenes and loads one at once, as the player does at its start; for tests and tries.</summary>
     public static void Open(string scene)
     {
-        Player.Reset();
+        EngineHost.Reset();
         Register();
         SceneManager.LoadNow(scene);
     }

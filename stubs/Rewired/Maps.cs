@@ -145,8 +145,8 @@ namespace Rewired
         {
             context = mappingContext;
             startTime = UnityEngine.Time.unscaledTime;
-            UnityEngine.Player.FrameStep -= CheckTimeout;
-            UnityEngine.Player.FrameStep += CheckTimeout;
+            UnityEngine.EngineHost.FrameStep -= CheckTimeout;
+            UnityEngine.EngineHost.FrameStep += CheckTimeout;
         }
 
         public void Stop() => Finish(false);
@@ -158,7 +158,7 @@ namespace Rewired
 
         void Finish(bool timedOut)
         {
-            UnityEngine.Player.FrameStep -= CheckTimeout;
+            UnityEngine.EngineHost.FrameStep -= CheckTimeout;
             if (context == null) return;
             context = null;
             StoppedEvent?.Invoke(new StoppedEventData { inputMapper = this, timedOut = timedOut });

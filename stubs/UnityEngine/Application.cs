@@ -37,8 +37,8 @@ namespace UnityEngine
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
         {
-            if (Player.QuitRequested) return;
-            Player.QuitRequested = true;
+            if (EngineHost.QuitRequested) return;
+            EngineHost.QuitRequested = true;
             quitting?.Invoke();
         }
 

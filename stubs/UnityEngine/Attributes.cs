@@ -74,7 +74,7 @@ namespace UnityEngine
     public sealed class ContextMenu : Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }
 
     public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
-    /// <summary>Marks a static method the player runs at start (see Player.RunInitializeOnLoadMethods).</summary>
+    /// <summary>Marks a static method the player runs at start (see EngineHost.RunInitializeOnLoadMethods).</summary>
     [AttributeUsage(AttributeTargets.Method)]
     public class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {

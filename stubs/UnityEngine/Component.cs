@@ -1,4 +1,4 @@
-// Stand-in for Unity's Component, Behaviour and MonoBehaviour: the parts a script sees, run by the Player loop.
+// Stand-in for Unity's Component, Behaviour and MonoBehaviour: the parts a script sees, run by the EngineHost loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ namespace UnityEngine
         {
             if (destroyed) return;
             if (this is Transform && !owner.destroyed) { owner.DestroyNow(); return; }
-            Player.ComponentRemoved(this);
+            EngineHost.ComponentRemoved(this);
             destroyed = true;
             owner.components.Remove(this);
         }
@@ -72,7 +72,7 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                Player.EnabledChanged(this);
+                EngineHost.EnabledChanged(this);
             }
         }
         public bool isActiveAndEnabled => isEnabled && gameObject != null && gameObject.activeInHierarchy && !destroyed;
@@ -81,7 +81,7 @@ namespace UnityEngine
     public partial class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<Player.Invocation> invocations = new List<Player.Invocation>();
+        internal readonly List<EngineHost.Invocation> invocations = new List<EngineHost.Invocation>();
 
         public bool useGUILayout { get; set; }
 
@@ -115,9 +115,9 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray()) co.Stop();
         }
 
-        public void Invoke(string methodName, float time) => invocations.Add(new Player.Invocation(methodName, Time.time + time, -1f));
+        public void Invoke(string methodName, float time) => invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, -1f));
         public void InvokeRepeating(string methodName, float time, float repeatRate)
-            => invocations.Add(new Player.Invocation(methodName, Time.time + time, repeatRate));
+            => invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => invocations.Clear();
         public void CancelInvoke(string methodName) => invocations.RemoveAll(i => i.method == methodName);
         public bool IsInvoking() => invocations.Count > 0;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutines and yield instructions: stepped by the Player loop on scaled or real time.
+// Stand-in for Unity's coroutines and yield instructions: stepped by the EngineHost loop on scaled or real time.
 using System.Collections;
 using System.Collections.Generic;
 

@@ -26,7 +26,7 @@ namespace UnityEngine
             all.Add(this);
             ownTransform = new Transform();
             ownTransform.AttachTo(this);
-            if (!bare) Player.Activate(this);
+            if (!bare) EngineHost.Activate(this);
         }
 
         public Transform transform => ownTransform;
@@ -43,7 +43,7 @@ namespace UnityEngine
             if (selfActive == value) return;
             bool was = activeInHierarchy;
             selfActive = value;
-            if (was != activeInHierarchy) Player.ActiveChanged(this, !was);
+            if (was != activeInHierarchy) EngineHost.ActiveChanged(this, !was);
         }
 
         public bool CompareTag(string tag) => this.tag == tag;
@@ -57,7 +57,7 @@ namespace UnityEngine
                     if (need != null && need != type && GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
             var c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(this);
-            Player.ComponentAdded(c);
+            EngineHost.ComponentAdded(c);
             return c;
         }
 

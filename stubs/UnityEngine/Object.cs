@@ -35,8 +35,8 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
-            if (t > 0f) { Player.Schedule(Time.time + t, () => Destroy(obj)); return; }
-            Player.pendingDestroy.Add(obj);
+            if (t > 0f) { EngineHost.Schedule(Time.time + t, () => Destroy(obj)); return; }
+            EngineHost.pendingDestroy.Add(obj);
         }
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
@@ -110,7 +110,7 @@ namespace UnityEngine
                 foreach (var pair in map)
                     if (pair.Value is Component comp) Remap(comp, map);
                 copy.name = original.name + "(Clone)";
-                Player.Activate(copy);
+                EngineHost.Activate(copy);
                 return copy;
             }
 

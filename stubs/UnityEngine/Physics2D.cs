@@ -123,7 +123,7 @@ namespace UnityEngine
 
         static (int, int) Key(Collider2D a, Collider2D b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
 
-        static void Hook() { Player.FixedStep -= AutoStep; Player.FixedStep += AutoStep; }
+        static void Hook() { EngineHost.FixedStep -= AutoStep; EngineHost.FixedStep += AutoStep; }
         static void AutoStep() { if (autoSimulation && Time.timeScale > 0f) Simulate(Time.fixedDeltaTime); }
 
         internal static void Register(Collider2D c) { if (!colliders.Contains(c)) colliders.Add(c); Hook(); }

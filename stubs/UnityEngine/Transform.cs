@@ -55,7 +55,7 @@ namespace UnityEngine
                 var ps = p == null ? Vector3.one : p.lossyScale;
                 localScl = new Vector3(Div(scl.x, ps.x), Div(scl.y, ps.y), Div(scl.z, ps.z));
             }
-            if (gameObject != null && wasActive != gameObject.activeInHierarchy) Player.ActiveChanged(gameObject, !wasActive);
+            if (gameObject != null && wasActive != gameObject.activeInHierarchy) EngineHost.ActiveChanged(gameObject, !wasActive);
         }
         static float Div(float a, float b) => b == 0f ? a : a / b;
 

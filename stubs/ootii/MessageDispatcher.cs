@@ -68,7 +68,7 @@ namespace com.ootii.Messages
             if (rMessage.Delay > 0f)
             {
                 pending.Add(rMessage);
-                UnityEngine.Player.Schedule(UnityEngine.Time.time + rMessage.Delay, () =>
+                UnityEngine.EngineHost.Schedule(UnityEngine.Time.time + rMessage.Delay, () =>
                 {
                     if (pending.Remove(rMessage)) Send(rMessage);
                 });

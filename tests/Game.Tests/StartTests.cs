@@ -12,8 +12,8 @@ namespace Game.Tests
         {
             Sandbox.NewDataDir();
             Scenes.Open(Scenes.Boot);
-            Player.Step();
-            Assert.True(Player.QuitRequested);
+            EngineHost.Step();
+            Assert.True(EngineHost.QuitRequested);
         }
 
         [Fact]
@@ -29,7 +29,7 @@ namespace Game.Tests
             MenuCommunicator.isSteam = true;
 
             menu.HostIP();
-            Player.Step();
+            EngineHost.Step();
 
             Assert.Equal("127.0.0.1", MenuCommunicator.address);
             Assert.True(MenuCommunicator.isHost);

@@ -63,7 +63,7 @@ namespace UnityEngine.SceneManagement
                 active = new Scene { name = name, buildIndex = order.IndexOf(name) };
                 Time.LevelLoaded();
             }
-            Player.Load(build);
+            EngineHost.Load(build);
             sceneLoaded?.Invoke(active, mode);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host (start/, a test) advances frames; scripts get their messages in Unity's order.
+// Stand-in for the Unity player loop (EngineHost): the host (start/, a test) advances frames; scripts get their messages in Unity's order.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>The host's side of the engine: frames run only when the host asks.</summary>
-    public static class Player
+    public static class EngineHost
     {
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();

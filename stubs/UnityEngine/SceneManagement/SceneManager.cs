@@ -35,6 +35,12 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => active;
+        /// <summary>A root object moved into the loaded scene ends with it (it is no longer kept by DontDestroyOnLoad).</summary>
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (go.transform.parent != null) throw new System.ArgumentException("Gameobject is not a root in a scene");
+            if (scene.IsValid()) go.keepOnLoad = false;
+        }
         public static Scene GetSceneByName(string name) => active.name == name ? active : default;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);

@@ -10,6 +10,7 @@ using Rewired;
 
 namespace Dravirel.RPG
 {
+    using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// Ranged skill. The cast locks the character and makes it immune, then fires a Bullet after
     /// launchBulletDelay, and shows the same shot on other clients.
@@ -158,7 +159,7 @@ namespace Dravirel.RPG
         void ExitCast()
         {
             Character.Instance.EndCast();
-            Immunity.Instance.EndImmunity(timeToDisappear: 0.3f);
+            Immunity.Instance.EndImmunity(delay: 0.3f);
         }
 
         public void Evaluate()

@@ -19,6 +19,7 @@ using Sirenix.Utilities;
 
 namespace Dravirel.UI.Controllers
 {
+    using Scriptable = Dravirel.Item.Scriptable;
     /// <summary>
     /// Pairs a stone item with its effect object and the base success chance it grants.
     /// </summary>
@@ -199,7 +200,7 @@ namespace Dravirel.UI.Controllers
                 }
                 else
                 {
-                    Chat.Instance.WriteText(InternationalizationManager.GetString("no-money", 0, "Not enough gold"), important: true);
+                    Chat.Instance.WriteText(InternationalizationManager.GetString("no-money", 0, "Not enough gold"), console: true);
                     UISoundDatabase.Instance.uiError.Play();
                 }
             }

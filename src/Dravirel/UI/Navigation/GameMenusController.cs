@@ -11,7 +11,7 @@ using Dravirel.GameAudio;
 using Dravirel.GameData;
 using Dravirel.GameInput;
 using Dravirel.Inventory;
-using Dravirel.Project.Game.UI.Controllers;
+using Project.Game.UI.Controllers;
 using Dravirel.Rooms.Dungeons;
 using Dravirel.RPG;
 using Dravirel.Sensors;
@@ -91,7 +91,7 @@ namespace Dravirel.UI.Navigation
                     MenuRight();
                 else if (ButtonHolder.player.GetButtonDown("MenuLeft"))
                     MenuLeft();
-                else if (ButtonHolder.player.GetButtonDown("Map") && currentMenu.id.Equals("Map"))
+                else if (ButtonHolder.player.GetButtonDown("Map") && currentMenu.id.Equals("map"))
                     Disable(map);
             }
             else

@@ -1,4 +1,4 @@
-// Stand-in for Unity's smaller modules that src/ imports: Video (VideoPlayer keeps its playing state), Unity.Collections.ReadOnly, and the namespaces AI, Experimental.AI, Pool, Rendering, Rendering.VirtualTexturing, Analytics, Assertions, UIElements.
+// Stand-in for Unity's smaller modules that src/ imports: Video (VideoPlayer keeps its playing state), and the namespaces AI, Experimental.AI, Pool, Rendering, Rendering.VirtualTexturing, Analytics, Assertions, UIElements.
 namespace UnityEngine
 {
     public partial class RenderTexture : Texture
@@ -73,8 +73,3 @@ namespace UnityEngine.UIElements
     public enum DisplayStyle { Flex, None }
 }
 
-namespace Unity.Collections
-{
-    [System.AttributeUsage(System.AttributeTargets.Field | System.AttributeTargets.Parameter)]
-    public sealed class ReadOnlyAttribute : System.Attribute { }
-}

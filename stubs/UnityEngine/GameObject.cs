@@ -56,6 +56,7 @@ namespace UnityEngine
                 foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (need != null && need != type && GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
             var c = (Component)Activator.CreateInstance(type, true);
+            SerializedDefaults.Fill(c);
             c.AttachTo(this);
             Player.ComponentAdded(c);
             return c;

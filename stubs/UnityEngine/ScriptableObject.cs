@@ -10,6 +10,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = type.Name;
+            SerializedDefaults.Fill(so);
             Messages.Invoke(so, "Awake", null);
             Messages.Invoke(so, "OnEnable", null);
             return so;

@@ -7,6 +7,9 @@ namespace Doozy.Engine.UI.Input
     {
         public const string BackButtonEventName = "Back";
 
-        public void Execute() { if (isActiveAndEnabled) GameEventMessage.SendEvent(BackButtonEventName, gameObject); }
+        void Update()
+        {
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape)) GameEventMessage.SendEvent(BackButtonEventName, gameObject);
+        }
     }
 }

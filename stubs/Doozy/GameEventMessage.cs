@@ -52,5 +52,6 @@ namespace Doozy.Engine
         void OnEnable() => Message.AddListener<GameEventMessage>(OnMessage);
         void OnDisable() => Message.RemoveListener<GameEventMessage>(OnMessage);
         void OnMessage(GameEventMessage m) { if (m.EventName == GameEvent) Event.Invoke(); }
+        internal override void Cloned() { base.Cloned(); Event = new UnityEvent(); }
     }
 }

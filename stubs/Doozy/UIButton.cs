@@ -24,6 +24,12 @@ namespace Doozy.Engine.UI
     {
         public bool Enabled = true;
         public UIAction OnTrigger = new UIAction();
+
+        internal UIButtonBehavior Copy() => new UIButtonBehavior
+        {
+            Enabled = Enabled,
+            OnTrigger = new UIAction { GameEvents = new List<string>(OnTrigger.GameEvents) }
+        };
     }
 
     public class UIButton : MonoBehaviour
@@ -47,6 +53,9 @@ namespace Doozy.Engine.UI
             if (debug) Debug.Log("UIButton " + name + ": " + what);
             behavior.OnTrigger.Invoke(gameObject);
         }
+
+        /// <summary>A copy gets its own behaviours: the game events are copied, run-time listeners are not.</summary>
+        internal override void Cloned() { base.Cloned(); OnClick = OnClick.Copy(); OnRightClick = OnRightClick.Copy(); }
 
         /// <summary>Drops the selection when this button holds it.</summary>
         public void DeselectButton()

@@ -17,7 +17,6 @@ namespace Doozy.Engine.UI
     public class UIPopupContentReferences
     {
         public List<GameObject> Labels = new List<GameObject>();
-        public List<GameObject> Images = new List<GameObject>();
     }
 
     public class UIPopup : MonoBehaviour
@@ -44,7 +43,26 @@ namespace Doozy.Engine.UI
             go.SetActive(false);
             var popup = go.GetComponent<UIPopup>() ?? go.AddComponent<UIPopup>();
             popup.PopupName = popupName;
+            var source = prefab.GetComponent<UIPopup>();
+            if (source != null)
+            {
+                // The copy's references point at its own objects, found by their place under the root.
+                popup.Data = new UIPopupContentReferences();
+                foreach (var l in source.Data.Labels) popup.Data.Labels.Add(Counterpart(prefab, go, l));
+            }
             return popup;
+        }
+
+        static GameObject Counterpart(GameObject root, GameObject copy, GameObject target)
+        {
+            if (target == null) return null;
+            var path = new List<int>();
+            var t = target.transform;
+            for (; t != null && t != root.transform; t = t.parent) path.Insert(0, t.GetSiblingIndex());
+            if (t == null) return target;
+            var c = copy.transform;
+            foreach (var index in path) c = c.GetChild(index);
+            return c.gameObject;
         }
 
         public void Show(bool instantAction = false)
@@ -61,5 +79,7 @@ namespace Doozy.Engine.UI
         }
 
         void OnDestroy() => visible.Remove(this);
+
+        internal override void Cloned() { base.Cloned(); Data = new UIPopupContentReferences { Labels = new List<GameObject>(Data.Labels) }; }
     }
 }

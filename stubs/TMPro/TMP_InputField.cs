@@ -23,6 +23,12 @@ namespace TMPro
             set { var v = value ?? ""; if (v == content) return; content = v; onValueChanged.Invoke(v); }
         }
 
+        internal override void Cloned()
+        {
+            base.Cloned();
+            onEndEdit = new SubmitEvent(); onValueChanged = new OnChangeEvent(); onSelect = new SelectionEvent();
+        }
+
         /// <summary>Selecting the field starts an edit; leaving it ends the edit, as in TextMesh Pro.</summary>
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); onSelect.Invoke(content); }
         public override void OnDeselect(BaseEventData eventData) { base.OnDeselect(eventData); onEndEdit.Invoke(content); }

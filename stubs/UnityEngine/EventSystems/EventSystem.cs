@@ -16,7 +16,7 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current
         {
-            get => systems.Count > 0 ? systems[0] : null;
+            get { systems.RemoveAll(s => s == null); return systems.Count > 0 ? systems[0] : null; }
             set { if (value == null) return; systems.Remove(value); systems.Insert(0, value); }
         }
 

@@ -16,6 +16,9 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             onClick.Invoke();
         }
+
+        /// <summary>A copy gets its own event: listeners added at run time are not copied, as in Unity.</summary>
+        internal override void Cloned() { base.Cloned(); onClick = new ButtonClickedEvent(); }
     }
 
     public class Toggle : Selectable, IPointerClickHandler
@@ -35,6 +38,8 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             isOn = !isOn;
         }
+
+        internal override void Cloned() { base.Cloned(); onValueChanged = new ToggleEvent(); }
     }
 
     public class Scrollbar : Selectable

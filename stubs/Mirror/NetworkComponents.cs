@@ -3,5 +3,8 @@ namespace Mirror
 {
     public class NetworkTransform : NetworkBehaviour { }
 
-    public class NetworkAnimator : NetworkBehaviour { }
+    public class NetworkAnimator : NetworkBehaviour
+    {
+        public UnityEngine.Animator animator;
+    }
 }

@@ -283,11 +283,17 @@ namespace Photon.Pun
             return UnityEngine.Object.Instantiate(prefab, position, rotation);
         }
 
-        /// <summary>PUN's DefaultPool: prefabs by name, as Resources would hold them.</summary>
-        public static class PrefabPool
+        /// <summary>PUN's DefaultPool: a prefab is loaded from Resources by its name, then cached.</summary>
+        static class PrefabPool
         {
-            public static readonly Dictionary<string, GameObject> ResourceCache = new Dictionary<string, GameObject>();
-            internal static GameObject Find(string name) => ResourceCache.TryGetValue(name, out var prefab) ? prefab : null;
+            static readonly Dictionary<string, GameObject> ResourceCache = new Dictionary<string, GameObject>();
+            internal static GameObject Find(string name)
+            {
+                if (ResourceCache.TryGetValue(name, out var prefab) && prefab != null) return prefab;
+                prefab = Resources.Load<GameObject>(name);
+                if (prefab != null) ResourceCache[name] = prefab;
+                return prefab;
+            }
         }
 
         static void Callbacks(Action<MonoBehaviourPunCallbacks> call)

@@ -7,13 +7,13 @@ namespace Mirror
     public class SyncVarAttribute : Attribute { public string hook; }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { public int channel = Channels.Reliable; public bool requiresAuthority = true; }
+    public class CommandAttribute : Attribute { public bool requiresAuthority = true; }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { public int channel = Channels.Reliable; public bool includeOwner = true; }
+    public class ClientRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class TargetRpcAttribute : Attribute { public int channel = Channels.Reliable; }
+    public class TargetRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ServerAttribute : Attribute { }
@@ -21,6 +21,5 @@ namespace Mirror
     public static class Channels
     {
         public const int Reliable = 0;
-        public const int Unreliable = 1;
     }
 }

@@ -56,9 +56,9 @@ namespace Mirror
     public struct NetworkPongMessage : NetworkMessage { public double clientTime; public double serverTime; }
 
     /// <summary>A message travels as a ushort id (a stable hash of its type's full name) and then its fields.</summary>
-    public static class MessagePacking
+    internal static class MessagePacking
     {
-        public static ushort GetId<T>() => GetId(typeof(T));
+        internal static ushort GetId<T>() => GetId(typeof(T));
 
         internal static ushort GetId(Type type)
         {
@@ -72,7 +72,7 @@ namespace Mirror
             return (ushort)(hash ^ (hash >> 16));
         }
 
-        public static void Pack<T>(T message, NetworkWriter writer)
+        internal static void Pack<T>(T message, NetworkWriter writer)
         {
             writer.WriteUShort(GetId<T>());
             writer.Write(message);

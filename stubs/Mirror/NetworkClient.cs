@@ -11,7 +11,7 @@ namespace Mirror
         public static NetworkConnection connection { get; private set; }
         public static NetworkIdentity localPlayer { get; internal set; }
         public static bool active => connection != null;
-        public static bool isConnected { get; private set; }
+        internal static bool isConnected { get; private set; }
         public static bool ready => connection != null && connection.isReady;
 
         internal static Action OnConnectedEvent;
@@ -48,7 +48,7 @@ namespace Mirror
             OnDisconnected();
         }
 
-        public static bool Ready()
+        internal static bool Ready()
         {
             if (ready) { Debug.LogError("NetworkClient is already ready. It shouldn't be called twice."); return false; }
             if (connection == null) { Debug.LogError("Ready() called with invalid connection object: conn=null"); return false; }
@@ -57,19 +57,13 @@ namespace Mirror
             return true;
         }
 
-        public static bool AddPlayer()
+        internal static bool AddPlayer()
         {
             if (connection == null) { Debug.LogError("AddPlayer requires a valid NetworkClient.connection."); return false; }
             if (!connection.isReady) { Debug.LogError("AddPlayer requires a ready NetworkClient."); return false; }
             if (connection.identity != null) { Debug.LogError("NetworkClient.AddPlayer: a PlayerController was already added. Did you call AddPlayer twice?"); return false; }
             connection.Send(new AddPlayerMessage());
             return true;
-        }
-
-        public static void Send<T>(T message, int channelId = Channels.Reliable) where T : NetworkMessage
-        {
-            if (connection == null) { Debug.LogError("NetworkClient Send with no connection"); return; }
-            connection.Send(message, channelId);
         }
 
         internal static void OnDisconnected()
@@ -79,13 +73,13 @@ namespace Mirror
             OnDisconnectedEvent?.Invoke();
         }
 
-        public static void Disconnect()
+        internal static void Disconnect()
         {
             if (connection == null) return;
             if (isConnected) connection.Disconnect();
         }
 
-        public static void Shutdown()
+        internal static void Shutdown()
         {
             handlers.Clear();
             connection = null;

@@ -32,7 +32,7 @@ namespace Mirror
         public NetworkConnectionToClient(int networkConnectionId) : base(networkConnectionId) { }
 
         /// <summary>The objects this client owns.</summary>
-        public readonly HashSet<NetworkIdentity> clientOwnedObjects = new HashSet<NetworkIdentity>();
+        internal readonly HashSet<NetworkIdentity> clientOwnedObjects = new HashSet<NetworkIdentity>();
 
         internal override void Deliver(ArraySegment<byte> data) => NetworkClient.Receive(data);
         public override void Disconnect()

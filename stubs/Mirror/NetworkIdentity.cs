@@ -34,7 +34,7 @@ namespace Mirror
             }
         }
 
-        public NetworkBehaviour[] NetworkBehaviours => GetComponents<NetworkBehaviour>();
+        internal NetworkBehaviour[] NetworkBehaviours => GetComponents<NetworkBehaviour>();
 
         internal static uint GetNextNetworkId() => nextNetworkId++;
 

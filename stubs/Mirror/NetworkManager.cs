@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 namespace Mirror
 {
-    public enum NetworkManagerMode { Offline, ServerOnly, ClientOnly, Host }
+    internal enum NetworkManagerMode { Offline, ServerOnly, ClientOnly, Host }
 
     public class NetworkManager : MonoBehaviour
     {
@@ -16,8 +16,7 @@ namespace Mirror
         public GameObject playerPrefab;
         public bool autoCreatePlayer = true;
 
-        public NetworkManagerMode mode { get; private set; }
-        public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
+        NetworkManagerMode mode;
 
         bool stoppingClient;
 

@@ -11,7 +11,7 @@ namespace Mirror
         static readonly MessageHandlers handlers = new MessageHandlers("NetworkServer");
 
         public static bool active { get; private set; }
-        public static int maxConnections;
+        internal static int maxConnections;
         public static readonly Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         /// <summary>The host's own client, as the server sees it.</summary>
         public static NetworkConnectionToClient localConnection { get; private set; }
@@ -19,7 +19,7 @@ namespace Mirror
         internal static Action<NetworkConnectionToClient> OnConnectedEvent;
         internal static Action<NetworkConnectionToClient> OnDisconnectedEvent;
 
-        public static void Listen(int maxConns)
+        internal static void Listen(int maxConns)
         {
             maxConnections = maxConns;
             if (active) return;
@@ -54,7 +54,7 @@ namespace Mirror
             OnDisconnectedEvent?.Invoke(conn);
         }
 
-        public static void SetClientReady(NetworkConnection conn)
+        internal static void SetClientReady(NetworkConnection conn)
         {
             conn.isReady = true;
         }
@@ -153,7 +153,7 @@ namespace Mirror
         }
 
         /// <summary>Destroys the player and the objects the connection owns, as Mirror does when a client leaves.</summary>
-        public static void DestroyPlayerForConnection(NetworkConnection conn)
+        internal static void DestroyPlayerForConnection(NetworkConnection conn)
         {
             if (conn is NetworkConnectionToClient toClient)
                 foreach (var owned in toClient.clientOwnedObjects.ToArray())
@@ -173,7 +173,7 @@ namespace Mirror
         }
 
         /// <summary>Stops the server: connections close and the spawned registry is emptied.</summary>
-        public static void Shutdown()
+        internal static void Shutdown()
         {
             if (active) DisconnectAll();
             active = false;

@@ -8,8 +8,5 @@ namespace Mirror
         public static Transport activeTransport;
     }
 
-    public class TelepathyTransport : Transport
-    {
-        public ushort port = 7777;
-    }
+    public class TelepathyTransport : Transport { }
 }

@@ -32,8 +32,6 @@ namespace Photon.Pun
     {
         readonly Queue<object> data = new Queue<object>();
         public bool IsWriting { get; private set; }
-        public bool IsReading => !IsWriting;
-        public int Count => data.Count;
 
         public PhotonStream(bool write) { IsWriting = write; }
 
@@ -48,8 +46,6 @@ namespace Photon.Pun
             if (IsWriting) { Debug.LogError("Error: you cannot read this stream that you are writing!"); return null; }
             return data.Dequeue();
         }
-
-        internal void SetReadStream() { IsWriting = false; }
     }
 
     public class ServerSettings
@@ -68,7 +64,6 @@ namespace Photon.Pun
             get => viewId;
             set { viewId = value; if (value != 0) PhotonNetwork.views[value] = this; }
         }
-        public Player Owner => PhotonNetwork.LocalPlayer;
         /// <summary>The only player is the local one, so it owns every view.</summary>
         public bool IsMine => PhotonNetwork.OfflineMode || PhotonNetwork.InRoom;
 
@@ -160,7 +155,6 @@ namespace Photon.Pun
         public virtual void OnCreatedRoom() { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnJoinRoomFailed(short returnCode, string message) { }
-        public virtual void OnCreateRoomFailed(short returnCode, string message) { }
     }
 
     public static class PhotonNetwork
@@ -172,10 +166,9 @@ namespace Photon.Pun
         public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
         public static string GameVersion { get; set; }
         public static string NickName { get => LocalPlayer.NickName; set => LocalPlayer.NickName = value; }
-        public static Player LocalPlayer { get; } = new Player("", 1, true);
+        public static Player LocalPlayer { get; } = new Player("", 1);
         public static Room CurrentRoom { get; private set; }
         public static bool InRoom => CurrentRoom != null;
-        public static bool InLobby => inLobby;
         /// <summary>Only the offline "connection" exists here.</summary>
         public static bool IsConnected => offlineMode;
         public static bool IsMasterClient => offlineMode || (CurrentRoom != null && CurrentRoom.MasterClientId == LocalPlayer.ActorNumber);
@@ -309,7 +302,7 @@ namespace Photon.Pun.UtilityScripts
     /// <summary>PUN's score helper: a player's score is its "score" property.</summary>
     public static class ScoreExtensions
     {
-        public const string ScoreProp = "score";
+        const string ScoreProp = "score";
 
         public static void SetScore(this Player player, int newScore)
         {
@@ -317,8 +310,6 @@ namespace Photon.Pun.UtilityScripts
             score[ScoreProp] = newScore;
             player.SetCustomProperties(score);
         }
-
-        public static int GetScore(this Player player) => player.CustomProperties[ScoreProp] is int score ? score : 0;
     }
 }
 

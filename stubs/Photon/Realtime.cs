@@ -3,24 +3,12 @@ using ExitGames.Client.Photon;
 
 namespace Photon.Realtime
 {
-    public enum DisconnectCause
-    {
-        None, ExceptionOnConnect, DnsExceptionOnConnect, ServerAddressInvalid, Exception, ServerTimeout, ClientTimeout,
-        DisconnectByServerLogic, DisconnectByServerReasonUnknown, InvalidAuthentication, CustomAuthenticationFailed,
-        AuthenticationTicketExpired, MaxCcuReached, InvalidRegion, OperationNotAllowedInCurrentState, DisconnectByClientLogic,
-        DisconnectByOperationLimit, DisconnectByDisconnectMessage
-    }
+    public enum DisconnectCause { None, ExceptionOnConnect, DisconnectByClientLogic }
 
-    public class TypedLobby
-    {
-        public string Name;
-        public TypedLobby() { }
-        public TypedLobby(string name) { Name = name; }
-    }
+    public class TypedLobby { }
 
     public class RoomOptions
     {
-        public bool IsVisible = true;
         public bool IsOpen = true;
         public byte MaxPlayers;
         public Hashtable CustomRoomProperties;
@@ -44,14 +32,12 @@ namespace Photon.Realtime
     public class Room : RoomInfo
     {
         public bool IsOpen { get; set; }
-        public bool IsVisible { get; set; }
         public int MasterClientId { get; }
 
         internal Room(string name, RoomOptions options, Player master) : base(name, options?.CustomRoomProperties)
         {
             MaxPlayers = options?.MaxPlayers ?? 0;
             IsOpen = options?.IsOpen ?? true;
-            IsVisible = options?.IsVisible ?? true;
             MasterClientId = master.ActorNumber;
             PlayerCount = 1;
         }
@@ -60,18 +46,13 @@ namespace Photon.Realtime
     public class Player
     {
         public int ActorNumber { get; }
-        public bool IsLocal { get; }
         public string NickName { get; set; }
         public Hashtable CustomProperties { get; } = new Hashtable();
-        public bool IsMasterClient => Photon.Pun.PhotonNetwork.CurrentRoom != null
-            ? Photon.Pun.PhotonNetwork.CurrentRoom.MasterClientId == ActorNumber
-            : Photon.Pun.PhotonNetwork.OfflineMode && IsLocal;
 
-        internal Player(string nickName, int actorNumber, bool isLocal)
+        internal Player(string nickName, int actorNumber)
         {
             NickName = nickName;
             ActorNumber = actorNumber;
-            IsLocal = isLocal;
         }
 
         public bool SetCustomProperties(Hashtable propertiesToSet)
@@ -86,9 +67,6 @@ namespace Photon.Realtime
 
     public class AppSettings
     {
-        public string AppIdRealtime;
-        public string AppVersion;
         public string FixedRegion;
-        public bool UseNameServer = true;
     }
 }

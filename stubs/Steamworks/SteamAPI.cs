@@ -9,20 +9,14 @@ namespace Steamworks
         public AppId_t(uint value) { m_AppId = value; }
     }
 
-    public struct CSteamID : IEquatable<CSteamID>
+    public struct CSteamID
     {
         public ulong m_SteamID;
-        public CSteamID(ulong id) { m_SteamID = id; }
-        public bool Equals(CSteamID other) => m_SteamID == other.m_SteamID;
         public override string ToString() => m_SteamID.ToString();
     }
 
     /// <summary>The result Steam posts when a lobby was created (never, here).</summary>
-    public struct LobbyCreated_t
-    {
-        public int m_eResult;
-        public ulong m_ulSteamIDLobby;
-    }
+    public struct LobbyCreated_t { }
 
     public static class SteamAPI
     {

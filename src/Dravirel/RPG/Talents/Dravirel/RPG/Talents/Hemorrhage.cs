@@ -7,7 +7,7 @@ using UnityEngine;
 using TordeVel.Internationalization;
 using Dravirel.RPG.Calculators;
 
-namespace Dravirel.RPG.Talents.Dravirel.RPG.Talents
+namespace Dravirel.RPG.Talents
 {
     using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>

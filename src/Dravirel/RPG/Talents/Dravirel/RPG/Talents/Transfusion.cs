@@ -11,7 +11,7 @@ using Dravirel.MONNetwork.Core;
 using Dravirel.RPG.Misc;
 using Dravirel.Helpers;
 
-namespace Dravirel.RPG.Talents.Dravirel.RPG.Talents
+namespace Dravirel.RPG.Talents
 {
     using Character = MoreMountains.CorgiEngine.Character;
 	public class Transfusion : Talent, ISkill

@@ -6,7 +6,7 @@ using MoreMountains.Feedbacks;
 using Dravirel.GameInput;
 using Dravirel.Helpers;
 
-namespace Dravirel.RPG.Talents.Dravirel.RPG.Talents
+namespace Dravirel.RPG.Talents
 {
     using Character = MoreMountains.CorgiEngine.Character;
 	public class Tsunami : Talent, ISkill

@@ -9,7 +9,7 @@ using Dravirel.RPG;
 
 public class AIGroundMelee : NetworkBehaviour
 {
-    private StateMachine stateMachine;
+    private TordeVel.AI.StateMachine.StateMachine stateMachine;
     private Animator animator;
     private Unit unit;
     private NetworkDamageable damageable;
@@ -29,7 +29,7 @@ public class AIGroundMelee : NetworkBehaviour
             return;
         }
 
-        stateMachine = new StateMachine();
+        stateMachine = new TordeVel.AI.StateMachine.StateMachine();
         
         walk = GetComponent<Walk>();
         chasing = GetComponent<Chasing>();

@@ -1,4 +1,3 @@
-using ConditionalExpression;
 using DDebug;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;

@@ -1,7 +1,6 @@
 using Dravirel.Network;
 using Dravirel.Rooms.Dungeons;
 using Dravirel.RPG.Enemies;
-using Dravirel.RPG.Experience;
 using Dravirel.Rooms;
 using UnityEngine;
 

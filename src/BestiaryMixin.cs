@@ -1,6 +1,5 @@
 using Dravirel.Rooms.Dungeons;
 using Dravirel.RPG.Enemies;
-using Dravirel.RPG.Experience;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using TordeVel.Internationalization;
 using Dravirel.Combat;
 using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
-using Dravirel.RPG.RPGStates;
 using Dravirel.RPG.Talents;
 using UnityEngine;
 

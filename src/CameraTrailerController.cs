@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Dravirel.Dialogue;
 using Dravirel.UI;
 using Dravirel.Rooms;
 using Rewired;

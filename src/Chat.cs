@@ -7,7 +7,6 @@ using Mirror;
 using UnityEngine.EventSystems;
 using Lean.Pool;
 using Dravirel;
-using Dravirel.Chat;
 using Dravirel.RPG;
 using Dravirel.UI.Navigation;
 

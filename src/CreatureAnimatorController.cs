@@ -4,7 +4,6 @@ using UnityEngine.Events;
 
 using Random = UnityEngine.Random;
 
-using Dravirel.Transport;
 
 public class CreatureStates {
 	/// <summary>

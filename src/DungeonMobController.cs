@@ -1,4 +1,3 @@
-using ConditionalExpression;
 using DDebug;
 using Dravirel.Rooms;
 using Dravirel.Rooms.Dungeons;

@@ -5,7 +5,6 @@ using Mirror;
 using Dravirel.Familiars;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Button = Dravirel.Interface.Components.Button;
 
 public class Familiar : NetworkBehaviour
 {

@@ -4,7 +4,6 @@ using Lean.Pool;
 using MEC;
 using Mirror;
 using MoreMountains.Feedbacks;
-using Dravirel.Game.Follower;
 using Dravirel.Helpers;
 using Dravirel.Invasion;
 using Dravirel.Managers;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Dravirel.InventorySystem;
-using Noyah.InventorySystem;
 
 public class LootInventory : MonoBehaviour
 {

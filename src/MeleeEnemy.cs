@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Dravirel.AI.Behaviours;
 
 [CreateAssetMenu(fileName = "New Creature", menuName = "Database/Creature/Enemy/Melee")]
 public class MeleeEnemy : BaseCreature

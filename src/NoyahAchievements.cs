@@ -6,8 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Dravirel.Framework;
 using Dravirel.UI;
-using Dravirel.Hub;
-using Dravirel.Particle;
 using UnityEngine.Rendering;
 using com.ootii.Messages;
 using UnityEngine.SceneManagement;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net;
 using LiteNetLib;
 using LiteNetLib.Utils;
-using Dravirel.Database;
 using Dravirel.Framework;
 using Dravirel.Helpers;
 using Dravirel.Item.Scriptable;

@@ -1,7 +1,5 @@
-using MistsOfNoyah.Helpers;
 using Dravirel.Data;
 using Dravirel.Helpers;
-using Dravirel.Helpers.Yarn;
 using Dravirel.Item;
 using Dravirel.Item.Scriptable;
 using Dravirel.BelvinixEditor.Models;

@@ -1,4 +1,3 @@
-using Dravirel.RPG.Quests;
 using UnityEngine;
 namespace Dravirel.Boss
 {

@@ -3,7 +3,6 @@ using Mirror;
 using DebuggingEssentials;
 using Dravirel.City;
 using Dravirel.Helpers;
-using Dravirel.LevelingUI;
 using UniRx;
 
 namespace Dravirel.Boss

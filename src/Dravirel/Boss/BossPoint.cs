@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using DebuggingEssentials;
-using Dravirel.MiscPersistance;
-using Dravirel.Sound;
 using Random = UnityEngine.Random;
 
 namespace Dravirel.Boss

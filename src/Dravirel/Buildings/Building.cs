@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MoreMountains.Feedbacks;
 using Dravirel.Economy;
-using Dravirel.Gateways;
 using Dravirel.Helpers;
 using UnityEngine;
 

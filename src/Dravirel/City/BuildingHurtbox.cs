@@ -1,4 +1,3 @@
-using ConditionalExpression;
 using DebuggingEssentials;
 using Mirror;
 using Dravirel.RPG;

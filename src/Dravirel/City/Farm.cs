@@ -4,11 +4,8 @@ using UnityEngine;
 using DebuggingEssentials;
 using Mirror;
 using Dravirel.Economy;
-using Dravirel.Help;
 using Dravirel.Helpers;
 using Dravirel.Item.Scriptable;
-using Dravirel.LevelingUI;
-using Dravirel.MONResources.Scripts.Helpers;
 using UniRx;
 
 namespace Dravirel.City

@@ -2,10 +2,7 @@ using MoreMountains.Feedbacks;
 using UnityEngine;
 using DebuggingEssentials;
 using Mirror;
-using Dravirel.Help;
 using Dravirel.Item.Scriptable;
-using Dravirel.LevelingUI;
-using Dravirel.MONResources.Scripts.Helpers;
 
 namespace Dravirel.City
 {

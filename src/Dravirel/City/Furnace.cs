@@ -3,10 +3,7 @@ using UnityEngine;
 using DebuggingEssentials;
 using Dravirel.City;
 using Dravirel.Economy;
-using Dravirel.Help;
 using Dravirel.Item.Scriptable;
-using Dravirel.MONResources.Scripts.Helpers;
-using Dravirel.Sound;
 
 namespace Dravirel.City
 {

@@ -5,7 +5,6 @@ using MoreMountains.Tools;
 using Dravirel.City;
 using Dravirel.City.UI;
 using Dravirel.Inventory;
-using Dravirel.Level;
 using SensorToolkit;
 using System;
 using System.Linq;

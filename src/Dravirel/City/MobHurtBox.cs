@@ -4,7 +4,6 @@ using MoreMountains.InventoryEngine;
 using UnityEngine;
 using Mirror;
 using Dravirel.Helpers;
-using Dravirel.Item.Equipment;
 using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;

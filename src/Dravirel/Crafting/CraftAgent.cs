@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Project.Framework.Crafting;
 using UnityEngine;
-using Project.Utility.Attributes;
 using Dravirel.UI;
 using Dravirel.UI.Crafting;
 

@@ -1,7 +1,6 @@
 using Dravirel.Invasion;
 using Dravirel.RPG;
 using UnityEngine;
-using Dravirel.Event;
 using Sirenix.OdinInspector;
 
 namespace Dravirel.Data

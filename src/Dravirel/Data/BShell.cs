@@ -1,6 +1,5 @@
 using Dravirel.RPG;
 using UnityEngine;
-using Dravirel.Event;
 using Sirenix.OdinInspector;
 
 namespace Dravirel.Data

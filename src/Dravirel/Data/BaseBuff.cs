@@ -1,4 +1,3 @@
-using Dravirel.Event;
 using Dravirel.RPG;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dravirel.DefinitiveCombat.Scriptable;
-using Dravirel.DefinitiveCombat.Events;
 
 namespace Dravirel.DefinitiveCombat
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mirror;
-using Dravirel.DefinitiveCombat.Events;
 using Dravirel.DefinitiveCombat.Scriptable;
 using Random = UnityEngine.Random;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Mirror;
 using Dravirel.DefinitiveCombat.Scriptable;
-using Dravirel.DefinitiveCombat.Events;
 
 namespace Dravirel.DefinitiveCombat
 {

@@ -1,5 +1,4 @@
 using Mirror;
-using MistsOfNoyah.Helpers;
 using Dravirel.Framework;
 using Dravirel.Game;
 using Dravirel.Network;

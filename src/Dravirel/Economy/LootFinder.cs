@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.ootii.Messages;
 using Mirror;
-using Dravirel.GameGlobalEvents;
 using Dravirel.Helpers;
 using Dravirel.Inventory;
 using UnityEngine;

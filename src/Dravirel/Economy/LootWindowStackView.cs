@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dravirel.Inventory;
-using Dravirel.UI.RPG.Rarity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,7 @@
-using Dravirel.Onipex;
 using Project.Framework;
 using Dravirel.Game;
-using MistsOfNoyah.Helpers;
 using Mirror;
 using UnityEngine;
-using ConditionalExpressions;
 using MPUIKIT;
 using UnityEngine.Analytics;
 using UnityEngine.UI;

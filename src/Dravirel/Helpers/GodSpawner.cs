@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CenterLib.RPG;
 using Lean.Pool;
 using Mirror;
 using Dravirel.Corruption;
@@ -14,7 +13,6 @@ using Dravirel.RPG.Enemies;
 using Dravirel.Scripts;
 using Dravirel.UI.RPG;
 using UnityEngine;
-using Item = Project.Framework.Items.Item;
 using Vector3 = UnityEngine.Vector3;
 
 namespace Dravirel.Helpers

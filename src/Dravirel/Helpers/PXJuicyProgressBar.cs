@@ -50,7 +50,7 @@ namespace Dravirel.Helpers
             yield return Timing.WaitForSeconds(TrailDelay);
             while (_background != null && _background.fillAmount > target)
             {
-                _background.fillAmount = Mathf.Max(target, _background.fillAmount - TrailSpeed * Timing.DeltaTime);
+                _background.fillAmount = Mathf.Max(target, _background.fillAmount - TrailSpeed * UnityEngine.Time.deltaTime);
                 yield return Timing.WaitForOneFrame;
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DebuggingEssentials;
-using Dravirel.Game.Save;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -7,7 +7,6 @@ using Dravirel.Helpers;
 using Dravirel.Invasion;
 using Dravirel.Item;
 using Dravirel.Item.Scriptable;
-using Dravirel.Item.Struct;
 using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
 using Dravirel.RPG.Talents;

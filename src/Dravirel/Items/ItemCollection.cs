@@ -3,8 +3,6 @@ using Project.Framework.Items;
 using Dravirel.Framework.UI;
 using Dravirel.Loot;
 using Dravirel.Scriptable;
-using Dravirel.Scriptable.LootTable;
-using Dravirel.Scriptables;
 using UnityEngine;
 
 namespace Dravirel.Items

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Project.Framework.Items;
 using Dravirel.Scriptable;
-using Dravirel.Scriptables;
 using UnityEngine;
 
 namespace Dravirel.Items

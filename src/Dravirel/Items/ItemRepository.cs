@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dravirel.Scriptable;
-using Dravirel.Scriptables;
 using UnityEngine;
 
 namespace Dravirel.Items

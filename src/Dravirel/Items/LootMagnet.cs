@@ -1,7 +1,6 @@
 using System.Collections;
 using Mirror;
 using Dravirel.Economy;
-using Dravirel.Scriptables;
 using UnityEngine;
 using Dravirel.Item.Scriptable;
 using Dravirel.Singletons;

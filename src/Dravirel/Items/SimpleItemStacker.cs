@@ -4,7 +4,6 @@ using Dravirel.Scriptable;
 using Dravirel.Inventory;
 using Dravirel.Network;
 using System;
-using Project.Framework.Economy;
 
 namespace Dravirel.Items
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Dravirel.Framework.UI;
 using Dravirel.Items;
 using Dravirel.World.Entities;
-using Dravirel.World.Generation.Procedural;
 using UnityEngine;
 
 namespace Dravirel.Loot

@@ -1,6 +1,5 @@
 using System;
 using Dravirel.Scriptable;
-using Dravirel.Scriptables;
 using UnityEngine;
 
 namespace Dravirel.Loot

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dravirel.Items;
-using Dravirel.ScriptableObjects.LootTable;
 using UnityEngine;
 
 namespace Dravirel.Loot

@@ -1,5 +1,4 @@
 using Dravirel.Buff;
-using Dravirel.Database.Item;
 using Dravirel.Item;
 using Dravirel.MONGeneral;
 using UnityEngine;

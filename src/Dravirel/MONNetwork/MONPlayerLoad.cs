@@ -15,8 +15,6 @@ using Dravirel.RPG.Talents;
 using Dravirel.Rooms;
 using Dravirel.Rooms.Dungeons;
 using Dravirel.UI.Controllers;
-using Dravirel.UI.ViewModelComponents;
-using Dravirel.Utilities;
 using QFSW.QC;
 using UnityEngine;
 using Mirror;

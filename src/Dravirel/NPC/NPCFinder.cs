@@ -1,7 +1,5 @@
 using Dravirel.Game;
-using Dravirel.Helpers.GameObjectHelper;
 using Dravirel.Singletons;
-using Dravirel.Core;
 using Dravirel.Save;
 using UnityEngine;
 using Mirror;

@@ -1,4 +1,3 @@
-using Dravirel.Core;
 using Dravirel.Game;
 
 namespace Dravirel.NPC

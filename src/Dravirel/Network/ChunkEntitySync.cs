@@ -5,7 +5,6 @@ using Mirror;
 using UnityEngine;
 using Photon.Pun;
 using Dravirel.Repositories;
-using Dravirel.World.Datas.Ore;
 
 namespace Dravirel.Network {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Mission;
 using Mirror;
 using Dravirel.World;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Dravirel.Buff.MonoBehaviours;
 using Dravirel.RPG;
 using Dravirel.Singletons;
 using Dravirel.World;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirror;
-using Dravirel.Spawner;
 using UnityEngine;
 
 namespace Dravirel.Portals

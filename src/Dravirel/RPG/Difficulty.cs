@@ -1,5 +1,4 @@
 using System;
-using Dravirel.MONEditorTools.Script.ScriptableObjects;
 using UnityEngine;
 
 namespace Dravirel.RPG

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ootii.Messages;
-using MistsOfNoyah.Helpers;
 using Dravirel.Helpers;
 using Dravirel.MONNetwork.Core;
 using Dravirel.TALSAREL.States;

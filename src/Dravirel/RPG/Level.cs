@@ -3,7 +3,6 @@ using com.ootii.Messages;
 using Mirror;
 using Dravirel.Familiars;
 using Dravirel.Helpers;
-using Dravirel.Loots.Fishing;
 using Dravirel.MONNetwork.Core;
 using Dravirel.Perks;
 using Dravirel.RPG.Talents;

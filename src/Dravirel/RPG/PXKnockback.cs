@@ -3,7 +3,6 @@ using com.ootii.Cameras;
 using com.ootii.Messages;
 using Cinemachine;
 using DG.Tweening;
-using Dravirel.Display;
 using System;
 using UnityEngine;
 using UnityEngine.AI;

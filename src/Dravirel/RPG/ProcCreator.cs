@@ -8,7 +8,6 @@ using MoreMountains.Feedbacks;
 using Dravirel.Helpers;
 using Dravirel.Item;
 using Dravirel.Inventory;
-using Dravirel.Quest;
 using Dravirel.RPG.Talents;
 using Dravirel.Save;
 using Dravirel.Time;

@@ -7,7 +7,6 @@ using Dravirel.Helpers;
 using Dravirel.Rooms;
 using Dravirel.NPCS;
 using Dravirel.Rooms.Dungeons;
-using Dravirel.PlayerInteract;
 using UnityEngine;
 using UnityEngine.Events;
 using Dravirel.MONNetwork.Core;

@@ -1,4 +1,3 @@
-using MistsOfNoyah.Helpers;
 using UnityEngine;
 
 namespace Dravirel.RPG

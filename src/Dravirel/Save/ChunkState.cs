@@ -3,7 +3,6 @@ using Dravirel.World;
 using Dravirel.World.Entities;
 using UnityEngine;
 using MoreMountains.Feedbacks;
-using Dravirel.Collectable;
 using Dravirel.Misc;
 using Dravirel.DefinitiveNetwork;
 using Dravirel.Singletons;

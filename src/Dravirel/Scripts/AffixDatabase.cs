@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Experimental.AI;
 using Dravirel.Helpers;
-using Dravirel.Item.Money;
 using Dravirel.Item.Scriptable;
 using Dravirel.Loot;
 using Dravirel.RPG;

@@ -1,12 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using TordeVel.Internationalization;
-using TordeVel.UI.Panels;
 using Mirror;
 using Dravirel;
 using Dravirel.Scriptable;
 using Dravirel.Singletons;
-using Dravirel.UI.Panels;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Events;

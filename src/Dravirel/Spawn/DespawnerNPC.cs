@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using TordeVel.Internationalization;
-using TordeVel.UI.Panels;
 using Mirror;
 using Dravirel;
 using Dravirel.Scriptable;
-using Dravirel.UI.Panels;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Events;

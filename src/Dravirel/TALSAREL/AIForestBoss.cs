@@ -2,7 +2,6 @@ using MEC;
 using Mirror;
 using MoreMountains.Feedbacks;
 using Dravirel.Boss;
-using Dravirel.Data.Data;
 using Dravirel.Helpers;
 using Dravirel.Invasion;
 using Dravirel.Misc;

@@ -5,11 +5,8 @@ using Dravirel.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
 using Project.Framework.Crafting;
-using Project.PlayerStats;
-using Project.CustomInput;
 
 using Task = System.Threading.Tasks.Task;
-using RecipeItem = Project.Framework.Crafting.RecipeItem;
 
 namespace Dravirel.Tables
 {

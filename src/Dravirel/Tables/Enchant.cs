@@ -3,7 +3,6 @@ using Dravirel.Item.Scriptable;
 using UnityEngine;
 using UnityEngine.UI;
 using Project.Framework;
-using Project.CustomInput;
 using Dravirel.UI;
 using Items = Dravirel.Item;
 using Quaternion = UnityEngine.Quaternion;

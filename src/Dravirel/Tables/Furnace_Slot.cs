@@ -1,10 +1,8 @@
 using Dravirel.Inventory;
 using Dravirel.Item.Scriptable;
-using Project.CustomInput;
 using Project.Framework;
 using UnityEngine;
 using Item = Dravirel.Item.Scriptable.Item;
-using Dravirel.Interactable.Interactables;
 using Task = System.Threading.Tasks.Task;
 using Input = UnityEngine.Input;
 

@@ -1,4 +1,3 @@
-using TordeVel.Translations;
 using TMPro;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using TordeVel.Movement;
-using TordeVel.Player;
 using Mirror;
 using Dravirel.AI;
 using System.Collections;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Dravirel.Network;
-using Dravirel.Prototype.Mounts;
 using TordeVel.Movement;
 using Rewired;
 using Mirror;

@@ -1,4 +1,3 @@
-using Project.Entities.Hit;
 using UnityEngine;
 using Dravirel.UI;
 using Dravirel.Network;

@@ -2,7 +2,6 @@ using Dravirel.Network;
 using System.Collections.Generic;
 using Dravirel.World.Entities;
 using Photon.Pun;
-using Dravirel.Player.Character;
 using UnityEngine;
 
 namespace Dravirel.World

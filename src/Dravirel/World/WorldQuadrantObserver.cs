@@ -1,4 +1,3 @@
-using Dravirel.Player.Character;
 using UnityEngine;
 
 namespace Dravirel.World

@@ -1,6 +1,5 @@
 using System;
 using Mirror;
-using Noyah.NID;
 using Photon.Pun;
 using Dravirel.World;
 using UnityEngine;

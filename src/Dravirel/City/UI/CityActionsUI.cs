@@ -4,12 +4,10 @@ using Mirror;
 using Dravirel;
 using Dravirel.Inventory;
 using Dravirel.RPG;
-using Dravirel.Level;
 using TMPro;
 using UnityEngine;
 using MoreMountains.Tools;
 using Dravirel.City;
-using Utils;
 using SensorToolkit;
 
 namespace Dravirel.City.UI

@@ -1,4 +1,3 @@
-using Dravirel.Character.Input;
 using Dravirel.Combat.Hero;
 using Dravirel.DefinitiveCombat;
 using Rewired;

@@ -1,5 +1,4 @@
 using Mirror;
-using Dravirel.Character.Input;
 using Dravirel.DefinitiveCombat;
 using Dravirel.Physics;
 using Rewired;

@@ -1,4 +1,3 @@
-using Dravirel.Character.Input;
 using Dravirel.DefinitiveCombat;
 using Rewired;
 using System;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Dravirel.Singletons;
 using Dravirel.Combat.UI;
 using QFSW.QC;
-using TordeVel.Pooling;
 
 namespace Dravirel.DefinitiveCombat.UI
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Rewired;
-using Dravirel.UI.Combat;
 
 namespace Dravirel.DefinitiveCombat.UI
 {

@@ -1,6 +1,5 @@
 using Dravirel.Buff;
 using Dravirel.Combat;
-using Dravirel.Global;
 using Dravirel.Misc;
 using Dravirel.Singletons;
 using TMPro;

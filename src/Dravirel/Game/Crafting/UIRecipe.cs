@@ -1,4 +1,3 @@
-using MistsOfNoyah.Helpers;
 using Dravirel.Crafting;
 using Dravirel.Item;
 using Dravirel.Singletons;

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using com.ootii.Messages;
-using MistsOfNoyah.Helpers;
 using Mirror;
 using Dravirel.Buff;
 using Dravirel.Helpers;
 using Dravirel.Inventory;
 using Dravirel.MONNetwork.Core;
-using Dravirel.Player.Core;
 using Dravirel.RPG;
 using Rewired;
 using UnityEngine;

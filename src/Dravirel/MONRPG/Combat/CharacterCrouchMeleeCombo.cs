@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Configuration;
 using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
 using Mirror;

@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using com.ootii.Messages;
-using Configuration;
 using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
-using Dravirel.UI.Alters;
 using Mirror;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;

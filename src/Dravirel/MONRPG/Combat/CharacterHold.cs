@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using Dravirel.Helpers;
-using Dravirel.Sound;
 using Dravirel.RPG;
-using Dravirel.MONNetwork.SkillCatalogue;
 using com.ootii.Messages;
 using Rewired;
 using QFSW.QC;

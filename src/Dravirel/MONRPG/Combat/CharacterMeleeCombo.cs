@@ -11,7 +11,6 @@ using MoreMountains.CorgiEngine;
 using Dravirel.Utils;
 using Dravirel.RPG;
 using Rewired;
-using Dravirel.MONNetwork.Events;
 using Dravirel.MONNetwork.Core;
 
 namespace Dravirel.MONRPG.Combat

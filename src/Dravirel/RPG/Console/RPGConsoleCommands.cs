@@ -10,13 +10,8 @@ using Dravirel.Relics;
 using Dravirel.Rooms;
 using Dravirel.Time;
 using UnityEngine;
-using Dravirel.Components;
 using Dravirel.Helpers;
-using Dravirel.Inventory.Items;
-using Dravirel.Objects;
-using Dravirel.QuestV2.Quest.SubQuests;
 using Dravirel.RPG.Console;
-using Dravirel.Time.Date;
 
 
 namespace Dravirel.RPG.Console

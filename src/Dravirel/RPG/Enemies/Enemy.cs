@@ -1,7 +1,6 @@
 using Mirror;
 using DDebug;
 using Dravirel.MONNetwork.Core;
-using Dravirel.MP;
 using Rewired;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using TordeVel.Internationalization;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
-using Dravirel.Conditions;
 using Dravirel.GameInput;
 using Dravirel.Helpers;
 using SensorToolkit;

@@ -2,10 +2,7 @@ using com.ootii.Messages;
 using DG.Tweening;
 using TordeVel.Internationalization;
 using MoreMountains.CorgiEngine;
-using Dravirel.Evasion;
-using Dravirel.Exceptions;
 using Dravirel.Helpers;
-using Dravirel.LevelingSystem;
 using SensorToolkit;
 using UnityEngine;
 

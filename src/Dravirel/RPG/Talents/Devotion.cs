@@ -1,7 +1,6 @@
 using TordeVel.Internationalization;
 using MoreMountains.Feedbacks;
 using UnityEngine;
-using static MistsOfNoyah.Helpers.MathematicalFormulas;
 
 namespace Dravirel.RPG.Talents
 {

@@ -3,7 +3,6 @@ using Lean.Pool;
 using TordeVel.Internationalization;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
-using Dravirel.BehaviourDesigner;
 using Dravirel.GameInput;
 using Dravirel.Helpers;
 using Dravirel.MONNetwork.Core;

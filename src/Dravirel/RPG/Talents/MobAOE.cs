@@ -1,5 +1,4 @@
 using MoreMountains.Feedbacks;
-using Dravirel.Grid.Query;
 using Dravirel.Helpers;
 using Dravirel.RPG;
 using Dravirel.RPG.Misc;

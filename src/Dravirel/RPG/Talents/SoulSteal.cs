@@ -10,7 +10,6 @@ using Dravirel.GameInput;
 using Dravirel.Rooms;
 using SensorToolkit;
 using System;
-using Dravirel.Vendors;
 using Dravirel.MONNetwork.Core;
 
 namespace Dravirel.RPG.Talents

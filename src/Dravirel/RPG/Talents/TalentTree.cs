@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dravirel.RPG.Respec;
 using UnityEngine;
 using UnityEngine.Events;
 using TordeVel.Internationalization;

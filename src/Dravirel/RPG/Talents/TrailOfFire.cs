@@ -1,8 +1,6 @@
 using com.ootii.Messages;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
-using Dravirel.Effects;
-using Dravirel.EnemyManagement;
 using Dravirel.GameInput;
 using Dravirel.Helpers;
 using UnityEngine;

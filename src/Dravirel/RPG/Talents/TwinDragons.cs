@@ -4,7 +4,6 @@ using com.ootii.Messages;
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
-using Dravirel.EnemyManagement;
 using Dravirel.FX;
 using Dravirel.GameInput;
 using Dravirel.Helpers;

@@ -5,7 +5,6 @@ using com.ootii.Messages;
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
-using Dravirel.EnemyManagement;
 using Dravirel.GameInput;
 using Dravirel.Helpers;
 using Dravirel.MONNetwork.Core;

@@ -4,7 +4,6 @@ using System.Linq;
 using MEC;
 using Mirror;
 using Dravirel.Helpers;
-using Dravirel.Item.Scriptable.Items;
 using Dravirel.RPG;
 using UnityEngine;
 

@@ -1,19 +1,15 @@
 using System.Collections.Generic;
 using Mirror;
-using MistsOfNoyah.NID;
 using MEC;
 using Lean.Pool;
 using SensorToolkit;
 using Dravirel.Misc;
-using Dravirel.NID;
 using Dravirel.RPG;
 using Dravirel.TALSAREL.States;
 using Dravirel.RPG.Enemies;
 using UnityEngine;
 using Dravirel.Helpers;
-using Dravirel.RPG.Players;
 using Dravirel.RPG.Talents;
-using Dravirel.RPG.Talents.Fighter;
 
 namespace Dravirel.TALSAREL.Brains
 {

@@ -6,7 +6,6 @@ using Lean.Pool;
 using SensorToolkit;
 using Dravirel.Helpers;
 using Dravirel.Misc;
-using Dravirel.NID;
 using Dravirel.TALSAREL.States;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Mirror;
 using MEC;
 using Dravirel.Helpers;
-using Dravirel.NID;
 using Dravirel.TALSAREL.States;
 using Dravirel.TALSAREL.States.Slime;
 using Dravirel.RPG;

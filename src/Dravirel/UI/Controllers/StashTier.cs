@@ -1,6 +1,5 @@
 using MEC;
 using Dravirel.Inventory;
-using Dravirel.UI.Coroutines;
 using Dravirel.UI.Inventory;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using UnityEngine.UI;
 
 namespace Dravirel.UI.Controllers
 {
-    using Coroutines;
     using TordeVel.Internationalization;
 
     /// <summary>

@@ -6,7 +6,6 @@ using Dravirel.Inventory;
 using Dravirel.MONNetwork;
 using Dravirel.Rooms;
 using Dravirel.Rooms.Dungeons;
-using Dravirel.Rooms.Navigation;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Visualizers;
 using TMPro;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using MEC;
 using Dravirel.Familiars;
 using Dravirel.Inventory;
-using Dravirel.Item.Scriptable.FarmItems;
 using Dravirel.UI.Inventory;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Tooltips;

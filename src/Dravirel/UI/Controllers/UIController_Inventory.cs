@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MistsOfNoyah.Helpers.Extensions;
 using Dravirel.UI.Inventory;
 using Dravirel.Inventory;
 using Dravirel.Item;

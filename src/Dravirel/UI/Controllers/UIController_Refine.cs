@@ -3,7 +3,6 @@ using Dravirel.Economy;
 using Dravirel.Helpers;
 using Dravirel.Inventory;
 using Dravirel.Item;
-using Dravirel.UI.Coroutines;
 using Dravirel.UI.Inventory;
 using Dravirel.UI.Navigation;
 using System;

@@ -1,7 +1,6 @@
 using MEC;
 using Dravirel.Inventory;
 using Dravirel.RPG.Talents;
-using Dravirel.UI.Coroutines;
 using Dravirel.UI.Visualizers;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using UnityEngine.UI;
 
 namespace Dravirel.UI.Controllers
 {
-    using Dravirel.UI.Coroutines;
     using static MoreMountains.CorgiEngine.Character;
 
     /// <summary>

@@ -12,8 +12,6 @@ using Dravirel.RPG.Talents;
 using UnityEngine.Events;
 using Dravirel.UI.Visualizers;
 using System.Linq;
-using Dravirel.NID;
-using Dravirel.Serialization;
 using Mirror;
 using UnityEngine.EventSystems;
 using System.Runtime;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using DefinitiveNetworkSystem;
-using Multis;
 using Dravirel.Inventory;
 using Dravirel.UI.Tooltips;
-using Dravirel.UI.Windows_UISystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lean.Pool;
-using TordeVel.Managers;
 using MEC;
 using MoreMountains.CorgiEngine;
 using Dravirel.Corruption;
-using Dravirel.Dialogues;
-using Dravirel.GameAudio;
-using Dravirel.GameData;
 using Dravirel.GameInput;
 using Dravirel.Inventory;
 using Project.Game.UI.Controllers;
@@ -19,7 +15,6 @@ using Dravirel.UI.Controllers;
 using Dravirel.UI.Crafting;
 using Dravirel.UI.General;
 using Dravirel.UI.Inventory;
-using Dravirel.UI.Reforging;
 using Dravirel.UI.Structures;
 using Dravirel.UI.Tooltips;
 using QFSW.QC;
@@ -28,7 +23,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using InventoryData = Dravirel.UI.Inventory.InventoryData;
 
 namespace Dravirel.UI.Navigation
 {

@@ -1,10 +1,8 @@
 using Lean.Pool;
-using Melon.Combat;
 using Mirror;
 using Dravirel.Helpers;
 using Dravirel.RPG;
 using TMPro;
-using TutorialHighlight;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

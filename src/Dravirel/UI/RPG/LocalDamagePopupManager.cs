@@ -1,5 +1,4 @@
 using Lean.Pool;
-using TutorialHighlight;
 using UnityEngine;
 using Mirror;
 

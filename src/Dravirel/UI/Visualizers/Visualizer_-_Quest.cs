@@ -1,9 +1,7 @@
 using TordeVel.Internationalization;
 using Dravirel.Framework;
 using Project.Framework.Quest;
-using Dravirel.RPG.Experience;
 using Dravirel.UI.Controllers;
-using Dravirel.UI.Panels;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;

@@ -8,7 +8,6 @@ using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
 using Dravirel.Corruption;
 using Dravirel.Inventory;
-using Dravirel.Input;
 using Dravirel.RPG;
 using Dravirel.Singletons;
 using Dravirel.SpawnSystem;

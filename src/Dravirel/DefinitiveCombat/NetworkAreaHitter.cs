@@ -3,6 +3,7 @@ using Dravirel.DefinitiveCombat.Scriptable;
 
 namespace Dravirel.DefinitiveCombat
 {
+    using Time = UnityEngine.Time;
     public class NetworkAreaHitter : MonoBehaviour
     {
         public event OnAttackDamage OnHit;

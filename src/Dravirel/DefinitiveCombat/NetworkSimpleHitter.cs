@@ -4,6 +4,7 @@ using Dravirel.DefinitiveCombat.Scriptable;
 
 namespace Dravirel.DefinitiveCombat
 {
+    using Time = UnityEngine.Time;
     public class NetworkSimpleHitter : MonoBehaviour
     {
         public event OnAttackDamage OnHit;

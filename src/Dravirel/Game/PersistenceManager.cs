@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Dravirel.Game
 {
+    using Noyah = Dravirel.Save.Noyah;
     /// <summary>
     /// Single entry point to the Easy Save 3 file holding every saved world; methods load lazily
     /// first, so callers never see a null noyah.

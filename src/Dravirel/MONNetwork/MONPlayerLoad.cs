@@ -96,7 +96,7 @@ namespace Dravirel.MONNetwork
                 // logged without stopping the LoadComplete message.
                 try
                 {
-                    NoyahSave.Instance.achievementStats = ES3.Load<AchievementMetadata>("ameta", new());
+                    NoyahSave.Instance.achievementStats = ES3.Load<AchievementMetadata>("ameta", new AchievementMetadata());
                 }
                 catch (Exception e)
                 {

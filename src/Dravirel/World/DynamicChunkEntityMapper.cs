@@ -3,6 +3,7 @@ using UnityEngine;
 using Dravirel.Scriptable;
 namespace Dravirel.World
 {
+    using DynamicChunkEntity = Dravirel.World.Entities.DynamicChunkEntity;
     public class DynamicChunkEntityMapper : IScriptableChunkEntityMapper
     {
         public Dravirel.World.Entities.ChunkEntity Map(Dravirel.Scriptable.ChunkEntity scriptable, int variation)

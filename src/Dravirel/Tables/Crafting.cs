@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using Project.Framework.Crafting;
 
 using Task = System.Threading.Tasks.Task;
+using RecipeItem = Project.Framework.Crafting.RecipeInput;
 
 namespace Dravirel.Tables
 {

@@ -23,6 +23,8 @@ namespace Cinemachine
     {
         public enum Mode { Confine2D, Confine3D }
         public Mode m_ConfineMode = Mode.Confine2D;
+        /// <summary>The 2D area the camera is kept inside.</summary>
+        public Collider2D m_BoundingShape2D;
     }
 
     public class CinemachineCameraOffset : CinemachineExtension

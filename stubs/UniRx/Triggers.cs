@@ -1,4 +1,4 @@
-// Stand-in for UniRx.Triggers: components added on demand that publish a GameObject's Unity messages (Update, FixedUpdate, LateUpdate) as observables.
+// Stand-in for UniRx.Triggers: components added on demand that publish a GameObject's Unity messages (Update, FixedUpdate, LateUpdate, 2D trigger enter and exit) as observables.
 using System;
 using System.Reactive.Subjects;
 using UnityEngine;
@@ -36,6 +36,17 @@ namespace UniRx.Triggers
         protected override void RaiseOnCompletedOnDestroy() => lateUpdate.OnCompleted();
     }
 
+    public class ObservableTrigger2DTrigger : ObservableTriggerBase
+    {
+        readonly Subject<Collider2D> enter = new Subject<Collider2D>();
+        readonly Subject<Collider2D> exit = new Subject<Collider2D>();
+        void OnTriggerEnter2D(Collider2D other) => enter.OnNext(other);
+        void OnTriggerExit2D(Collider2D other) => exit.OnNext(other);
+        public IObservable<Collider2D> OnTriggerEnter2DAsObservable() => enter;
+        public IObservable<Collider2D> OnTriggerExit2DAsObservable() => exit;
+        protected override void RaiseOnCompletedOnDestroy() { enter.OnCompleted(); exit.OnCompleted(); }
+    }
+
     public static partial class ObservableTriggerExtensions
     {
         public static IObservable<Unit> UpdateAsObservable(this Component component)
@@ -46,6 +57,18 @@ namespace UniRx.Triggers
 
         public static IObservable<Unit> LateUpdateAsObservable(this Component component)
             => component == null ? System.Reactive.Linq.Observable.Empty<Unit>() : GetOrAdd<ObservableLateUpdateTrigger>(component).LateUpdateAsObservable();
+
+        public static IObservable<Collider2D> OnTriggerEnter2DAsObservable(this Component component)
+            => component == null ? System.Reactive.Linq.Observable.Empty<Collider2D>() : GetOrAdd<ObservableTrigger2DTrigger>(component).OnTriggerEnter2DAsObservable();
+
+        public static IObservable<Collider2D> OnTriggerExit2DAsObservable(this Component component)
+            => component == null ? System.Reactive.Linq.Observable.Empty<Collider2D>() : GetOrAdd<ObservableTrigger2DTrigger>(component).OnTriggerExit2DAsObservable();
+
+        public static IObservable<Collider2D> OnTriggerEnter2DAsObservable(this GameObject gameObject)
+            => gameObject == null ? System.Reactive.Linq.Observable.Empty<Collider2D>() : GetOrAdd<ObservableTrigger2DTrigger>(gameObject.transform).OnTriggerEnter2DAsObservable();
+
+        public static IObservable<Collider2D> OnTriggerExit2DAsObservable(this GameObject gameObject)
+            => gameObject == null ? System.Reactive.Linq.Observable.Empty<Collider2D>() : GetOrAdd<ObservableTrigger2DTrigger>(gameObject.transform).OnTriggerExit2DAsObservable();
 
         static T GetOrAdd<T>(Component component) where T : Component
         {

@@ -30,7 +30,7 @@ namespace DG.Tweening
         internal float elapsedDelay;
         internal Ease ease = DOTween.defaultEaseType;
         internal object target;
-        internal bool active = true;
+        public bool active { get; internal set; } = true;
         internal bool isPlaying = true;
         internal bool isComplete;
         bool startedUp;

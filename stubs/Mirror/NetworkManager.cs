@@ -29,6 +29,18 @@ namespace Mirror
 
         public virtual void Start() { }
 
+        /// <summary>When the manager that runs the session is gone (a scene ended, the player was reset), so is the session.</summary>
+        public virtual void OnDestroy()
+        {
+            if (mode == NetworkManagerMode.Offline) return;
+            mode = NetworkManagerMode.Offline;
+            // No callback reaches a manager that is being destroyed.
+            NetworkServer.OnConnectedEvent = null;
+            NetworkServer.OnDisconnectedEvent = null;
+            NetworkClient.Shutdown();
+            NetworkServer.Shutdown();
+        }
+
         void SetupServer()
         {
             NetworkServer.Listen(maxConnections);

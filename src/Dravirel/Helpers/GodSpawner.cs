@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CenterLib.RPG;
 using Lean.Pool;
 using Mirror;
 using Dravirel.Corruption;

@@ -15,8 +15,6 @@ using Dravirel.RPG.Talents;
 using Dravirel.Rooms;
 using Dravirel.Rooms.Dungeons;
 using Dravirel.UI.Controllers;
-using Dravirel.UI.ViewModelComponents;
-using Dravirel.Utilities;
 using QFSW.QC;
 using UnityEngine;
 using Mirror;
@@ -98,7 +96,7 @@ namespace Dravirel.MONNetwork
                 // logged without stopping the LoadComplete message.
                 try
                 {
-                    NoyahSave.Instance.achievementStats = ES3.Load<AchievementMetadata>("ameta", new());
+                    NoyahSave.Instance.achievementStats = ES3.Load<AchievementMetadata>("ameta", new AchievementMetadata());
                 }
                 catch (Exception e)
                 {

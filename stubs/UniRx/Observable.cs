@@ -30,14 +30,17 @@ namespace UniRx
                 var go = new UnityEngine.GameObject("MainThreadDispatcher") { hideFlags = UnityEngine.HideFlags.HideAndDontSave };
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<MainThreadDispatcher>();
-                instance.scheduler = new HistoricalScheduler(Origin + TimeSpan.FromSeconds(UnityEngine.Time.time));
+                instance.scheduler = new HistoricalScheduler(Now);
                 return instance;
             }
         }
 
+        /// <summary>Game time to the millisecond, so that a step's float rounding does not put a due time off by a frame.</summary>
+        static DateTimeOffset Now => Origin + TimeSpan.FromMilliseconds(Math.Round(UnityEngine.Time.time * 1000.0));
+
         void Update()
         {
-            var now = Origin + TimeSpan.FromSeconds(UnityEngine.Time.time);
+            var now = Now;
             if (now > scheduler.Now) scheduler.AdvanceTo(now);
             everyUpdate.OnNext(Unit.Default);
         }

@@ -68,7 +68,8 @@ namespace com.ootii.Messages
             if (rMessage.Delay > 0f)
             {
                 pending.Add(rMessage);
-                UnityEngine.EngineHost.Schedule(UnityEngine.Time.time + rMessage.Delay, () =>
+                // A little early: game time adds up a float step per frame, so the due frame is not missed by rounding.
+                UnityEngine.EngineHost.Schedule(UnityEngine.Time.time + rMessage.Delay - 1e-4f, () =>
                 {
                     if (pending.Remove(rMessage)) Send(rMessage);
                 });

@@ -36,7 +36,7 @@ public class ToolManager : MonoBehaviour
         };
         listener.PeerConnectedEvent += peer =>
         {
-            Debug.Log($"We got connection: {peer.EndPoint}"); // Show peer ip
+            Debug.Log($"We got connection: {peer}"); // Show peer ip (LiteNetLib 2: the peer is its own end point)
             NetDataWriter writer = new NetDataWriter(); // Create writer class
 
             // Handshake layout: god id count, then each god id, then item count, then each item
@@ -57,7 +57,7 @@ public class ToolManager : MonoBehaviour
         
             peer.Send(writer, DeliveryMethod.ReliableOrdered);
         };
-        listener.NetworkReceiveEvent += (peer, reader, method) =>
+        listener.NetworkReceiveEvent += (peer, reader, channel, method) =>
         {
             // Every message starts with an int ToolPackets code; some cases read more strings from
             // the same reader.

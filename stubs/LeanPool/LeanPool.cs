@@ -67,7 +67,7 @@ namespace Lean.Pool
         public static void Despawn(GameObject clone, float delay = 0f)
         {
             if (clone == null) return;
-            if (delay > 0f) { EngineHost.Schedule(Time.time + delay - 1e-4f, () => Despawn(clone, 0f)); return; } // a little early: float game time
+            if (delay > 0f) { EngineHost.Schedule(Time.time + delay, () => Despawn(clone, 0f)); return; }
             if (!links.TryGetValue(clone, out var prefab))
             {
                 Debug.LogWarning("You're attempting to despawn " + clone.name + ", but it wasn't spawned from a pool.");

@@ -144,10 +144,10 @@ namespace UnityEngine
             FixedStep?.Invoke();
             foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "FixedUpdate", null);
             foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "Update", null);
-            foreach (var s in scheduled.Where(s => s.due <= Time.time).ToArray()) { scheduled.Remove(s); s.action(); }
+            foreach (var s in scheduled.Where(s => s.due <= Time.time + 1e-4f).ToArray()) { scheduled.Remove(s); s.action(); }
             foreach (var b in Live())
             {
-                foreach (var inv in b.invocations.Where(i => i.due <= Time.time).ToArray())
+                foreach (var inv in b.invocations.Where(i => i.due <= Time.time + 1e-4f).ToArray())
                 {
                     if (inv.repeat < 0f) b.invocations.Remove(inv); else inv.due += Math.Max(inv.repeat, Time.deltaTime);
                     if (b.isActiveAndEnabled || inv.repeat < 0f) Messages.Invoke(b, inv.method, null);

@@ -69,7 +69,7 @@ namespace com.ootii.Messages
             {
                 pending.Add(rMessage);
                 // A little early: game time adds up a float step per frame, so the due frame is not missed by rounding.
-                UnityEngine.EngineHost.Schedule(UnityEngine.Time.time + rMessage.Delay - 1e-4f, () =>
+                UnityEngine.EngineHost.Schedule(UnityEngine.Time.time + rMessage.Delay, () =>
                 {
                     if (pending.Remove(rMessage)) Send(rMessage);
                 });

@@ -287,7 +287,7 @@ public class NoyahAchievements : MonoBehaviour
     /// Updates the local count even if Steam later rejects the stat; the value is uploaded on the
     /// next batch.
     /// </summary>
-    public void IncrementProgressStat(string statId, int value) {
+    public void IncrementProgressStat(string statId, int value = 1) {
         if (SteamManager.Initialized)
         {
             int current = IncrementStatistic(statId, value);

@@ -11,7 +11,7 @@ namespace TordeVel
 
         float previous;
 
-        public Chronometer(float start, float current, float end)
+        public Chronometer(float start, float current = 0, float end = 0)
         {
             this.start = start;
             this.current = current;
@@ -23,7 +23,7 @@ namespace TordeVel
        /// Resets all three fields and starts the one-second tick from now. Returns current
        /// truncated to an int.
        /// </summary>
-       public int StartCountdown(float start, float current, float end)
+       public int StartCountdown(float start, float current, float end = 0)
         {
 
             this.start = start;

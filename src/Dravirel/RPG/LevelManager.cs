@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Dravirel.RPG
 {
-    public delegate void ILevelManagerEventHandler(float final);
+    public delegate void ILevelManagerEventHandler(int final);
     
     public class LevelManager : MonoBehaviour
     {

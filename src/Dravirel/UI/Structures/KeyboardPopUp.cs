@@ -26,9 +26,9 @@ namespace Dravirel.UI.Structures
             input = popup.Data.Labels[0].GetComponent<TMP_InputField>();
             this.title = popup.Data.Labels[1].GetComponent<TextMeshProUGUI>();
             this.title.text = title;
-            // Uses the VirtualKeyboard in the global namespace, not
+            // Written global::VirtualKeyboard; no such class is left, the keyboard is
             // Dravirel.UI.Structures.VirtualKeyboard.
-            popup.gameObject.GetComponent<global::VirtualKeyboard>().refered = refered;
+            popup.gameObject.GetComponent<global::Dravirel.UI.Structures.VirtualKeyboard>().refered = refered;
 
             popup.Show(false);
 

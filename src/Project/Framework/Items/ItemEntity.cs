@@ -14,6 +14,7 @@ using DG.Tweening;
 using SensorToolkit;
 
 namespace Project.Framework.Items {
+    using Range = Dravirel.Scriptable.MinMaxRange;
     /// <summary>
     /// Dropped loot that pops out with a random impulse, can be pulled toward a player and despawns
     /// back to the pool after its timer runs out.

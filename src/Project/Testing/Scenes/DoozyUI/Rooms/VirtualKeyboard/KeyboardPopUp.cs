@@ -23,7 +23,7 @@ namespace Project.Testing.Scenes.DoozyUI.Rooms.VirtualKeyboard
             input = popup.Data.Labels[0].GetComponent<TMP_InputField>();
             this.title = popup.Data.Labels[1].GetComponent<TextMeshProUGUI>();
             this.title.text = title;
-            popup.gameObject.GetComponent<global::VirtualKeyboard>().refered = refered;
+            popup.gameObject.GetComponent<global::Dravirel.UI.Structures.VirtualKeyboard>().refered = refered;
             popup.Show(false);
         }
                 

@@ -107,7 +107,7 @@ namespace UnityEngine
             {
                 var map = new Dictionary<object, object>();
                 var copy = CopyTree(original, parent, map);
-                foreach (var pair in map)
+                foreach (var pair in map.ToArray())
                     if (pair.Value is Component comp) Remap(comp, map);
                 copy.name = original.name + "(Clone)";
                 Player.Activate(copy);
@@ -142,22 +142,51 @@ namespace UnityEngine
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var v = f.GetValue(obj);
-                        if (v == null) continue;
-                        if (map.TryGetValue(v, out var m)) f.SetValue(obj, m);
-                        else if (v is Array arr && !f.FieldType.GetElementType().IsValueType)
-                        {
-                            var na = (Array)arr.Clone();
-                            for (int i = 0; i < na.Length; i++)
-                                if (na.GetValue(i) is object e && map.TryGetValue(e, out var me)) na.SetValue(me, i);
-                            f.SetValue(obj, na);
-                        }
-                        else if (v is System.Collections.IList list && f.FieldType.IsGenericType && !list.IsFixedSize)
-                        {
-                            var nl = (System.Collections.IList)Activator.CreateInstance(v.GetType());
-                            foreach (var e in list) nl.Add(e != null && map.TryGetValue(e, out var me) ? me : e);
-                            f.SetValue(obj, nl);
-                        }
+                        if (v == null || f.FieldType.IsValueType) continue;
+                        bool serialized = !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+                        var nv = Copy(v, map, serialized ? 0 : 8);
+                        if (!ReferenceEquals(nv, v)) f.SetValue(obj, nv);
                     }
+            }
+
+            /// <summary>A field's value in the copy: references into the copied hierarchy point at the copies; events,
+            /// arrays, collections and serializable data get their own instance, as Unity's copy gives each object its own.</summary>
+            static object Copy(object v, Dictionary<object, object> map, int depth)
+            {
+                if (v == null) return null;
+                if (map.TryGetValue(v, out var m)) return m;
+                if (v is Object || v is string || v is Delegate) return v;
+                if (v is Events.UnityEventBase ev) return ev.CopyWith(o => map.TryGetValue(o, out var r) ? r : o);
+                var type = v.GetType();
+                if (v is Array arr)
+                {
+                    var na = (Array)arr.Clone();
+                    if (!type.GetElementType().IsValueType)
+                        for (int i = 0; i < na.Length; i++) na.SetValue(Copy(na.GetValue(i), map, depth + 1), i);
+                    return na;
+                }
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    var nl = (System.Collections.IList)Activator.CreateInstance(type);
+                    foreach (var e in (System.Collections.IList)v) nl.Add(Copy(e, map, depth + 1));
+                    return nl;
+                }
+                if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
+                {
+                    try { return Activator.CreateInstance(type, v); } catch (MissingMethodException) { return v; }
+                }
+                if (depth > 7 || !type.IsClass || !type.IsSerializable || (type.Namespace != null && type.Namespace.StartsWith("System"))) return v;
+                var copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+                map[v] = copy;
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var fv = f.GetValue(copy);
+                        if (fv == null || f.FieldType.IsValueType) continue;
+                        var nv = Copy(fv, map, depth + 1);
+                        if (!ReferenceEquals(nv, fv)) f.SetValue(copy, nv);
+                    }
+                return copy;
             }
 
             public static Object CloneAsset(Object original)

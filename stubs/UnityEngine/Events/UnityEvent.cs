@@ -12,7 +12,20 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        readonly List<Delegate> listeners = new List<Delegate>();
+        List<Delegate> listeners = new List<Delegate>();
+
+        /// <summary>The event of a copy made by Instantiate: the same listeners, those on objects of the copied hierarchy pointed at their copies.</summary>
+        internal UnityEventBase CopyWith(Func<object, object> remap)
+        {
+            var copy = (UnityEventBase)MemberwiseClone();
+            copy.listeners = new List<Delegate>();
+            foreach (var d in listeners)
+            {
+                var target = d.Target == null ? null : remap(d.Target);
+                copy.listeners.Add(target != null && !ReferenceEquals(target, d.Target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d);
+            }
+            return copy;
+        }
 
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
         protected void Remove(Delegate d)

@@ -3,14 +3,11 @@ using DebuggingEssentials;
 using Mirror;
 using Dravirel.Buff;
 using Dravirel.DayCycle;
-using Dravirel.Dialogue;
 using Dravirel.Helpers;
 using Dravirel.Inventory;
 using Dravirel.Item;
-using Dravirel.Item.Data;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
-using RPG.Character;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +31,7 @@ namespace Dravirel.Corruption
 
         [SyncVar]
         public float currentCorruption;
+        public float NetworkcurrentCorruption { get => currentCorruption; set => currentCorruption = value; } // Mirror weaver property (no hook)
         public float totalCorruptionAmount = 5000;
         public float corruptionByLevel = 1000;
 

@@ -1,9 +1,9 @@
 using UnityEngine;
 using Dravirel.DefinitiveCombat.Scriptable;
-using Dravirel.DefinitiveCombat.Events;
 
 namespace Dravirel.DefinitiveCombat
 {
+    using Time = UnityEngine.Time;
     public class NetworkAreaHitter : MonoBehaviour
     {
         public event OnAttackDamage OnHit;

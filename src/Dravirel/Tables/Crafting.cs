@@ -5,8 +5,6 @@ using Dravirel.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
 using Project.Framework.Crafting;
-using Project.PlayerStats;
-using Project.CustomInput;
 
 using Task = System.Threading.Tasks.Task;
 using RecipeItem = Project.Framework.Crafting.RecipeInput;

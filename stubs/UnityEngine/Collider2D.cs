@@ -19,7 +19,16 @@ namespace UnityEngine
         public bool usedByComposite { get; set; }
         public float density { get; set; } = 1f;
         public PhysicsMaterial2D sharedMaterial { get; set; }
-        public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>(true);
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                    foreach (var c in t.gameObject.components)
+                        if (c is Rigidbody2D rb && !rb.destroyed) return rb;
+                return null;
+            }
+        }
         public CompositeCollider2D composite => usedByComposite ? gameObject.GetComponentInParent<CompositeCollider2D>(true) : null;
         public Bounds bounds
         {

@@ -289,27 +289,53 @@ namespace UnityEngine
             => contacts.Values.Where(p => p.a == (object)c || p.b == (object)c).Select(p => p.a == (object)c ? p.b : p.a).Where(o => o);
 
         // ---- the step ----
+        /// <summary>A live collider as one step sees it: its body, layer and world shapes with their box.</summary>
+        sealed class Entry
+        {
+            public Collider2D c; public Rigidbody2D rb; public Shape2D[] shapes; public Vector2 min, max;
+            public Entry(Collider2D c)
+            {
+                this.c = c; rb = c.attachedRigidbody; shapes = c.WorldShapes().ToArray();
+                min = new Vector2(float.MaxValue, float.MaxValue); max = new Vector2(float.MinValue, float.MinValue);
+                foreach (var s in shapes) { min = Vector2.Min(min, s.min); max = Vector2.Max(max, s.max); }
+            }
+            public bool Near(Entry o, float m) => min.x - m <= o.max.x && max.x + m >= o.min.x && min.y - m <= o.max.y && max.y + m >= o.min.y;
+            public bool Near(Vector2 a, Vector2 b, float m) => min.x - m <= b.x && max.x + m >= a.x && min.y - m <= b.y && max.y + m >= a.y;
+        }
+        static Entry[] solids = new Entry[0];
+
+        static bool Collides(Entry a, Entry b)
+        {
+            if (a.rb != null && a.rb == b.rb) return false;
+            if ((layerMasks[a.c.gameObject.layer] & (1 << b.c.gameObject.layer)) == 0) return false;
+            return ignoredPairs.Count == 0 || !ignoredPairs.Contains(Key(a.c, b.c));
+        }
+
         /// <summary>Moves one dynamic body by delta, stopping at solid colliders and sliding along them.</summary>
         internal static void SweepMove(Rigidbody2D body, Vector2 delta)
         {
-            var own = body.Colliders().Where(c => c.Live && !c.isTrigger).ToArray();
+            var own = body.Colliders().Where(c => c.Live && !c.isTrigger).Select(c => new Entry(c)).ToArray();
             if (own.Length == 0) { body.position += delta; return; }
             for (int pass = 0; pass < 3 && delta.sqrMagnitude > 1e-12f; pass++)
             {
-                var shapes = own.SelectMany(c => c.WorldShapes()).ToArray();
+                if (pass > 0) own = own.Select(e => new Entry(e.c)).ToArray();
+                var sweepMin = Vector2.Min(own.Select(e => e.min).Aggregate(Vector2.Min), own.Select(e => e.min).Aggregate(Vector2.Min) + delta);
+                var sweepMax = Vector2.Max(own.Select(e => e.max).Aggregate(Vector2.Max), own.Select(e => e.max).Aggregate(Vector2.Max) + delta);
                 float dist = delta.magnitude; var dir = delta / dist;
                 float best = dist; Vector2 normal = Vector2.zero;
-                foreach (var other in colliders.ToArray())
+                foreach (var other in solids)
                 {
-                    if (!other || !other.Live || other.isTrigger || other.attachedRigidbody == body) continue;
-                    if (!own.Any(o => Collides(o, other))) continue;
-                    foreach (var os in other.WorldShapes())
-                        foreach (var s in shapes)
-                        {
-                            if (!s.Moved(delta).AabbOverlaps(os, ContactMargin) && !s.AabbOverlaps(os, ContactMargin)) continue;
-                            if (s.Distance(os, out _, out _) <= 0f) continue;
-                            if (s.Cast(os, dir, dist, out var t, out _, out var n) && t < best && Vector2.Dot(n, dir) < 0f) { best = t; normal = n; }
-                        }
+                    if (other.rb == body || !other.Near(sweepMin, sweepMax, ContactMargin) || !other.c || !other.c.Live) continue;
+                    foreach (var o in own)
+                    {
+                        if (!Collides(o, other)) continue;
+                        foreach (var os in other.shapes)
+                            foreach (var s in o.shapes)
+                            {
+                                if (s.Distance(os, out _, out _) <= 0f) continue;
+                                if (s.Cast(os, dir, dist, out var t, out _, out var n) && t < best && Vector2.Dot(n, dir) < 0f) { best = t; normal = n; }
+                            }
+                    }
                 }
                 if (normal == Vector2.zero) { body.position += delta; return; }
                 float move = Math.Max(0f, best - Skin);
@@ -326,35 +352,40 @@ namespace UnityEngine
         public static void Simulate(float step)
         {
             bodies.RemoveAll(b => ReferenceEquals(b, null) || b.destroyed);
+            var all = colliders.Where(c => c && c.Live).Select(c => new Entry(c)).ToArray();
+            solids = all.Where(e => !e.c.isTrigger).ToArray();
             foreach (var b in bodies.ToArray())
                 if (b && b.simulated && b.gameObject.activeInHierarchy) b.Step(step);
-            UpdateContacts();
+            solids = new Entry[0];
+            // Only bodies moved during the step: colliders without one keep their shapes.
+            UpdateContacts(all.Where(e => e.c && e.c.Live).Select(e => e.rb == null ? e : new Entry(e.c)).ToArray());
         }
 
-        static void UpdateContacts()
+        static void UpdateContacts(Entry[] live)
         {
-            var live = colliders.Where(c => c && c.Live).ToArray();
-            var shapes = live.Select(c => c.WorldShapes().ToArray()).ToArray();
             var now = new Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)>();
             for (int i = 0; i < live.Length; i++)
-                for (int j = i + 1; j < live.Length; j++)
+            {
+                var a = live[i];
+                if (a.rb == null) continue;
+                for (int j = 0; j < live.Length; j++)
                 {
-                    Collider2D a = live[i], b = live[j];
-                    var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
-                    if (ra == null && rb == null) continue;
-                    if (!Collides(a, b)) continue;
-                    bool trigger = a.isTrigger || b.isTrigger;
-                    if (!trigger && !(Dynamic(ra) || Dynamic(rb) || (ra != null && ra.useFullKinematicContacts) || (rb != null && rb.useFullKinematicContacts))) continue;
+                    var b = live[j];
+                    if (j == i || (b.rb != null && j < i)) continue;
+                    bool trigger = a.c.isTrigger || b.c.isTrigger;
                     float margin = trigger ? 0f : ContactMargin;
+                    if (!a.Near(b, margin) || !Collides(a, b)) continue;
+                    if (!trigger && !(Dynamic(a.rb) || Dynamic(b.rb) || a.rb.useFullKinematicContacts || (b.rb != null && b.rb.useFullKinematicContacts))) continue;
                     bool touching = false;
-                    foreach (var sa in shapes[i])
+                    foreach (var sa in a.shapes)
                     {
-                        foreach (var sb in shapes[j])
+                        foreach (var sb in b.shapes)
                             if (sa.AabbOverlaps(sb, margin) && sa.Distance(sb, out _, out _) <= margin) { touching = true; break; }
                         if (touching) break;
                     }
-                    if (touching) now[Key(a, b)] = (a, b, trigger);
+                    if (touching) now[Key(a.c, b.c)] = (a.c, b.c, trigger);
                 }
+            }
             var before = contacts;
             contacts = now;
             var events = new List<((Collider2D a, Collider2D b, bool trigger) pair, string phase)>();

@@ -7,8 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
     public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6, NotEqual = 7 }
 
     public class AnimatorControllerParameter
@@ -16,16 +14,6 @@ namespace UnityEngine
         public string name { get; set; }
         public int nameHash => Animator.StringToHash(name);
         public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
-    }
-
-    public sealed partial class AnimationClip : Object
-    {
-        public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
-        public bool isLooping { get; set; }
     }
 
     /// <summary>A controller as the host builds it (Unity keeps it as data): parameters; states (the first is the
@@ -40,7 +28,6 @@ namespace UnityEngine
         internal readonly List<State> states = new List<State>();
         internal readonly List<Transition> transitions = new List<Transition>();
         internal readonly Dictionary<string, List<StateMachineBehaviour>> behaviours = new Dictionary<string, List<StateMachineBehaviour>>();
-        public AnimationClip[] animationClips => states.Select(s => new AnimationClip { name = s.name, length = s.length, isLooping = s.loop }).ToArray();
 
         internal State Find(string name) => states.FirstOrDefault(s => s.name == name);
         public void AddParameter(string name, AnimatorControllerParameterType type) => parameterList.Add(new AnimatorControllerParameter { name = name, type = type });
@@ -64,20 +51,12 @@ namespace UnityEngine
         public int shortNameHash => Animator.StringToHash(stateName ?? "");
         public int fullPathHash => Animator.StringToHash("Base Layer." + stateName);
         public int nameHash => fullPathHash;
-        public int tagHash => 0;
         public float length => stateLength;
         public float speed => stateSpeed;
         public float speedMultiplier => 1f;
         public bool loop => looping;
         public float normalizedTime => stateLength <= 0f ? 0f : time / stateLength;
         public bool IsName(string name) => stateName != null && (name == stateName || name == "Base Layer." + stateName || Animator.StringToHash(name) == shortNameHash);
-        public bool IsTag(string tag) => false;
-    }
-
-    public struct AnimatorClipInfo
-    {
-        public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public partial class Animator : Behaviour
@@ -115,13 +94,7 @@ namespace UnityEngine
             set { controller = value; values.Clear(); layers.Clear(); }
         }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
         public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool isInitialized => controller != null;
-        public int layerCount => 1 + weights.Keys.Where(k => k > 0).DefaultIfEmpty(0).Max();
-        public bool hasBoundPlayables => controller != null;
 
         public AnimatorControllerParameter[] parameters
         {
@@ -134,7 +107,6 @@ namespace UnityEngine
                 return list.ToArray();
             }
         }
-        public int parameterCount => parameters.Length;
 
         T Get<T>(string name, T fallback) => values.TryGetValue(name, out var v) && v is T t ? t : fallback;
         public void SetBool(string name, bool value) => values[name] = value;
@@ -201,28 +173,15 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer, float normalizedTime) => Play(NameOf(stateNameHash), layer, normalizedTime);
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName, -1, 0f);
         public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer, 0f);
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration) => Play(stateName, -1, 0f);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Current(layerIndex);
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-        public bool IsInTransition(int layerIndex) => false;
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            var s = Current(layerIndex);
-            return s.stateName == null ? new AnimatorClipInfo[0]
-                : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = s.stateName, length = s.length, isLooping = s.loop }, weight = 1f } };
-        }
-        public bool HasState(int layerIndex, int stateID) => controller != null && controller.states.Any(s => StringToHash(s.name) == stateID || StringToHash("Base Layer." + s.name) == stateID);
-        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : weights.TryGetValue(layerIndex, out var w) ? w : 0f;
-        public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
-        public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour => GetBehaviours<T>().FirstOrDefault();
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
             => controller == null ? new T[0] : controller.behaviours.Values.SelectMany(l => l).OfType<T>().ToArray();
 
         public void Rebind() { values.Clear(); layers.Clear(); }
-        public void StartPlayback() { }
         public void StopPlayback() { }
 
         /// <summary>Advances the base layer by deltaTime: time in the state, animation events passed, state behaviours, then one transition.</summary>
@@ -280,7 +239,7 @@ namespace UnityEngine
         {
             live.RemoveAll(a => ReferenceEquals(a, null) || a.destroyed);
             foreach (var a in live.ToArray())
-                if (a.isActiveAndEnabled) a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+                if (a.isActiveAndEnabled) a.Update(Time.deltaTime);
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset types (Sprite, Texture2D, Material, Shader, AnimationCurve, Gradient): data that scripts read and set; nothing is drawn.
+// Stand-in for Unity's asset types (Sprite, Texture2D, Material, Shader, AnimationCurve): data that scripts read and set; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,38 +9,23 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public partial class Texture2D : Texture
     {
         Color[] pixels;
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.pixels[i] = Color.white; return t; } }
-        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         public void Apply() { }
     }
-
-    public enum SpriteMeshType { FullRect, Tight }
 
     /// <summary>A sprite keeps its rectangle, pivot and pixels per unit; bounds come from them.</summary>
     public sealed partial class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
         public Bounds bounds
         {
             get
@@ -54,12 +39,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
-        {
-            var s = Create(texture, rect, pivot, pixelsPerUnit);
-            s.border = border;
-            return s;
-        }
     }
 
     public sealed partial class Shader : Object
@@ -90,8 +69,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; values = new Dictionary<string, object>(source.values); }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public int renderQueue { get; set; } = -1;
 
         T Get<T>(string n, T fallback) => values.TryGetValue(n, out var v) && v is T t ? t : fallback;
         public bool HasProperty(string n) => values.ContainsKey(n);
@@ -106,16 +83,7 @@ namespace UnityEngine
         public void SetColor(int id, Color v) => SetColor(Shader.NameOf(id), v);
         public Color GetColor(string n) => Get(n, n == "_Color" ? Color.white : new Color(0, 0, 0, 0));
         public Color GetColor(int id) => GetColor(Shader.NameOf(id));
-        public void SetVector(string n, Vector4 v) => values[n] = v;
-        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
-        public void SetTexture(string n, Texture v) => values[n] = v;
-        public Texture GetTexture(string n) => Get<Texture>(n, null);
-        public void EnableKeyword(string keyword) => values["keyword:" + keyword] = true;
-        public void DisableKeyword(string keyword) => values.Remove("keyword:" + keyword);
-        public bool IsKeywordEnabled(string keyword) => values.ContainsKey("keyword:" + keyword);
     }
-
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
     [Serializable]
     public struct Keyframe
@@ -130,8 +98,6 @@ namespace UnityEngine
     public partial class AnimationCurve
     {
         List<Keyframe> list = new List<Keyframe>();
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
@@ -149,25 +115,19 @@ namespace UnityEngine
             list.Insert(i, key);
             return i;
         }
-        public int MoveKey(int index, Keyframe key) { list.RemoveAt(index); return AddKey(key); }
-        public void RemoveKey(int index) => list.RemoveAt(index);
 
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
         {
             float slope = t1 == t0 ? 0f : (v1 - v0) / (t1 - t0);
             return new AnimationCurve(new Keyframe(t0, v0, 0f, slope), new Keyframe(t1, v1, slope, 0f));
         }
-        public static AnimationCurve Constant(float t0, float t1, float value) => new AnimationCurve(new Keyframe(t0, value), new Keyframe(t1, value));
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 
         public float Evaluate(float time)
         {
             int n = list.Count;
             if (n == 0) return 0f;
             if (n == 1) return list[0].value;
-            float first = list[0].time, last = list[n - 1].time, span = last - first;
-            if (time < first) time = Wrap(time, first, span, preWrapMode);
-            else if (time > last) time = Wrap(time, first, span, postWrapMode);
+            float first = list[0].time, last = list[n - 1].time;
             if (time <= first) return list[0].value;
             if (time >= last) return list[n - 1].value;
             int i = 0;
@@ -178,63 +138,6 @@ namespace UnityEngine
             if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
             float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
             return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * a.outTangent * dt + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * b.inTangent * dt;
-        }
-
-        static float Wrap(float t, float start, float span, WrapMode mode)
-        {
-            if (span <= 0f) return t;
-            if (mode == WrapMode.Loop) return start + Mathf.Repeat(t - start, span);
-            if (mode == WrapMode.PingPong) return start + Mathf.PingPong(t - start, span);
-            return t;
-        }
-    }
-
-    public enum GradientMode { Blend, Fixed }
-
-    [Serializable]
-    public struct GradientColorKey
-    {
-        public Color color; public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
-    }
-
-    [Serializable]
-    public struct GradientAlphaKey
-    {
-        public float alpha, time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-    }
-
-    [Serializable]
-    public partial class Gradient
-    {
-        GradientColorKey[] colors = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        GradientAlphaKey[] alphas = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-        public GradientMode mode { get; set; }
-        public GradientColorKey[] colorKeys { get => colors; set => colors = value.OrderBy(k => k.time).ToArray(); }
-        public GradientAlphaKey[] alphaKeys { get => alphas; set => alphas = value.OrderBy(k => k.time).ToArray(); }
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-
-        public Color Evaluate(float time)
-        {
-            var c = Sample(colors.Select(k => (k.time, v: new Vector4(k.color.r, k.color.g, k.color.b, 0))).ToArray(), time);
-            var a = Sample(alphas.Select(k => (k.time, v: new Vector4(k.alpha, 0, 0, 0))).ToArray(), time);
-            return new Color(c.x, c.y, c.z, a.x);
-        }
-
-        Vector4 Sample((float time, Vector4 v)[] keys, float t)
-        {
-            if (keys.Length == 0) return Vector4.one;
-            if (t <= keys[0].time) return keys[0].v;
-            for (int i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time)
-                {
-                    if (mode == GradientMode.Fixed) return keys[i].v;
-                    float s = (t - keys[i - 1].time) / Math.Max(1e-6f, keys[i].time - keys[i - 1].time);
-                    var p = keys[i - 1].v; var q = keys[i].v;
-                    return new Vector4(p.x + (q.x - p.x) * s, p.y + (q.y - p.y) * s, p.z + (q.z - p.z) * s, p.w + (q.w - p.w) * s);
-                }
-            return keys[keys.Length - 1].v;
         }
     }
 

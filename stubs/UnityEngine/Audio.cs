@@ -13,8 +13,6 @@ namespace UnityEngine
             => new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
     /// <summary>Play starts a clip at game time; it plays until its length has passed unless it loops.</summary>
     public partial class AudioSource : Behaviour
     {
@@ -27,14 +25,9 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public float panStereo { get; set; }
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public int priority { get; set; } = 128;
-        public AudioRolloffMode rolloffMode { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
         public float time
         {
             get => startedAt < 0f ? 0f : Mathf.Max(0f, ((pausedAt >= 0f ? pausedAt : Time.time) - startedAt - delay) * pitch);
@@ -58,7 +51,6 @@ namespace UnityEngine
         internal AudioClip LastOneShot;
         public void Stop() { startedAt = -1f; pausedAt = -1f; }
         public void Pause() { if (startedAt >= 0f && pausedAt < 0f) pausedAt = Time.time; }
-        public void UnPause() { if (pausedAt >= 0f) { startedAt += Time.time - pausedAt; pausedAt = -1f; } }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 
@@ -74,27 +66,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public partial class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
-
-    public partial class AudioMixerSnapshot : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-        public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.current = this; }
-    }
-
-    /// <summary>A mixer keeps its exposed parameters by name.</summary>
-    public partial class AudioMixer : Object
-    {
-        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-        internal AudioMixerSnapshot current;
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => parameters.Remove(name);
-        public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot { name = name, audioMixer = this };
-        public AudioMixerGroup[] FindMatchingGroups(string subPath) => new[] { new AudioMixerGroup { name = subPath, audioMixer = this } };
-    }
+    /// <summary>Imported by files of src/ that use none of its members.</summary>
+    public partial class AudioMixer : Object { }
 }

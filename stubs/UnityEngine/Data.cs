@@ -38,9 +38,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) => Prefs.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         /// <summary>Forgets the cached values, so the next read loads the file again (the host, after changing GAME_DATA_DIR).</summary>
         public static void Reload() => prefs = null;
     }
@@ -92,8 +89,6 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             return JsonConvert.DeserializeObject(json, type, Settings(false));
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-            => JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false));
     }
 
     /// <summary>Assets under a Resources folder: the host registers each under its path.</summary>
@@ -115,7 +110,6 @@ namespace UnityEngine
                 .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => (T)p.Value).ToArray();
         }
         public static Object[] LoadAll(string path) => LoadAll<Object>(path);
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
     /// <summary>Layer names as the project's tag manager holds them; the host may name more.</summary>
@@ -135,12 +129,5 @@ namespace UnityEngine
 
         public static void SetLayerName(int layer, string name) => names[layer] = name;
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 }

@@ -9,10 +9,6 @@ namespace UnityEngine
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
-        public static bool anyKey { get { foreach (var s in states.Values) if (s.held) return true; return false; } }
-        public static bool anyKeyDown { get { foreach (var s in states.Values) if (s.held && s.downFrame == Time.frameCount) return true; return false; } }
-        public static string inputString { get; set; } = "";
 
         // The host's side: a change made between frames shows in the next frame.
         public static void SetKey(KeyCode key, bool down) => Set("key:" + key, down);
@@ -40,7 +36,6 @@ namespace UnityEngine
         public static bool GetKeyUp(string name) => GetKeyUp(KeyOf(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool GetButton(string buttonName) => Held("button:" + buttonName) || AxisHeld(buttonName);
         public static bool GetButtonDown(string buttonName) => Down("button:" + buttonName);
         public static bool GetButtonUp(string buttonName) => Up("button:" + buttonName);
@@ -77,29 +72,21 @@ namespace UnityEngine
         public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-
     /// <summary>A fixed virtual screen; SetResolution changes it.</summary>
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
     }
 
     public enum CursorMode { Auto, ForceSoftware }
-    public enum CursorLockMode { None, Locked, Confined }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static Texture2D current { get; private set; }
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => current = texture;
     }
@@ -107,9 +94,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string graphicsDeviceName => "Null Device";
-        public static string deviceUniqueIdentifier => "stand-in-device";
-        public static string operatingSystem => System.Environment.OSVersion.ToString();
-        public static int systemMemorySize => 8192;
     }
 
     public static class GUIUtility
@@ -133,8 +117,6 @@ namespace UnityEngine
         public static void DrawRay(Ray r) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawIcon(Vector3 center, string name) { }
     }
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public partial class RenderTexture : Texture
     {
-        public bool IsCreated() => created;
         bool created;
         public bool Create() => created = true;
         public void Release() => created = false;
@@ -16,7 +15,6 @@ namespace UnityEngine.Video
     {
         public RenderTexture targetTexture { get; set; }
         public bool isPlaying { get; private set; }
-        public bool isLooping { get; set; }
         public void Play() { isPlaying = true; targetTexture?.Create(); }
         public void Pause() => isPlaying = false;
         public void Stop() => isPlaying = false;

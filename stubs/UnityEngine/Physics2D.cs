@@ -24,7 +24,6 @@ namespace UnityEngine
         public Vector2 pointB { get; set; }
         public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public bool isOverlapped => distance < 0f;
         public bool isValid { get; set; }
     }
 
@@ -53,9 +52,6 @@ namespace UnityEngine
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled => true;
         public ContactPoint2D[] contacts => (ContactPoint2D[])contactList.Clone();
-        public int contactCount => contactList.Length;
-        public ContactPoint2D GetContact(int index) => contactList[index];
-        public int GetContacts(ContactPoint2D[] contacts) { int n = Math.Min(contacts.Length, contactList.Length); Array.Copy(contactList, contacts, n); return n; }
     }
 
     [Serializable]
@@ -64,7 +60,6 @@ namespace UnityEngine
         public bool useTriggers, useLayerMask, useDepth, useOutsideDepth, useNormalAngle, useOutsideNormalAngle;
         public LayerMask layerMask;
         public float minDepth, maxDepth, minNormalAngle, maxNormalAngle;
-        public bool isFiltering => !useTriggers || useLayerMask || useDepth || useNormalAngle;
 
         public ContactFilter2D NoFilter()
         {
@@ -73,11 +68,7 @@ namespace UnityEngine
             return this;
         }
         public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
-        public void ClearLayerMask() => useLayerMask = false;
         public void SetDepth(float min, float max) { minDepth = min; maxDepth = max; useDepth = true; }
-        public void ClearDepth() => useDepth = false;
-        public void SetNormalAngle(float min, float max) { minNormalAngle = min; maxNormalAngle = max; useNormalAngle = true; }
-        public void ClearNormalAngle() => useNormalAngle = false;
         public bool IsFilteringTrigger(Collider2D collider) => !useTriggers && collider.isTrigger;
         public bool IsFilteringLayerMask(GameObject obj) => useLayerMask && (layerMask.value & (1 << obj.layer)) == 0;
         public bool IsFilteringDepth(GameObject obj) => useDepth && (obj.transform.position.z < minDepth || obj.transform.position.z > maxDepth);
@@ -104,7 +95,6 @@ namespace UnityEngine
 
     public static partial class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
         const float ContactMargin = 0.02f, Skin = 0.005f;
@@ -139,17 +129,14 @@ namespace UnityEngine
 
         // ---- layers and ignored pairs ----
         public static int GetLayerCollisionMask(int layer) => layerMasks[layer];
-        public static void SetLayerCollisionMask(int layer, int layerMask) => layerMasks[layer] = layerMask;
         public static void IgnoreLayerCollision(int layer1, int layer2) => IgnoreLayerCollision(layer1, layer2, true);
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             if (ignore) { layerMasks[layer1] &= ~(1 << layer2); layerMasks[layer2] &= ~(1 << layer1); }
             else { layerMasks[layer1] |= 1 << layer2; layerMasks[layer2] |= 1 << layer1; }
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (layerMasks[layer1] & (1 << layer2)) == 0;
         public static void IgnoreCollision(Collider2D a, Collider2D b) => IgnoreCollision(a, b, true);
         public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore) { if (ignore) ignoredPairs.Add(Key(a, b)); else ignoredPairs.Remove(Key(a, b)); }
-        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) => ignoredPairs.Contains(Key(a, b));
 
         static bool Collides(Collider2D a, Collider2D b)
         {
@@ -184,10 +171,6 @@ namespace UnityEngine
         static IEnumerable<Collider2D> Overlap(Shape2D probe, int layerMask, float minDepth, float maxDepth)
             => Overlapping(new[] { probe }, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null);
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Overlap(Shape2D.Circle(point, 0f), layerMask, minDepth, maxDepth).FirstOrDefault();
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Overlap(Shape2D.Circle(point, 0f), layerMask, minDepth, maxDepth).ToArray();
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth).FirstOrDefault();
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results)
@@ -196,16 +179,8 @@ namespace UnityEngine
             => Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth).ToArray();
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Fill(Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth), results);
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Overlap(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth).FirstOrDefault();
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Overlap(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth).ToArray();
-        public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Fill(Overlap(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth), results);
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => OverlapBox((pointA + pointB) * 0.5f, new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)), 0f, layerMask, minDepth, maxDepth);
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => OverlapBoxAll((pointA + pointB) * 0.5f, new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)), 0f, layerMask, minDepth, maxDepth);
 
         // ---- rays and casts ----
         static IEnumerable<RaycastHit2D> Ray(Vector2 origin, Vector2 direction, float distance, ContactFilter2D filter)
@@ -234,12 +209,6 @@ namespace UnityEngine
             => Fill(Ray(origin, direction, distance, contactFilter), results);
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Ray(origin, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth)).ToArray();
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Fill(Ray(origin, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth)), results);
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Raycast(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => RaycastAll(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
 
         internal static IEnumerable<RaycastHit2D> CastShapes(Shape2D[] shapes, Vector2 direction, float distance, ContactFilter2D filter, Rigidbody2D ownBody, Collider2D self)
         {
@@ -260,14 +229,6 @@ namespace UnityEngine
             foreach (var h in hits.OrderBy(h => h.distance)) yield return h;
         }
 
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => CastShapes(new[] { Shape2D.Circle(origin, radius) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).FirstOrDefault();
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => CastShapes(new[] { Shape2D.Circle(origin, radius) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).ToArray();
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => CastShapes(new[] { Shape2D.Box(origin, size, angle) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).FirstOrDefault();
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => CastShapes(new[] { Shape2D.Box(origin, size, angle) }, direction, distance, ContactFilter2D.Legacy(layerMask, minDepth, maxDepth), null, null).ToArray();
 
         // ---- distances and contacts ----
         public static ColliderDistance2D Distance(Collider2D a, Collider2D b)
@@ -282,11 +243,6 @@ namespace UnityEngine
                 }
             return r;
         }
-        public static bool IsTouching(Collider2D a, Collider2D b)
-            => a != null && b != null && a.Live && b.Live && Collides(a, b) && Distance(a, b).distance <= (a.isTrigger || b.isTrigger ? 0f : ContactMargin);
-        public static bool IsTouchingLayers(Collider2D collider, int layerMask = AllLayers) => collider.IsTouchingLayers(layerMask);
-        internal static IEnumerable<Collider2D> Touching(Collider2D c)
-            => contacts.Values.Where(p => p.a == (object)c || p.b == (object)c).Select(p => p.a == (object)c ? p.b : p.a).Where(o => o);
 
         // ---- the step ----
         /// <summary>A live collider as one step sees it: its body, layer and world shapes with their box.</summary>
@@ -355,7 +311,7 @@ namespace UnityEngine
             var all = colliders.Where(c => c && c.Live).Select(c => new Entry(c)).ToArray();
             solids = all.Where(e => !e.c.isTrigger).ToArray();
             foreach (var b in bodies.ToArray())
-                if (b && b.simulated && b.gameObject.activeInHierarchy) b.Step(step);
+                if (b && b.gameObject.activeInHierarchy) b.Step(step);
             solids = new Entry[0];
             // Only bodies moved during the step: colliders without one keep their shapes.
             UpdateContacts(all.Where(e => e.c && e.c.Live).Select(e => e.rb == null ? e : new Entry(e.c)).ToArray());
@@ -375,7 +331,7 @@ namespace UnityEngine
                     bool trigger = a.c.isTrigger || b.c.isTrigger;
                     float margin = trigger ? 0f : ContactMargin;
                     if (!a.Near(b, margin) || !Collides(a, b)) continue;
-                    if (!trigger && !(Dynamic(a.rb) || Dynamic(b.rb) || a.rb.useFullKinematicContacts || (b.rb != null && b.rb.useFullKinematicContacts))) continue;
+                    if (!trigger && !(Dynamic(a.rb) || Dynamic(b.rb))) continue;
                     bool touching = false;
                     foreach (var sa in a.shapes)
                     {

@@ -34,7 +34,6 @@ namespace UnityEngine.Events
             if (i >= 0) listeners.RemoveAt(i);
         }
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
 
         /// <summary>Runs every listener; one that throws is logged and the rest still run, as in Unity.</summary>
         protected void Fire(Action<Delegate> call)

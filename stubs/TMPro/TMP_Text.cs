@@ -11,10 +11,6 @@ namespace TMPro
     {
         public Color topLeft, topRight, bottomLeft, bottomRight;
         public VertexGradient(Color color) { topLeft = topRight = bottomLeft = bottomRight = color; }
-        public VertexGradient(Color color0, Color color1, Color color2, Color color3)
-        {
-            topLeft = color0; topRight = color1; bottomLeft = color2; bottomRight = color3;
-        }
     }
 
     /// <summary>What the text holds once parsed: here, its pages (split at &lt;page&gt; tags).</summary>

@@ -1,29 +1,14 @@
-// Stand-in for Unity's UI event data: what a select, deselect or pointer message carries.
+// Stand-in for Unity's UI event data: what a select, deselect or pointer message carries (here, the event system that sent it).
 namespace UnityEngine.EventSystems
 {
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-        protected bool m_Used;
-        public virtual bool used => m_Used;
-        public virtual void Use() => m_Used = true;
-        public virtual void Reset() => m_Used = false;
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        readonly EventSystem system;
-        public BaseEventData(EventSystem eventSystem) { system = eventSystem; }
-        public GameObject selectedObject
-        {
-            get => system?.currentSelectedGameObject;
-            set => system?.SetSelectedGameObject(value, this);
-        }
+        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+        protected readonly EventSystem eventSystem;
     }
 
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 }

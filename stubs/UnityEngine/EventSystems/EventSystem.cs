@@ -14,10 +14,10 @@ namespace UnityEngine.EventSystems
         GameObject selected;
         bool selecting;
 
+        /// <summary>The first live event system that was enabled.</summary>
         public static EventSystem current
         {
             get { systems.RemoveAll(s => s == null); return systems.Count > 0 ? systems[0] : null; }
-            set { if (value == null) return; systems.Remove(value); systems.Insert(0, value); }
         }
 
         public GameObject firstSelectedGameObject;

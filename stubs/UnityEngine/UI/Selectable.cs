@@ -30,7 +30,10 @@ namespace UnityEngine.UI
 
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic { get; set; }
+        Graphic graphic;
+
+        /// <summary>The graphic the selectable tints; when none was set, the one on its own object, as the editor sets it.</summary>
+        public Graphic targetGraphic { get => graphic ?? (graphic = GetComponent<Graphic>()); set => graphic = value; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 
         public bool interactable { get => isInteractable; set => isInteractable = value; }

@@ -9,22 +9,11 @@ namespace UnityEngine
 
         internal RectTransform() { }
 
-        public Vector2 anchorMin { get => minAnchor; set => minAnchor = value; }
-        public Vector2 anchorMax { get => maxAnchor; set => maxAnchor = value; }
+        // Setting anchors or the pivot from code keeps anchoredPosition, as in Unity (the rectangle moves about the pivot).
+        public Vector2 anchorMin { get => minAnchor; set { var p = anchoredPosition; minAnchor = value; anchoredPosition = p; } }
+        public Vector2 anchorMax { get => maxAnchor; set { var p = anchoredPosition; maxAnchor = value; anchoredPosition = p; } }
+        public Vector2 pivot { get => pivotPoint; set { var p = anchoredPosition; pivotPoint = value; anchoredPosition = p; } }
         public Vector2 sizeDelta { get => size; set => size = value; }
-
-        /// <summary>Moving the pivot keeps the rectangle where it is, as in Unity.</summary>
-        public Vector2 pivot
-        {
-            get => pivotPoint;
-            set
-            {
-                var r = rect;
-                var shift = new Vector2((value.x - pivotPoint.x) * r.width, (value.y - pivotPoint.y) * r.height);
-                pivotPoint = value;
-                localPosition += new Vector3(shift.x, shift.y, 0f);
-            }
-        }
 
         Rect ParentRect => parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
 

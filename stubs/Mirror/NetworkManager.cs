@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 namespace Mirror
 {
-    public enum NetworkManagerMode { Offline, ServerOnly, ClientOnly, Host }
+    internal enum NetworkManagerMode { Offline, ServerOnly, ClientOnly, Host }
 
     public class NetworkManager : MonoBehaviour
     {
@@ -16,8 +16,7 @@ namespace Mirror
         public GameObject playerPrefab;
         public bool autoCreatePlayer = true;
 
-        public NetworkManagerMode mode { get; private set; }
-        public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
+        NetworkManagerMode mode;
 
         bool stoppingClient;
 
@@ -29,6 +28,18 @@ namespace Mirror
         }
 
         public virtual void Start() { }
+
+        /// <summary>When the manager that runs the session is gone (a scene ended, the player was reset), so is the session.</summary>
+        public virtual void OnDestroy()
+        {
+            if (mode == NetworkManagerMode.Offline) return;
+            mode = NetworkManagerMode.Offline;
+            // No callback reaches a manager that is being destroyed.
+            NetworkServer.OnConnectedEvent = null;
+            NetworkServer.OnDisconnectedEvent = null;
+            NetworkClient.Shutdown();
+            NetworkServer.Shutdown();
+        }
 
         void SetupServer()
         {

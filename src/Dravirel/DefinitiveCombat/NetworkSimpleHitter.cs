@@ -1,10 +1,10 @@
 using UnityEngine;
 using Mirror;
 using Dravirel.DefinitiveCombat.Scriptable;
-using Dravirel.DefinitiveCombat.Events;
 
 namespace Dravirel.DefinitiveCombat
 {
+    using Time = UnityEngine.Time;
     public class NetworkSimpleHitter : MonoBehaviour
     {
         public event OnAttackDamage OnHit;

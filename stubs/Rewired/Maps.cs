@@ -145,11 +145,20 @@ namespace Rewired
         {
             context = mappingContext;
             startTime = UnityEngine.Time.unscaledTime;
-            UnityEngine.Player.FrameStep -= CheckTimeout;
-            UnityEngine.Player.FrameStep += CheckTimeout;
+            if (ticker == null) ticker = new UnityEngine.GameObject("Rewired InputMapper").AddComponent<Ticker>();
+            ticker.mapper = this;
         }
 
         public void Stop() => Finish(false);
+
+        /// Checks the timeout each frame while listening.
+        sealed class Ticker : UnityEngine.MonoBehaviour
+        {
+            internal InputMapper mapper;
+            void Update() => mapper?.CheckTimeout();
+        }
+
+        Ticker ticker;
 
         void CheckTimeout()
         {
@@ -158,7 +167,6 @@ namespace Rewired
 
         void Finish(bool timedOut)
         {
-            UnityEngine.Player.FrameStep -= CheckTimeout;
             if (context == null) return;
             context = null;
             StoppedEvent?.Invoke(new StoppedEventData { inputMapper = this, timedOut = timedOut });

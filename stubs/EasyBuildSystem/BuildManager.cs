@@ -1,18 +1,9 @@
-// Stand-in for Easy Build System: the namespace the game imports; a manager keeping the placed pieces of a building area.
-using System.Collections.Generic;
+// Stand-in for Easy Build System: src/ only imports its namespace (BuildingContainer.cs); the manager of placed pieces stands for it.
 using UnityEngine;
 
 namespace EasyBuildSystem.Scripts.Runtime
 {
     public class BuildManager : MonoBehaviour
     {
-        public List<GameObject> PlacedParts = new List<GameObject>();
-
-        public GameObject Place(GameObject part, Vector3 position, Quaternion rotation)
-        {
-            var placed = Instantiate(part, position, rotation);
-            PlacedParts.Add(placed);
-            return placed;
-        }
     }
 }

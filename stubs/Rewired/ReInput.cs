@@ -43,6 +43,7 @@ namespace Rewired
                 {
                     byId[playerId] = p = new Player(playerId, "Player" + playerId);
                     foreach (ControllerType t in Enum.GetValues(typeof(ControllerType))) p.controllers.maps.LoadDefaultMaps(t);
+                    userDataStore.LoadPlayer(p);
                 }
                 return p;
             }
@@ -124,14 +125,12 @@ namespace Rewired
             System.IO.File.WriteAllText(FilePath, Newtonsoft.Json.JsonConvert.SerializeObject(data, Newtonsoft.Json.Formatting.Indented));
         }
 
-        /// Puts back the maps saved for the players that exist; false when nothing was saved.
-        public bool Load()
+        /// Puts back the maps saved for this player, if any were saved.
+        internal void LoadPlayer(Player player)
         {
-            if (!System.IO.File.Exists(FilePath)) return false;
+            if (!System.IO.File.Exists(FilePath)) return;
             var data = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<int, List<ControllerMap.Data>>>(System.IO.File.ReadAllText(FilePath));
-            foreach (var kv in data)
-                ReInput.players.GetPlayer(kv.Key).controllers.maps.Replace(kv.Value.ConvertAll(ControllerMap.FromData));
-            return true;
+            if (data != null && data.TryGetValue(player.id, out var maps)) player.controllers.maps.Replace(maps.ConvertAll(ControllerMap.FromData));
         }
     }
 

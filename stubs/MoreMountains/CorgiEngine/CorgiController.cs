@@ -30,6 +30,7 @@ namespace MoreMountains.CorgiEngine
         }
     }
 
+    [RequireComponent(typeof(BoxCollider2D))]
     public class CorgiController : MonoBehaviour
     {
         /// the local player's controller: the first made live, then the one the local player drives

@@ -9,6 +9,6 @@ namespace Dravirel.NPC
     {
         public string name;
         public NPCStates state;
-        public Dravirel.Game.NPC npc;
+        public Dravirel.NPCS.NPC npc;
     }
 }

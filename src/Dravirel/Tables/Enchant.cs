@@ -10,6 +10,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Dravirel.Tables
 {
+    using Items = Dravirel.Item;
     [System.Serializable]
     public class EnchantStone
     {

@@ -18,9 +18,9 @@ namespace Dravirel.World
         private WorldCoordinate worldCoordinate = new WorldCoordinate();
         public Vector2 currentBiome;
 
-        public Biome biomeState;
+        public Dravirel.Scriptable.Biome biomeState;
 
-        public delegate void SendBiome(Biome biome);
+        public delegate void SendBiome(Dravirel.Scriptable.Biome biome);
         public event SendBiome OnBiomeChange;
 
         public BiomeChange onBiomeChange;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dravirel.Combat;
-using Probability = global::Probability;
 using Dravirel.Buff;
 using Dravirel.Buff.Scriptable;
 

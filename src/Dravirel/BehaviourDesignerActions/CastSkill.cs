@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
 	/// <summary>
 	/// Faces the target and starts the mob skill, then keeps running until the skill reports it is
 	/// no longer in use.

@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
     using Time = UnityEngine.Time;
 	/// <summary>
 	/// Walks horizontally toward the target until it is in attack range; vertical velocity is left

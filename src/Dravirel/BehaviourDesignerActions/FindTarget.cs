@@ -8,6 +8,7 @@ using QFSW.QC;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
     /// <summary>
     /// Stores the first active collider found within the radius on the given layers as the target;
     /// fails when none is active.

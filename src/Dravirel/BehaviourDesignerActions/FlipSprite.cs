@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
 	/// <summary>
 	/// Turns this object toward the target once and succeeds; fails when there is no target.
 	/// </summary>

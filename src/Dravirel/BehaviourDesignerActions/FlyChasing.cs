@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
     using Time = UnityEngine.Time;
     /// <summary>
     /// Flies toward the target on both axes until it is in attack range.

@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
     using Time = UnityEngine.Time;
     /// <summary>
     /// Charges toward the target for timeInRush seconds, then stops, faces the target and succeeds.

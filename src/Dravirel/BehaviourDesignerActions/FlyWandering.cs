@@ -7,6 +7,7 @@ using Dravirel;
 
 namespace Dravirel.BehaviourDesignerActions
 {
+    using Action = BehaviorDesigner.Runtime.Tasks.Action;
     using Time = UnityEngine.Time;
     /// <summary>
     /// Drifts in a random diagonal direction for timeWandering seconds, then stops and succeeds.

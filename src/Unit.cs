@@ -19,6 +19,7 @@ using Dravirel.Game;
 using Dravirel.Misc;
 using Dravirel.Item;
 using Dravirel.Singletons;
+using GateBuilder = UW1.GateBuilder;
 
 public class Unit : NetworkBehaviour
 {

@@ -98,8 +98,6 @@ namespace Dravirel.RPG
             Swift.Instance.AddStun(timing);
         }
 
-        public void AddSlow(float value, float timing) => Swift.Instance.AddSlow(value, timing, AttributeType.Percentage);
-
         public void InternalDamageHandle()
         {
             // Blocks further hits for 0.8 s, then relays the hit through the server to all clients

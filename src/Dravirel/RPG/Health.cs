@@ -425,7 +425,7 @@ namespace Dravirel.RPG
         }
 
 		[ClientRpc]
-		public void RpcDamage(float value, DamageType type, bool isCritical)
+		public void RpcDamage(float value, DamageType type, bool isCritical = false)
 		{
 			if (!hasAuthority) return;
 

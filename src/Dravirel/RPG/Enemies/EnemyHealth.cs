@@ -403,7 +403,7 @@ namespace Dravirel.RPG.Enemies
             RpcOnHPChange(value, Normalized, NormalizedShell, DamageType.Magic);
         }
 
-        public void RemoveHP(float value, DamageType type, bool isCritical)
+        public void RemoveHP(float value, DamageType type, bool isCritical = false)
         {
             if (isDead) return;
 

@@ -38,9 +38,9 @@ namespace DG.Tweening
 
     public static class DOTweenModulePhysics2D
     {
-        /// <summary>Moves the body through MovePosition, so it travels with the physics step.</summary>
+        /// <summary>Moves the body's position each frame of the tween.</summary>
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOMove(this Rigidbody2D target, Vector2 endValue, float duration, bool snapping = false)
-            => DOTween.Start(new TweenerCore<Vector2, Vector2, VectorOptions>(() => target.position, target.MovePosition, endValue, duration,
+            => DOTween.Start(new TweenerCore<Vector2, Vector2, VectorOptions>(() => target.position, v => target.position = v, endValue, duration,
                 (a, b, t, _) => snapping ? new Vector2(Mathf.Round(a.x + (b.x - a.x) * t), Mathf.Round(a.y + (b.y - a.y) * t)) : a + (b - a) * t)
                 { plugOptions = new VectorOptions { snapping = snapping } }, target);
     }

@@ -18,6 +18,9 @@ namespace SensorToolkit
         /// seconds between pulses in FixedInterval mode
         public float CheckInterval = 0.25f;
         public List<GameObject> IgnoreList = new List<GameObject>();
+        /// when on, only objects with one of AllowedTags are detected
+        public bool EnableTagFilter;
+        public string[] AllowedTags = new string[0];
         public SensorEventHandler OnDetected = new SensorEventHandler();
         public SensorEventHandler OnLostDetection = new SensorEventHandler();
 
@@ -51,7 +54,8 @@ namespace SensorToolkit
         /// Queries now: what entered raises OnDetected, what left raises OnLostDetection.
         public void Pulse()
         {
-            var found = Query().Where(g => g != null && g.activeInHierarchy && !IgnoreList.Contains(g)).Distinct().ToList();
+            var found = Query().Where(g => g != null && g.activeInHierarchy && !IgnoreList.Contains(g) &&
+                                           (!EnableTagFilter || AllowedTags.Contains(g.tag))).Distinct().ToList();
             var lost = detected.Where(g => !found.Contains(g)).ToList();
             var added = found.Where(g => !detected.Contains(g)).ToList();
             detected.Clear();

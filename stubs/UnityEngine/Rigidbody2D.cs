@@ -15,6 +15,8 @@ namespace UnityEngine
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 velocity { get; set; }
+        /// <summary>Degrees per second about z; the step turns the body by it.</summary>
+        public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
@@ -55,6 +57,7 @@ namespace UnityEngine
             var delta = velocity * dt;
             if (bodyType == RigidbodyType2D.Dynamic) Physics2D.SweepMove(this, delta);
             else if (delta != Vector2.zero) position += delta;
+            if (angularVelocity != 0f) transform.Rotate(0f, 0f, angularVelocity * dt);
         }
     }
 }

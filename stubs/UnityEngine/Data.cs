@@ -13,22 +13,28 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> prefs;
+        static string loadedFrom;
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
+        /// <summary>The values of the file under the current data folder (a test may point GAME_DATA_DIR elsewhere).</summary>
         static Dictionary<string, object> Prefs
         {
             get
             {
-                if (prefs == null)
-                    prefs = System.IO.File.Exists(File)
-                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(File)) ?? new Dictionary<string, object>()
+                var file = File;
+                if (prefs == null || loadedFrom != file)
+                {
+                    prefs = System.IO.File.Exists(file)
+                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(file)) ?? new Dictionary<string, object>()
                         : new Dictionary<string, object>();
+                    loadedFrom = file;
+                }
                 return prefs;
             }
         }
 
         static void Set(string key, object value) { Prefs[key] = value; Save(); }
-        public static void Save() => System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(Prefs));
+        static void Save() => System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(Prefs));
         public static void SetInt(string key, int value) => Set(key, (long)value);
         public static void SetFloat(string key, float value) => Set(key, (double)value);
         public static void SetString(string key, string value) => Set(key, value);
@@ -38,8 +44,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) => Prefs.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        /// <summary>Forgets the cached values, so the next read loads the file again (the host, after changing GAME_DATA_DIR).</summary>
-        public static void Reload() => prefs = null;
     }
 
     /// <summary>Unity's rules: public fields and [SerializeField] private ones, no properties, no [NonSerialized].</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D colliders: boxes, circles, capsules, polygons, edges and composites as world shapes from their transform.
+// Stand-in for Unity's 2D colliders and joints: boxes, circles, capsules, polygons and composites as world shapes from their transform; joints keep their anchor.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -68,6 +68,7 @@ namespace com.ootii.Messages
             if (rMessage.Delay > 0f)
             {
                 pending.Add(rMessage);
+                // A little early: game time adds up a float step per frame, so the due frame is not missed by rounding.
                 UnityEngine.EngineHost.Schedule(UnityEngine.Time.time + rMessage.Delay, () =>
                 {
                     if (pending.Remove(rMessage)) Send(rMessage);

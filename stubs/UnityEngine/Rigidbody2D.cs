@@ -11,7 +11,6 @@ namespace UnityEngine
     public sealed partial class Rigidbody2D : Component
     {
         internal Vector2 force, impulse;
-        Vector2? movePosition;
 
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
@@ -35,9 +34,6 @@ namespace UnityEngine
             if (mode == ForceMode2D.Force) force += f; else impulse += f;
         }
 
-        /// <summary>The body goes to the position at the next physics step (DOTween's DOMove drives it).</summary>
-        public void MovePosition(Vector2 p) => movePosition = p;
-
         internal IEnumerable<Collider2D> Colliders() => gameObject.GetComponentsInChildren<Collider2D>().Where(c => c.attachedRigidbody == this);
         Shape2D[] SolidShapes() => Colliders().Where(c => c.Live && !c.isTrigger).SelectMany(c => c.WorldShapes()).ToArray();
         /// <summary>Sweeps the body's solid colliders along direction; the hits, nearest first, go into results.</summary>
@@ -45,13 +41,12 @@ namespace UnityEngine
             => Physics2D.Fill(Physics2D.CastShapes(SolidShapes(), direction, distance, contactFilter, this, null), results);
 
         internal override void Live() => Physics2D.Register(this);
-        internal override void Cloned() { force = impulse = Vector2.zero; movePosition = null; }
+        internal override void Cloned() { force = impulse = Vector2.zero; }
 
         /// <summary>One physics step of this body: gravity, forces and drag on a dynamic body, then the move.</summary>
         internal void Step(float dt)
         {
             if (bodyType == RigidbodyType2D.Static) { force = impulse = Vector2.zero; return; }
-            if (movePosition.HasValue) { position = movePosition.Value; movePosition = null; }
             if (bodyType == RigidbodyType2D.Dynamic)
             {
                 float m = Math.Max(mass, 1e-4f);

@@ -36,9 +36,13 @@ namespace UnityEngine
                 || typeof(Object).IsAssignableFrom(type) || type.IsGenericTypeDefinition || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
                 return null;
             if (type.Namespace != null && type.Namespace.StartsWith("System")) return null;
-            var value = Activator.CreateInstance(type, true);
-            Fill(value, depth + 1);
-            return value;
+            try
+            {
+                var value = Activator.CreateInstance(type, true);
+                Fill(value, depth + 1);
+                return value;
+            }
+            catch (TargetInvocationException) { return null; }
         }
     }
 }

@@ -173,7 +173,10 @@ namespace UnityEngine
                 }
                 if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
                 {
-                    try { return Activator.CreateInstance(type, v); } catch (MissingMethodException) { return v; }
+                    object source = v;
+                    if (type.GetGenericTypeDefinition() == typeof(Stack<>))
+                        source = typeof(Enumerable).GetMethod("Reverse").MakeGenericMethod(type.GetGenericArguments()).Invoke(null, new[] { v });
+                    try { return Activator.CreateInstance(type, source); } catch (MissingMethodException) { return v; }
                 }
                 if (depth > 7 || !type.IsClass || !type.IsSerializable || (type.Namespace != null && type.Namespace.StartsWith("System"))) return v;
                 var copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);

@@ -173,10 +173,14 @@ namespace UnityEngine
                 }
                 if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
                 {
-                    object source = v;
                     if (type.GetGenericTypeDefinition() == typeof(Stack<>))
-                        source = typeof(Enumerable).GetMethod("Reverse").MakeGenericMethod(type.GetGenericArguments()).Invoke(null, new[] { v });
-                    try { return Activator.CreateInstance(type, source); } catch (MissingMethodException) { return v; }
+                    {
+                        var stack = Activator.CreateInstance(type);
+                        var push = type.GetMethod("Push");
+                        foreach (var e in ((System.Collections.IEnumerable)v).Cast<object>().Reverse()) push.Invoke(stack, new[] { e });
+                        return stack;
+                    }
+                    try { return Activator.CreateInstance(type, v); } catch (MissingMethodException) { return v; }
                 }
                 if (depth > 7 || !type.IsClass || !type.IsSerializable || (type.Namespace != null && type.Namespace.StartsWith("System"))) return v;
                 var copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);

@@ -15,7 +15,7 @@ namespace UnityEngine
         static int loading;
         static readonly List<GameObject> loaded = new List<GameObject>();
 
-        /// <summary>Runs once per fixed step, before the scripts' FixedUpdate (physics lives here).</summary>
+        /// <summary>Runs once per fixed step, after the scripts' FixedUpdate, as Unity's internal physics step does (physics lives here).</summary>
         public static event Action FixedStep;
         /// <summary>Runs once per frame, after the scripts' Update and before their LateUpdate.</summary>
         public static event Action FrameStep;
@@ -141,8 +141,8 @@ namespace UnityEngine
             if (QuitRequested) return;
             Time.BeginFrame();
             foreach (var b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Messages.Invoke(b, "Start", null); }
-            FixedStep?.Invoke();
             foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "FixedUpdate", null);
+            FixedStep?.Invoke();
             foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "Update", null);
             foreach (var s in scheduled.Where(s => s.due <= Time.time + 1e-4f).ToArray()) { scheduled.Remove(s); s.action(); }
             foreach (var b in Live())

@@ -231,6 +231,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void Forget() => live.Clear();
+
         void OnEnable() { if (!live.Contains(this)) live.Add(this); EngineHost.FrameStep -= Tick; EngineHost.FrameStep += Tick; }
         void OnDisable() { live.Remove(this); if (!keepAnimatorControllerStateOnDisable) layers.Clear(); }
 

@@ -33,6 +33,8 @@ namespace UnityEngine
         /// <summary>Ends every object and timer, as a new run of the player would start.</summary>
         public static void Reset()
         {
+            Physics2D.Forget();
+            Animator.Forget();
             foreach (var go in GameObject.all.ToArray()) go.DestroyNow();
             GameObject.all.Clear();
             behaviours.Clear();
@@ -45,6 +47,7 @@ namespace UnityEngine
             loaded.Clear();
             Time.Reset();
             SceneManagement.SceneManager.Forget();
+            Input.ResetAll();
         }
 
         /// <summary>Builds objects as a scene load does: their fields are set before any Awake runs.</summary>

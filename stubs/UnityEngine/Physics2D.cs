@@ -113,6 +113,15 @@ namespace UnityEngine
 
         static (int, int) Key(Collider2D a, Collider2D b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
 
+        /// <summary>A new run of the player: no colliders, bodies or contacts, and the default settings.</summary>
+        internal static void Forget()
+        {
+            colliders.Clear(); bodies.Clear(); contacts.Clear(); ignoredPairs.Clear();
+            for (int i = 0; i < 32; i++) layerMasks[i] = -1;
+            gravity = new Vector2(0f, -9.81f);
+            queriesHitTriggers = queriesStartInColliders = callbacksOnDisable = autoSimulation = true;
+        }
+
         static void Hook() { EngineHost.FixedStep -= AutoStep; EngineHost.FixedStep += AutoStep; }
         static void AutoStep() { if (autoSimulation && Time.timeScale > 0f) Simulate(Time.fixedDeltaTime); }
 

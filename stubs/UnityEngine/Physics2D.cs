@@ -281,6 +281,7 @@ namespace UnityEngine
         {
             var own = body.Colliders().Where(c => c.Live && !c.isTrigger).Select(c => new Entry(c)).ToArray();
             if (own.Length == 0) { body.position += delta; return; }
+            if (Depenetrate(body, own)) own = own.Select(e => new Entry(e.c)).ToArray();
             for (int pass = 0; pass < 3 && delta.sqrMagnitude > 1e-12f; pass++)
             {
                 if (pass > 0) own = own.Select(e => new Entry(e.c)).ToArray();
@@ -311,6 +312,49 @@ namespace UnityEngine
                 var rest = delta - dir * move;
                 delta = rest - normal * Vector2.Dot(rest, normal);
             }
+        }
+
+        /// <summary>A dynamic body found inside a solid collider is pushed out the shortest way, as the solver does.</summary>
+        static bool Depenetrate(Rigidbody2D body, Entry[] own)
+        {
+            var push = Vector2.zero;
+            foreach (var other in solids)
+            {
+                if (other.rb == body || !other.c || !other.c.Live) continue;
+                foreach (var o in own)
+                {
+                    if (!o.Near(other, 0f) || !Collides(o, other)) continue;
+                    foreach (var os in other.shapes)
+                        foreach (var sh in o.shapes)
+                            if (sh.Distance(os, out _, out _) <= 0f)
+                            {
+                                var mtv = Separation(sh, os);
+                                if (mtv.sqrMagnitude > push.sqrMagnitude) push = mtv;
+                            }
+                }
+            }
+            if (push.sqrMagnitude < 1e-8f) return false;
+            var n = push.normalized;
+            body.position += push + n * Skin;
+            float into = Vector2.Dot(body.velocity, n);
+            if (into < 0f) body.velocity -= n * into;
+            return true;
+        }
+
+        /// <summary>The shortest of sixteen directions (up first) that takes the shape out of the other, and how far.</summary>
+        static Vector2 Separation(Shape2D shape, Shape2D other)
+        {
+            float far = (shape.max - shape.min).magnitude + (other.max - other.min).magnitude + 1f;
+            float best = float.MaxValue; var bestDir = Vector2.up;
+            for (int k = 0; k < 16; k++)
+            {
+                float a = (90f + k * 22.5f) * Mathf.Deg2Rad;
+                var dir = new Vector2(Mathf.Cos(a), Mathf.Sin(a));
+                if (!shape.Moved(dir * far).Cast(other, -dir, far, out var t, out _, out _)) continue;
+                float depth = far - t;
+                if (depth < best - 1e-5f) { best = depth; bestDir = dir; }
+            }
+            return best == float.MaxValue ? Vector2.zero : bestDir * best;
         }
 
         /// <summary>Runs one physics step: bodies move, then contacts begin, stay or end with their messages.</summary>

@@ -34,7 +34,21 @@ namespace UnityEngine
             }
         }
 
-        internal virtual IEnumerable<Shape2D> WorldShapes() { yield break; }
+        Shape2D[] cached;
+        (Vector3, Quaternion, Vector3, Vector2, Vector4) cachedKey;
+
+        /// <summary>The collider's world shapes; kept while its transform, offset and size stay the same.</summary>
+        internal Shape2D[] WorldShapes()
+        {
+            var size = Geometry();
+            if (size == null) return Build().ToArray();
+            var key = (transform.position, transform.rotation, transform.lossyScale, offset, size.Value);
+            if (cached == null || !key.Equals(cachedKey)) { cached = Build().ToArray(); cachedKey = key; }
+            return cached;
+        }
+        /// <summary>The size values the shapes are built from, or null when they are not kept.</summary>
+        internal virtual Vector4? Geometry() => null;
+        internal virtual IEnumerable<Shape2D> Build() { yield break; }
         internal Vector2 WorldPoint(Vector2 local) => transform.TransformPoint(local + offset);
         internal float ScaleMax { get { var s = transform.lossyScale; return Math.Max(Math.Abs(s.x), Math.Abs(s.y)); } }
         /// <summary>Takes part in contacts and queries: live, enabled, and not merged into a composite.</summary>
@@ -47,7 +61,8 @@ namespace UnityEngine
     public partial class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        internal override IEnumerable<Shape2D> WorldShapes()
+        internal override Vector4? Geometry() => new Vector4(size.x, size.y, 0f, 0f);
+        internal override IEnumerable<Shape2D> Build()
         {
             var h = size * 0.5f;
             yield return new Shape2D(new[] { WorldPoint(new Vector2(-h.x, -h.y)), WorldPoint(new Vector2(h.x, -h.y)), WorldPoint(new Vector2(h.x, h.y)), WorldPoint(new Vector2(-h.x, h.y)) },
@@ -58,13 +73,15 @@ namespace UnityEngine
     public partial class CircleCollider2D : Collider2D
     {
         public float radius { get; set; } = 0.5f;
-        internal override IEnumerable<Shape2D> WorldShapes() { yield return Shape2D.Circle(WorldPoint(Vector2.zero), radius * ScaleMax); }
+        internal override Vector4? Geometry() => new Vector4(radius, 0f, 0f, 0f);
+        internal override IEnumerable<Shape2D> Build() { yield return Shape2D.Circle(WorldPoint(Vector2.zero), radius * ScaleMax); }
     }
 
     public partial class CapsuleCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        internal override IEnumerable<Shape2D> WorldShapes()
+        internal override Vector4? Geometry() => new Vector4(size.x, size.y, 0f, 0f);
+        internal override IEnumerable<Shape2D> Build()
         {
             var s = transform.lossyScale;
             var world = new Vector2(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y));
@@ -99,7 +116,7 @@ namespace UnityEngine
         public void SetPath(int index, Vector2[] points) { pathCount = Math.Max(pathCount, index + 1); Paths[index] = (Vector2[])points.Clone(); }
         public void SetPath(int index, List<Vector2> points) => SetPath(index, points.ToArray());
         internal override void Cloned() { base.Cloned(); if (paths != null) paths = paths.Select(p => (Vector2[])p.Clone()).ToList(); }
-        internal override IEnumerable<Shape2D> WorldShapes()
+        internal override IEnumerable<Shape2D> Build()
         {
             foreach (var p in Paths) if (p.Length > 0) yield return new Shape2D(p.Select(WorldPoint).ToArray(), true, 0f);
         }
@@ -120,7 +137,7 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) points[i] = transform.InverseTransformPoint(s.pts[i]);
             return n;
         }
-        internal override IEnumerable<Shape2D> WorldShapes()
+        internal override IEnumerable<Shape2D> Build()
         {
             foreach (var part in Parts)
                 foreach (var s in part.WorldShapes())

@@ -15,7 +15,7 @@ namespace UnityEngine
         static int loading;
         static readonly List<GameObject> loaded = new List<GameObject>();
 
-        /// <summary>Runs once per fixed step, before the scripts' FixedUpdate (physics lives here).</summary>
+        /// <summary>Runs once per fixed step, after the scripts' FixedUpdate, as Unity's internal physics step does (physics lives here).</summary>
         public static event Action FixedStep;
         /// <summary>Runs once per frame, after the scripts' Update and before their LateUpdate.</summary>
         public static event Action FrameStep;
@@ -33,6 +33,8 @@ namespace UnityEngine
         /// <summary>Ends every object and timer, as a new run of the player would start.</summary>
         public static void Reset()
         {
+            Physics2D.Forget();
+            Animator.Forget();
             foreach (var go in GameObject.all.ToArray()) go.DestroyNow();
             GameObject.all.Clear();
             behaviours.Clear();
@@ -45,6 +47,7 @@ namespace UnityEngine
             loaded.Clear();
             Time.Reset();
             SceneManagement.SceneManager.Forget();
+            Input.ResetAll();
         }
 
         /// <summary>Builds objects as a scene load does: their fields are set before any Awake runs.</summary>
@@ -141,8 +144,8 @@ namespace UnityEngine
             if (QuitRequested) return;
             Time.BeginFrame();
             foreach (var b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Messages.Invoke(b, "Start", null); }
-            FixedStep?.Invoke();
             foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "FixedUpdate", null);
+            FixedStep?.Invoke();
             foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "Update", null);
             foreach (var s in scheduled.Where(s => s.due <= Time.time + 1e-4f).ToArray()) { scheduled.Remove(s); s.action(); }
             foreach (var b in Live())

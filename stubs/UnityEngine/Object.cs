@@ -173,6 +173,13 @@ namespace UnityEngine
                 }
                 if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
                 {
+                    if (type.GetGenericTypeDefinition() == typeof(Stack<>))
+                    {
+                        var stack = Activator.CreateInstance(type);
+                        var push = type.GetMethod("Push");
+                        foreach (var e in ((System.Collections.IEnumerable)v).Cast<object>().Reverse()) push.Invoke(stack, new[] { e });
+                        return stack;
+                    }
                     try { return Activator.CreateInstance(type, v); } catch (MissingMethodException) { return v; }
                 }
                 if (depth > 7 || !type.IsClass || !type.IsSerializable || (type.Namespace != null && type.Namespace.StartsWith("System"))) return v;

@@ -35,7 +35,7 @@ namespace Dravirel.Helpers
         /// </summary>
         public bool Waiting => isRunning && Now < _endTime;
 
-        public float Remain => Waiting ? _endTime - Now : 0f;
+        private float Remain => Waiting ? _endTime - Now : 0f;
 
         /// <summary>
         /// Whole seconds left, rounded up, so 0.2 s left shows as 1.

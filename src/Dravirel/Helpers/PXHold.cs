@@ -9,8 +9,8 @@ namespace Dravirel.Helpers
     /// </summary>
     public class PXHold
     {
-        public float timePerLevel;
-        public int maxLevel;
+        private readonly float timePerLevel;
+        private readonly int maxLevel;
 
         public event PXHoldEventHandler OnStartHold;
         public event PXHoldEventHandler OnHold;

@@ -11,7 +11,7 @@ namespace Dravirel.Helpers
     [Serializable]
     public class PXInterval
     {
-        public float interval;
+        private readonly float interval;
 
         public event PXIntervalEventHandler OnInterval;
 

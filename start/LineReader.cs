@@ -1,11 +1,14 @@
 using System;
 using System.Globalization;
 using DebuggingEssentials;
+using Rewired;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The player's hands: each typed line is one action, and one frame runs after it. Lines that start with ':'
-/// are the host's (wait, keys, clicks, quit); the others go to the game's developer console.
+/// are the host's (wait, actions, keys, clicks, quit); the others go to the game's developer console.
 /// </summary>
 public static class LineReader
 {
@@ -15,6 +18,7 @@ public static class LineReader
         line = line?.Trim();
         if (string.IsNullOrEmpty(line)) { EngineHost.Step(); return !EngineHost.QuitRequested; }
         var parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        var player = ReInput.players.GetPlayer(0);
         switch (parts[0])
         {
             case ":quit":
@@ -23,14 +27,44 @@ public static class LineReader
             case ":wait":
                 EngineHost.RunSeconds(Number(parts, 1, 1f));
                 return !EngineHost.QuitRequested;
+            case ":press" when parts.Length > 1:
+                player.PressButton(parts[1]);
+                break;
+            case ":hold" when parts.Length > 1:
+                player.HoldButton(parts[1], Number(parts, 2, 1f));
+                EngineHost.RunSeconds(Number(parts, 2, 1f));
+                return !EngineHost.QuitRequested;
+            case ":axis" when parts.Length > 2:
+                player.HoldButton(parts[1], Number(parts, 3, 1f), Number(parts, 2, 0f));
+                EngineHost.RunSeconds(Number(parts, 3, 1f));
+                return !EngineHost.QuitRequested;
+            case ":key" when parts.Length > 1:
+                if (!Enum.TryParse(parts[1], true, out KeyCode key)) { Console.WriteLine("Unknown key: " + parts[1]); break; }
+                Input.SetKey(key, true);
+                EngineHost.Step();
+                Input.SetKey(key, false);
+                break;
+            case ":click" when parts.Length > 1:
+                var button = Find(line.Substring(parts[0].Length).Trim())?.GetComponent<Button>();
+                if (button == null) Console.WriteLine("No button at " + parts[1]);
+                else if (button.IsInteractable()) button.onClick.Invoke();
+                break;
+            case ":show" when parts.Length > 1:
+                var root = Find(line.Substring(parts[0].Length).Trim());
+                if (root == null) { Console.WriteLine("Nothing at " + parts[1]); break; }
+                foreach (var t in root.GetComponentsInChildren<TMP_Text>()) Console.WriteLine(t.name + ": " + t.text);
+                foreach (var t in root.GetComponentsInChildren<Text>()) Console.WriteLine(t.name + ": " + t.text);
+                break;
             default:
-                if (line.StartsWith(":")) Console.WriteLine("Unknown host command: " + parts[0]);
+                if (line.StartsWith(":")) Console.WriteLine("Unknown host command: " + line);
                 else RuntimeConsole.Execute(line);
                 break;
         }
         EngineHost.Step();
         return !EngineHost.QuitRequested;
     }
+
+    static GameObject Find(string path) => GameObject.Find(path);
 
     static float Number(string[] parts, int index, float fallback)
         => parts.Length > index && float.TryParse(parts[index], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : fallback;

@@ -1,5 +1,4 @@
 using Project.Framework;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -16,25 +15,14 @@ public static class Scenes
     public static void Register()
     {
         SceneManager.Register(Boot, BuildBoot);
-        SceneManager.Register(Menu, BuildMenu);
+        SceneManager.Register(Menu, MenuScene.Build);
+        SceneManager.Register(World, WorldScene.Build);
     }
 
     /// <summary>The first scene: the licence check.</summary>
     public static void BuildBoot()
     {
         new GameObject("SteamDRM").AddComponent<SteamDRM>();
-    }
-
-    /// <summary>The main menu: host or join by address or through Steam.</summary>
-    public static void BuildMenu()
-    {
-        var canvas = new GameObject("Canvas");
-        var menu = new GameObject("PlayMenu");
-        menu.transform.SetParent(canvas.transform);
-        var field = new GameObject("AddressField");
-        field.transform.SetParent(menu.transform);
-        var controller = menu.AddComponent<PlayMenuController>();
-        controller.inputField = field.AddComponent<TMP_InputField>();
     }
 
     /// <summary>Registers the scenes and loads one at once, as the player does at its start; for tests and tries.</summary>

@@ -29,14 +29,31 @@ public static class MenuScene
         var worldCard = MenuPrefabs.WorldCard(prefabs.transform);
         var heroCard = MenuPrefabs.HeroCard(prefabs.transform);
         var worldSlot = MenuPrefabs.WorldSlot(prefabs.transform);
-        var hero = MenuUi.Child(prefabs.transform, "Hero");
 
         var canvas = new GameObject("Canvas");
         BuildPlayMenu(canvas.transform);
         BuildMenu(canvas.transform, worldCard, heroCard);
         BuildWorldSlots(canvas.transform, worldSlot);
 
-        new GameObject("CharacterSelector").AddComponent<CharacterSelector>().heroPrefab = hero;
+        new GameObject("CharacterSelector").AddComponent<CharacterSelector>().heroPrefab = HeroAsset();
+    }
+
+    static GameObject heroAsset;
+
+    /// <summary>
+    /// The hero prefab that CharacterSelector hands on through SelectedCharacter: an asset, so it outlives the
+    /// menu (kept under an inactive root that scene loads leave alone), made once per run of the player.
+    /// </summary>
+    static GameObject HeroAsset()
+    {
+        if (heroAsset == null)
+        {
+            var assets = new GameObject("MenuAssets");
+            assets.SetActive(false);
+            Object.DontDestroyOnLoad(assets);
+            heroAsset = MenuUi.Child(assets.transform, "Hero");
+        }
+        return heroAsset;
     }
 
     /// <summary>PlayMenuController with its address field and one button for each way in.</summary>

@@ -172,16 +172,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_NoyahSaveIsOneAndSurvivesSceneLoads()
+        public void J2_SaveSystemAndChosenHeroPrefabOutliveTheMenu()
         {
             Sandbox.NewDataDir();
             OpenMenu();
             var save = NoyahSave.Instance;
+            var hero = SelectedCharacter.heroPrefab;
+            Assert.Same(Object.FindObjectOfType<CharacterSelector>().heroPrefab, hero);
             SceneManager.Register(Scenes.World, () => { });
 
             LineReader.Run(":click Canvas/PlayMenu/HostIP");
             Assert.Equal(Scenes.World, SceneManager.GetActiveScene().name);
             Assert.True(save);
+            Assert.True(hero);
             Assert.Null(Object.FindObjectOfType<UIController_Menu>());
 
             SceneManager.LoadScene(Scenes.Menu);

@@ -148,7 +148,12 @@ namespace Game.Tests
             Assert.True(MenuCommunicator.isHost && MenuCommunicator.isSteam);
             Assert.NotNull(GameObject.Find(Menu + "Worlds"));
             Assert.Null(asked);
+            LineReader.Run(":click " + Menu + "Worlds/Start");
+            Assert.Equal(Scenes.World, asked);
 
+            OpenMenu();
+            asked = null;
+            SceneManager.Register(Scenes.World, () => asked = SceneManager.GetActiveScene().name);
             MenuCommunicator.isHost = false;
             LineReader.Run(":click " + Menu + "Heroes/Continue");
             Assert.Equal(Scenes.World, asked);

@@ -123,8 +123,10 @@ namespace Game.Tests
             var sent = Events();
 
             LineReader.Run(":click " + Menu + "Play/JoinIP");
-            Assert.Equal(new[] { "InvalidIP" }, sent);
+            LineReader.Run(":click " + Menu + "Play/JoinSteam");
+            Assert.Equal(new[] { "InvalidIP", "InvalidCode" }, sent);
             Assert.Null(asked);
+            Assert.True(MenuCommunicator.isHost);
 
             menu.ipInput.text = " 10.0.0.7 ";
             LineReader.Run(":click " + Menu + "Play/JoinIP");

@@ -1,14 +1,9 @@
 using Doozy.Engine;
-using Dravirel.Framework;
 using Dravirel.UI;
 using Dravirel.UI.Controllers;
-using Dravirel.UI.Visualizers;
-using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// The main menu scene, as Unity's loader would build it: the save system (kept across scenes), the event

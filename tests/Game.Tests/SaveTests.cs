@@ -55,7 +55,7 @@ namespace Game.Tests
 
         /// <summary>A session on a new hero and world: the host's own hero with its wallet, the world's day counter
         /// and the saver, as the world scene holds them; the hero has 777 gold on day 4.</summary>
-        static void PlayASession()
+        static Saver PlayASession()
         {
             var menu = Restart();
             menu.characterName.text = "Mira";
@@ -76,21 +76,25 @@ namespace Game.Tests
             var wallet = hero.AddComponent<Wallet>();
             NetworkServer.AddPlayerForConnection(NetworkServer.localConnection, hero);
             var days = new GameObject("Days").AddComponent<DayCounter>();
-            new GameObject("Saver").AddComponent<Saver>().shouldSaveWorld = true;
+            var saver = new GameObject("Saver").AddComponent<Saver>();
+            saver.shouldSaveWorld = true;
             EngineHost.Step();
             wallet.money = 777;
             days.daysPassed = 4;
+            return saver;
         }
 
         [Fact]
         public void J4_SaveNoyahWritesHeroWorldAndMiscAndTheNextStartReadsThem()
         {
-            Sandbox.NewDataDir();
+            var dir = Sandbox.NewDataDir();
             PlayASession();
             EngineHost.RunSeconds(30f);
 
             MessageDispatcher.SendMessage("SaveNoyah");
-            EngineHost.Step();
+            EngineHost.RunSeconds(2.1f);
+            Assert.True(File.Exists(Path.Combine(dir, "Characters", "Mira.bak.es3")));
+            Assert.True(File.Exists(Path.Combine(dir, "Worlds", "Ardenia.bak.es3")));
 
             var menu = Restart();
             Assert.Equal(777, NoyahSave.Instance.characters.Single().money);
@@ -98,6 +102,18 @@ namespace Game.Tests
             Assert.EndsWith(" 4", Text(menu.worldContainer.GetComponentInChildren<Visualizer_World>(true), "Day"));
             NoyahSave.Instance.LoadMisc();
             Assert.Equal(3, NoyahSave.Instance.miscCache.extractorsState["extractor-1"]);
+        }
+
+        [Fact]
+        public void J4_AutosaveSavesEveryNinetySeconds()
+        {
+            Sandbox.NewDataDir();
+            PlayASession().StartAutoSave();
+
+            EngineHost.RunSeconds(91f);
+
+            Restart();
+            Assert.Equal(777, NoyahSave.Instance.characters.Single().money);
         }
 
         [Fact]

@@ -1,0 +1,41 @@
+using Dravirel.Economy;
+using Dravirel.Familiars;
+using Dravirel.Inventory;
+using Dravirel.MONNetwork;
+using Dravirel.MONNetwork.Core;
+using Dravirel.RPG;
+using Dravirel.Rooms;
+using Dravirel.RPG.Talents;
+using Mirror;
+using SensorToolkit;
+using UnityEngine;
+
+/// <summary>The hero prefab: the player object the network manager spawns for a connection, with the parts
+/// that hold the character (vitals, level, money, inventory, travel) and restore it from the save.</summary>
+public static class WorldHero
+{
+    public static GameObject Build(GameObject prefabs)
+    {
+        var hero = WorldScene.Obj("Hero", prefabs);
+        hero.tag = "Player";
+        hero.AddComponent<NetworkIdentity>();
+        hero.AddComponent<NoyahID>();
+        // The level first: the stats, vitals and money read Level.Instance when they start.
+        hero.AddComponent<Level>();
+        hero.AddComponent<Stats>();
+        var health = hero.AddComponent<Health>();
+        health.animator = hero.AddComponent<Animator>();
+        health.invencibilitySensor = WorldScene.Obj("InvencibilitySensor", hero).AddComponent<RangeSensor2D>();
+        hero.AddComponent<Mana>();
+        hero.AddComponent<Immunity>();
+        WorldScene.Set(hero.AddComponent<PlayerDHMOT>(), "_sprite", hero.AddComponent<SpriteRenderer>());
+        hero.AddComponent<Wallet>();
+        hero.AddComponent<PlayerInventory>();
+        hero.AddComponent<LootHandler>();
+        hero.AddComponent<Passport>();
+        hero.AddComponent<FamiliarOwner>();
+        hero.AddComponent<TalentManager>().tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
+        hero.AddComponent<MONPlayerLoad>();
+        return hero;
+    }
+}

@@ -8,6 +8,7 @@ using Dravirel.Buff.Scriptable;
 using Dravirel.DefinitiveCombat.Scriptable;
 using Dravirel.Entity;
 using Dravirel.Item.Scriptable;
+using Dravirel.Rooms;
 using Mirror;
 using UnityEngine;
 
@@ -19,6 +20,7 @@ public sealed class WorldData
     public GlobalBuffDatabase buffs;
     public GlobalSkillDatabase skills;
     List<Dictionary<string, string>> mobs;
+    List<Dictionary<string, string>> rooms;
 
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
@@ -30,6 +32,7 @@ public sealed class WorldData
             buffs = ScriptableObject.CreateInstance<GlobalBuffDatabase>(),
             skills = ScriptableObject.CreateInstance<GlobalSkillDatabase>(),
             mobs = Rows("mobs.tsv"),
+            rooms = Rows("rooms.tsv"),
         };
         data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank);
         data.buffs.buffs = Assets<Buff>("buffs.tsv", b => b.icon = Blank);
@@ -50,6 +53,25 @@ public sealed class WorldData
             return entity;
         }).ToList();
         return db;
+    }
+
+    /// <summary>The rooms: one prefab each (its content below the first child, a spawn point) in the room list.</summary>
+    public RoomList Rooms(Transform prefabs)
+    {
+        var list = ScriptableObject.CreateInstance<RoomList>();
+        list.rooms = rooms.Select(row =>
+        {
+            var prefab = new GameObject("Room " + row["id"]);
+            prefab.transform.SetParent(prefabs, false);
+            new GameObject("Content").transform.SetParent(prefab.transform, false);
+            var spawn = new GameObject("SpawnPoint", typeof(SpawnPoint));
+            spawn.transform.SetParent(prefab.transform, false);
+            var room = prefab.AddComponent<RoomData>();
+            Set(room, row, "id", "name");
+            room.spawnPoints.Add(spawn.GetComponent<SpawnPoint>());
+            return new Room { id = row["id"], name = row["name"], prefab = prefab };
+        }).ToList();
+        return list;
     }
 
     static List<T> Assets<T>(string file, Action<T> art) where T : ScriptableObject

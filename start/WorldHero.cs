@@ -19,6 +19,7 @@ public static class WorldHero
         var hero = WorldScene.Obj("Hero", prefabs);
         hero.tag = "Player";
         hero.AddComponent<NetworkIdentity>();
+        hero.AddComponent<MoreMountains.CorgiEngine.Character>();
         hero.AddComponent<NoyahID>();
         // The level first: the stats, vitals and money read Level.Instance when they start.
         hero.AddComponent<Level>();

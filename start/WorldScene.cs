@@ -5,6 +5,7 @@ using Dravirel.Corruption;
 using Dravirel.DayCycle;
 using Dravirel.Economy;
 using Dravirel.Familiars;
+using Dravirel.Events;
 using Dravirel.Game;
 using Dravirel.General;
 using Dravirel.Helpers;
@@ -70,6 +71,20 @@ public static class WorldScene
         var spawner = Obj("GodSpawner").AddComponent<GodSpawner>();
         spawner.networkPortal = Prefab(prefabs, "NetworkPortal", typeof(NetworkIdentity));
 
+        // The rooms, laid out by the room manager, and the weather that travel reads.
+        var rooms = Obj("RoomManager");
+        var roomManager = rooms.AddComponent<RoomManager>();
+        roomManager.roomList = data.Rooms(prefabs.transform);
+        roomManager.worldContainer = Obj("World").transform;
+        rooms.AddComponent<RoomDespawner>();
+        var events = Obj("EventDirector").AddComponent<EventDirector>();
+        events.rain.particle = Obj("Rain", events.gameObject).AddComponent<EventParticleController>();
+
+        Obj("InvasionManager").AddComponent<Dravirel.Invasion.InvasionManager>();
+
+        // The training dummies' places.
+        for (int i = 1; i <= 3; i++) Obj("Dummy" + i).tag = "Dummy" + i;
+
         // The status effects' particles.
         var status = Obj("StatusConfigs").AddComponent<StatusConfigs>();
         status.splendorParticle = Prefab(prefabs, "Splendor", typeof(ParticleSystem));
@@ -92,6 +107,7 @@ public static class WorldScene
         manager.timeCounter = counter;
         manager.saver = saver;
         manager.buildingDispatcher = buildings;
+        manager.dummy = Prefab(prefabs, "TrainingDummy", typeof(NetworkIdentity));
         var hero = WorldHero.Build(prefabs);
         manager.Allure = manager.Ninn = manager.Lance = manager.Rhys = manager.Vylat = hero;
         mon.NetworkManager = net;

@@ -1,5 +1,7 @@
 using Dravirel.Economy;
 using Dravirel.MONNetwork;
+using Dravirel.RPG;
+using Dravirel.Rooms;
 using Dravirel.Time;
 using Mirror;
 using UnityEngine;
@@ -28,6 +30,19 @@ namespace Game.Tests
             Assert.Same(hero.gameObject, MONPlayerLoad.Instance.gameObject);
             Assert.Same(hero.gameObject, Wallet.Instance.gameObject);
             Assert.True(TimeCounter.Instance.timerIsReady);
+        }
+
+        [Fact]
+        public void J3_TheSavedCharacterIsRestoredAndANewHeroGoesToTheTutorial()
+        {
+            World.Open(c => { c.currentLevel = 5; c.money = 250; });
+
+            Assert.Equal(5, Level.Instance.current);
+            Assert.Equal(250, Wallet.Instance.money);
+            var tutorial = RoomManager.Instance.FindRoomById("tutorial");
+            Assert.Contains(tutorial, RoomManager.Instance.roomsLoaded);
+            Assert.Equal(tutorial.spawnPoints[0].transform.position.x, Passport.Instance.transform.position.x);
+            Assert.False(Passport.Instance.traveling);
         }
     }
 }

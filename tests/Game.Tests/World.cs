@@ -1,3 +1,4 @@
+using Dravirel.Framework;
 using UnityEngine;
 
 namespace Game.Tests
@@ -5,13 +6,21 @@ namespace Game.Tests
     /// <summary>The world scene opened behind the licence check, as the menu's "host" leaves it.</summary>
     static class World
     {
-        /// <summary>Opens MONWorld and runs until the host has started (3 s) and the hero has loaded (3.5 s more).</summary>
-        public static void Open()
+        /// <summary>Opens MONWorld with the save the menu hands over (a new world and a new hero, chosen), and runs
+        /// until the host has started (3 s) and the hero has loaded (3.5 s more).</summary>
+        public static NoyahSave Open(System.Action<CharacterState> hero = null)
         {
             Sandbox.NewDataDir();
             MenuCommunicator.Reset();
             Scenes.Open(Scenes.World);
+            var save = new GameObject("NoyahSave").AddComponent<NoyahSave>();
+            save.CreateWorld("World");
+            save.CreateCharacter("Hero", SelectedCharacter.Characters.Vylat);
+            save.SetCurrentWorld(save.worlds[0].persistentName);
+            save.SetCharacterWorld(save.characters[0].persistentName);
+            hero?.Invoke(save.currentCharacter);
             EngineHost.RunSeconds(7.5f);
+            return save;
         }
     }
 }

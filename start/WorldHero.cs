@@ -14,11 +14,14 @@ using UnityEngine;
 /// that hold the character (vitals, level, money, inventory, travel) and restore it from the save.</summary>
 public static class WorldHero
 {
+    public const int InvincibleLayer = 30;
+
     public static GameObject Build(GameObject prefabs)
     {
         var hero = WorldScene.Obj("Hero", prefabs);
         hero.tag = "Player";
         hero.AddComponent<NetworkIdentity>();
+        hero.AddComponent<MoreMountains.CorgiEngine.CorgiController>();
         hero.AddComponent<MoreMountains.CorgiEngine.Character>();
         hero.AddComponent<NoyahID>();
         // The level first: the stats, vitals and money read Level.Instance when they start.
@@ -26,10 +29,17 @@ public static class WorldHero
         hero.AddComponent<Stats>();
         var health = hero.AddComponent<Health>();
         health.animator = hero.AddComponent<Animator>();
+        // The sensor finds the zones that make the hero invincible, which lie on their own layer.
+        LayerMask.SetLayerName(InvincibleLayer, "Invincible");
         health.invencibilitySensor = WorldScene.Obj("InvencibilitySensor", hero).AddComponent<RangeSensor2D>();
+        health.invencibilitySensor.SensorRange = 1f;
+        health.invencibilitySensor.DetectsOnLayers = 1 << InvincibleLayer;
         hero.AddComponent<Mana>();
         hero.AddComponent<Immunity>();
-        WorldScene.Set(hero.AddComponent<PlayerDHMOT>(), "_sprite", hero.AddComponent<SpriteRenderer>());
+        var sprite = hero.AddComponent<SpriteRenderer>();
+        WorldScene.Set(hero.AddComponent<PlayerDHMOT>(), "_sprite", sprite);
+        hero.AddComponent<Swift>().sprite = sprite;
+        hero.AddComponent<Dravirel.Relics.Relics>();
         hero.AddComponent<Wallet>();
         hero.AddComponent<PlayerInventory>();
         hero.AddComponent<LootHandler>();

@@ -87,11 +87,15 @@ public static class WorldScene
 
         // The status effects' particles.
         var status = Obj("StatusConfigs").AddComponent<StatusConfigs>();
-        status.splendorParticle = Prefab(prefabs, "Splendor", typeof(ParticleSystem));
-        status.burningParticle = Prefab(prefabs, "Burning", typeof(ParticleSystem), typeof(StatusFollower));
-        status.poisonParticle = Prefab(prefabs, "Poison", typeof(ParticleSystem), typeof(StatusFollower));
+        foreach (var field in typeof(StatusConfigs).GetFields())
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(status, Prefab(prefabs, field.Name, typeof(ParticleSystem), typeof(StatusFollower)));
+
+        // Death brings the hero back.
+        Obj("HeroRespawner").AddComponent<Dravirel.Misc.HeroRespawner>();
 
         // Interface.
+        Obj("DPS").AddComponent<NumberPerSecond>();
         var canvas = Obj("Canvas");
         var notices = Obj("Notifications", canvas).AddComponent<InventoryNotificator>();
         notices.container = notices.gameObject;

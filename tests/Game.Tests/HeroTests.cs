@@ -36,6 +36,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J11_DeathBringsTheHeroBackImmuneAndCostsXPAndMoney()
+        {
+            World.Open();
+            LineReader.Run("AddMoney 1000");
+            LineReader.Run("AddXP 40");
+
+            LineReader.Run("RemoveHP 100000");
+            Assert.True(Health.Instance.isDead);
+            Assert.True(Immunity.Instance.immune);
+
+            LineReader.Run(":wait 3");
+            Assert.False(Health.Instance.isDead);
+            Assert.Equal(Health.Instance.Max, Health.Instance.Current);
+            Assert.True(Immunity.Instance.immune);
+
+            // The 8 s immunity ends with the penalty: 15% of the level's XP and of the money.
+            LineReader.Run(":wait 6");
+            Assert.False(Immunity.Instance.immune);
+            Assert.Equal(34, Level.Instance.currentXp);
+            Assert.Equal(850, Wallet.Instance.money);
+        }
+
+        [Fact]
         public void J25_MoneyIsAddedAndRemovedButNeverBelowZero()
         {
             World.Open();

@@ -1,0 +1,48 @@
+using Dravirel.Economy;
+using Dravirel.MONNetwork;
+using Dravirel.RPG;
+using Dravirel.Rooms;
+using Dravirel.Time;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SessionTests
+    {
+        [Fact]
+        public void J3_HostStartsAndSpawnsTheHeroAsTheLocalPlayer()
+        {
+            Sandbox.NewDataDir();
+            MenuCommunicator.Reset();
+            Scenes.Open(Scenes.World);
+            EngineHost.RunSeconds(2f);
+            Assert.False(NetworkServer.active);
+
+            EngineHost.RunSeconds(5.5f);
+
+            Assert.True(NetworkServer.active);
+            Assert.True(NetworkClient.active);
+            var hero = NetworkClient.localPlayer;
+            Assert.NotNull(hero);
+            Assert.True(hero.isLocalPlayer);
+            Assert.Same(hero.gameObject, MONPlayerLoad.Instance.gameObject);
+            Assert.Same(hero.gameObject, Wallet.Instance.gameObject);
+            Assert.True(TimeCounter.Instance.timerIsReady);
+        }
+
+        [Fact]
+        public void J3_TheSavedCharacterIsRestoredAndANewHeroGoesToTheTutorial()
+        {
+            World.Open(c => { c.currentLevel = 5; c.money = 250; });
+
+            Assert.Equal(5, Level.Instance.current);
+            Assert.Equal(250, Wallet.Instance.money);
+            var tutorial = RoomManager.Instance.FindRoomById("tutorial");
+            Assert.Contains(tutorial, RoomManager.Instance.roomsLoaded);
+            Assert.Equal(tutorial.spawnPoints[0].transform.position.x, Passport.Instance.transform.position.x);
+            Assert.False(Passport.Instance.traveling);
+        }
+    }
+}

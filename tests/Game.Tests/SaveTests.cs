@@ -137,8 +137,8 @@ namespace Game.Tests
             Restart();
             foreach (var (name, seed) in new[] { ("Old Vale", 1234), ("Gone", 7) })
             {
-                World.worldName = name;
-                World.worldNew = true;
+                Dravirel.Game.World.worldName = name;
+                Dravirel.Game.World.worldNew = true;
                 PersistenceManager.AddWorld(seed, "id-" + seed);
             }
             PersistenceManager.DeleteWorld(1);
@@ -155,7 +155,7 @@ namespace Game.Tests
 
             LineReader.Run(":click Canvas/SavedWorlds/world0");
 
-            Assert.Equal(("id-1234", 1234, "Old Vale", false), (World.id, World.seed, World.worldName, World.worldNew));
+            Assert.Equal(("id-1234", 1234, "Old Vale", false), (Dravirel.Game.World.id, Dravirel.Game.World.seed, Dravirel.Game.World.worldName, Dravirel.Game.World.worldNew));
             Assert.Equal(Scenes.World, asked);
         }
     }

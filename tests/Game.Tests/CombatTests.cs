@@ -1,0 +1,63 @@
+using Dravirel.RPG;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CombatTests
+    {
+        [Fact]
+        public void J13_StatusCommandsSlowStunFortifyAndBurnTheHeroUntilTheyRunOut()
+        {
+            World.Open();
+            var swift = Swift.Instance;
+            float speed = Stats.Instance.moveSpeed.Current;
+            float maxHp = Health.Instance.Max;
+
+            LineReader.Run("AddSlow 50 2");
+            LineReader.Run("AddStun 1");
+            LineReader.Run("FortifyHP 20 2");
+            Assert.Equal(speed / 2, Stats.Instance.moveSpeed.Current, 3);
+            Assert.True(swift.isStunned && swift.Paralyzed);
+            Assert.Equal(maxHp * 1.2f, Health.Instance.Max, 3);
+
+            LineReader.Run(":wait 1.5");
+            Assert.False(swift.isStunned);
+            LineReader.Run(":wait 1");
+            Assert.Equal(speed, Stats.Instance.moveSpeed.Current, 3);
+            Assert.Equal(maxHp, Health.Instance.Max, 3);
+
+            // Burning hurts once a second while it lasts: three magic hits in 3.5 s.
+            float burnt = 0;
+            Health.Instance.OnTakeDamage += (value, type, critical) => burnt += type == DamageType.Magic ? value : 0;
+            float hp = Health.Instance.Current;
+            LineReader.Run("AddBurning 10 3.5");
+            Assert.True(PlayerDHMOT.Instance.isBurning);
+            LineReader.Run(":wait 5");
+            Assert.False(PlayerDHMOT.Instance.isBurning);
+            Assert.Equal(30, burnt);
+            Assert.True(Health.Instance.Current < hp - 25);
+        }
+
+        [Fact]
+        public void J17_ProcLoadFillsToAFullMeterAndDrainsAfterLeavingBattle()
+        {
+            World.Open();
+            var procs = ProcManager.Instance;
+            for (int i = 0; i < 12; i++) LineReader.Run("AddProcLoad");
+            Assert.Equal(100, procs.procLoad, 3);
+
+            // Castable only by the talent of the equipped trinket (none here).
+            Assert.False(procs.CanCast("Inferno"));
+
+            // The meter holds for 10 s after the last trigger, then loses 0.1 every 0.1 s.
+            LineReader.Run(":wait 9.5");
+            Assert.Equal(100, procs.procLoad, 3);
+            LineReader.Run(":wait 5.5");
+            Assert.InRange(procs.procLoad, 94, 96);
+
+            procs.Consume();
+            LineReader.Run(":wait 2");
+            Assert.Equal(0, procs.procLoad, 3);
+        }
+    }
+}

@@ -76,7 +76,7 @@ public static class WorldScene
         var roomManager = rooms.AddComponent<RoomManager>();
         roomManager.roomList = data.Rooms(prefabs.transform);
         roomManager.worldContainer = Obj("World").transform;
-        rooms.AddComponent<RoomDespawner>();
+        Obj("RoomDespawner").AddComponent<RoomDespawner>();
         var events = Obj("EventDirector").AddComponent<EventDirector>();
         events.rain.particle = Obj("Rain", events.gameObject).AddComponent<EventParticleController>();
 
@@ -125,6 +125,12 @@ public static class WorldScene
         holder.lanTransporter = lan;
         holder.npcManager = npcs;
         holder.saver = saver;
+
+        // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
+        // (Mirror's scene post-process).
+        foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
+        foreach (var networked in Object.FindObjectsOfType<NetworkBehaviour>(true))
+            if (networked.gameObject.hideFlags == HideFlags.None) networked.gameObject.SetActive(false);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

@@ -126,12 +126,15 @@ namespace Mirror
             owner.clientOwnedObjects.Add(identity);
         }
 
-        /// <summary>Gives a netId to every live scene object with a NetworkIdentity (or a NetworkBehaviour, which requires one) that has none yet.</summary>
+        /// <summary>Spawns every scene object with a NetworkIdentity (or a NetworkBehaviour, which requires one) that has no netId yet,
+        /// activating those the scene holds inactive until the server starts; prefabs (NotEditable, HideAndDontSave) are not scene objects.</summary>
         internal static void SpawnObjects()
         {
-            var identities = UnityEngine.Object.FindObjectsOfType<NetworkIdentity>()
-                .Concat(UnityEngine.Object.FindObjectsOfType<NetworkBehaviour>().Select(b => b.netIdentity))
-                .Distinct().ToArray();
+            var identities = UnityEngine.Object.FindObjectsOfType<NetworkIdentity>(true)
+                .Concat(UnityEngine.Object.FindObjectsOfType<NetworkBehaviour>(true).Select(b => b.netIdentity))
+                .Distinct()
+                .Where(i => i.gameObject.hideFlags != HideFlags.NotEditable && i.gameObject.hideFlags != HideFlags.HideAndDontSave)
+                .ToArray();
             foreach (var identity in identities)
                 if (identity.netId == 0) SpawnObject(identity.gameObject, null);
         }

@@ -33,6 +33,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J3_TheBootstrapLoadsTheItemBuffEntityAndSkillDatabases()
+        {
+            Sandbox.NewDataDir();
+            Scenes.Open(Scenes.World);
+
+            Assert.Equal("Wooden Sword", Dravirel.Item.GlobalItemManager.Get("wooden_sword").defaultTitle);
+            Assert.Equal(5f, Dravirel.Buff.GlobalBuffManager.Get("burning").duration);
+            Assert.Equal(10f, Dravirel.DefinitiveCombat.GlobalSkillManager.Get("slash").damage);
+            Assert.Equal(5, Dravirel.Entity.GlobalEntityManager.GlobalEntities["Slime"].maxInWorld);
+            Assert.Equal(4, Dravirel.Item.GlobalItemManager.items.Count);
+        }
+
+        [Fact]
         public void J3_TheSavedCharacterIsRestoredAndANewHeroGoesToTheTutorial()
         {
             World.Open(c => { c.currentLevel = 5; c.money = 250; });

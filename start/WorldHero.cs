@@ -36,6 +36,9 @@ public static class WorldHero
         health.invencibilitySensor.DetectsOnLayers = 1 << InvincibleLayer;
         hero.AddComponent<Mana>();
         hero.AddComponent<Immunity>();
+        hero.AddComponent<PXKnockback>().isPlayer = true;
+        WorldScene.Set(hero.AddComponent<Hurtbox>(), "_animator", health.animator);
+        hero.AddComponent<PlayerStatsStatus>();
         var sprite = hero.AddComponent<SpriteRenderer>();
         WorldScene.Set(hero.AddComponent<PlayerDHMOT>(), "_sprite", sprite);
         hero.AddComponent<Swift>().sprite = sprite;

@@ -4,7 +4,9 @@ using Dravirel.RPG;
 using Dravirel.Rooms;
 using Dravirel.Time;
 using Mirror;
+using Dravirel.UI.Controllers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +32,37 @@ namespace Game.Tests
             Assert.Same(hero.gameObject, MONPlayerLoad.Instance.gameObject);
             Assert.Same(hero.gameObject, Wallet.Instance.gameObject);
             Assert.True(TimeCounter.Instance.timerIsReady);
+        }
+
+        [Fact]
+        public void J3_FromTheMenuTheChosenWorldAndHeroGoIntoTheSession()
+        {
+            const string menu = "Canvas/Menu/";
+            Sandbox.NewDataDir();
+            MenuCommunicator.Reset();
+            Scenes.Open(Scenes.Menu);
+            EngineHost.Step();
+            var ui = Object.FindObjectOfType<UIController_Menu>();
+            LineReader.Run(":click " + menu + "Play/SinglePlayer");
+            ui.characterName.text = "Mira";
+            LineReader.Run(":click " + menu + "Heroes/Ninn");
+            LineReader.Run(":click " + menu + "Heroes/Create");
+            LineReader.Run(":click " + menu + "Heroes/List/HeroCard(Clone)");
+            LineReader.Run(":click " + menu + "Heroes/Continue");
+            ui.worldName.text = "Ardenia";
+            LineReader.Run(":click " + menu + "Worlds/Create");
+            LineReader.Run(":click " + menu + "Worlds/List/WorldCard(Clone)");
+            LineReader.Run(":click " + menu + "Worlds/Start");
+            Assert.Equal(Scenes.World, SceneManager.GetActiveScene().name);
+
+            EngineHost.RunSeconds(8f);
+
+            Assert.NotNull(NetworkClient.localPlayer);
+            Assert.Equal("Mira", NoyahSave.Instance.currentCharacter.name);
+            Assert.Equal("Ardenia", NoyahSave.Instance.currentWorld.name);
+            Assert.Equal(1, Level.Instance.current);
+            // A new hero starts in the tutorial.
+            Assert.Contains(RoomManager.Instance.FindRoomById("tutorial"), RoomManager.Instance.roomsLoaded);
         }
 
         [Fact]

@@ -105,12 +105,15 @@ public static class WorldScene
         notices.walletAudio = notices.itemAudio;
 
         // The session: the network manager with both transports and the hero prefabs.
+        var disconnected = Obj("DisconnectedScreen", canvas);
+        disconnected.SetActive(false);
         var saver = Obj("Saver").AddComponent<Saver>();
         var net = Obj("NetworkManager");
         var manager = net.AddComponent<MONNetworkManager>();
         manager.autoCreatePlayer = false;
         manager.timeCounter = counter;
         manager.saver = saver;
+        manager.dcScreen = disconnected;
         manager.buildingDispatcher = buildings;
         manager.dummy = Prefab(prefabs, "TrainingDummy", typeof(NetworkIdentity));
         var hero = WorldHero.Build(prefabs);

@@ -66,6 +66,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J3_AClientThatReachesNoHostIsShownTheDisconnectScreen()
+        {
+            Sandbox.NewDataDir();
+            MenuCommunicator.Reset();
+            MenuCommunicator.isHost = false;
+            MenuCommunicator.address = "10.0.0.9";
+            Scenes.Open(Scenes.World);
+
+            EngineHost.RunSeconds(6f);
+
+            Assert.False(NetworkServer.active);
+            Assert.Null(NetworkClient.localPlayer);
+            Assert.Equal("10.0.0.9", Object.FindObjectOfType<MONNetworkManager>().networkAddress);
+            Assert.True(GameObject.Find("Canvas/DisconnectedScreen").activeSelf);
+        }
+
+        [Fact]
         public void J3_TheBootstrapLoadsTheItemBuffEntityAndSkillDatabases()
         {
             Sandbox.NewDataDir();

@@ -8,7 +8,7 @@ namespace Game.Tests
     {
         /// <summary>Opens MONWorld with the save the menu hands over (a new world and a new hero, chosen), and runs
         /// until the host has started (3 s) and the hero has loaded (3.5 s more).</summary>
-        public static NoyahSave Open(System.Action<CharacterState> hero = null)
+        public static NoyahSave Open(System.Action<CharacterState> hero = null, System.Action<WorldState> world = null)
         {
             Sandbox.NewDataDir();
             MenuCommunicator.Reset();
@@ -19,6 +19,7 @@ namespace Game.Tests
             save.SetCurrentWorld(save.worlds[0].persistentName);
             save.SetCharacterWorld(save.characters[0].persistentName);
             hero?.Invoke(save.currentCharacter);
+            world?.Invoke(save.currentWorld);
             EngineHost.RunSeconds(7.5f);
             return save;
         }

@@ -48,7 +48,13 @@ public static class WorldHero
         hero.AddComponent<LootHandler>();
         hero.AddComponent<Passport>();
         hero.AddComponent<FamiliarOwner>();
-        hero.AddComponent<TalentManager>().tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
+        var talents = hero.AddComponent<TalentManager>();
+        talents.tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
+        // One talent of the tree: Spring, open from level 1.
+        var spring = WorldScene.Obj("Spring", talents.tree.gameObject).AddComponent<Spring>();
+        spring.id = 1;
+        spring.name = "Spring";
+        spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
         return hero;
     }

@@ -76,7 +76,7 @@ public static class WorldScene
         var roomManager = rooms.AddComponent<RoomManager>();
         roomManager.roomList = data.Rooms(prefabs.transform);
         roomManager.worldContainer = Obj("World").transform;
-        rooms.AddComponent<RoomDespawner>();
+        Obj("RoomDespawner").AddComponent<RoomDespawner>();
         var events = Obj("EventDirector").AddComponent<EventDirector>();
         events.rain.particle = Obj("Rain", events.gameObject).AddComponent<EventParticleController>();
 
@@ -90,6 +90,7 @@ public static class WorldScene
         foreach (var field in typeof(StatusConfigs).GetFields())
             if (field.FieldType == typeof(GameObject))
                 field.SetValue(status, Prefab(prefabs, field.Name, typeof(ParticleSystem), typeof(StatusFollower)));
+        status.buffSound = status.gameObject.AddComponent<AudioSource>();
 
         // Death brings the hero back.
         Obj("HeroRespawner").AddComponent<Dravirel.Misc.HeroRespawner>();
@@ -104,12 +105,15 @@ public static class WorldScene
         notices.walletAudio = notices.itemAudio;
 
         // The session: the network manager with both transports and the hero prefabs.
+        var disconnected = Obj("DisconnectedScreen", canvas);
+        disconnected.SetActive(false);
         var saver = Obj("Saver").AddComponent<Saver>();
         var net = Obj("NetworkManager");
         var manager = net.AddComponent<MONNetworkManager>();
         manager.autoCreatePlayer = false;
         manager.timeCounter = counter;
         manager.saver = saver;
+        manager.dcScreen = disconnected;
         manager.buildingDispatcher = buildings;
         manager.dummy = Prefab(prefabs, "TrainingDummy", typeof(NetworkIdentity));
         var hero = WorldHero.Build(prefabs);
@@ -126,6 +130,12 @@ public static class WorldScene
         holder.npcManager = npcs;
         holder.saver = saver;
         WorldCombat.Build(prefabs);
+
+        // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
+        // (Mirror's scene post-process).
+        foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
+        foreach (var networked in Object.FindObjectsOfType<NetworkBehaviour>(true))
+            if (networked.gameObject.hideFlags == HideFlags.None) networked.gameObject.SetActive(false);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

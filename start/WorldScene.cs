@@ -129,6 +129,7 @@ public static class WorldScene
         holder.lanTransporter = lan;
         holder.npcManager = npcs;
         holder.saver = saver;
+        WorldCombat.Build(prefabs);
 
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).

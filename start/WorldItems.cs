@@ -1,0 +1,225 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Dravirel.Economy;
+using Dravirel.Items;
+using Dravirel.UI.Controllers;
+using Dravirel.UI.Inventory;
+using Dravirel.UI.Navigation;
+using Dravirel.UI.Tooltips;
+using Dravirel.UI.Visualizers;
+using Project.Framework.Crafting;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Item = Dravirel.Item.Scriptable.Item;
+
+/// <summary>The items' part of the world scene: the balancing, the item tooltip, storage, vendor and crafting
+/// screens with the recipes of Assets/Data/recipes.tsv, as Unity's loader would build them.</summary>
+public static class WorldItems
+{
+    static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+
+    public static void Build(WorldData data, GameObject prefabs)
+    {
+        var canvas = GameObject.Find("Canvas") ?? WorldScene.Obj("Canvas");
+        Shared(canvas);
+
+        // Stats of items: one balance tree with the default curves (tier 1 -> 10, tier 10 -> 100), Common x1 to
+        // Corrupted x2 by rarity.
+        var balancing = WorldScene.Obj("ItemBalancing").AddComponent<ItemBalancing>();
+        balancing.balanceTrees.Add(new ItemBalanceTree { id = "default", rarityMultiplier = AnimationCurve.Linear(0, 1, 5, 2) });
+        balancing.mythicMultiplier = AnimationCurve.Linear(1, 1.1f, 10, 2f);
+
+        BuildTooltip(canvas);
+        Menu("storage", "Storage", BuildStorage(canvas));
+        Menu("vendor", "Vendor", BuildVendor(canvas)).SetActive(false);
+        Menu("crafting", "Anvil", BuildCrafting(canvas, data));
+    }
+
+    /// <summary>Registers a screen with the menus controller as an interaction menu of that id.</summary>
+    static GameObject Menu(string id, string tag, GameObject screen)
+    {
+        var menus = Object.FindObjectOfType<GameMenusController>();
+        if (menus.interactionMenus == null) menus.interactionMenus = new List<InteractionMenu>();
+        menus.interactionMenus.Add(new InteractionMenu { id = id, tag = tag, UIPrefab = screen });
+        return screen;
+    }
+
+    /// <summary>Scene objects the screens need and that other parts may already have made.</summary>
+    static void Shared(GameObject canvas)
+    {
+        if (Object.FindObjectOfType<UISoundDatabase>() == null)
+        {
+            var sounds = WorldScene.Obj("UISoundDatabase").AddComponent<UISoundDatabase>();
+            foreach (var field in typeof(UISoundDatabase).GetFields())
+                if (field.FieldType == typeof(AudioSource))
+                    field.SetValue(sounds, WorldScene.Obj(field.Name, sounds.gameObject).AddComponent<AudioSource>());
+        }
+        if (Object.FindObjectOfType<ConsoleStun>() == null) WorldScene.Obj("ConsoleStun").AddComponent<ConsoleStun>();
+        if (Object.FindObjectOfType<GameMenusController>() == null)
+        {
+            var menus = WorldScene.Obj("GameMenus", canvas).AddComponent<GameMenusController>();
+            menus.gameMenus = new List<GameMenu>();
+            menus.interactionMenus = new List<InteractionMenu>();
+        }
+    }
+
+    static void BuildTooltip(GameObject canvas)
+    {
+        var container = WorldScene.Obj("Tooltips", canvas);
+        container.AddComponent<RectTransform>();
+        var box = WorldScene.Obj("ItemTooltip", container);
+        box.AddComponent<RectTransform>();
+        var tip = container.AddComponent<Tooltip_Item>();
+        tip.tooltipContainer = container;
+        tip.tooltipObject = box;
+        tip.infoContainer = WorldScene.Obj("Info", box);
+        tip.descriptionContainer = WorldScene.Obj("Description", box);
+        tip.attributePrefab = Text("Attribute", WorldScene.Obj("(TooltipPrefabs)", container));
+        tip.attributePrefab.transform.parent.gameObject.SetActive(false);
+        tip.attributeText = new List<TextMeshProUGUI>();
+        foreach (var name in new[] { "itemName", "itemType", "itemTier", "itemMythic", "itemCorruption", "itemRarity", "lvlNeeded", "goldText", "silverText", "cooperText" })
+            typeof(Tooltip_Item).GetField(name).SetValue(tip, Text(name, box));
+        tip.itemDescription = Text("itemDescription", tip.descriptionContainer);
+    }
+
+    /// <summary>Storage: the inventory column and three tiers of 18 slots, the first free, the others bought.</summary>
+    static GameObject BuildStorage(GameObject canvas)
+    {
+        var root = WorldScene.Obj("Storage", canvas);
+        var storage = root.AddComponent<UIController_Storage>();
+        storage.change = storage.buy = Blank;
+        var items = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) storage.itemStacks.Add(Stack("Item" + i, items));
+        for (int t = 0; t < 3; t++)
+        {
+            var tier = new StorageTier { storage = WorldScene.Obj("Tier" + t, root) };
+            tier.storage.SetActive(false);
+            for (int i = 0; i < 18; i++) tier.storageStacks.Add(Stack("Slot" + i, tier.storage));
+            storage.storageTier.Add(tier);
+            var button = WorldScene.Obj("TierButton" + t, root);
+            storage.buttons.Add(new StorageButton
+            {
+                button = button.AddComponent<Button>(),
+                image = button.AddComponent<Image>(),
+                current = WorldScene.Obj("Current", button).AddComponent<Image>(),
+                gold = WorldScene.Obj("Gold", button),
+            });
+        }
+        return root;
+    }
+
+    static GameObject BuildVendor(GameObject canvas)
+    {
+        var root = WorldScene.Obj("Vendor", canvas);
+        var vendor = root.AddComponent<UIController_Vendor>();
+        vendor.itemGrid = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) Stack("Item" + i, vendor.itemGrid);
+        vendor.storeGrid = WorldScene.Obj("Store", root);
+        for (int i = 0; i < 12; i++) Stack("Offer" + i, vendor.storeGrid);
+        vendor.amount = NumberBox(root);
+        foreach (var name in new[] { "goldStoreText", "silverStoreText", "cooperStoreText", "goldItemsText", "silverItemsText", "cooperItemsText" })
+            typeof(UIController_Vendor).GetField(name).SetValue(vendor, Text(name, root));
+        return root;
+    }
+
+    /// <summary>Crafting: a button per category, recipe and reagent slots, six output stacks with their bars.</summary>
+    static GameObject BuildCrafting(GameObject canvas, WorldData data)
+    {
+        var root = WorldScene.Obj("Crafting", canvas);
+        var crafting = root.AddComponent<UIController_Crafting>();
+        var categories = WorldScene.Obj("Categories", root);
+        foreach (var field in typeof(UIController_Crafting).GetFields().Where(f => f.FieldType == typeof(Button) && f.Name != "craft"))
+            field.SetValue(crafting, WorldScene.Obj(field.Name, categories).AddComponent<Button>());
+        crafting.saver = Object.FindObjectOfType<Saver>();
+        crafting.database = Recipes(data);
+        var recipes = WorldScene.Obj("Recipes", root);
+        for (int i = 0; i < 12; i++)
+        {
+            var go = WorldScene.Obj("Recipe" + i, recipes);
+            var slot = go.AddComponent<Recipe_Slot>();
+            slot.icon = WorldScene.Obj("Icon", go).AddComponent<Image>();
+            slot.blocked = WorldScene.Obj("Blocked", go);
+            slot.uIButton = go.AddComponent<Doozy.Engine.UI.UIButton>();
+            crafting.recipeSlots.Add(slot);
+        }
+        var reagents = WorldScene.Obj("Reagents", root);
+        for (int i = 0; i < 4; i++)
+        {
+            var go = WorldScene.Obj("Reagent" + i, reagents);
+            var slot = go.AddComponent<Reagent_Slot>();
+            slot.input = new RecipeInput();
+            slot.icon = WorldScene.Obj("Icon", go).AddComponent<Image>();
+            slot.required = Text("Required", go);
+            slot.current = Text("Current", go);
+            crafting.reagentSlots.Add(slot);
+        }
+        var outputs = WorldScene.Obj("Outputs", root);
+        for (int i = 0; i < 6; i++)
+        {
+            var stack = Stack("Output" + i, outputs);
+            stack.sell = stack.drag = false;
+            crafting.outputStacks.Add(stack);
+            crafting.progressBars.Add(WorldScene.Obj("Progress", stack.gameObject).AddComponent<Image>());
+            var icon = WorldScene.Obj("Background", stack.gameObject);
+            icon.SetActive(false);
+            crafting.backgroundIcons.Add(icon.AddComponent<Image>());
+        }
+        crafting.craft = WorldScene.Obj("Craft", root).AddComponent<Button>();
+        crafting.numberBox = NumberBox(root);
+        return root;
+    }
+
+    /// <summary>The recipes: title, category, seconds, output item and amount, inputs as id:amount pairs.</summary>
+    static GlobalRecipeDatabase Recipes(WorldData data)
+    {
+        var db = ScriptableObject.CreateInstance<GlobalRecipeDatabase>();
+        Item Find(string id) => data.items.items.FirstOrDefault(i => i.ID == id) ?? throw new InvalidDataException("No item " + id);
+        var lines = File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "recipes.tsv")).Where(l => l.Trim().Length > 0).Skip(1);
+        foreach (var cells in lines.Select(l => l.Split('\t')))
+        {
+            var recipe = ScriptableObject.CreateInstance<Recipe>();
+            recipe.name = recipe.title = recipe.defaultTitle = cells[0];
+            recipe.type = (Categories)System.Enum.Parse(typeof(Categories), cells[1]);
+            recipe.time = int.Parse(cells[2]);
+            recipe.output = new RecipeOutput { item = Find(cells[3]), amount = int.Parse(cells[4]) };
+            recipe.input = cells[5].Split(',').Select(p => p.Split(':'))
+                .Select(p => new RecipeInput { item = Find(p[0]), amount = int.Parse(p[1]) }).ToList();
+            db.recipes.Add(recipe);
+        }
+        return db;
+    }
+
+    /// <summary>One inventory cell: icon, overlay, button, fade, amount and power texts, a mark per rarity above Common.</summary>
+    internal static UIStack Stack(string name, GameObject parent)
+    {
+        var go = WorldScene.Obj(name, parent);
+        var stack = go.AddComponent<UIStack>();
+        stack.button = go.AddComponent<Button>();
+        stack.sprite = WorldScene.Obj("Sprite", go).AddComponent<Image>();
+        stack.overlay = WorldScene.Obj("Overlay", go).AddComponent<Image>();
+        stack.fade = go.AddComponent<CanvasGroup>();
+        stack.amount = Text("Amount", go);
+        stack.power = Text("Power", go);
+        stack.rarities = Enumerable.Range(1, 5).Select(i => WorldScene.Obj("Rarity" + i, go)).ToList();
+        stack.favorite = WorldScene.Obj("Favorite", go);
+        return stack;
+    }
+
+    static UW1.NumberBox NumberBox(GameObject parent)
+    {
+        var go = WorldScene.Obj("Amount", parent);
+        var box = go.AddComponent<UW1.NumberBox>();
+        box.inputField = WorldScene.Obj("Input", go).AddComponent<TMP_InputField>();
+        box.increase = WorldScene.Obj("Increase", go).AddComponent<Button>();
+        box.decrease = WorldScene.Obj("Decrease", go).AddComponent<Button>();
+        box.increase.onClick.AddListener(() => box.Increase(1));
+        box.decrease.onClick.AddListener(() => box.Decrease(1));
+        box.increaseLimit = 99;
+        box.decreaseLimit = 1;
+        return box;
+    }
+
+    static TextMeshProUGUI Text(string name, GameObject parent) => WorldScene.Obj(name, parent).AddComponent<TextMeshProUGUI>();
+}

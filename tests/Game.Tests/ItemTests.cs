@@ -1,4 +1,5 @@
 using Dravirel.Economy;
+using Dravirel.Framework;
 using Dravirel.Inventory;
 using Dravirel.RPG;
 using Dravirel.UI.Controllers;
@@ -52,6 +53,47 @@ namespace Game.Tests
 
             vendor.itemStacks.Find(s => s.item == Slot("wooden_sword")).OnActionOneInvoker();
             Assert.Equal(280, Wallet.Instance.money);
+        }
+    
+        [Fact]
+        public void J27_StorageTakesItemsSellsTiersAndIsSavedWithTheHero()
+        {
+            var save = World.Open();
+            string world = save.currentWorld.persistentName, hero = save.currentCharacter.persistentName;
+            LineReader.Run("AddItem wood 10");
+            var storage = UIController_Storage.Instance;
+
+            storage.itemStacks.Find(s => s.item == Slot("wood")).RightClickInvoker();
+            Assert.Null(Slot("wood"));
+            Assert.Equal(10, storage.storageTier[0].storageStacks[0].item.amount);
+            Assert.Equal(10, PlayerInventory.Instance.GeneralHas(PlayerInventory.Instance.GetItemInDatabase("wood")));
+
+            // Tiers are bought in order: 10000 for the first button, 30000 for the second; a bought one switches.
+            LineReader.Run("AddMoney 40000");
+            LineReader.Run(":click Canvas/Storage/TierButton1");
+            Assert.Equal(0, storage.tier);
+            LineReader.Run(":click Canvas/Storage/TierButton0");
+            LineReader.Run(":click Canvas/Storage/TierButton1");
+            Assert.Equal(2, storage.tier);
+            Assert.Equal(0, Wallet.Instance.money);
+            LineReader.Run(":click Canvas/Storage/TierButton1");
+            Assert.Same(storage.storageTier[1], storage.currentTier);
+
+            // Saved with the hero (saves wait 30 s after the start) and loaded back on the next start.
+            LineReader.Run(":wait 30");
+            Object.FindObjectOfType<Saver>().Save();
+            MenuCommunicator.Reset();
+            Scenes.Open(Scenes.World);
+            var again = new GameObject("NoyahSave").AddComponent<NoyahSave>();
+            again.LoadWorld();
+            again.LoadCharacters();
+            again.SetCurrentWorld(world);
+            again.SetCharacterWorld(hero);
+            EngineHost.RunSeconds(7.5f);
+
+            Assert.Equal(2, UIController_Storage.Instance.tier);
+            Assert.Equal("wood", UIController_Storage.Instance.storageTier[0].storageStacks[0].item.instance.item.ID);
+            Assert.Equal(10, UIController_Storage.Instance.storageTier[0].storageStacks[0].item.amount);
         }
     }
 }

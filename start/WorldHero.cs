@@ -56,6 +56,8 @@ public static class WorldHero
         spring.name = "Spring";
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
+        WorldCombat.BuildHero(hero);
+        WorldItems.BuildHero(hero);
         return hero;
     }
 }

@@ -6,6 +6,7 @@ using Dravirel.Items;
 using Dravirel.UI.Controllers;
 using Dravirel.UI.Inventory;
 using Dravirel.UI.Navigation;
+using Dravirel.UI.RPG;
 using Dravirel.UI.Tooltips;
 using Dravirel.UI.Visualizers;
 using Project.Framework.Crafting;
@@ -35,6 +36,79 @@ public static class WorldItems
         Menu("storage", "Storage", BuildStorage(canvas));
         Menu("vendor", "Vendor", BuildVendor(canvas)).SetActive(false);
         Menu("crafting", "Anvil", BuildCrafting(canvas, data));
+        BuildLoot(canvas, prefabs);
+    }
+
+    /// <summary>The hero's part: the loot finder that opens the loot window with E when bags are near.</summary>
+    public static void BuildHero(GameObject hero)
+    {
+        var finder = hero.AddComponent<LootFinder>();
+        WorldScene.Set(finder, "_sensor", WorldScene.Obj("LootSensor", hero).AddComponent<SensorToolkit.RangeSensor2D>());
+    }
+
+    public const int GroundLayer = 8;
+
+    /// <summary>Loot: the dropped item and the loot bag that the game throws, and the loot window with Get All.</summary>
+    static void BuildLoot(GameObject canvas, GameObject prefabs)
+    {
+        var config = Object.FindObjectOfType<CombatUIConfig>() ?? WorldScene.Obj("CombatUIConfig").AddComponent<CombatUIConfig>();
+        if (config.ItemEntity == null) config.ItemEntity = ItemEntityPrefab(prefabs);
+        if (config.LootPrefab == null) config.LootPrefab = LootBagPrefab(prefabs);
+
+        var root = WorldScene.Obj("LootWindow", canvas);
+        var window = root.AddComponent<LootWindow>();
+        window.getAllButton = WorldScene.Obj("GetAll", root).AddComponent<Button>();
+        window.stackContainer = WorldScene.Obj("Stacks", root);
+        var view = WorldScene.Prefab(prefabs, "LootStack");
+        var stack = view.AddComponent<LootWindowStackView>();
+        stack.itemBtn = view.AddComponent<Button>();
+        stack.icon = WorldScene.Obj("Icon", view).AddComponent<Image>();
+        stack.itemName = Text("Name", view);
+        stack.itemAmount = Text("Amount", view);
+        stack.rarities = Enumerable.Range(0, 5).Select(i => WorldScene.Obj("Rarity" + i, view)).ToList();
+        window.stackPrefab = view;
+    }
+
+    /// <summary>A dropped item: body and ground sensor, and its pickup area as the first child.</summary>
+    static GameObject ItemEntityPrefab(GameObject prefabs)
+    {
+        var go = WorldScene.Prefab(prefabs, "ItemEntity");
+        var area = WorldScene.Obj("Area", go);
+        var trigger = area.AddComponent<CircleCollider2D>();
+        trigger.isTrigger = true;
+        trigger.radius = 1f;
+        area.AddComponent<Dravirel.Misc.LootEntityArea>();
+        var ground = go.AddComponent<SensorToolkit.RangeSensor2D>();
+        ground.SensorRange = 0.6f;
+        ground.DetectsOnLayers = 1 << GroundLayer;
+        var entity = go.AddComponent<Project.Framework.Items.ItemEntity>();
+        WorldScene.Set(entity, "_spriteRenderer", go.AddComponent<SpriteRenderer>());
+        WorldScene.Set(entity, "_collider", go.AddComponent<CircleCollider2D>());
+        WorldScene.Set(entity, "_rb2d", go.AddComponent<Rigidbody2D>());
+        entity.X = new Dravirel.Scriptable.MinMaxRange { min = -150, max = 150 };
+        entity.Y = new Dravirel.Scriptable.MinMaxRange { min = 200, max = 400 };
+        return go;
+    }
+
+    /// <summary>A loot bag: body, the sensor that finds the hero, a look per rarity Common..Legendary.</summary>
+    static GameObject LootBagPrefab(GameObject prefabs)
+    {
+        var go = WorldScene.Prefab(prefabs, "LootBag");
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        var sensor = WorldScene.Obj("Sensor", go).AddComponent<SensorToolkit.RangeSensor2D>();
+        sensor.SensorRange = 2f;
+        var bag = go.AddComponent<LootBag>();
+        WorldScene.Set(bag, "_sensor", sensor);
+        foreach (var rarity in new[] { "Common", "Uncommon", "Rare", "Epic", "Legendary" })
+        {
+            var look = WorldScene.Obj(rarity, go);
+            look.AddComponent<Animator>();
+            look.SetActive(false);
+            bag.bags.Add(look);
+        }
+        bag.currentBag = bag.bags[0];
+        return go;
     }
 
     /// <summary>Registers a screen with the menus controller as an interaction menu of that id.</summary>
@@ -46,7 +120,8 @@ public static class WorldItems
         return screen;
     }
 
-    /// <summary>Scene objects the screens need and that other parts may already have made.</summary>
+    /// <summary>Scene objects the screens need and that other parts may already have made. (The menus controller's
+    /// frame also reads ConsoleStun, which is left out: it ends every stun of the hero each frame.)</summary>
     static void Shared(GameObject canvas)
     {
         if (Object.FindObjectOfType<UISoundDatabase>() == null)
@@ -56,7 +131,6 @@ public static class WorldItems
                 if (field.FieldType == typeof(AudioSource))
                     field.SetValue(sounds, WorldScene.Obj(field.Name, sounds.gameObject).AddComponent<AudioSource>());
         }
-        if (Object.FindObjectOfType<ConsoleStun>() == null) WorldScene.Obj("ConsoleStun").AddComponent<ConsoleStun>();
         if (Object.FindObjectOfType<GameMenusController>() == null)
         {
             var menus = WorldScene.Obj("GameMenus", canvas).AddComponent<GameMenusController>();

@@ -130,6 +130,7 @@ public static class WorldScene
         holder.npcManager = npcs;
         holder.saver = saver;
         WorldItems.Build(data, prefabs);
+        WorldCombat.Build(prefabs);
 
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).

@@ -57,6 +57,7 @@ public static class WorldHero
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
         WorldCombat.BuildHero(hero);
+        WorldItems.BuildHero(hero);
         return hero;
     }
 }

@@ -29,6 +29,8 @@ public static class Scenes
     public static void Open(string scene)
     {
         EngineHost.Reset();
+        // A new run: no action held from the last one (its frame numbers would come round again).
+        Rewired.ReInput.Reset();
         Register();
         SceneManager.LoadNow(scene);
     }

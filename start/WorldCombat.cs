@@ -1,17 +1,25 @@
 using Dravirel.CorgiEngine;
 using Dravirel.RPG;
 using MoreMountains.CorgiEngine;
+using Dravirel.Helpers;
+using Dravirel.MONNetwork.Core;
+using Dravirel.MONRPG.Combat;
+using Dravirel.RPG.Enemies;
+using Mirror;
 using UnityEngine;
 
 /// <summary>The hero's combat parts (hurt box, stat statuses, proc meter, movement, attacks, talents) and what the
 /// scene adds for them (the status sounds, a training target), as the hero prefab and the scene hold them.</summary>
 public static class WorldCombat
 {
+    public const int EnemyLayer = 9;
+
     /// <summary>The scene's side: the status configuration's buff sound.</summary>
     public static void Build(GameObject prefabs)
     {
         var status = GameObject.Find("StatusConfigs").GetComponent<StatusConfigs>();
         status.buffSound = status.gameObject.AddComponent<AudioSource>();
+        CombatDummy(prefabs);
 
         // Each room's floor: a wide platform under its spawn point, that the hero stands and runs on.
         foreach (var room in prefabs.GetComponentsInChildren<Dravirel.Rooms.RoomData>(true))
@@ -20,6 +28,72 @@ public static class WorldCombat
             ground.transform.localPosition = room.spawnPoints[0].transform.localPosition + new Vector3(0, -1f, 0);
             ground.AddComponent<BoxCollider2D>().size = new Vector2(200f, 1f);
         }
+    }
+
+    /// <summary>The training target the console spawns by name (Spawn CombatDummy 1): an enemy body that takes hits.</summary>
+    static void CombatDummy(GameObject prefabs)
+    {
+        LayerMask.SetLayerName(EnemyLayer, "Enemy");
+        var spawner = Object.FindObjectOfType<GodSpawner>();
+        spawner.enemyLayerMask |= 1 << EnemyLayer;
+        if (spawner.staticSealParticle == null) spawner.staticSealParticle = WorldScene.Prefab(prefabs, "StaticSeal", typeof(ParticleSystem));
+        if (Object.FindObjectOfType<CombatExchange>() == null) WorldScene.Obj("CombatExchange").AddComponent<CombatExchange>();
+        if (Object.FindObjectOfType<ArmorManager>() == null) WorldScene.Obj("ArmorManager").AddComponent<ArmorManager>();
+
+        var dummy = WorldScene.Prefab(prefabs, "CombatDummy", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Rigidbody2D),
+            typeof(NoyahID), typeof(EnemyStats), typeof(StatsModifier), typeof(PXKnockback), typeof(Archetypes));
+        dummy.layer = EnemyLayer;
+        dummy.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        dummy.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+        var health = dummy.AddComponent<EnemyHealth>();
+        health.hpInitHandledOutside = true;
+        health.baseMax = health._current = 1000;
+        dummy.AddComponent<Enemy>().defaultName = "Combat Dummy";
+        spawner.spawnerItems.Add(new GodSpawnerItem { name = "CombatDummy", prefab = dummy });
+    }
+
+    /// <summary>The hero's ground combo: the ability, its three hit boxes in front of the hero (registered with the hit
+    /// box manager as Combo1..3) and the animator states atk_1..atk_3 whose clips switch each hit box on and off.</summary>
+    static void Melee(GameObject hero)
+    {
+        // Attack speed in percent of the clips' speed: 100 at every level.
+        hero.GetComponent<Stats>().attackSpeed.growthCurve = AnimationCurve.Linear(0, 100, 50, 100);
+        var timers = hero.AddComponent<CharacterTimerManager>();
+        timers.GroundMeleeTimer = new PXTimer();
+        timers.DashTimer = new PXTimer();
+        timers.CrouchMeleeTimer = new PXTimer();
+        var combo = hero.AddComponent<CharacterMeleeCombo>();
+        combo.actionButton = "Attack";
+        combo.dropTime = 0.5f;
+        combo.attack1Stun = 0.1f;
+        combo.trigger = "MeleeComboFreeze";
+
+        var manager = hero.AddComponent<HitboxManager>();
+        var controller = new RuntimeAnimatorController();
+        controller.AddState("idle", 1f, true);
+        for (int i = 1; i <= 3; i++)
+        {
+            var box = WorldScene.Obj("Combo" + i, hero);
+            box.transform.localPosition = new Vector3(2f, 0, 0);
+            var collider = box.AddComponent<BoxCollider2D>();
+            collider.isTrigger = true;
+            collider.size = new Vector2(3f, 1.5f);
+            collider.enabled = false;
+            var hitbox = box.AddComponent<Hitbox>();
+            hitbox.damage = new DamageSource { damage = 10 * i, statusPercentage = 100, type = DamageType.Physic, intent = DamageIntent.Damage };
+            hitbox.targets = 1 << EnemyLayer;
+            manager.hitboxes.Add(new HitboxData { name = "Combo" + i, internalName = "Combo" + i, hitbox = hitbox });
+
+            string state = "atk_" + i;
+            controller.AddParameter("Attack" + i, AnimatorControllerParameterType.Trigger);
+            controller.AddState(state, 0.4f, false);
+            controller.AddEvent(state, 0.25f, nameof(AttackClips.HitboxOn), box.name);
+            controller.AddEvent(state, 0.75f, nameof(AttackClips.HitboxOff), box.name);
+            controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), state, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
+            controller.AddTransition(state, "idle", true, 1f);
+        }
+        hero.GetComponent<Animator>().runtimeAnimatorController = controller;
+        hero.AddComponent<AttackClips>();
     }
 
     /// <summary>The hero prefab's side.</summary>
@@ -36,5 +110,20 @@ public static class WorldCombat
         hero.AddComponent<CharacterJump>();
         hero.AddComponent<CharacterCrouch>();
         hero.AddComponent<PXCharacterDash>();
+
+        Melee(hero);
     }
+}
+
+/// <summary>The attack clips' curves: each clip switches its hit box's collider on and off at its keyframes (Unity
+/// animates the enabled flag; here the clip's events carry the same keyframes).</summary>
+public class AttackClips : MonoBehaviour
+{
+    public void HitboxOn(string box)
+    {
+        // A clip left early (the next attack's transition) leaves its curve: only this clip's box is on.
+        foreach (var hitbox in GetComponentsInChildren<Dravirel.RPG.Hitbox>()) hitbox.GetComponent<Collider2D>().enabled = hitbox.gameObject.name == box;
+    }
+
+    public void HitboxOff(string box) => transform.Find(box).GetComponent<Collider2D>().enabled = false;
 }

@@ -59,5 +59,27 @@ namespace Game.Tests
             LineReader.Run(":wait 2");
             Assert.Equal(0, procs.procLoad, 3);
         }
+
+        [Fact]
+        public void J9_TheGroundComboHitsASpawnedEnemyOncePerAttack()
+        {
+            World.Open();
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyHealth>();
+            float hp = dummy._current;
+
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.3");
+            Assert.True(dummy._current < hp);
+            Assert.Equal(10, ProcManager.Instance.procLoad, 3);
+
+            // The second and third attacks of the combo land one hit each (each hit feeds the proc meter).
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.3");
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.6");
+            Assert.Equal(30, ProcManager.Instance.procLoad, 3);
+            Assert.True(dummy._current <= hp - 60);
+        }
     }
 }

@@ -6,7 +6,9 @@ using Dravirel.UI.Tooltips;
 using Mirror;
 using Project.Game.UI.Controllers;
 using TMPro;
+using TordeVel.DataBinding.UI;
 using TordeVel.Internationalization;
+using Dravirel.UI.DataBinding.Contexts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -55,10 +57,35 @@ public static class WorldInterface
         Button(controller.pause.UIPrefab, "Options").onClick.AddListener(() => controller.Enable("options"));
         Button(controller.pause.UIPrefab, "Credits").onClick.AddListener(() => controller.Enable("credits"));
 
-        var credits = controller.credits.UIPrefab.AddComponent<UIController_Credits>();
+        // The credits' player and the death screen's counter stay awake beside the menus they fill.
+        var creditsPlayer = WorldScene.Obj("CreditsPlayer", canvas);
+        var credits = creditsPlayer.AddComponent<UIController_Credits>();
         credits.audioListener = WorldScene.Obj("AudioListener").AddComponent<AudioListener>();
-        credits.videoPlayer = controller.credits.UIPrefab.AddComponent<VideoPlayer>();
+        credits.videoPlayer = creditsPlayer.AddComponent<VideoPlayer>();
         credits.videoPlayer.targetTexture = new RenderTexture();
+
+        // The death screen counts what the hero loses.
+        var deathScreen = WorldScene.Obj("DeathScreen", canvas);
+        var death = deathScreen.AddComponent<UIController_Death>();
+        death.canvasGroup = controller.death.UIPrefab.AddComponent<CanvasGroup>();
+        death.source = deathScreen.AddComponent<AudioSource>();
+        death.fadeInDuration = 0.5f;
+        death.maxItemsDuration = 0.5f;
+        for (int i = 0; i < 3; i++) death.textMoney.Add(WorldScene.Obj("Money" + i, controller.death.UIPrefab).AddComponent<TextMeshProUGUI>());
+        for (int i = 0; i < 6; i++) death.textRelics.Add(WorldScene.Obj("Relic" + i, controller.death.UIPrefab).AddComponent<TextMeshProUGUI>());
+
+        // The game-over view and its context, bound by name.
+        var over = WorldScene.Obj("GameOver", canvas);
+        var context = over.AddComponent<GameOverContext>();
+        context.GameOverView = Panel(over, "View");
+        var days = WorldScene.Obj("Days", context.GameOverView);
+        days.AddComponent<TextMeshProUGUI>();
+        var binder = days.AddComponent<TextBinder>();
+        binder.Context = typeof(GameOverContext).ToString();
+        binder.Property = "daysPassed";
+        var exit = Button(context.GameOverView, "Exit").gameObject.AddComponent<ButtonBinder>();
+        exit.Context = binder.Context;
+        exit.Method = nameof(GameOverContext.ExitMenu);
 
         Chat(canvas, prefabs, controller.chat.UIPrefab);
 

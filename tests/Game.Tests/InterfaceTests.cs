@@ -1,0 +1,130 @@
+using System.Linq;
+using Dravirel.RPG;
+using Dravirel.UI.DataBinding.Contexts;
+using Dravirel.UI.Navigation;
+using TMPro;
+using TordeVel.DataBinding;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Video;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class InterfaceTests
+    {
+        static GameObject Menu(string name) => GameObject.Find("UI/Menus/" + name);
+        /// <summary>Opens the world as a new run of the game: no action held from an earlier run, no context registered.</summary>
+        static void Open()
+        {
+            Rewired.ReInput.Reset();
+            ContextHolder.map.Clear();
+            World.Open();
+        }
+
+        static string Current => GameMenusController.Instance.currentMenu?.id;
+
+        [Fact]
+        public void J47_MenusOpenCloseAndSwitchByInput()
+        {
+            Open();
+            LineReader.Run(":press Inventory");
+            LineReader.Run("");
+            Assert.Equal("inventory", Current);
+            Assert.NotNull(Menu("Inventory"));
+            Assert.True(Swift.Instance.isUsingUI);
+
+            LineReader.Run(":press MenuRight");
+            Assert.Equal("profile", Current);
+            Assert.Null(Menu("Inventory"));
+            Assert.NotNull(Menu("Profile"));
+
+            LineReader.Run(":press Cancel");
+            LineReader.Run("");
+            Assert.Null(Current);
+            Assert.Null(Menu("Profile"));
+            Assert.False(Swift.Instance.isUsingUI);
+
+            // A hotkey switches between game menus only: the pause menu stays.
+            LineReader.Run(":press Pause");
+            LineReader.Run(":press Inventory");
+            Assert.Equal("pause", Current);
+        }
+
+        [Fact]
+        public void J47_CreditsPlayFromThePauseMenuUntilClosed()
+        {
+            Open();
+            LineReader.Run(":press Pause");
+            LineReader.Run(":click UI/Menus/Pause/Credits");
+            var video = Object.FindObjectOfType<VideoPlayer>();
+            var listener = Object.FindObjectOfType<AudioListener>();
+            Assert.True(video.isPlaying);
+            Assert.False(listener.enabled);
+
+            LineReader.Run(":press Cancel");
+            Assert.Null(Current);
+            Assert.False(video.isPlaying);
+            Assert.True(listener.enabled);
+        }
+
+        [Fact]
+        public void J47_DeathOpensTheDeathScreenWithTheMoneyLost()
+        {
+            Open();
+            LineReader.Run("AddMoney 1000");
+            LineReader.Run("RemoveHP 100000");
+            LineReader.Run(":wait 2");
+            Assert.Equal("death", Current);
+            // The screen counts down to what is left after the 15% loss: 850 split into its coins.
+            var texts = Menu("Death").GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name.StartsWith("Money")).Select(t => t.text).ToArray();
+            Assert.Equal(new[] { "0", "8", "50" }, texts);
+        }
+
+        [Fact]
+        public void J48_AChatLineReachesTheHistoryWithTheHeroNameAndNoMarkup()
+        {
+            Open();
+            LineReader.Run(":press Chat");
+            Assert.Equal("chat", Current);
+            var field = Menu("ChatInput/Field").GetComponent<TMP_InputField>();
+            EventSystem.current.SetSelectedGameObject(field.gameObject);
+            field.text = "hello <b>all</b>";
+            EventSystem.current.SetSelectedGameObject(null);
+            LineReader.Run("");
+
+            var line = Assert.Single(GameObject.Find("UI/Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
+            Assert.Matches("^<color=#[0-9A-F]{6}>Vylat</color> hello <\u200Bb>all<\u200B/b>$", line.text);
+            Assert.Equal("", field.text);
+            Assert.Null(Current);
+
+            // An empty line sends nothing.
+            EventSystem.current.SetSelectedGameObject(field.gameObject);
+            EventSystem.current.SetSelectedGameObject(null);
+            Assert.Single(GameObject.Find("UI/Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
+        }
+
+        [Fact]
+        public void J48_ASystemNoticePopsUpWithItsText()
+        {
+            Open();
+            Object.FindObjectOfType<Notification>().SendSystemMessage("The night falls");
+            Assert.Equal("The night falls", GameObject.Find("UI/Notification/PopUp/Text").GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void J53_TheGameOverViewShowsItsContextsDaysAndFollowsChanges()
+        {
+            Open();
+            var context = ContextHolder.GetContext<GameOverContext>(typeof(GameOverContext));
+            context.daysPassed.Data = "3";
+            context.GameOverView.SetActive(true);
+            LineReader.Run("");
+            var days = GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>();
+            Assert.Equal("3", days.text);
+
+            context.daysPassed.Data = "4";
+            Assert.Equal("4", days.text);
+        }
+    }
+}

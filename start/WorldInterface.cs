@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
+using Doozy.Engine.UI.Input;
+using Dravirel.GameInput;
 using Dravirel.RPG;
+using Rewired;
 using Dravirel.UI;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Tooltips;
@@ -29,7 +33,9 @@ public static class WorldInterface
         // Languages: English loads at the start; the options menu switches and remembers the choice.
         WorldScene.Obj("IntlStart").AddComponent<IntlStart>();
         var canvas = WorldScene.Obj("UI");
-        WorldScene.Obj("EventSystem").AddComponent<EventSystem>();
+        var events = WorldScene.Obj("EventSystem");
+        events.AddComponent<EventSystem>();
+        events.AddComponent<StandaloneInputModule>();
         WorldScene.Obj("ConsoleStun").AddComponent<ConsoleStun>();
         if (Object.FindObjectOfType<Tooltip_Item>() == null) TooltipItem(canvas);
 
@@ -54,6 +60,7 @@ public static class WorldInterface
         languages.delay = 0.5f;
         foreach (var (name, code) in new[] { ("English", InternationalizationManager.EN), ("Portugues", InternationalizationManager.PT) })
             Button(controller.options.UIPrefab, name).onClick.AddListener(() => languages.SetLanguage(code));
+        Controls(controller);
         Button(controller.pause.UIPrefab, "Options").onClick.AddListener(() => controller.Enable("options"));
         Button(controller.pause.UIPrefab, "Credits").onClick.AddListener(() => controller.Enable("credits"));
 
@@ -95,6 +102,83 @@ public static class WorldInterface
         notification.PopUp = WorldScene.Obj("PopUp", notice);
         notification.PopUp.SetActive(false);
         notification.TextMesh = WorldScene.Obj("Text", notification.PopUp).AddComponent<TextMeshProUGUI>();
+    }
+
+    /// <summary>Input: the default maps that Rewired's input manager holds, the controller watch, the pad icon of
+    /// the pause menu, and the controls page of the options (a row per action, its key icon, the rebinder).</summary>
+    static void Controls(GameMenusController controller)
+    {
+        var player = ReInput.players.GetPlayer(0);
+        if (player.controllers.maps.GetMap(ControllerType.Keyboard, player.controllers.Keyboard.id, "Default", "Default") == null)
+        {
+            var maps = new Dictionary<ControllerType, ControllerMap>();
+            foreach (var line in File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "interface-input.tsv")))
+            {
+                if (line.StartsWith("#") || line.Trim().Length == 0) continue;
+                var f = line.Split('\t');
+                var type = (ControllerType)System.Enum.Parse(typeof(ControllerType), f[0]);
+                if (!maps.TryGetValue(type, out var map)) maps[type] = map = new ControllerMap(type, 0);
+                map.AddElementMap(f[1], f[2], (AxisRange)System.Enum.Parse(typeof(AxisRange), f[3]));
+            }
+            foreach (var map in maps.Values) ReInput.AddDefaultMap(map);
+        }
+
+        // The key, button and pad icons, from the Resources folder.
+        var icons = ScriptableObject.CreateInstance<ButtonList>();
+        icons.keyboardBase = new ButtonSprites { HighQuality = Blank("Key"), PixelArt = Blank("Key") };
+        icons.mouse = new List<MouseOption> { new MouseOption { name = "Left Mouse Button", sprites = new ButtonSprites { HighQuality = Blank("LMB"), PixelArt = Blank("LMB") } } };
+        icons.joystick = new List<JoystickOption>();
+        foreach (var name in new[] { "A", "B", "Start", "Left Stick X" })
+            icons.joystick.Add(new JoystickOption { name = name, xbox = new ButtonSprites { HighQuality = Blank("Xbox " + name), PixelArt = Blank("Xbox " + name) },
+                playstation = new ButtonSprites { HighQuality = Blank("PS " + name), PixelArt = Blank("PS " + name) } });
+        Resources.Register("ButtonList", icons);
+
+        var watch = WorldScene.Obj("ControllerManager");
+        watch.tag = "ControllerManager";
+        watch.AddComponent<ControllerManager>();
+        var pad = WorldScene.Obj("PadIcon", controller.pause.UIPrefab);
+        pad.AddComponent<Image>();
+        var icon = pad.AddComponent<DynamicInputIcon>();
+        icon.pc = Blank("PC");
+        icon.xbox = Blank("Xbox");
+        icon.ps4 = Blank("PS4");
+
+        var controls = WorldScene.Obj("Controls", controller.options.UIPrefab);
+        var rebind = controls.AddComponent<Rebind>();
+        rebind.backButton = WorldScene.Obj("Back Button", controls).AddComponent<BackButton>();
+        rebind.waitingPopup = Panel(controls, "Waiting");
+        rebind.conflictPopup = Panel(controls, "Conflict");
+        rebind.replace = Button(rebind.conflictPopup, "Replace");
+        rebind.cCancel = Button(rebind.conflictPopup, "Cancel");
+        rebind.cTmp = WorldScene.Obj("Text", rebind.conflictPopup).AddComponent<TextMeshProUGUI>();
+        rebind.rebidingConfirmationPopup = Panel(controls, "Confirmation");
+        rebind.confirm = Button(rebind.rebidingConfirmationPopup, "Confirm");
+        rebind.erase = Button(rebind.rebidingConfirmationPopup, "Erase");
+        rebind.rCancel = Button(rebind.rebidingConfirmationPopup, "Cancel");
+        rebind.rTmp = WorldScene.Obj("Text", rebind.rebidingConfirmationPopup).AddComponent<TextMeshProUGUI>();
+        foreach (var action in new[] { "Jump", "Dash", "Interaction" })
+        {
+            var row = Button(controls, action);
+            row.onClick.AddListener(() => rebind.K_Rebind(action));
+            var key = WorldScene.Obj("Key", row.gameObject);
+            var sprite = key.AddComponent<ActionToSprite>();
+            sprite.action = action;
+            sprite.axisRange = AxisRange.Positive;
+            sprite.controllerType = ControllerType.Keyboard;
+            sprite.image = key.AddComponent<Image>();
+            sprite.tmp = WorldScene.Obj("Text", key).AddComponent<TextMeshProUGUI>();
+        }
+        var shortcuts = controls.AddComponent<ActionToEvent>();
+        var restore = new ActionToEvent.UIAction { actions = new List<string> { "RestoreDefaults" }, onTrigger = new UnityEngine.Events.UnityEvent() };
+        restore.onTrigger.AddListener(rebind.RestoreDefaults);
+        shortcuts.list = new List<ActionToEvent.UIAction> { restore };
+    }
+
+    static Sprite Blank(string name)
+    {
+        var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        sprite.name = name;
+        return sprite;
     }
 
     /// <summary>The chat: the history that fades, and the input line that the chat menu shows.</summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using Dravirel.GameInput;
 using Dravirel.RPG;
 using Dravirel.UI.DataBinding.Contexts;
 using Dravirel.UI.Navigation;
@@ -6,6 +7,7 @@ using TMPro;
 using TordeVel.DataBinding;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 
@@ -125,6 +127,65 @@ namespace Game.Tests
 
             context.daysPassed.Data = "4";
             Assert.Equal("4", days.text);
+        }
+    
+
+        [Fact]
+        public void J49_AKeyIsErasedRestoredAndListeningEndsAfterItsTimeout()
+        {
+            Open();
+            LineReader.Run(":press Pause");
+            LineReader.Run(":click UI/Menus/Pause/Options");
+            LineReader.Run(":wait 0.1");
+            const string controls = "UI/Menus/Options/Controls/";
+            string Key() => GameObject.Find(controls + "Jump/Key/Text").GetComponent<TextMeshProUGUI>().text;
+            Assert.Equal("Space", Key());
+
+            LineReader.Run(":click " + controls + "Jump");
+            Assert.Equal("Jump", GameObject.Find(controls + "Confirmation/Text").GetComponent<TextMeshProUGUI>().text);
+            LineReader.Run(":click " + controls + "Confirmation/Erase");
+            Assert.Equal("", Key());
+            Assert.DoesNotContain("Space", System.IO.File.ReadAllText(Rewired.ReInput.userDataStore.FilePath));
+
+            LineReader.Run(":press RestoreDefaults");
+            LineReader.Run(":wait 0.2");
+            Assert.Equal("Space", Key());
+
+            // Listening for a new key: no key comes, and after 3 s the waiting popup closes.
+            LineReader.Run(":click " + controls + "Jump");
+            LineReader.Run(":click " + controls + "Confirmation/Confirm");
+            LineReader.Run(":wait 0.2");
+            Assert.NotNull(GameObject.Find(controls + "Waiting"));
+            Assert.True(ButtonHolder.isRebiding);
+            LineReader.Run(":wait 3.5");
+            Assert.Null(GameObject.Find(controls + "Waiting"));
+            Assert.False(ButtonHolder.isRebiding);
+            Assert.Equal("Space", Key());
+        }
+
+        [Fact]
+        public void J49_PluggingAPadSwitchesThePadIconByItsMaker()
+        {
+            Open();
+            LineReader.Run(":press Pause");
+            LineReader.Run(":wait 0.1");
+            var icon = GameObject.Find("UI/Menus/Pause/PadIcon").GetComponent<Image>();
+            Assert.Equal("PC", icon.sprite.name);
+
+            var pad = Rewired.ReInput.controllers.ConnectJoystick("DualShock 4", new System.Guid("cd9718bf-a87a-44bc-8716-60a0def28a9f"));
+            LineReader.Run("");
+            LineReader.Run("");
+            Assert.Equal("PS4", icon.sprite.name);
+
+            Rewired.ReInput.controllers.DisconnectJoystick(pad);
+            LineReader.Run("");
+            LineReader.Run("");
+            Assert.Equal("PC", icon.sprite.name);
+            var xbox = Rewired.ReInput.controllers.ConnectJoystick("Xbox Pad", System.Guid.NewGuid());
+            LineReader.Run("");
+            LineReader.Run("");
+            Assert.Equal("Xbox", icon.sprite.name);
+            Rewired.ReInput.controllers.DisconnectJoystick(xbox);
         }
     }
 }

@@ -36,6 +36,9 @@ public static class WorldHero
         health.invencibilitySensor.DetectsOnLayers = 1 << InvincibleLayer;
         hero.AddComponent<Mana>();
         hero.AddComponent<Immunity>();
+        hero.AddComponent<PXKnockback>().isPlayer = true;
+        WorldScene.Set(hero.AddComponent<Hurtbox>(), "_animator", health.animator);
+        hero.AddComponent<PlayerStatsStatus>();
         var sprite = hero.AddComponent<SpriteRenderer>();
         WorldScene.Set(hero.AddComponent<PlayerDHMOT>(), "_sprite", sprite);
         hero.AddComponent<Swift>().sprite = sprite;
@@ -45,8 +48,15 @@ public static class WorldHero
         hero.AddComponent<LootHandler>();
         hero.AddComponent<Passport>();
         hero.AddComponent<FamiliarOwner>();
-        hero.AddComponent<TalentManager>().tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
+        var talents = hero.AddComponent<TalentManager>();
+        talents.tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
+        // One talent of the tree: Spring, open from level 1.
+        var spring = WorldScene.Obj("Spring", talents.tree.gameObject).AddComponent<Spring>();
+        spring.id = 1;
+        spring.name = "Spring";
+        spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
+        WorldCombat.BuildHero(hero);
         return hero;
     }
 }

@@ -7,6 +7,7 @@ public class ConsoleStun : MonoBehaviour
 {
     public static ConsoleStun Instance;
     public bool open = false;
+    bool stunning;
 
     private void Start()
     {
@@ -22,10 +23,11 @@ public class ConsoleStun : MonoBehaviour
         if (ButtonHolder.player.GetButtonDown("Console") && Application.isEditor == true)
             open = !open;
 
-        // Stun is reapplied every frame while open and removed every frame otherwise.
+        // Stun is reapplied every frame while open and removed once it closes (other stuns run their course).
         if (open == true)
             Swift.Instance.AddStun(1f);
-        else
+        else if (stunning)
             Swift.Instance.RemoveStun();
+        stunning = open;
     }
 }

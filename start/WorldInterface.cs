@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Dravirel.Rooms;
+using Dravirel.SpawnSystem;
 using Doozy.Engine.UI.Input;
 using Dravirel.GameInput;
 using Dravirel.RPG;
@@ -96,6 +99,8 @@ public static class WorldInterface
 
         Chat(canvas, prefabs, controller.chat.UIPrefab);
 
+        Audio(prefabs);
+
         var notice = WorldScene.Obj("Notification", canvas);
         notice.AddComponent<NetworkIdentity>();
         var notification = notice.AddComponent<Notification>();
@@ -172,6 +177,60 @@ public static class WorldInterface
         var restore = new ActionToEvent.UIAction { actions = new List<string> { "RestoreDefaults" }, onTrigger = new UnityEngine.Events.UnityEvent() };
         restore.onTrigger.AddListener(rebind.RestoreDefaults);
         shortcuts.list = new List<ActionToEvent.UIAction> { restore };
+    }
+
+    /// <summary>Audio: each room's biome names its music and ambience for day and night; the music and the ambience
+    /// managers loop the named track; the global sound player plays one-off sounds; the sun and moon that travel shows.</summary>
+    static void Audio(GameObject prefabs)
+    {
+        var rows = File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "interface-biomes.tsv")).Skip(1)
+            .Where(l => l.Trim().Length > 0).Select(l => l.Split('\t')).ToList();
+        var biomes = rows.ToDictionary(f => f[0], f =>
+        {
+            var biome = ScriptableObject.CreateInstance<BiomeSpawn>();
+            biome.name = f[0];
+            (biome.dayMusic, biome.nightMusic, biome.dayAmbient, biome.nightAmbient) = (f[1], f[2], f[3], f[4]);
+            return biome;
+        });
+        foreach (var room in Object.FindObjectOfType<RoomManager>().roomList.rooms)
+        {
+            var data = room.prefab.GetComponent<RoomData>();
+            if (data.spawnData == null && biomes.TryGetValue(room.id, out var biome)) data.spawnData = biome;
+        }
+        WorldScene.Obj("BiomeGPS").AddComponent<BiomeGPS>();
+
+        var music = WorldScene.Obj("Music").AddComponent<AmbientSoundManager>();
+        var ambience = WorldScene.Obj("Ambience").AddComponent<AmbientSoundManager>();
+        ambience.SFXManager = true;
+        var tracks = rows.SelectMany(f => new[] { f[1], f[2] }).Append("invasion").Distinct();
+        foreach (var id in tracks) music.AmbientSounds.Add(new AmbientSound { id = id, sound = Looper(music.gameObject, id) });
+        foreach (var id in rows.SelectMany(f => new[] { f[3], f[4] }).Distinct())
+            ambience.AmbientSounds.Add(new AmbientSound { id = id, sound = Looper(ambience.gameObject, id) });
+        music.verommusPart1 = Looper(music.gameObject, "verommus_1");
+        music.verommusPart2 = Looper(music.gameObject, "verommus_2");
+
+        var global = WorldScene.Obj("GlobalSound");
+        global.AddComponent<GlobalSoundPlayer>().source = global.AddComponent<AudioSource>();
+
+        if (Object.FindObjectOfType<SunMoon>() == null)
+        {
+            var sky = WorldScene.Obj("SunMoon").AddComponent<SunMoon>();
+            sky.camera = WorldScene.Obj("SkyCamera", sky.gameObject).AddComponent<Camera>();
+            sky.camera.orthographicSize = 5;
+            sky.sun = WorldScene.Obj("Sun", sky.gameObject);
+            sky.moon = WorldScene.Obj("Moon", sky.gameObject);
+            sky.stars = WorldScene.Obj("Stars", sky.gameObject);
+        }
+    }
+
+    static AudioLooper Looper(GameObject parent, string id)
+    {
+        var go = WorldScene.Obj(id, parent);
+        var source = go.AddComponent<AudioSource>();
+        source.volume = 0.8f;
+        var looper = go.AddComponent<AudioLooper>();
+        looper.music = AudioClip.Create(id, 44100 * 60, 2, 44100, false);
+        return looper;
     }
 
     static Sprite Blank(string name)

@@ -187,5 +187,29 @@ namespace Game.Tests
             Assert.Equal("Xbox", icon.sprite.name);
             Rewired.ReInput.controllers.DisconnectJoystick(xbox);
         }
+    
+
+        [Fact]
+        public void J50_TheRoomsBiomeMusicAndAmbiencePlayAndFollowTheNight()
+        {
+            Open();
+            bool Playing(string track) => GameObject.Find(track).GetComponent<AudioSource>().isPlaying;
+            LineReader.Run("SetDay");
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 7");
+            Assert.True(Playing("Music/city_day"));
+            Assert.True(Playing("Ambience/birds"));
+            Assert.False(Playing("Music/city_night"));
+
+            // Night falls 6 minutes (6 s) after SetNight; the day tracks fade out over 5 s and the night ones start after 6 s.
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 5");
+            Assert.True(Playing("Music/city_day"));
+            LineReader.Run(":wait 8");
+            Assert.False(Playing("Music/city_day"));
+            Assert.True(Playing("Music/city_night"));
+            Assert.False(Playing("Ambience/birds"));
+            Assert.True(Playing("Ambience/crickets"));
+        }
     }
 }

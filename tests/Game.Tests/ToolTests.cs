@@ -58,10 +58,24 @@ namespace Game.Tests
             public void Dispose() => Client.Stop();
         }
 
+        /// <summary>Opens the world once no other run of the game on this machine holds the tool port (30 s at most);
+        /// this run's last world is closed first.</summary>
+        static void OpenWhenThePortIsFree()
+        {
+            UnityEngine.EngineHost.Reset();
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 30000)
+            {
+                try { new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9050)).Dispose(); break; }
+                catch (System.Net.Sockets.SocketException) { Thread.Sleep(200); }
+            }
+            World.Open();
+        }
+
         [Fact]
         public void J6_ToolPacketAddItemPutsTheItemInTheInventory()
         {
-            World.Open();
+            OpenWhenThePortIsFree();
             using var tool = new Tool("SomeConnectionKey");
             Assert.True(tool.Until(() => tool.Items >= 0));
             Assert.Equal(Dravirel.Database.Instance.ItemDatabase.items.Count, tool.Items);
@@ -74,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void J6_ToolWithTheWrongKeyIsRefused()
         {
-            World.Open();
+            OpenWhenThePortIsFree();
             using var tool = new Tool("WrongKey");
             Assert.True(tool.Until(() => tool.Refused));
             Assert.Null(tool.Server);

@@ -43,11 +43,12 @@ public static class WorldInterface
         if (Object.FindObjectOfType<Tooltip_Item>() == null) TooltipItem(canvas);
 
         var menus = WorldScene.Obj("Menus", canvas);
-        var controller = menus.AddComponent<GameMenusController>();
-        controller.gameMenus = new List<GameMenu>();
+        // One menus controller for the scene: the item screens may have made it already.
+        var controller = Object.FindObjectOfType<GameMenusController>() ?? menus.AddComponent<GameMenusController>();
+        if (controller.gameMenus == null) controller.gameMenus = new List<GameMenu>();
+        if (controller.interactionMenus == null) controller.interactionMenus = new List<InteractionMenu>();
         foreach (var name in new[] { "Inventory", "Profile", "Bestiary" })
             controller.gameMenus.Add(new GameMenu { id = name.ToLowerInvariant(), inputAction = name, UIPrefab = Panel(menus, name) });
-        controller.interactionMenus = new List<InteractionMenu>();
         controller.pause = Random(menus, "pause", "Pause");
         controller.options = Random(menus, "options", "Options");
         controller.map = Random(menus, "map", "Map");

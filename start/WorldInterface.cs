@@ -8,6 +8,8 @@ using Dravirel.GameInput;
 using Dravirel.RPG;
 using Rewired;
 using Dravirel.UI;
+using Dravirel.UI.Controllers;
+using Dravirel.UI.Visualizers;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Tooltips;
 using Mirror;
@@ -49,6 +51,7 @@ public static class WorldInterface
         if (controller.interactionMenus == null) controller.interactionMenus = new List<InteractionMenu>();
         foreach (var name in new[] { "Inventory", "Profile", "Bestiary" })
             controller.gameMenus.Add(new GameMenu { id = name.ToLowerInvariant(), inputAction = name, UIPrefab = Panel(menus, name) });
+        Profile(controller.gameMenus.Find(m => m.id == "profile").UIPrefab, prefabs);
         controller.pause = Random(menus, "pause", "Pause");
         controller.options = Random(menus, "options", "Options");
         controller.map = Random(menus, "map", "Map");
@@ -232,6 +235,26 @@ public static class WorldInterface
         var looper = go.AddComponent<AudioLooper>();
         looper.music = AudioClip.Create(id, 44100 * 60, 2, 44100, false);
         return looper;
+    }
+
+    /// <summary>The profile page: level, XP and its bar, and the relics the hero carries.</summary>
+    static void Profile(GameObject page, GameObject prefabs)
+    {
+        var profile = page.AddComponent<UIController_Profile>();
+        profile.level = WorldScene.Obj("Level", page).AddComponent<TextMeshProUGUI>();
+        profile.currentXp = WorldScene.Obj("XP", page).AddComponent<TextMeshProUGUI>();
+        profile.levelProgressBar = WorldScene.Obj("XPBar", page).AddComponent<Image>();
+        profile.relicGrid = WorldScene.Obj("Relics", page);
+        var relic = WorldScene.Prefab(prefabs, "RelicVisualizer");
+        var visualizer = relic.AddComponent<Visualizer_Relic>();
+        visualizer.sprite = relic.AddComponent<Image>();
+        visualizer.amount = WorldScene.Obj("Amount", relic).AddComponent<TextMeshProUGUI>();
+        profile.relicVisualizerPrefab = relic;
+        profile.relicSprite = WorldScene.Obj("RelicIcon", page).AddComponent<Image>();
+        profile.relicFade = WorldScene.Obj("RelicInfo", page).AddComponent<CanvasGroup>();
+        profile.relicName = WorldScene.Obj("Name", profile.relicFade.gameObject).AddComponent<TextMeshProUGUI>();
+        profile.relicDescription = WorldScene.Obj("Description", profile.relicFade.gameObject).AddComponent<TextMeshProUGUI>();
+        profile.selectable = page.AddComponent<Dravirel.UI.General.SetSelectedOnEnable>();
     }
 
     static Sprite Blank(string name)

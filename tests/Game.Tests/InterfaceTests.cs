@@ -39,7 +39,9 @@ namespace Game.Tests
             LineReader.Run(":press MenuRight");
             Assert.Equal("profile", Current);
             Assert.Null(Menu("Inventory"));
-            Assert.NotNull(Menu("Profile"));
+            LineReader.Run("AddXP 50");
+            Assert.Equal("Level 1", Menu("Profile/Level").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(50f / Level.Instance.XPToNextLevel, Menu("Profile/XPBar").GetComponent<Image>().fillAmount, 3);
 
             LineReader.Run(":press Cancel");
             LineReader.Run("");

@@ -64,11 +64,13 @@ namespace Game.Tests
         {
             UnityEngine.EngineHost.Reset();
             var watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < 30000)
+            bool free = false;
+            while (!free && watch.ElapsedMilliseconds < 30000)
             {
-                try { new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9050)).Dispose(); break; }
+                try { new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9050)).Dispose(); free = true; }
                 catch (System.Net.Sockets.SocketException) { Thread.Sleep(200); }
             }
+            Assert.True(free, "another run of the game on this machine holds the tool port 9050");
             World.Open();
         }
 

@@ -8,6 +8,7 @@ using Dravirel.Buff.Scriptable;
 using Dravirel.DefinitiveCombat.Scriptable;
 using Dravirel.Entity;
 using Dravirel.Item.Scriptable;
+using Dravirel.Perks;
 using Dravirel.Rooms;
 using Mirror;
 using UnityEngine;
@@ -21,6 +22,7 @@ public sealed class WorldData
     public GlobalSkillDatabase skills;
     List<Dictionary<string, string>> mobs;
     List<Dictionary<string, string>> rooms;
+    List<Dictionary<string, string>> perks;
 
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
@@ -33,6 +35,7 @@ public sealed class WorldData
             skills = ScriptableObject.CreateInstance<GlobalSkillDatabase>(),
             mobs = Rows("mobs.tsv"),
             rooms = Rows("rooms.tsv"),
+            perks = Rows("perks.tsv"),
         };
         data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank);
         data.buffs.buffs = Assets<Buff>("buffs.tsv", b => b.icon = Blank);
@@ -73,6 +76,18 @@ public sealed class WorldData
         }).ToList();
         return list;
     }
+
+    /// <summary>The perks: one prefab each, holding a health perk with the row's values.</summary>
+    public List<GameObject> Perks(Transform prefabs)
+        => perks.Select(row =>
+        {
+            var prefab = new GameObject("Perk " + row["id"]);
+            prefab.transform.SetParent(prefabs, false);
+            var perk = prefab.AddComponent<HealthPerk>();
+            Set(perk, row);
+            perk.icon = Blank;
+            return prefab;
+        }).ToList();
 
     static List<T> Assets<T>(string file, Action<T> art) where T : ScriptableObject
         => Rows(file).Select(row =>

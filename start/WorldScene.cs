@@ -54,7 +54,7 @@ public static class WorldScene
         var levels = game.AddComponent<Dravirel.RPG.LevelManager>();
         levels.maxLevel = 50;
         levels.xpCurve = AnimationCurve.Linear(1, 100, 50, 50000);
-        game.AddComponent<PerkDatabase>();
+        game.AddComponent<PerkDatabase>().perkPrefabs = data.Perks(prefabs.transform);
         var difficulty = game.AddComponent<Difficulty>();
         difficulty.normal = difficulty.nightmare = difficulty.noyah = ScriptableObject.CreateInstance<DifficultyData>();
 

@@ -46,6 +46,7 @@ public static class WorldHero
         hero.AddComponent<Wallet>();
         hero.AddComponent<PlayerInventory>();
         hero.AddComponent<LootHandler>();
+        hero.AddComponent<ProcManager>();
         hero.AddComponent<Passport>();
         hero.AddComponent<FamiliarOwner>();
         var talents = hero.AddComponent<TalentManager>();

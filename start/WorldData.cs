@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Dravirel.Buff.Scriptable;
+using Dravirel.Data;
 using Dravirel.DefinitiveCombat.Scriptable;
 using Dravirel.Entity;
 using Dravirel.Item.Scriptable;
@@ -37,7 +38,8 @@ public sealed class WorldData
             rooms = Rows("rooms.tsv"),
             perks = Rows("perks.tsv"),
         };
-        data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank);
+        var heals = Assets<BHeal>("heals.tsv", b => b.icon = Blank);
+        data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank, heals);
         data.buffs.buffs = Assets<Buff>("buffs.tsv", b => b.icon = Blank);
         data.skills.skills = Assets<Skill>("skills.tsv", s => s.buffs = new List<Buff>());
         return data;
@@ -89,11 +91,12 @@ public sealed class WorldData
             return prefab;
         }).ToList();
 
-    static List<T> Assets<T>(string file, Action<T> art) where T : ScriptableObject
+    /// <summary>One asset per row; a list of assets is named by their ids, comma-separated, among <paramref name="known"/>.</summary>
+    static List<T> Assets<T>(string file, Action<T> art, IEnumerable<UnityEngine.Object> known = null) where T : ScriptableObject
         => Rows(file).Select(row =>
         {
             var asset = ScriptableObject.CreateInstance<T>();
-            Set(asset, row);
+            Set(asset, row, known);
             asset.name = row.Values.First();
             art(asset);
             return asset;
@@ -110,19 +113,28 @@ public sealed class WorldData
         }).ToList();
     }
 
-    static void Set(object target, Dictionary<string, string> row, params string[] skip)
+    static void Set(object target, Dictionary<string, string> row, params string[] skip) => Set(target, row, null, skip);
+
+    static void Set(object target, Dictionary<string, string> row, IEnumerable<UnityEngine.Object> known, params string[] skip)
     {
         foreach (var pair in row)
         {
             if (skip.Contains(pair.Key)) continue;
             var field = target.GetType().GetField(pair.Key, BindingFlags.Instance | BindingFlags.Public)
                 ?? throw new InvalidDataException(target.GetType().Name + " has no field " + pair.Key);
-            field.SetValue(target, Parse(pair.Value, field.FieldType));
+            field.SetValue(target, Parse(pair.Value, field.FieldType, known));
         }
     }
 
-    static object Parse(string text, Type type)
+    static object Parse(string text, Type type, IEnumerable<UnityEngine.Object> known = null)
     {
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            var list = (System.Collections.IList)Activator.CreateInstance(type);
+            foreach (var id in text.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                list.Add(known.First(a => a.name == id.Trim()));
+            return list;
+        }
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type == typeof(bool)) return bool.Parse(text);

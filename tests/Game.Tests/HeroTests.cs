@@ -70,6 +70,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J22_APotionHealsAndIsUsedUpAndItsCooldownBlocksTheNext()
+        {
+            World.Open();
+            LineReader.Run("AddItem health_potion 2");
+            LineReader.Run("RemoveHP 100");
+            float hurt = Health.Instance.Current;
+            var potion = PlayerInventory.Instance.GetItemInDatabase("health_potion");
+
+            PlayerInventory.Instance.Consume(potion, 1);
+            Assert.True(Health.Instance.Current > hurt);
+            Assert.Equal(1, PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item == potion).amount);
+
+            float healed = Health.Instance.Current;
+            PlayerInventory.Instance.Consume(potion, 1);
+            Assert.Equal(healed, Health.Instance.Current);
+            Assert.Equal(1, PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item == potion).amount);
+        }
+
+        [Fact]
         public void J22_AddItemPutsStackableItemsInOneSlot()
         {
             World.Open();

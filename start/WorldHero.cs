@@ -57,6 +57,7 @@ public static class WorldHero
         spring.name = "Spring";
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
+        WorldCombat.BuildHero(hero);
         return hero;
     }
 }

@@ -36,9 +36,6 @@ public static class WorldHero
         health.invencibilitySensor.DetectsOnLayers = 1 << InvincibleLayer;
         hero.AddComponent<Mana>();
         hero.AddComponent<Immunity>();
-        hero.AddComponent<PXKnockback>().isPlayer = true;
-        WorldScene.Set(hero.AddComponent<Hurtbox>(), "_animator", health.animator);
-        hero.AddComponent<PlayerStatsStatus>();
         var sprite = hero.AddComponent<SpriteRenderer>();
         WorldScene.Set(hero.AddComponent<PlayerDHMOT>(), "_sprite", sprite);
         hero.AddComponent<Swift>().sprite = sprite;
@@ -46,7 +43,6 @@ public static class WorldHero
         hero.AddComponent<Wallet>();
         hero.AddComponent<PlayerInventory>();
         hero.AddComponent<LootHandler>();
-        hero.AddComponent<ProcManager>();
         hero.AddComponent<Passport>();
         hero.AddComponent<FamiliarOwner>();
         var talents = hero.AddComponent<TalentManager>();

@@ -90,7 +90,6 @@ public static class WorldScene
         foreach (var field in typeof(StatusConfigs).GetFields())
             if (field.FieldType == typeof(GameObject))
                 field.SetValue(status, Prefab(prefabs, field.Name, typeof(ParticleSystem), typeof(StatusFollower)));
-        status.buffSound = status.gameObject.AddComponent<AudioSource>();
 
         // Death brings the hero back.
         Obj("HeroRespawner").AddComponent<Dravirel.Misc.HeroRespawner>();

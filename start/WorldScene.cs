@@ -33,6 +33,7 @@ public static class WorldScene
 {
     public static void Build()
     {
+        var kept = new HashSet<GameObject>(Object.FindObjectsOfType<GameObject>(true));
         var data = WorldData.Load();
         // Prefabs live outside the scene: under an inactive root, nothing of theirs wakes until a copy is made.
         var prefabs = Obj("(Prefabs)");
@@ -134,7 +135,7 @@ public static class WorldScene
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         foreach (var networked in Object.FindObjectsOfType<NetworkBehaviour>(true))
-            if (networked.gameObject.hideFlags == HideFlags.None) networked.gameObject.SetActive(false);
+            if (networked.gameObject.hideFlags == HideFlags.None && !kept.Contains(networked.gameObject)) networked.gameObject.SetActive(false);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

@@ -24,6 +24,7 @@ public sealed class WorldData
     List<Dictionary<string, string>> mobs;
     List<Dictionary<string, string>> rooms;
     List<Dictionary<string, string>> perks;
+    List<Dictionary<string, string>> familiars;
 
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
@@ -37,6 +38,7 @@ public sealed class WorldData
             mobs = Rows("mobs.tsv"),
             rooms = Rows("rooms.tsv"),
             perks = Rows("perks.tsv"),
+            familiars = Rows("familiars.tsv"),
         };
         var heals = Assets<BHeal>("heals.tsv", b => b.icon = Blank);
         data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank, heals);
@@ -92,6 +94,17 @@ public sealed class WorldData
         }).ToList();
 
     /// <summary>One asset per row; a list of assets is named by their ids, comma-separated, among <paramref name="known"/>.</summary>
+    /// <summary>The familiars: one networked prefab each that follows its owner.</summary>
+    public List<GameObject> Familiars(Transform prefabs)
+        => familiars.Select(row =>
+        {
+            var prefab = new GameObject("Familiar " + row["id"], typeof(NetworkIdentity));
+            prefab.transform.SetParent(prefabs, false);
+            Set(prefab.AddComponent<Familiar>(), row);
+            prefab.AddComponent<Dravirel.Familiars.FamiliarFollower>();
+            return prefab;
+        }).ToList();
+
     static List<T> Assets<T>(string file, Action<T> art, IEnumerable<UnityEngine.Object> known = null) where T : ScriptableObject
         => Rows(file).Select(row =>
         {

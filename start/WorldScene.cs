@@ -92,6 +92,11 @@ public static class WorldScene
             if (field.FieldType == typeof(GameObject))
                 field.SetValue(status, Prefab(prefabs, field.Name, typeof(ParticleSystem), typeof(StatusFollower)));
 
+        // The familiars the hero can unlock, and their XP by level.
+        var familiars = Obj("Familiars");
+        familiars.AddComponent<FamiliarDatabase>().familiars = data.Familiars(prefabs.transform);
+        familiars.AddComponent<FamiliarBag>().xpPerLevel = AnimationCurve.Linear(1, 100, 25, 5000);
+
         // Death brings the hero back.
         Obj("HeroRespawner").AddComponent<Dravirel.Misc.HeroRespawner>();
 

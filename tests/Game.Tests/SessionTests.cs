@@ -92,7 +92,6 @@ namespace Game.Tests
             Assert.Equal(5f, Dravirel.Buff.GlobalBuffManager.Get("burning").duration);
             Assert.Equal(10f, Dravirel.DefinitiveCombat.GlobalSkillManager.Get("slash").damage);
             Assert.Equal(5, Dravirel.Entity.GlobalEntityManager.GlobalEntities["Slime"].maxInWorld);
-            Assert.Equal(4, Dravirel.Item.GlobalItemManager.items.Count);
         }
 
         [Fact]

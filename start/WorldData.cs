@@ -9,7 +9,6 @@ using Dravirel.Data;
 using Dravirel.DefinitiveCombat.Scriptable;
 using Dravirel.Entity;
 using Dravirel.Item.Scriptable;
-using Dravirel.Perks;
 using Dravirel.Rooms;
 using Mirror;
 using UnityEngine;
@@ -23,8 +22,6 @@ public sealed class WorldData
     public GlobalSkillDatabase skills;
     List<Dictionary<string, string>> mobs;
     List<Dictionary<string, string>> rooms;
-    List<Dictionary<string, string>> perks;
-    List<Dictionary<string, string>> familiars;
 
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
@@ -37,8 +34,6 @@ public sealed class WorldData
             skills = ScriptableObject.CreateInstance<GlobalSkillDatabase>(),
             mobs = Rows("mobs.tsv"),
             rooms = Rows("rooms.tsv"),
-            perks = Rows("perks.tsv"),
-            familiars = Rows("familiars.tsv"),
         };
         var heals = Assets<BHeal>("heals.tsv", b => b.icon = Blank);
         data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank, heals);
@@ -81,30 +76,7 @@ public sealed class WorldData
         return list;
     }
 
-    /// <summary>The perks: one prefab each, holding a health perk with the row's values.</summary>
-    public List<GameObject> Perks(Transform prefabs)
-        => perks.Select(row =>
-        {
-            var prefab = new GameObject("Perk " + row["id"]);
-            prefab.transform.SetParent(prefabs, false);
-            var perk = prefab.AddComponent<HealthPerk>();
-            Set(perk, row);
-            perk.icon = Blank;
-            return prefab;
-        }).ToList();
-
     /// <summary>One asset per row; a list of assets is named by their ids, comma-separated, among <paramref name="known"/>.</summary>
-    /// <summary>The familiars: one networked prefab each that follows its owner.</summary>
-    public List<GameObject> Familiars(Transform prefabs)
-        => familiars.Select(row =>
-        {
-            var prefab = new GameObject("Familiar " + row["id"], typeof(NetworkIdentity));
-            prefab.transform.SetParent(prefabs, false);
-            Set(prefab.AddComponent<Familiar>(), row);
-            prefab.AddComponent<Dravirel.Familiars.FamiliarFollower>();
-            return prefab;
-        }).ToList();
-
     static List<T> Assets<T>(string file, Action<T> art, IEnumerable<UnityEngine.Object> known = null) where T : ScriptableObject
         => Rows(file).Select(row =>
         {

@@ -44,7 +44,7 @@ public static class WorldHero
         hero.AddComponent<PlayerInventory>();
         hero.AddComponent<LootHandler>();
         hero.AddComponent<Passport>();
-        hero.AddComponent<FamiliarOwner>().point = WorldScene.Obj("FamiliarPoint", hero).transform;
+        hero.AddComponent<FamiliarOwner>();
         var talents = hero.AddComponent<TalentManager>();
         talents.tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
         // One talent of the tree: Spring, open from level 1.

@@ -4,7 +4,6 @@ using Dravirel.City;
 using Dravirel.Corruption;
 using Dravirel.DayCycle;
 using Dravirel.Economy;
-using Dravirel.Familiars;
 using Dravirel.Events;
 using Dravirel.Game;
 using Dravirel.General;
@@ -55,7 +54,7 @@ public static class WorldScene
         var levels = game.AddComponent<Dravirel.RPG.LevelManager>();
         levels.maxLevel = 50;
         levels.xpCurve = AnimationCurve.Linear(1, 100, 50, 50000);
-        game.AddComponent<PerkDatabase>().perkPrefabs = data.Perks(prefabs.transform);
+        game.AddComponent<PerkDatabase>();
         var difficulty = game.AddComponent<Difficulty>();
         difficulty.normal = difficulty.nightmare = difficulty.noyah = ScriptableObject.CreateInstance<DifficultyData>();
 
@@ -91,11 +90,6 @@ public static class WorldScene
         foreach (var field in typeof(StatusConfigs).GetFields())
             if (field.FieldType == typeof(GameObject))
                 field.SetValue(status, Prefab(prefabs, field.Name, typeof(ParticleSystem), typeof(StatusFollower)));
-
-        // The familiars the hero can unlock, and their XP by level.
-        var familiars = Obj("Familiars");
-        familiars.AddComponent<FamiliarDatabase>().familiars = data.Familiars(prefabs.transform);
-        familiars.AddComponent<FamiliarBag>().xpPerLevel = AnimationCurve.Linear(1, 100, 25, 5000);
 
         // Death brings the hero back.
         Obj("HeroRespawner").AddComponent<Dravirel.Misc.HeroRespawner>();

@@ -4,7 +4,6 @@ using Dravirel.City;
 using Dravirel.Corruption;
 using Dravirel.DayCycle;
 using Dravirel.Economy;
-using Dravirel.Familiars;
 using Dravirel.Events;
 using Dravirel.Game;
 using Dravirel.General;
@@ -33,6 +32,7 @@ public static class WorldScene
 {
     public static void Build()
     {
+        var kept = new HashSet<GameObject>(Object.FindObjectsOfType<GameObject>(true));
         var data = WorldData.Load();
         // Prefabs live outside the scene: under an inactive root, nothing of theirs wakes until a copy is made.
         var prefabs = Obj("(Prefabs)");
@@ -90,7 +90,6 @@ public static class WorldScene
         foreach (var field in typeof(StatusConfigs).GetFields())
             if (field.FieldType == typeof(GameObject))
                 field.SetValue(status, Prefab(prefabs, field.Name, typeof(ParticleSystem), typeof(StatusFollower)));
-        status.buffSound = status.gameObject.AddComponent<AudioSource>();
 
         // Death brings the hero back.
         Obj("HeroRespawner").AddComponent<Dravirel.Misc.HeroRespawner>();
@@ -138,7 +137,7 @@ public static class WorldScene
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         foreach (var networked in Object.FindObjectsOfType<NetworkBehaviour>(true))
-            if (networked.gameObject.hideFlags == HideFlags.None) networked.gameObject.SetActive(false);
+            if (networked.gameObject.hideFlags == HideFlags.None && !kept.Contains(networked.gameObject)) networked.gameObject.SetActive(false);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

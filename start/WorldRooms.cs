@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dravirel.Events;
+using Dravirel.Helpers;
+using Dravirel.Invasion;
+using Dravirel.RPG.Enemies;
+using Dravirel.Rooms;
+using Dravirel.Rooms.Dungeons;
+using Dravirel.SpawnSystem;
+using Mirror;
+using UnityEngine;
+
+/// <summary>The world's places as the scene holds them: each room's trigger and portals, the summoned portal, the
+/// city portal, the dungeons, the rain's particles and the invasion's waves.</summary>
+public static class WorldRooms
+{
+    public static void Build(GameObject prefabs)
+    {
+        // Each room is a trigger tagged "Room" that tells the passport where the hero is.
+        var rooms = Object.FindObjectOfType<RoomManager>();
+        foreach (var room in rooms.roomList.rooms)
+        {
+            room.prefab.tag = "Room";
+            var area = room.prefab.AddComponent<BoxCollider2D>();
+            area.isTrigger = true;
+            area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
+            // The floor the room's spawn point stands on.
+            var floor = WorldScene.Obj("Floor", room.prefab.transform.GetChild(0).gameObject);
+            floor.transform.localPosition = new Vector3(0f, -1f, 0f);
+            floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
+        }
+        var city = Room(rooms, "city");
+        var tutorial = Room(rooms, "tutorial");
+        // The tutorial's exit leads to the city; the city's portal leads back to where a portal was summoned.
+        PortalObj(tutorial, "Exit", 40f, "city");
+        var cityPortal = PortalObj(city, "CityPortal", -40f, "none");
+        cityPortal.needToPressE = true;
+        cityPortal.gameObject.AddComponent<CityPortal>();
+
+        // The summoned portal: opened where the hero stands, it leads to the city.
+        var god = Object.FindObjectOfType<GodSpawner>();
+        god.networkPortal.AddComponent<NetworkPortal>();
+        var summoned = god.networkPortal.AddComponent<Portal>();
+        summoned.whereItGoes = "city";
+        summoned.needToPressE = true;
+        god.networkPortal.AddComponent<BoxCollider2D>().isTrigger = true;
+
+        // Rain falls as the event director's particles.
+        var rain = EventDirectorRain();
+        rain.ownedBy = EventType.Rain;
+        rain.particles = new List<ParticleSystem> { rain.gameObject.AddComponent<ParticleSystem>() };
+
+        // The invasion: waves of mobs from both sides of the city.
+        var invasion = Object.FindObjectOfType<InvasionManager>();
+        invasion.saver = Object.FindObjectOfType<Saver>();
+        invasion.spawnPointLeft = WorldScene.Obj("InvasionLeft", city.gameObject);
+        invasion.spawnPointLeft.transform.localPosition = new Vector3(-300f, 0f, 0f);
+        invasion.spawnPointRight = WorldScene.Obj("InvasionRight", city.gameObject);
+        invasion.spawnPointRight.transform.localPosition = new Vector3(300f, 0f, 0f);
+        invasion.corruptionInvasion = new InvasionData
+        {
+            mobs = new List<MobSpawnData> { new MobSpawnData { mob = InvasionMob(prefabs), invasionHp = 500f } },
+        };
+    }
+
+    public const int GroundLayer = 8;
+
+    /// <summary>The hero's parts for travel: a body the room and portal triggers meet, and the unstucker that
+    /// sends the hero back to the room's entry when buried in the ground.</summary>
+    public static void Hero(GameObject hero)
+    {
+        hero.AddComponent<Rigidbody2D>().isKinematic = true;
+        LayerMask.SetLayerName(GroundLayer, "Ground");
+        var unstucker = hero.AddComponent<Unstucker>();
+        unstucker._groundSensor = WorldScene.Obj("GroundSensor", hero).AddComponent<SensorToolkit.RangeSensor2D>();
+        unstucker._groundSensor.SensorRange = 0.1f;
+        unstucker._groundSensor.DetectsOnLayers = 1 << GroundLayer;
+    }
+
+    static RoomData Room(RoomManager rooms, string id) => rooms.roomList.rooms.First(r => r.id == id).prefab.GetComponent<RoomData>();
+
+    static EventParticleController EventDirectorRain() => Object.FindObjectOfType<EventDirector>().rain.particle;
+
+    static Portal PortalObj(RoomData room, string name, float x, string where)
+    {
+        var go = WorldScene.Obj(name, room.transform.GetChild(0).gameObject);
+        go.transform.localPosition = new Vector3(x, 0f, 0f);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var portal = go.AddComponent<Portal>();
+        portal.whereItGoes = where;
+        portal.from = room.id;
+        room.portals.Add(portal);
+        return portal;
+    }
+
+    /// <summary>The invaders: a mob whose health is set when it is made.</summary>
+    static GameObject InvasionMob(GameObject prefabs)
+    {
+        var mob = WorldScene.Prefab(prefabs, "Invader", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D));
+        var health = mob.AddComponent<EnemyHealth>();
+        health.hpInitHandledOutside = true;
+        return mob;
+    }
+}

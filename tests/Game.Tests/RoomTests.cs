@@ -1,0 +1,100 @@
+using Dravirel.Rooms;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RoomTests
+    {
+        static Transform Hero => Passport.Instance.transform;
+        static RoomData Room(string id) => RoomManager.Instance.FindRoomById(id);
+
+        [Fact]
+        public void J35_TravelMovesTheHeroToTheRoomsSpawnPoint()
+        {
+            World.Open();
+            Assert.True(Room("tutorial").isLoaded);
+            Assert.Equal("tutorial", Passport.Instance.whereIam);
+
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            Assert.Equal(Room("city").spawnPoints[0].transform.position.x, Hero.position.x);
+            Assert.Equal("city", Passport.Instance.whereIam);
+            Assert.False(Passport.Instance.traveling);
+        }
+
+        [Fact]
+        public void TravelToAnUnknownRoomLeavesTheHeroWhereItIs()
+        {
+            World.Open();
+            var before = Hero.position;
+            LineReader.Run("Travel nowhere");
+            LineReader.Run(":wait 2");
+            Assert.Equal(before, Hero.position);
+            Assert.False(Passport.Instance.traveling);
+            Assert.Equal("tutorial", Passport.Instance.whereIam);
+        }
+
+        [Fact]
+        public void APortalTakesTheHeroToItsRoomAndTheRoomLeftUnloads()
+        {
+            World.Open();
+            var exit = Room("tutorial").portals[0];
+            Hero.position = exit.transform.position;
+            LineReader.Run(":wait 2");
+            Assert.Equal("city", Passport.Instance.whereIam);
+            Assert.Equal(Room("city").spawnPoints[0].transform.position.x, Hero.position.x);
+
+            // The server keeps the room its players stand in: the tutorial unloads on the next trip.
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            Assert.False(Room("tutorial").isLoaded);
+            Assert.True(Room("city").isLoaded);
+        }
+
+        [Fact]
+        public void ASummonedPortalLeadsToTheCityAndTheCityPortalBackToWhereItWasOpened()
+        {
+            World.Open();
+            var tutorialSpawn = Room("tutorial").spawnPoints[0].transform.position;
+            // The network portal is made 4.9 s after the host starts.
+            LineReader.Run(":wait 1");
+            LineReader.Run("OpenPortal");
+            LineReader.Run(":wait 2");
+            Assert.Equal("tutorial", NetworkPortal.Instance.fromRoom);
+            Assert.Equal(tutorialSpawn.x, NetworkPortal.Instance.transform.position.x);
+
+            // Both portals want the interaction key.
+            LineReader.Run(":wait 1");
+            Assert.Equal("tutorial", Passport.Instance.whereIam);
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 2");
+            Assert.Equal("city", Passport.Instance.whereIam);
+
+            var cityPortal = Room("city").portals[0];
+            Hero.position = cityPortal.transform.position;
+            LineReader.Run(":wait 1");
+            Assert.Equal("city", Passport.Instance.whereIam);
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 3");
+            Assert.Equal("tutorial", Passport.Instance.whereIam);
+            Assert.Equal(tutorialSpawn.x, Hero.position.x, 1);
+        }
+
+        [Fact]
+        public void TheUnstuckerSendsAHeroBuriedInTheGroundBackToTheRoomsEntry()
+        {
+            World.Open();
+            var spawn = Room("tutorial").spawnPoints[0].transform.position;
+            Hero.position = spawn + new Vector3(10f, 0f, 0f);
+            var rock = new GameObject("Rock") { layer = WorldRooms.GroundLayer };
+            rock.transform.position = Hero.position;
+            rock.AddComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+
+            LineReader.Run(":wait 4");
+            Assert.Equal(spawn.x + 10f, Hero.position.x);
+            LineReader.Run(":wait 2");
+            Assert.Equal(spawn.x, Hero.position.x);
+        }
+    }
+}

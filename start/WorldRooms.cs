@@ -45,13 +45,25 @@ public static class WorldRooms
         summoned.needToPressE = true;
         god.networkPortal.AddComponent<BoxCollider2D>().isTrigger = true;
 
+        // Networked scene objects wait, inactive, until the server spawns them (Mirror disables them when the scene
+        // loads); their Start then finds the server running.
+        var director = Object.FindObjectOfType<EventDirector>();
+        var invasion = Object.FindObjectOfType<InvasionManager>();
+        var waiting = WorldScene.Obj("(ServerSceneObjects)").AddComponent<ServerSceneObjects>();
+        waiting.objects = new[] { Object.FindObjectOfType<Dravirel.Corruption.CorruptionManager>().gameObject, director.gameObject, invasion.gameObject };
+        foreach (var go in waiting.objects) go.SetActive(false);
+
         // Rain falls as the event director's particles.
-        var rain = EventDirectorRain();
+        var rain = director.rain.particle;
         rain.ownedBy = EventType.Rain;
         rain.particles = new List<ParticleSystem> { rain.gameObject.AddComponent<ParticleSystem>() };
 
+        // The rain and the snow showers, with their storm sound and thunder.
+        var weather = WorldScene.Obj("Weather");
+        Shower(weather, "RainShower", false);
+        Shower(weather, "SnowShower", true);
+
         // The invasion: waves of mobs from both sides of the city.
-        var invasion = Object.FindObjectOfType<InvasionManager>();
         invasion.saver = Object.FindObjectOfType<Saver>();
         invasion.spawnPointLeft = WorldScene.Obj("InvasionLeft", city.gameObject);
         invasion.spawnPointLeft.transform.localPosition = new Vector3(-300f, 0f, 0f);
@@ -77,9 +89,21 @@ public static class WorldRooms
         unstucker._groundSensor.DetectsOnLayers = 1 << GroundLayer;
     }
 
-    static RoomData Room(RoomManager rooms, string id) => rooms.roomList.rooms.First(r => r.id == id).prefab.GetComponent<RoomData>();
+    static void Shower(GameObject parent, string name, bool snow)
+    {
+        var go = WorldScene.Obj(name, parent);
+        go.AddComponent<ParticleSystem>();
+        var shower = go.AddComponent<FXShower>();
+        shower.isSnow = snow;
+        shower._source = go.AddComponent<AudioSource>();
+        shower._source.clip = AudioClip.Create(name, 44100 * 30, 1, 44100, false);
+        shower._source.loop = true;
+        shower._source.playOnAwake = false;
+        shower.thunderStormObject = WorldScene.Obj("Thunder", go);
+        shower.thunderStormObject.SetActive(false);
+    }
 
-    static EventParticleController EventDirectorRain() => Object.FindObjectOfType<EventDirector>().rain.particle;
+    static RoomData Room(RoomManager rooms, string id) => rooms.roomList.rooms.First(r => r.id == id).prefab.GetComponent<RoomData>();
 
     static Portal PortalObj(RoomData room, string name, float x, string where)
     {
@@ -100,5 +124,18 @@ public static class WorldRooms
         var health = mob.AddComponent<EnemyHealth>();
         health.hpInitHandledOutside = true;
         return mob;
+    }
+}
+
+/// <summary>Mirror's part for the scene's networked objects: kept inactive until the server runs, then made live.</summary>
+public sealed class ServerSceneObjects : MonoBehaviour
+{
+    public GameObject[] objects;
+
+    void Update()
+    {
+        if (!NetworkServer.active) return;
+        foreach (var go in objects) go.SetActive(true);
+        enabled = false;
     }
 }

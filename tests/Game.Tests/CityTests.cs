@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dravirel.Corruption;
+using Dravirel.Events;
+using Dravirel.Invasion;
+using Dravirel.Rooms;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CityTests
+    {
+        /// <summary>The world, once the host has loaded the saved corruption (4.8 s after it starts).</summary>
+        static void Open()
+        {
+            World.Open();
+            LineReader.Run(":wait 1");
+        }
+
+        static FXShower Shower(string name) => GameObject.Find(name).GetComponent<FXShower>();
+        static bool Showering(string name) => Shower(name).GetComponent<ParticleSystem>().isPlaying;
+
+        [Fact]
+        public void J38_SrainStartsTheRainShowerAndPrainStopsIt()
+        {
+            Open();
+            Assert.False(Showering("RainShower"));
+            LineReader.Run("srain");
+            LineReader.Run(":wait 1");
+            Assert.True(InvasionManager.Instance.raining);
+            Assert.True(Showering("RainShower"));
+            Assert.True(Shower("RainShower")._source.isPlaying);
+            Assert.True(Shower("RainShower").thunderStormObject.activeSelf);
+            Assert.False(Showering("SnowShower"));
+            // Rain hides the sun and moon in the room the hero stands in.
+            Assert.True(RoomManager.Instance.FindRoomById(Passport.Instance.whereIam).hideCelestialBodies);
+
+            LineReader.Run("prain");
+            // The last drops live 5 s.
+            LineReader.Run(":wait 6");
+            Assert.False(InvasionManager.Instance.raining);
+            Assert.False(Showering("RainShower"));
+            Assert.False(Shower("RainShower").thunderStormObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheEventDirectorRollsRainAndItsParticlesHideInRoomsWithoutRain()
+        {
+            Open();
+            var rain = EventDirector.Instance.rain.particle;
+            Assert.Equal(EventType.Rain, EventDirector.Instance.currentEvent);
+            Assert.True(rain.particles[0].isPlaying);
+
+            RoomManager.Instance.FindRoomById("city").hideRain = true;
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 6");
+            Assert.True(rain.hideInRoom);
+            Assert.False(rain.particles[0].isPlaying);
+        }
+
+        [Fact]
+        public void J39_AddCorruptionRaisesTheLevelUpToTheTop()
+        {
+            Open();
+            var lines = new List<string>();
+            System.Action<LogType, string> listen = (type, text) => lines.Add(text);
+            Debug.Logged += listen;
+            try
+            {
+                Assert.Equal(0, CorruptionManager.Instance.CurrentLevel);
+                LineReader.Run("AddCorruption 2000");
+                Assert.Equal(2, CorruptionManager.Instance.CurrentLevel);
+                LineReader.Run("ShowCorruptionInfo");
+                Assert.Contains(lines, l => l.Contains("Current Corruption Level 2"));
+
+                LineReader.Run("AddCorruption 99999");
+                LineReader.Run(":wait 0.1");
+                Assert.Equal(CorruptionManager.Instance.totalCorruptionAmount, CorruptionManager.Instance.currentCorruption);
+                Assert.Equal(5, CorruptionManager.Instance.CurrentLevel);
+            }
+            finally { Debug.Logged -= listen; }
+        }
+
+        [Fact]
+        public void CorruptionGrowsEachTenSecondsByTheDaysAmount()
+        {
+            Open();
+            LineReader.Run("SetDayTo 12");
+            LineReader.Run(":wait 0.1");
+            float before = CorruptionManager.Instance.currentCorruption;
+            LineReader.Run(":wait 10");
+            // Day 12 of the normal difficulty's curve adds 300 a tick.
+            Assert.Equal(before + 300f, CorruptionManager.Instance.currentCorruption);
+        }
+
+        static int Invaders => Object.FindObjectsOfType<InvasionMark>().Length;
+
+        [Fact]
+        public void J40_TheSeventhNightBringsWavesUntilDawn()
+        {
+            Open();
+            LineReader.Run("SetDayTo 7");
+            LineReader.Run("AddCorruption 1000");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 8");
+            var invasion = InvasionManager.Instance;
+            Assert.True(invasion.invasionInProgress);
+            Assert.Equal(3000f, invasion.HP);
+            Assert.Equal(4, Invaders);
+            // A wave every 10 seconds while fewer than 10 are charged: 3 waves.
+            LineReader.Run(":wait 30");
+            Assert.Equal(12, Invaders);
+
+            LineReader.Run("SetDay");
+            LineReader.Run(":wait 2");
+            Assert.False(invasion.invasionInProgress);
+            Assert.True(invasion.AnyInvasionIsFinishedToday);
+            // No second invasion the same day.
+            invasion.StartCorruptionInvasion();
+            Assert.False(invasion.invasionInProgress);
+        }
+
+        [Fact]
+        public void TheInvasionIsWonWhenTheInvadersHPIsSpentAndNeedsCorruptionAndTheSeventhDay()
+        {
+            Open();
+            LineReader.Run("SetDayTo 7");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 8");
+            Assert.False(InvasionManager.Instance.invasionInProgress);
+
+            LineReader.Run("SetDay");
+            LineReader.Run("SetDayTo 6");
+            LineReader.Run("AddCorruption 1000");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 8");
+            Assert.False(InvasionManager.Instance.invasionInProgress);
+
+            LineReader.Run("SetDayTo 14");
+            InvasionManager.Instance.StartCorruptionInvasion();
+            Assert.True(InvasionManager.Instance.invasionInProgress);
+            // Each invader's death takes its share from the invasion's HP.
+            InvasionManager.Instance.RemoveHP(2999.5f);
+            LineReader.Run(":wait 0.1");
+            Assert.False(InvasionManager.Instance.invasionInProgress);
+            Assert.True(InvasionManager.Instance.AnyInvasionIsFinishedToday);
+        }
+    }
+}

@@ -129,6 +129,7 @@ public static class WorldScene
         holder.lanTransporter = lan;
         holder.npcManager = npcs;
         holder.saver = saver;
+        WorldItems.Build(data, prefabs);
 
         WorldCombat.Build(prefabs);
         WorldBuffs.Build(prefabs, hero);

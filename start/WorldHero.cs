@@ -56,7 +56,11 @@ public static class WorldHero
         spring.name = "Spring";
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
+<<<<<<< HEAD
         WorldCombat.BuildHero(hero);
+=======
+        WorldRooms.Hero(hero);
+>>>>>>> jworld
         return hero;
     }
 }

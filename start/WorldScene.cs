@@ -130,8 +130,9 @@ public static class WorldScene
         holder.npcManager = npcs;
         holder.saver = saver;
 
-        WorldItems.Build(data, prefabs);
         WorldCombat.Build(prefabs);
+        WorldInterface.Build(prefabs, hero);
+        WorldItems.Build(data, prefabs);
         WorldBuffs.Build(prefabs, hero);
         WorldRooms.Build(prefabs);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them

@@ -56,11 +56,8 @@ public static class WorldHero
         spring.name = "Spring";
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
-<<<<<<< HEAD
         WorldCombat.BuildHero(hero);
-=======
         WorldRooms.Hero(hero);
->>>>>>> jworld
         return hero;
     }
 }

@@ -45,13 +45,8 @@ public static class WorldRooms
         summoned.needToPressE = true;
         god.networkPortal.AddComponent<BoxCollider2D>().isTrigger = true;
 
-        // Networked scene objects wait, inactive, until the server spawns them (Mirror disables them when the scene
-        // loads); their Start then finds the server running.
         var director = Object.FindObjectOfType<EventDirector>();
         var invasion = Object.FindObjectOfType<InvasionManager>();
-        var waiting = WorldScene.Obj("(ServerSceneObjects)").AddComponent<ServerSceneObjects>();
-        waiting.objects = new[] { Object.FindObjectOfType<Dravirel.Corruption.CorruptionManager>().gameObject, director.gameObject, invasion.gameObject };
-        foreach (var go in waiting.objects) go.SetActive(false);
 
         // Rain falls as the event director's particles.
         var rain = director.rain.particle;
@@ -127,15 +122,3 @@ public static class WorldRooms
     }
 }
 
-/// <summary>Mirror's part for the scene's networked objects: kept inactive until the server runs, then made live.</summary>
-public sealed class ServerSceneObjects : MonoBehaviour
-{
-    public GameObject[] objects;
-
-    void Update()
-    {
-        if (!NetworkServer.active) return;
-        foreach (var go in objects) go.SetActive(true);
-        enabled = false;
-    }
-}

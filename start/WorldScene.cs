@@ -131,8 +131,9 @@ public static class WorldScene
 
         WorldItems.Build(data, prefabs);
         WorldCombat.Build(prefabs);
-        WorldBuffs.Build(prefabs, hero);
         WorldInterface.Build(prefabs, hero);
+        WorldBuffs.Build(prefabs, hero);
+        WorldRooms.Build(prefabs);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

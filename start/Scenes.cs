@@ -31,6 +31,9 @@ public static class Scenes
         EngineHost.Reset();
         // A new run: no action held from the last one (its frame numbers would come round again).
         Rewired.ReInput.Reset();
+        // Nor any message listener or message of the last run's objects.
+        com.ootii.Messages.MessageDispatcher.ClearListeners();
+        com.ootii.Messages.MessageDispatcher.ClearMessages();
         Register();
         SceneManager.LoadNow(scene);
     }

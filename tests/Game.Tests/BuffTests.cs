@@ -6,6 +6,8 @@ using Dravirel.Item;
 using Dravirel.Relics;
 using Dravirel.RPG;
 using Dravirel.UI.Controllers;
+using Dravirel.UI.RPG;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 
@@ -173,6 +175,42 @@ namespace Game.Tests
             Assert.Null(FamiliarOwner.Instance.currentFamiliar);
             LineReader.Run("EquipFamiliar dragon");
             Assert.Null(FamiliarOwner.Instance.currentFamiliar);
+        }
+    
+        static string Shown(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
+
+        [Fact]
+        public void J46_TheHudShowsHealthManaDamageLevelAndPickups()
+        {
+            World.Open();
+            Assert.Equal(Health.Instance.Max.ToString(), Shown("Canvas/HPMP/HP"));
+            Assert.Equal(Mana.Instance.Max.ToString(), Shown("Canvas/HPMP/MP"));
+            Assert.Equal(1f, GameObject.Find("Canvas/HPMP/HPBar").GetComponent<Image>().fillAmount);
+
+            // A hit: the numbers and bar drop, a popup shows the damage, the hero's own bar appears.
+            LineReader.Run("RemoveHP 60");
+            LineReader.Run(":wait 0.3");
+            Assert.Equal((Health.Instance.Max - 60).ToString(), Shown("Canvas/HPMP/HP"));
+            float fill = Mathf.RoundToInt(Health.Instance.Normalized) / 100f;
+            Assert.Equal(fill, GameObject.Find("Canvas/HPMP/HPBar").GetComponent<Image>().fillAmount);
+            var ingame = GameObject.Find("IngameCanvas").transform;
+            Assert.Contains(ingame.GetComponentsInChildren<DamagePopup>(), p => p.text.text == "60");
+            var bar = ingame.GetComponentsInChildren<FloatingHealthBar>().Single();
+            Assert.Equal(fill, bar.mainBar.fillAmount);
+
+            // XP: the level's XP line, then a level up with its popup.
+            LineReader.Run("AddXP 10");
+            LineReader.Run(":wait 0.6");
+            Assert.Equal("1", Shown("Canvas/Leveling/Level"));
+            Assert.Equal("10/" + Level.Instance.XPToNextLevel + " XP", Shown("Canvas/Leveling/XP"));
+            LineReader.Run("AddXP " + (Level.Instance.XPToNextLevel - 10));
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("2", Shown("Canvas/Leveling/Level"));
+            Assert.Contains(ingame.GetComponentsInChildren<DamagePopup>(), p => p.name.StartsWith("LevelUpPopup"));
+            // A pickup from the ground: a notice of what was gained.
+            PlayerInventory.Instance.AddItemByItemInstance(new ItemInstance(GlobalItemManager.Get("wood"), Rarity.Common), 3);
+            LineReader.Run(":wait 0.1");
+            Assert.Contains(GameObject.Find("Canvas/Notifications").GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "x3 Wood");
         }
     }
 }

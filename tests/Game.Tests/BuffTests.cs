@@ -145,6 +145,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J15_AnAffixPassiveOfAnEquippedItemRaisesItsStatUntilUnequipped()
+        {
+            World.Open();
+            float armor = Stats.Instance.armor.Current;
+            var bear = ScriptableObject.CreateInstance<Dravirel.Passives.AttributePassive>();
+            bear.id = "bear"; bear.stat = Dravirel.Passives.StatType.Armor; bear.value = 8;
+            var affix = ScriptableObject.CreateInstance<Affix>();
+            affix.passives.Add(bear);
+            var sword = new ItemStack();
+            sword.Put(new ItemInstance(GlobalItemManager.Get("wooden_sword"), Rarity.Common, affix));
+
+            PlayerInventory.Instance.Equip(sword);
+            Assert.Equal(armor + 8, Stats.Instance.armor.Current);
+            PlayerInventory.Instance.Unequip(sword);
+            Assert.Equal(armor, Stats.Instance.armor.Current);
+        }
+
+        [Fact]
         public void J16_EquipFamiliarSpawnsItAndItsSkillSpeedsTheHero()
         {
             World.Open();

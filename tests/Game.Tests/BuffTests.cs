@@ -94,6 +94,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J14_AHitWakesASleepingUnitAndLeavesTheSkillsPoisonOnIt()
+        {
+            World.Open();
+            var unit = Target;
+            var caster = GameObject.Find("BuffCaster").GetComponent<Unit>();
+            unit.ApplyItemBuff("lullaby");
+            LineReader.Run(":wait 0.1");
+            Assert.True(unit.paralized);
+
+            // 40 less a fifth of the armor, then the poison's first tick.
+            caster.ApplyDamage("venom-strike", true, caster.identity, unit.identity);
+            Assert.False(unit.paralized);
+            Assert.Equal(1000 - 36 - 30, unit.currentHp);
+            Assert.Contains(unit.buffs, b => b.data.ID == "venom" && b.origin == caster);
+        }
+
+        [Fact]
         public void J14_AOneShotDrainActsOnceAndUnknownBuffsAreIgnored()
         {
             World.Open();

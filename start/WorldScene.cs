@@ -129,9 +129,10 @@ public static class WorldScene
         holder.lanTransporter = lan;
         holder.npcManager = npcs;
         holder.saver = saver;
+
+        WorldItems.Build(data, prefabs);
         WorldCombat.Build(prefabs);
         WorldBuffs.Build(prefabs, hero);
-
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

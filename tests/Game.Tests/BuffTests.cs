@@ -199,6 +199,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J16_TheEquippedFamiliarSharesTheHerosXPAndLevelsUp()
+        {
+            World.Open();
+            LineReader.Run("EquipFamiliar wisp");
+            var familiar = FamiliarOwner.Instance.currentFamiliar;
+            Assert.Equal(100, familiar.levelXp);
+
+            // A level's worth: one level up, the XP starts again and the bag keeps both.
+            LineReader.Run("AddXP 100");
+            LineReader.Run("AddXP 20");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(1, familiar.currentLevel);
+            Assert.Equal(20, familiar.currentXp);
+            var state = FamiliarBag.Instance.GetFamiliar("wisp");
+            Assert.Equal(1, state.level);
+            Assert.Equal(20, state.currentXp);
+        }
+
+        [Fact]
         public void J16_UnknownFamiliarsAreNeitherUnlockedNorEquipped()
         {
             World.Open();

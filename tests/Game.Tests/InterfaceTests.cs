@@ -13,11 +13,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class InterfaceTests
+    public class InterfaceTests : System.IDisposable
     {
+        /// <summary>Leaves no pressed action behind for the next test's frames.</summary>
+        public void Dispose() => Rewired.ReInput.Reset();
+
         static GameObject Menu(string name) => GameObject.Find("UI/Menus/" + name);
         /// <summary>Opens the world as a new run of the game: no action held from an earlier run, no context registered.</summary>
-        static void Open()
+        internal static void Open()
         {
             Rewired.ReInput.Reset();
             ContextHolder.map.Clear();

@@ -5,14 +5,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LanguageTests
+    public class LanguageTests : System.IDisposable
     {
+        public void Dispose() => Rewired.ReInput.Reset();
+
         static string Title(string menu) => GameObject.Find("UI/Menus/" + menu + "/Title").GetComponent<TextMeshProUGUI>().text;
 
         [Fact]
         public void J7_TheOptionsMenuSwitchesTheLanguageAndTheNextStartKeepsIt()
         {
-            World.Open();
+            InterfaceTests.Open();
             LineReader.Run(":press Pause");
             LineReader.Run(":wait 0.1");
             Assert.Equal("Paused", Title("Pause"));

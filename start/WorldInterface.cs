@@ -10,6 +10,7 @@ using Rewired;
 using Dravirel.UI;
 using Dravirel.UI.Controllers;
 using Dravirel.UI.Visualizers;
+using Dravirel.UI.Structures;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Tooltips;
 using Mirror;
@@ -67,6 +68,7 @@ public static class WorldInterface
         languages.delay = 0.5f;
         foreach (var (name, code) in new[] { ("English", InternationalizationManager.EN), ("Portugues", InternationalizationManager.PT) })
             Button(controller.options.UIPrefab, name).onClick.AddListener(() => languages.SetLanguage(code));
+        LanguageSetter(controller.options, languages);
         Controls(controller);
         Button(controller.pause.UIPrefab, "Options").onClick.AddListener(() => controller.Enable("options"));
         Button(controller.pause.UIPrefab, "Credits").onClick.AddListener(() => controller.Enable("credits"));
@@ -235,6 +237,27 @@ public static class WorldInterface
         var looper = go.AddComponent<AudioLooper>();
         looper.music = AudioClip.Create(id, 44100 * 60, 2, 44100, false);
         return looper;
+    }
+
+    /// <summary>The options' language setter: its arrows step through the languages, and opening the options shows the
+    /// current one.</summary>
+    static void LanguageSetter(Menu options, LanguageSelector languages)
+    {
+        var option = WorldScene.Obj("UIOption", WorldScene.Obj("(InterfaceResources)"));
+        option.transform.parent.gameObject.SetActive(false);
+        WorldScene.Obj("Text", option).AddComponent<TextMeshProUGUI>();
+        Resources.Register("UIOption", option);
+
+        var go = WorldScene.Obj("Language", options.UIPrefab);
+        var setter = go.AddComponent<TMP_Setter>();
+        setter.rectTransform = WorldScene.Obj("Options", go).AddComponent<RectTransform>();
+        setter.plusButton = Button(go, "Plus");
+        setter.minusButton = Button(go, "Minus");
+        var codes = new[] { InternationalizationManager.EN, InternationalizationManager.PT };
+        setter.options = new List<SetterOption> { new SetterOption(0, "English", null), new SetterOption(1, "Português", null) };
+        setter.onValueChanged = new SetterEvent();
+        setter.onValueChanged.AddListener(i => { if (InternationalizationManager.CURRENT_LANGUAGE != codes[i]) languages.SetLanguage(codes[i]); });
+        options.OnEnable.AddListener(() => setter.index = System.Array.IndexOf(codes, InternationalizationManager.CURRENT_LANGUAGE));
     }
 
     /// <summary>The profile page: level, XP and its bar, and the relics the hero carries.</summary>

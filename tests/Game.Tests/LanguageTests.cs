@@ -43,5 +43,29 @@ namespace Game.Tests
             Assert.Equal("XX", InternationalizationManager.CURRENT_LANGUAGE);
             Assert.Equal("Paused", InternationalizationManager.GetString("pause_title", 0, "Pause"));
         }
+    
+
+        [Fact]
+        public void J47_TheLanguageSetterStepsThroughTheLanguagesAndStopsAtTheEnds()
+        {
+            InterfaceTests.Open();
+            LineReader.Run(":press Pause");
+            LineReader.Run(":click UI/Menus/Pause/Options");
+            LineReader.Run(":wait 0.1");
+            string Shown() => GameObject.Find("UI/Menus/Options/Language/Options").GetComponentInChildren<TextMeshProUGUI>().text;
+            Assert.Equal("English", Shown());
+
+            LineReader.Run(":click UI/Menus/Options/Language/Plus");
+            LineReader.Run(":click UI/Menus/Options/Language/Plus");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("Português", Shown());
+            Assert.Equal("PT", InternationalizationManager.CURRENT_LANGUAGE);
+            Assert.Equal("Opções", Title("Options"));
+
+            LineReader.Run(":click UI/Menus/Options/Language/Minus");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("English", Shown());
+            Assert.Equal("EN", PlayerPrefs.GetString("GlobalLanguage"));
+        }
     }
 }

@@ -58,20 +58,21 @@ namespace Game.Tests
             public void Dispose() => Client.Stop();
         }
 
-        /// <summary>Opens the world once no other run of the game on this machine holds the tool port (30 s at most);
-        /// this run's last world is closed first.</summary>
+        /// <summary>Opens the world until its tool server holds the port: another run of the game on this machine may
+        /// hold it (60 s at most).</summary>
         static void OpenWhenThePortIsFree()
         {
-            UnityEngine.EngineHost.Reset();
             var watch = Stopwatch.StartNew();
-            bool free = false;
-            while (!free && watch.ElapsedMilliseconds < 30000)
+            while (true)
             {
-                try { new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9050)).Dispose(); free = true; }
-                catch (System.Net.Sockets.SocketException) { Thread.Sleep(200); }
+                World.Open();
+                var server = (NetManager)typeof(ToolManager).GetField("server", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .GetValue(UnityEngine.Object.FindObjectOfType<ToolManager>());
+                if (server.IsRunning) return;
+                Assert.True(watch.ElapsedMilliseconds < 60000, "another run of the game on this machine holds the tool port 9050");
+                UnityEngine.EngineHost.Reset();
+                Thread.Sleep(500);
             }
-            Assert.True(free, "another run of the game on this machine holds the tool port 9050");
-            World.Open();
         }
 
         [Fact]

@@ -6,6 +6,8 @@ using Dravirel.Item;
 using Dravirel.Relics;
 using Dravirel.RPG;
 using Dravirel.UI.Controllers;
+using Dravirel.UI.RPG;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +94,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J14_AHitWakesASleepingUnitAndLeavesTheSkillsPoisonOnIt()
+        {
+            World.Open();
+            var unit = Target;
+            var caster = GameObject.Find("BuffCaster").GetComponent<Unit>();
+            unit.ApplyItemBuff("lullaby");
+            LineReader.Run(":wait 0.1");
+            Assert.True(unit.paralized);
+
+            // 40 less a fifth of the armor, then the poison's first tick.
+            caster.ApplyDamage("venom-strike", true, caster.identity, unit.identity);
+            Assert.False(unit.paralized);
+            Assert.Equal(1000 - 36 - 30, unit.currentHp);
+            Assert.Contains(unit.buffs, b => b.data.ID == "venom" && b.origin == caster);
+        }
+
+        [Fact]
         public void J14_AOneShotDrainActsOnceAndUnknownBuffsAreIgnored()
         {
             World.Open();
@@ -143,6 +162,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J15_AnAffixPassiveOfAnEquippedItemRaisesItsStatUntilUnequipped()
+        {
+            World.Open();
+            float armor = Stats.Instance.armor.Current;
+            var bear = ScriptableObject.CreateInstance<Dravirel.Passives.AttributePassive>();
+            bear.id = "bear"; bear.stat = Dravirel.Passives.StatType.Armor; bear.value = 8;
+            var affix = ScriptableObject.CreateInstance<Affix>();
+            affix.passives.Add(bear);
+            var sword = new ItemStack();
+            sword.Put(new ItemInstance(GlobalItemManager.Get("wooden_sword"), Rarity.Common, affix));
+
+            PlayerInventory.Instance.Equip(sword);
+            Assert.Equal(armor + 8, Stats.Instance.armor.Current);
+            PlayerInventory.Instance.Unequip(sword);
+            Assert.Equal(armor, Stats.Instance.armor.Current);
+        }
+
+        [Fact]
         public void J16_EquipFamiliarSpawnsItAndItsSkillSpeedsTheHero()
         {
             World.Open();
@@ -162,6 +199,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J16_TheEquippedFamiliarSharesTheHerosXPAndLevelsUp()
+        {
+            World.Open();
+            LineReader.Run("EquipFamiliar wisp");
+            var familiar = FamiliarOwner.Instance.currentFamiliar;
+            Assert.Equal(100, familiar.levelXp);
+
+            // A level's worth: one level up, the XP starts again and the bag keeps both.
+            LineReader.Run("AddXP 100");
+            LineReader.Run("AddXP 20");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(1, familiar.currentLevel);
+            Assert.Equal(20, familiar.currentXp);
+            var state = FamiliarBag.Instance.GetFamiliar("wisp");
+            Assert.Equal(1, state.level);
+            Assert.Equal(20, state.currentXp);
+        }
+
+        [Fact]
         public void J16_UnknownFamiliarsAreNeitherUnlockedNorEquipped()
         {
             World.Open();
@@ -173,6 +229,42 @@ namespace Game.Tests
             Assert.Null(FamiliarOwner.Instance.currentFamiliar);
             LineReader.Run("EquipFamiliar dragon");
             Assert.Null(FamiliarOwner.Instance.currentFamiliar);
+        }
+    
+        static string Shown(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
+
+        [Fact]
+        public void J46_TheHudShowsHealthManaDamageLevelAndPickups()
+        {
+            World.Open();
+            Assert.Equal(Health.Instance.Max.ToString(), Shown("Canvas/HPMP/HP"));
+            Assert.Equal(Mana.Instance.Max.ToString(), Shown("Canvas/HPMP/MP"));
+            Assert.Equal(1f, GameObject.Find("Canvas/HPMP/HPBar").GetComponent<Image>().fillAmount);
+
+            // A hit: the numbers and bar drop, a popup shows the damage, the hero's own bar appears.
+            LineReader.Run("RemoveHP 60");
+            LineReader.Run(":wait 0.3");
+            Assert.Equal((Health.Instance.Max - 60).ToString(), Shown("Canvas/HPMP/HP"));
+            float fill = Mathf.RoundToInt(Health.Instance.Normalized) / 100f;
+            Assert.Equal(fill, GameObject.Find("Canvas/HPMP/HPBar").GetComponent<Image>().fillAmount);
+            var ingame = GameObject.Find("IngameCanvas").transform;
+            Assert.Contains(ingame.GetComponentsInChildren<DamagePopup>(), p => p.text.text == "60");
+            var bar = ingame.GetComponentsInChildren<FloatingHealthBar>().Single();
+            Assert.Equal(fill, bar.mainBar.fillAmount);
+
+            // XP: the level's XP line, then a level up with its popup.
+            LineReader.Run("AddXP 10");
+            LineReader.Run(":wait 0.6");
+            Assert.Equal("1", Shown("Canvas/Leveling/Level"));
+            Assert.Equal("10/" + Level.Instance.XPToNextLevel + " XP", Shown("Canvas/Leveling/XP"));
+            LineReader.Run("AddXP " + (Level.Instance.XPToNextLevel - 10));
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("2", Shown("Canvas/Leveling/Level"));
+            Assert.Contains(ingame.GetComponentsInChildren<DamagePopup>(), p => p.name.StartsWith("LevelUpPopup"));
+            // A pickup from the ground: a notice of what was gained.
+            PlayerInventory.Instance.AddItemByItemInstance(new ItemInstance(GlobalItemManager.Get("wood"), Rarity.Common), 3);
+            LineReader.Run(":wait 0.1");
+            Assert.Contains(GameObject.Find("Canvas/Notifications").GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "x3 Wood");
         }
     }
 }

@@ -24,8 +24,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
-/// <summary>The world scene's interface: the debug tool server, the languages, the menus and their controller,
-/// the chat and the system notice, as the scene holds them under its canvas.</summary>
+/// <summary>The world scene's interface: the debug tool server, the languages, the menus and their controller (pause,
+/// options with controls and language, profile, credits, death and game-over screens), the input maps and icons, the
+/// chat, the system notice, and the biome music and ambience.</summary>
 public static class WorldInterface
 {
     public static void Build(GameObject prefabs, GameObject hero)

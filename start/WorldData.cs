@@ -84,6 +84,9 @@ public sealed class WorldData
             return asset;
         }).ToList();
 
+    /// <summary>The rows of one table in Assets/Data.</summary>
+    internal static List<Dictionary<string, string>> Table(string file) => Rows(file);
+
     static List<Dictionary<string, string>> Rows(string file)
     {
         var lines = File.ReadAllLines(Path.Combine(Application.dataPath, "Data", file)).Where(l => l.Trim().Length > 0).ToArray();

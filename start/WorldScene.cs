@@ -125,6 +125,8 @@ public static class WorldScene
         holder.lanTransporter = lan;
         holder.npcManager = npcs;
         holder.saver = saver;
+
+        WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

@@ -54,7 +54,7 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (need != null && need != type && GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
+                    if (need != null && need != type && typeof(Component).IsAssignableFrom(need) && GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
             var c = (Component)Activator.CreateInstance(type, true);
             SerializedDefaults.Fill(c);
             c.AttachTo(this);

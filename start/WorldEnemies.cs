@@ -1,0 +1,196 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Dravirel.Boss;
+using Dravirel.Economy;
+using Dravirel.Entity;
+using Dravirel.Helpers;
+using Dravirel.MONNetwork.Core;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.TALSAREL;
+using Dravirel.TALSAREL.Brains;
+using Dravirel.TALSAREL.States;
+using Dravirel.TALSAREL.States.Slime;
+using Dravirel.UI.RPG;
+using Mirror;
+using SensorToolkit;
+using UnityEngine;
+
+/// <summary>The enemies of the world scene: each mob prefab of the entity catalogue made a whole enemy (body,
+/// stats, health, rewards, loot, brain and states, vision and body box) from Assets/Data/enemies.tsv, the god
+/// spawner's list and effects, the combat exchange that hands out kill rewards, and the boss manager.</summary>
+public static class WorldEnemies
+{
+    public const int GroundLayer = 8, EnemyLayer = 9;
+
+    public static void Build(GameObject prefabs, GlobalEntityDatabase entities, Dravirel.Item.Scriptable.GlobalItemDatabase items)
+    {
+        LayerMask.SetLayerName(GroundLayer, "Ground");
+        LayerMask.SetLayerName(EnemyLayer, "Enemy");
+
+        var spawner = Object.FindObjectOfType<GodSpawner>();
+        spawner.enemyLayerMask = 1 << EnemyLayer;
+        spawner.groundLayerMask = 1 << GroundLayer;
+        spawner.staticSealParticle = WorldScene.Prefab(prefabs, "StaticSeal", typeof(ParticleSystem));
+        spawner.bloodBatFx = WorldScene.Prefab(prefabs, "BloodBat", typeof(ParticleSystem), typeof(FixedOrientationObject));
+        spawner.CollisionFixer = WorldScene.Prefab(prefabs, "CollisionFixer", typeof(Dravirel.DefinitiveCombat.KnockbackBlocker));
+        spawner.enemyAffixHeal = WorldScene.Prefab(prefabs, "AffixHeal", typeof(Dravirel.RPG.Misc.ImpactFX));
+
+        // The exchange of blows and kill rewards (the hero's side uses it as well: one per scene).
+        var exchange = Object.FindObjectOfType<CombatExchange>() ?? WorldScene.Obj("CombatExchange").AddComponent<CombatExchange>();
+        exchange.BloodPlagueSensor ??= WorldScene.Prefab(prefabs, "BloodPlagueSensor", typeof(RangeSensor2D));
+        exchange.JudgmentFx ??= WorldScene.Prefab(prefabs, "JudgmentFx", typeof(ParticleSystem));
+        exchange.bloodPlagueFx ??= WorldScene.Prefab(prefabs, "BloodPlagueFx", typeof(ParticleSystem));
+        if (Object.FindObjectOfType<ArmorManager>() == null) WorldScene.Obj("ArmorManager").AddComponent<ArmorManager>();
+        if (Object.FindObjectOfType<CombatUIConfig>() == null) LootConfig(prefabs);
+
+        var rows = WorldData.Table("enemies.tsv").ToDictionary(r => r["name"]);
+        foreach (var entity in entities.GlobalEntitiesList.Where(e => rows.ContainsKey(e.prefab.name)))
+        {
+            var row = rows[entity.prefab.name];
+            Mob(entity.prefab, row, items);
+            spawner.spawnerItems.Add(new GodSpawnerItem { name = row["id"], prefab = entity.prefab });
+        }
+
+        // The rooms' floors that heroes and enemies stand on.
+        foreach (var room in Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms)
+        {
+            var floor = WorldScene.Obj("Floor", room.prefab);
+            floor.layer = GroundLayer;
+            floor.transform.localPosition = new Vector3(0, -1, 0);
+            floor.AddComponent<BoxCollider2D>().size = new Vector2(400, 1);
+        }
+
+        // The difficulty presets' balance tables move enemies at the speeds their assets hold (units a physics step).
+        var difficulty = Object.FindObjectOfType<Difficulty>();
+        foreach (var preset in new[] { difficulty.normal, difficulty.nightmare, difficulty.noyah }.Distinct())
+            foreach (var table in new[] { preset.fighter, preset.mage, preset.ranged, preset.tanker, preset.bossFighter })
+                table.moveSpeed = AnimationCurve.Linear(1, 150, 80, 200);
+
+        // The boss fight: the forest boss and the point it appears at.
+        var bosses = WorldScene.Obj("BossManager").AddComponent<BossManager>();
+        Object.FindObjectOfType<Dravirel.General.NonNetworkReferenceHolder>().bossManager = bosses;
+        var city = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms.First(r => r.id == "tutorial").prefab;
+        var point = WorldScene.Obj("JungleBossSpawnPoint", city);
+        point.tag = "JungleBossSpawnPoint";
+        point.transform.localPosition = new Vector3(12, 1, 0);
+        point.AddComponent<BossPoint>().boss = BossType.ForestBoss;
+        bosses.forestBoss = new Boss
+        {
+            type = BossType.ForestBoss,
+            bossPrefab = entities.GlobalEntitiesList.First(e => e.prefab.name == "ForestBoss").prefab,
+        };
+    }
+
+    /// <summary>The hero's parts the enemies deal with: the target they see and chase, the hurt box their blows
+    /// land on, the knockback they give. Each only when the hero has none yet.</summary>
+    public static void Hero(GameObject hero)
+    {
+        if (hero.GetComponent<Dravirel.RPG.Hero>() == null) hero.AddComponent<Dravirel.RPG.Hero>().heroes = Heroes.Vylat;
+        if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        if (hero.GetComponent<PXKnockback>() == null) hero.AddComponent<PXKnockback>().isPlayer = true;
+        if (hero.GetComponent<Hurtbox>() == null) WorldScene.Set(hero.AddComponent<Hurtbox>(), "_animator", hero.GetComponent<Animator>());
+    }
+
+    /// <summary>One enemy prefab: body on the enemy layer, the stat, health, reward and loot parts, the brain with
+    /// its states, a vision sensor below it and a body box that hurts the hero on touch.</summary>
+    static void Mob(GameObject go, Dictionary<string, string> row, Dravirel.Item.Scriptable.GlobalItemDatabase items)
+    {
+        go.layer = EnemyLayer;
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Animator>();
+        go.AddComponent<Rigidbody2D>().gravityScale = 4f;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+        go.AddComponent<NoyahID>();
+        var stats = go.AddComponent<EnemyStats>();
+        stats.currentLevel = int.Parse(row["currentLevel"]);
+        stats.balanceBase = (MobBalanceType)System.Enum.Parse(typeof(MobBalanceType), row["balanceBase"]);
+        stats.patent = (MobPatent)System.Enum.Parse(typeof(MobPatent), row["patent"]);
+        var health = go.AddComponent<EnemyHealth>();
+        health.isBoss = row["brain"] == "ForestBoss";
+        go.AddComponent<StatsModifier>();
+        go.AddComponent<Stun>();
+        go.AddComponent<PXKnockback>();
+        go.AddComponent<Archetypes>();
+        go.AddComponent<EnemyReward>();
+        var enemy = go.AddComponent<Enemy>();
+        enemy.defaultName = row["defaultName"];
+        enemy.translationId = row["translationId"];
+        go.AddComponent<MobLoot>().loot = new List<LootSet>
+        {
+            new LootSet { item = items.items.First(i => i.ID == row["loot"]), minAmount = 1, maxAmount = 1, chance = float.Parse(row["lootChance"]) },
+        };
+
+        AIBrain brain;
+        switch (row["brain"])
+        {
+            case "Slime":
+                go.AddComponent<Dravirel.TALSAREL.States.Idle>().isSlime = true;
+                brain = go.AddComponent<AISlime>();
+                break;
+            case "ForestBoss":
+                var boss = go.AddComponent<AIForestBoss>();
+                go.AddComponent<Dravirel.TALSAREL.States.Idle>();
+                go.AddComponent<Wandering>();
+                go.AddComponent<SimpleChasing>();
+                go.AddComponent<Boomerang>();
+                go.AddComponent<PXFeedbackPlayer>();
+                boss.playerSensor = Sensor(go, "PlayerSensor", 40f);
+                boss.boomerangObject = WorldScene.Obj("Axe", go.transform.parent.gameObject);
+                // The poison stomp's area: a zone that hurts the heroes standing in it.
+                boss.poisonPrefab = WorldScene.Obj("PoisonArea", go.transform.parent.gameObject);
+                var area = boss.poisonPrefab.AddComponent<BoxCollider2D>();
+                area.isTrigger = true;
+                area.size = new Vector2(6, 2);
+                boss.poisonPrefab.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
+                brain = boss;
+                break;
+            default:
+                throw new InvalidDataException("No brain " + row["brain"]);
+        }
+        var ground = WorldScene.Obj("GroundCheck", go);
+        ground.transform.localPosition = new Vector3(0, -0.5f, 0);
+        brain.groundCheck = ground.transform;
+        brain.whatIsGround = 1 << GroundLayer;
+        brain.vision = Sensor(go, "Vision", 12f);
+
+        var body = WorldScene.Obj("BodyBox", go);
+        body.layer = EnemyLayer;
+        var box = body.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(1.6f, 1.6f);
+        var damager = body.AddComponent<HurtDamager>();
+        damager.isBodybox = true;
+        damager._stats = stats;
+        damager.hurtsOnlyAllies = false;
+        damager.applyKnockback = true;
+    }
+
+    /// <summary>A sensor below the enemy that sees the heroes (tag Player) within its range.</summary>
+    static RangeSensor2D Sensor(GameObject go, string name, float range)
+    {
+        var sensor = WorldScene.Obj(name, go).AddComponent<RangeSensor2D>();
+        sensor.SensorRange = range;
+        sensor.DetectsOnLayers = ~(1 << EnemyLayer);
+        sensor.EnableTagFilter = true;
+        sensor.AllowedTags = new[] { "Player" };
+        return sensor;
+    }
+
+    /// <summary>The dropped item's prefab that mob loot throws: body, pickup sensor and pickup area.</summary>
+    static void LootConfig(GameObject prefabs)
+    {
+        var config = WorldScene.Obj("CombatUIConfig").AddComponent<CombatUIConfig>();
+        var item = WorldScene.Prefab(prefabs, "ItemEntity", typeof(RangeSensor2D));
+        var area = WorldScene.Obj("Area", item);
+        area.AddComponent<BoxCollider2D>().isTrigger = true;
+        area.AddComponent<Dravirel.Misc.LootEntityArea>();
+        var entity = item.AddComponent<Project.Framework.Items.ItemEntity>();
+        WorldScene.Set(entity, "_spriteRenderer", item.AddComponent<SpriteRenderer>());
+        WorldScene.Set(entity, "_collider", item.AddComponent<BoxCollider2D>());
+        WorldScene.Set(entity, "_rb2d", item.AddComponent<Rigidbody2D>());
+        item.GetComponent<RangeSensor2D>().DetectsOnLayers = 1 << GroundLayer;
+        config.ItemEntity = item;
+    }
+}

@@ -1,0 +1,100 @@
+using System.Linq;
+using Dravirel.Boss;
+using Dravirel.Economy;
+using Dravirel.MONNetwork.Core;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.TALSAREL;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EnemyTests
+    {
+        static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>();
+
+        [Fact]
+        public void J21_SpawnPutsMobsOfTheCatalogueBesideTheHeroAtTheLevelAsked()
+        {
+            World.Open();
+            LineReader.Run("Spawn slime 2 3");
+            LineReader.Run(":wait 0.1");
+
+            var slimes = Enemies();
+            Assert.Equal(2, slimes.Length);
+            var hero = Stats.Instance.transform.position.x;
+            Assert.All(slimes, s => Assert.InRange(s.transform.position.x, hero + 1, hero + 5));
+            // Level 3 stats and health come from the difficulty's fighter table at that level.
+            var table = Difficulty.Instance.current.fighter;
+            Assert.All(slimes, s => Assert.Equal(3, s.stats.currentLevel));
+            Assert.All(slimes, s => Assert.Equal(table.GetHealth(3, MobPatent.Normal), s.health.Max, 3));
+            Assert.All(slimes, s => Assert.Equal(s.health.Max, s.health._current));
+            Assert.All(slimes, s => Assert.Equal(table.GetAttack(3, MobPatent.Normal), s.stats._attack, 3));
+
+            LineReader.Run("Spawn nosuchmob 1");
+            Assert.Equal(2, Enemies().Length);
+        }
+
+        [Fact]
+        public void J18_ASlimeSeesTheHeroChasesAndHitsHimThenTakesHitsAndDies()
+        {
+            World.Open();
+            LineReader.Run("Spawn slime 1 0 6");
+            var slime = Enemies().Single();
+            var brain = slime.GetComponent<AIBrain>();
+            float start = slime.transform.position.x;
+
+            LineReader.Run(":wait 1.5");
+            Assert.Same(Stats.Instance.gameObject, brain.target);
+            Assert.Equal(TALSARELState.Chasing, brain.CurrentState);
+            Assert.False(brain.IsFacingRight);
+            Assert.True(slime.transform.position.x < start - 2);
+
+            // It reaches the hero and its body box hurts him.
+            float hp = Health.Instance.Current;
+            for (int i = 0; i < 20 && Health.Instance.Current == hp; i++) LineReader.Run(":wait 0.5");
+            Assert.True(Health.Instance.Current < hp);
+
+            // A blow with knockback: it loses HP and reels; a lethal one kills it and it goes away.
+            var id = slime.GetComponent<NoyahID>().GetID();
+            CombatExchange.Instance.ApplyDamage(id, 50, DamageType.Physic, false, true, 10, 1, Elements.Physic);
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(slime.health.Max - 50, slime.health._current);
+            Assert.Equal(TALSARELState.TakingDamage, brain.CurrentState);
+
+            CombatExchange.Instance.ApplyDamage(id, 1000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
+            LineReader.Run(":wait 0.1");
+            Assert.True(slime.health.isDead);
+            LineReader.Run(":wait 2.5");
+            Assert.Empty(Enemies());
+        }
+
+        [Fact]
+        public void J20_StartBossFightBringsTheForestBossWhichChasesAndStrikesTheHero()
+        {
+            World.Open();
+            float hp = Health.Instance.Current;
+            LineReader.Run("StartBossFight forest");
+            var boss = BossManager.Instance.currentBossInstance;
+            Assert.NotNull(boss);
+            Assert.True(BossManager.Instance.bossFightHappening);
+            Assert.Equal(BossType.ForestBoss, BossManager.Instance.currentBoss);
+            Assert.Equal(GameObject.FindWithTag("JungleBossSpawnPoint").transform.position.x, boss.transform.position.x, 1);
+
+            var brain = boss.GetComponent<AIForestBoss>();
+            LineReader.Run(":wait 2");
+            Assert.Same(Stats.Instance.gameObject, brain.target);
+            var seen = new System.Collections.Generic.HashSet<TALSARELState>();
+            for (int i = 0; i < 80 && Health.Instance.Current == hp; i++) { LineReader.Run(":wait 0.1"); seen.Add(brain.CurrentState); }
+            Assert.Contains(TALSARELState.Chasing, seen);
+            Assert.Contains(TALSARELState.Attacking, seen);
+            Assert.True(Health.Instance.Current < hp);
+
+            // A new fight ends the old one: one boss at a time.
+            LineReader.Run("StartBossFight forest");
+            LineReader.Run(":wait 0.1");
+            Assert.Single(Object.FindObjectsOfType<AIForestBoss>());
+        }
+    }
+}

@@ -71,6 +71,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J19_AKillPaysTheMobsXPAndGoldByLevelDropsItsLootAndCountsForQuests()
+        {
+            // A fresh process: the worlds of earlier tests leave their combat exchange listening, and each would pay.
+            com.ootii.Messages.MessageDispatcher.ClearListeners();
+            World.Open();
+            LineReader.Run("Spawn slime 1 5 6");
+            var slime = Enemies().Single();
+            var reward = slime.GetComponent<EnemyReward>();
+            var preset = Difficulty.Instance.current;
+            Assert.Equal((int)(preset.xpBonus * preset.fighter.GetXP(5, MobPatent.Normal)), reward.XP);
+            Assert.Equal((int)(preset.goldBonus * preset.fighter.GetGold(5, MobPatent.Normal)), reward.Gold);
+
+            var kills = new System.Collections.Generic.List<string>();
+            com.ootii.Messages.MessageHandler listen = m => kills.Add((string)m.Data);
+            com.ootii.Messages.MessageDispatcher.AddListener("QuestMobDeath", listen);
+            try
+            {
+                int money = Wallet.Instance.money, level = Level.Instance.current, xp = Level.Instance.currentXp;
+                int gold = reward.Gold + (int)Mathf.Floor(reward.Gold * Wallet.Instance.Rate);
+                CombatExchange.Instance.ApplyDamage(slime.GetComponent<NoyahID>().GetID(), 10000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
+                LineReader.Run(":wait 0.5");
+
+                Assert.Equal(money + gold, Wallet.Instance.money);
+                Assert.True(Level.Instance.current > level || Level.Instance.currentXp > xp);
+                Assert.Equal(new[] { "Slime" }, kills);
+                Assert.Contains(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>(), e => e.id == "wooden_sword");
+            }
+            finally { com.ootii.Messages.MessageDispatcher.RemoveListener("QuestMobDeath", listen); }
+        }
+
+        [Fact]
         public void J20_StartBossFightBringsTheForestBossWhichChasesAndStrikesTheHero()
         {
             World.Open();

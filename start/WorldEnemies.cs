@@ -62,6 +62,27 @@ public static class WorldEnemies
             floor.AddComponent<BoxCollider2D>().size = new Vector2(400, 1);
         }
 
+        // The rooms' populations: a spawn table (the biome's mobs) and the spawn cards the mobs appear on.
+        if (Object.FindObjectOfType<Dravirel.Spawn.SpawnManager>() == null) WorldScene.Obj("SpawnManager").AddComponent<Dravirel.Spawn.SpawnManager>();
+        WorldScene.Obj("SpawnParticleManager").AddComponent<Dravirel.SpawnSystem.SpawnParticleManager>().prefab =
+            WorldScene.Prefab(prefabs, "SpawnParticle", typeof(ParticleSystem));
+        var roomList = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms;
+        foreach (var row in WorldData.Table("roomspawns.tsv"))
+        {
+            var room = roomList.First(r => r.id == row["room"]).prefab.GetComponent<Dravirel.Rooms.RoomData>();
+            room.spawnData ??= ScriptableObject.CreateInstance<Dravirel.SpawnSystem.BiomeSpawn>();
+            room.spawnData.mobs.Add(new Dravirel.SpawnSystem.MobSpawnData
+            {
+                mob = entities.GlobalEntitiesList.First(e => e.prefab.name == row["mob"]).prefab,
+                chance = float.Parse(row["chance"]),
+            });
+            room.maxMobs = int.Parse(row["maxMobs"]);
+            var cards = room.transform.Find("cards")?.gameObject ?? WorldScene.Obj("cards", room.gameObject);
+            var card = WorldScene.Obj("SpawnCard", cards).AddComponent<Dravirel.SpawnSystem.SpawnCard>();
+            card.transform.localPosition = new Vector3(float.Parse(row["cardX"]), 0, 0);
+            card.archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
+        }
+
         // The difficulty presets' balance tables move enemies at the speeds their assets hold (units a physics step).
         var difficulty = Object.FindObjectOfType<Difficulty>();
         foreach (var preset in new[] { difficulty.normal, difficulty.nightmare, difficulty.noyah }.Distinct())
@@ -112,7 +133,7 @@ public static class WorldEnemies
         go.AddComponent<StatsModifier>();
         go.AddComponent<Stun>();
         go.AddComponent<PXKnockback>();
-        go.AddComponent<Archetypes>();
+        go.AddComponent<Archetypes>().archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
         go.AddComponent<EnemyReward>();
         var enemy = go.AddComponent<Enemy>();
         enemy.defaultName = row["defaultName"];

@@ -102,6 +102,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J21_ARoomFillsWithItsMobsOnItsCardsDespawnsTheFarOnesAndClearsWhenLeft()
+        {
+            World.Open();
+            LineReader.Run("Travel forest");
+            LineReader.Run(":wait 0.5");
+            var room = Object.FindObjectsOfType<Dravirel.Rooms.RoomData>().Single(r => r.id == "forest");
+            var card = room.GetComponentInChildren<Dravirel.SpawnSystem.SpawnCard>().transform.position;
+            var first = Enemies();
+            Assert.InRange(first.Length, 1, room.maxMobs);
+            Assert.Equal(first.Length, room.CurrentSpawnedMobs);
+            Assert.All(first, e => Assert.Contains(Archetype.Slime, e.GetComponent<Archetypes>().archetypes));
+            Assert.Contains(first, e => Mathf.Abs(e.transform.position.x - card.x) < 1f);
+
+            // Each new mob is moved onto the card after its spawn particle; the room never holds more than its maximum.
+            LineReader.Run(":wait 3");
+            Assert.All(Enemies(), e => Assert.InRange(e.transform.position.x, card.x - 20, card.x + 20));
+            Assert.InRange(Enemies().Length, 1, room.maxMobs);
+
+            // The distance despawner removes mobs that stray beyond the despawn distance of every hero.
+            LineReader.Run(":wait 9");
+            var hero = Stats.Instance.transform.position;
+            Assert.Contains(first, e => e == null);
+            Assert.All(first.Where(e => e != null), e => Assert.InRange(Vector2.Distance(e.transform.position, hero), 0, Dravirel.Helpers.GodSpawner.Instance.despawnDistance));
+
+            // Leaving the room unloads it with its mobs.
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 0.5");
+            Assert.Empty(Enemies());
+        }
+
+        [Fact]
         public void J20_StartBossFightBringsTheForestBossWhichChasesAndStrikesTheHero()
         {
             World.Open();

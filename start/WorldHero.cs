@@ -58,6 +58,7 @@ public static class WorldHero
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
         WorldCombat.BuildHero(hero);
+        WorldItems.BuildHero(hero);
         WorldEnemies.Hero(hero);
         return hero;
     }

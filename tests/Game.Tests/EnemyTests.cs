@@ -120,11 +120,12 @@ namespace Game.Tests
             Assert.All(Enemies(), e => Assert.InRange(e.transform.position.x, card.x - 20, card.x + 20));
             Assert.InRange(Enemies().Length, 1, room.maxMobs);
 
-            // The distance despawner removes mobs that stray beyond the despawn distance of every hero.
-            LineReader.Run(":wait 9");
-            var hero = Stats.Instance.transform.position;
-            Assert.Contains(first, e => e == null);
-            Assert.All(first.Where(e => e != null), e => Assert.InRange(Vector2.Distance(e.transform.position, hero), 0, Dravirel.Helpers.GodSpawner.Instance.despawnDistance));
+            // The distance despawner removes a mob that strays beyond the despawn distance of every hero.
+            var stray = first[0];
+            stray.transform.position = Stats.Instance.transform.position + new Vector3(60, 0, 0);
+            LineReader.Run(":wait 8");
+            Assert.True(stray == null);
+            Assert.NotEmpty(Enemies());
 
             // Leaving the room unloads it with its mobs.
             LineReader.Run("Travel city");

@@ -83,11 +83,22 @@ public static class WorldEnemies
             card.archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
         }
 
-        // The difficulty presets' balance tables move enemies at the speeds their assets hold (units a physics step).
+        // The difficulty presets (extra mob levels, reward bonuses); their balance tables move enemies at the speeds
+        // the assets hold (units a physics step).
         var difficulty = Object.FindObjectOfType<Difficulty>();
-        foreach (var preset in new[] { difficulty.normal, difficulty.nightmare, difficulty.noyah }.Distinct())
+        foreach (var row in WorldData.Table("difficulties.tsv"))
+        {
+            var preset = ScriptableObject.CreateInstance<DifficultyData>();
+            preset.name = row["preset"];
+            preset.mobBonusLevels = int.Parse(row["mobBonusLevels"]);
+            preset.xpBonus = float.Parse(row["xpBonus"], System.Globalization.CultureInfo.InvariantCulture);
+            preset.goldBonus = float.Parse(row["goldBonus"], System.Globalization.CultureInfo.InvariantCulture);
+            preset.lootAmountBonus = float.Parse(row["lootAmountBonus"], System.Globalization.CultureInfo.InvariantCulture);
             foreach (var table in new[] { preset.fighter, preset.mage, preset.ranged, preset.tanker, preset.bossFighter })
                 table.moveSpeed = AnimationCurve.Linear(1, 150, 80, 200);
+            typeof(Difficulty).GetField(row["preset"]).SetValue(difficulty, preset);
+        }
+        difficulty.GetDifficulty(difficulty.difficulty);
 
         // The boss fight: the forest boss and the point it appears at.
         var bosses = WorldScene.Obj("BossManager").AddComponent<BossManager>();

@@ -134,6 +134,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J19_HarderDifficultiesRaiseMobLevelsAndRewardsAndShellsTakeBlowsFirst()
+        {
+            World.Open();
+            LineReader.Run("Spawn slime 1");
+            var normal = Enemies().Single();
+            LineReader.Run(":wait 0.1");
+
+            Difficulty.Instance.SetDifficulty(Difficulties.Nightmare);
+            var nightmare = Difficulty.Instance.current;
+            LineReader.Run("Spawn slime 1");
+            LineReader.Run(":wait 0.1");
+            var hard = Enemies().Single(e => e != normal);
+
+            Assert.Equal(normal.stats.currentLevel + nightmare.mobBonusLevels, hard.stats.currentLevel);
+            Assert.Equal(nightmare.fighter.GetHealth(hard.stats.currentLevel, MobPatent.Normal), hard.health.Max, 3);
+            Assert.True(hard.health.Max > normal.health.Max);
+            Assert.Equal((int)(nightmare.xpBonus * nightmare.fighter.GetXP(hard.stats.currentLevel, MobPatent.Normal)), hard.GetComponent<EnemyReward>().XP);
+
+            // A shell takes a blow before the health does; what the shell cannot hold goes through.
+            hard.health.AddSH(30);
+            hard.health.RemoveHP(20, DamageType.Physic);
+            Assert.Equal(Mathf.RoundToInt(hard.health.Max), hard.health._current);
+            hard.health.RemoveHP(25, DamageType.Physic);
+            Assert.Equal(Mathf.RoundToInt(hard.health.Max - 15), hard.health._current);
+
+            // A mob without rewards pays nothing.
+            normal.GetComponent<EnemyReward>().rewardless = true;
+            Assert.Equal(0, normal.GetComponent<EnemyReward>().XP);
+            Assert.Equal(0, normal.GetComponent<EnemyReward>().Gold);
+        }
+
+        [Fact]
         public void J20_StartBossFightBringsTheForestBossWhichChasesAndStrikesTheHero()
         {
             World.Open();

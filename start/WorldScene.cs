@@ -133,6 +133,7 @@ public static class WorldScene
         WorldCombat.Build(prefabs);
         WorldBuffs.Build(prefabs, hero);
         WorldInterface.Build(prefabs, hero);
+        WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

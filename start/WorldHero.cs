@@ -55,6 +55,7 @@ public static class WorldHero
         hero.AddComponent<MONPlayerLoad>();
         WorldCombat.BuildHero(hero);
         WorldItems.BuildHero(hero);
+        WorldEnemies.Hero(hero);
         return hero;
     }
 }

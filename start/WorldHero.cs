@@ -56,6 +56,7 @@ public static class WorldHero
         WorldCombat.BuildHero(hero);
         WorldItems.BuildHero(hero);
         WorldRooms.Hero(hero);
+        WorldEnemies.Hero(hero);
         return hero;
     }
 }

@@ -134,6 +134,7 @@ public static class WorldScene
         WorldInterface.Build(prefabs, hero);
         WorldBuffs.Build(prefabs, hero);
         WorldRooms.Build(prefabs);
+        WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

@@ -5,14 +5,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LanguageTests
+    public class LanguageTests : System.IDisposable
     {
+        public void Dispose() => Rewired.ReInput.Reset();
+
         static string Title(string menu) => GameObject.Find("UI/Menus/" + menu + "/Title").GetComponent<TextMeshProUGUI>().text;
 
         [Fact]
         public void J7_TheOptionsMenuSwitchesTheLanguageAndTheNextStartKeepsIt()
         {
-            World.Open();
+            InterfaceTests.Open();
             LineReader.Run(":press Pause");
             LineReader.Run(":wait 0.1");
             Assert.Equal("Paused", Title("Pause"));
@@ -40,6 +42,30 @@ namespace Game.Tests
             InternationalizationManager.Load("XX");
             Assert.Equal("XX", InternationalizationManager.CURRENT_LANGUAGE);
             Assert.Equal("Paused", InternationalizationManager.GetString("pause_title", 0, "Pause"));
+        }
+    
+
+        [Fact]
+        public void J47_TheLanguageSetterStepsThroughTheLanguagesAndStopsAtTheEnds()
+        {
+            InterfaceTests.Open();
+            LineReader.Run(":press Pause");
+            LineReader.Run(":click UI/Menus/Pause/Options");
+            LineReader.Run(":wait 0.1");
+            string Shown() => GameObject.Find("UI/Menus/Options/Language/Options").GetComponentInChildren<TextMeshProUGUI>().text;
+            Assert.Equal("English", Shown());
+
+            LineReader.Run(":click UI/Menus/Options/Language/Plus");
+            LineReader.Run(":click UI/Menus/Options/Language/Plus");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("Português", Shown());
+            Assert.Equal("PT", InternationalizationManager.CURRENT_LANGUAGE);
+            Assert.Equal("Opções", Title("Options"));
+
+            LineReader.Run(":click UI/Menus/Options/Language/Minus");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("English", Shown());
+            Assert.Equal("EN", PlayerPrefs.GetString("GlobalLanguage"));
         }
     }
 }

@@ -5,6 +5,8 @@ using Dravirel.Helpers;
 using Dravirel.MONNetwork.Core;
 using Dravirel.MONRPG.Combat;
 using Dravirel.RPG.Enemies;
+using Dravirel.RPG.Talents;
+using SensorToolkit;
 using Mirror;
 using UnityEngine;
 
@@ -27,6 +29,15 @@ public static class WorldCombat
             var ground = WorldScene.Obj("Ground", room.gameObject);
             ground.transform.localPosition = room.spawnPoints[0].transform.localPosition + new Vector3(0, -1f, 0);
             ground.AddComponent<BoxCollider2D>().size = new Vector2(200f, 1f);
+
+            // A ladder four units to the right of the spawn point, eight units high.
+            var ladder = WorldScene.Obj("Ladder", room.gameObject);
+            ladder.tag = "Ladder";
+            ladder.transform.localPosition = room.spawnPoints[0].transform.localPosition + new Vector3(4f, 3.5f, 0);
+            var rungs = ladder.AddComponent<BoxCollider2D>();
+            rungs.isTrigger = true;
+            rungs.size = new Vector2(1f, 8f);
+            ladder.AddComponent<Dravirel.Character.PXLadder>();
         }
     }
 
@@ -96,6 +107,37 @@ public static class WorldCombat
         hero.AddComponent<AttackClips>();
     }
 
+    /// <summary>A talent of the hero's tree cast on input: Heaven Shield (Skill1), with its mana and cooldown curves and
+    /// the shield area it leaves where it is cast.</summary>
+    static void Talents(GameObject hero)
+    {
+        var tree = hero.GetComponentInChildren<Dravirel.RPG.Talents.TalentTree>(true).gameObject;
+        var shield = WorldScene.Obj("HeavenShield", tree).AddComponent<HeavenShield>();
+        shield.name = "heaven-shield";
+        shield.inputAction = "Skill1";
+        shield.spawnPoint = hero.transform;
+        shield.duration = 3;
+        shield.manaConsumed = AnimationCurve.Linear(1, 20, 15, 48);
+        shield.cooldownCurve = AnimationCurve.Linear(1, 12, 15, 5);
+
+        // The area: a trigger zone (the heal's hit box when maximized) and a sensor that finds the allies inside.
+        var area = WorldScene.Obj("HeavenShieldArea", Prefabs(hero));
+        var zone = area.AddComponent<CircleCollider2D>();
+        zone.isTrigger = true;
+        zone.radius = 4;
+        area.AddComponent<Hitbox>().damage = new DamageSource { intent = DamageIntent.Healing };
+        var aoe = area.AddComponent<AOE>();
+        aoe.skillName = "HeavenShield";
+        aoe.timeActive = shield.duration;
+        var sensor = WorldScene.Obj("Sensor", area).AddComponent<RangeSensor2D>();
+        sensor.SensorRange = 4;
+        sensor.gameObject.SetActive(false);
+        area.AddComponent<HeavenShieldArea>().sensor = sensor;
+        shield.area = area;
+    }
+
+    static GameObject Prefabs(GameObject hero) => hero.transform.parent.gameObject;
+
     /// <summary>The hero prefab's side.</summary>
     public static void BuildHero(GameObject hero)
     {
@@ -110,8 +152,12 @@ public static class WorldCombat
         hero.AddComponent<CharacterJump>();
         hero.AddComponent<CharacterCrouch>();
         hero.AddComponent<PXCharacterDash>();
+        hero.AddComponent<PXCharacterLadder>();
+        // The body that meets triggers (ladders, zones); the controller moves it.
+        if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 
         Melee(hero);
+        Talents(hero);
     }
 }
 

@@ -41,5 +41,23 @@ namespace Game.Tests
             LineReader.Run(":wait 0.5");
             Assert.Equal(x, hero.transform.position.x, 3);
         }
+
+        [Fact]
+        public void J8_TheHeroClimbsALadderAndGetsOffAtTheFloor()
+        {
+            World.Open();
+            var hero = Character.Instance;
+            var start = hero.transform.position;
+            LineReader.Run(":axis Horizontal 1 0.6");
+            LineReader.Run(":axis Vertical 1 1");
+            Assert.Equal(CharacterStates.MovementStates.LadderClimbing, hero.MovementState.CurrentState);
+            Assert.Equal(start.x + 4, hero.transform.position.x, 3);
+            Assert.True(hero.transform.position.y > start.y + 1.5f);
+
+            // Climbing down ends on the floor (where holding down crouches).
+            LineReader.Run(":axis Vertical -1 2");
+            Assert.Equal(CharacterStates.MovementStates.Crouching, hero.MovementState.CurrentState);
+            Assert.True(CorgiController.Instance.State.IsGrounded);
+        }
     }
 }

@@ -58,9 +58,10 @@ namespace Game.Tests
 
             // A blow with knockback: it loses HP and reels; a lethal one kills it and it goes away.
             var id = slime.GetComponent<NoyahID>().GetID();
+            float before = slime.health._current;
             CombatExchange.Instance.ApplyDamage(id, 50, DamageType.Physic, false, true, 10, 1, Elements.Physic);
+            Assert.Equal(before - 50, slime.health._current);
             LineReader.Run(":wait 0.1");
-            Assert.Equal(slime.health.Max - 50, slime.health._current);
             Assert.Equal(TALSARELState.TakingDamage, brain.CurrentState);
 
             CombatExchange.Instance.ApplyDamage(id, 1000, DamageType.Physic, false, false, 0, 1, Elements.Physic);

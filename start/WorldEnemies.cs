@@ -167,6 +167,7 @@ public static class WorldEnemies
                 go.AddComponent<Wandering>();
                 go.AddComponent<SimpleChasing>();
                 go.AddComponent<Boomerang>();
+                go.AddComponent<BossDeath>();
                 go.AddComponent<PXFeedbackPlayer>();
                 boss.playerSensor = Sensor(go, "PlayerSensor", 40f);
                 boss.boomerangObject = WorldScene.Obj("Axe", go.transform.parent.gameObject);

@@ -131,8 +131,9 @@ public static class WorldScene
 
         WorldItems.Build(data, prefabs);
         WorldCombat.Build(prefabs);
-        WorldBuffs.Build(prefabs, hero);
         WorldInterface.Build(prefabs, hero);
+        WorldBuffs.Build(prefabs, hero);
+        WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).

@@ -128,8 +128,10 @@ namespace Game.Tests
             Assert.True(stray == null);
             Assert.NotEmpty(Enemies());
 
-            // Leaving the room unloads it with its mobs.
+            // A room no hero stands in is unloaded with its mobs at the next travel.
             LineReader.Run("Travel city");
+            LineReader.Run(":wait 0.5");
+            LineReader.Run("Travel tutorial");
             LineReader.Run(":wait 0.5");
             Assert.Empty(Enemies());
         }

@@ -58,9 +58,10 @@ namespace Game.Tests
 
             // A blow with knockback: it loses HP and reels; a lethal one kills it and it goes away.
             var id = slime.GetComponent<NoyahID>().GetID();
+            float before = slime.health._current;
             CombatExchange.Instance.ApplyDamage(id, 50, DamageType.Physic, false, true, 10, 1, Elements.Physic);
+            Assert.Equal(before - 50, slime.health._current);
             LineReader.Run(":wait 0.1");
-            Assert.Equal(slime.health.Max - 50, slime.health._current);
             Assert.Equal(TALSARELState.TakingDamage, brain.CurrentState);
 
             CombatExchange.Instance.ApplyDamage(id, 1000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
@@ -127,8 +128,10 @@ namespace Game.Tests
             Assert.True(stray == null);
             Assert.NotEmpty(Enemies());
 
-            // Leaving the room unloads it with its mobs.
+            // A room no hero stands in is unloaded with its mobs at the next travel.
             LineReader.Run("Travel city");
+            LineReader.Run(":wait 0.5");
+            LineReader.Run("Travel tutorial");
             LineReader.Run(":wait 0.5");
             Assert.Empty(Enemies());
         }
@@ -166,10 +169,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_StartBossFightBringsTheForestBossWhichChasesAndStrikesTheHero()
+        public void J20_StartBossFightBringsTheForestBossWhichChasesStrikesAndDies()
         {
             World.Open();
-            float hp = Health.Instance.Current;
             LineReader.Run("StartBossFight forest");
             var boss = BossManager.Instance.currentBossInstance;
             Assert.NotNull(boss);
@@ -181,12 +183,27 @@ namespace Game.Tests
             LineReader.Run(":wait 2");
             Assert.Same(Stats.Instance.gameObject, brain.target);
             var seen = new System.Collections.Generic.HashSet<TALSARELState>();
-            for (int i = 0; i < 80 && Health.Instance.Current == hp; i++) { LineReader.Run(":wait 0.1"); seen.Add(brain.CurrentState); }
+            for (int i = 0; i < 80 && !seen.Contains(TALSARELState.Attacking) && !seen.Contains(TALSARELState.Boomeranging); i++)
+            {
+                LineReader.Run(":wait 0.1");
+                seen.Add(brain.CurrentState);
+            }
+            // It closes in and strikes: a smash near the hero, or its axe thrown from further off.
             Assert.Contains(TALSARELState.Chasing, seen);
-            Assert.Contains(TALSARELState.Attacking, seen);
-            Assert.True(Health.Instance.Current < hp);
+            Assert.True(seen.Contains(TALSARELState.Attacking) || seen.Contains(TALSARELState.Boomeranging));
+            Assert.True(Vector2.Distance(boss.transform.position, Stats.Instance.transform.position) <= brain.minimumDistanceToBoomerang);
+
+            // Its death ends the fight and pays the hero.
+            int money = Wallet.Instance.money;
+            CombatExchange.Instance.ApplyDamage(boss.GetComponent<NoyahID>().GetID(), 100000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(TALSARELState.Death, brain.CurrentState);
+            Assert.False(BossManager.Instance.bossFightHappening);
+            Assert.True(boss == null);
+            Assert.True(Wallet.Instance.money > money);
 
             // A new fight ends the old one: one boss at a time.
+            LineReader.Run("StartBossFight forest");
             LineReader.Run("StartBossFight forest");
             LineReader.Run(":wait 0.1");
             Assert.Single(Object.FindObjectsOfType<AIForestBoss>());

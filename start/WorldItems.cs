@@ -37,6 +37,54 @@ public static class WorldItems
         Menu("vendor", "Vendor", BuildVendor(canvas)).SetActive(false);
         Menu("crafting", "Anvil", BuildCrafting(canvas, data));
         BuildLoot(canvas, prefabs);
+        Menu("enchant", "Enchant", BuildEnchant(canvas, data));
+        Menu("disenchant", "Disenchant", BuildDisenchant(canvas));
+    }
+
+    static readonly List<Dravirel.Item.ItemType> Gear = new List<Dravirel.Item.ItemType>
+        { Dravirel.Item.ItemType.Weapons, Dravirel.Item.ItemType.Armors, Dravirel.Item.ItemType.Helmets, Dravirel.Item.ItemType.Accessories };
+
+    /// <summary>Enchanting: the gear list, the stone and equipment slots, the three stones with their success
+    /// multipliers, the texts and the XP a new power level gives.</summary>
+    static GameObject BuildEnchant(GameObject canvas, WorldData data)
+    {
+        var root = WorldScene.Obj("Enchant", canvas);
+        var enchant = root.AddComponent<UIController_Enchantment>();
+        var list = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) enchant.itemStacks.Add(Stack("Item" + i, list));
+        enchant.stone = Stack("Stone", root);
+        enchant.equipment = Stack("Equipment", root);
+        foreach (var (id, chance) in new[] { ("green-enchant", 1f), ("blue-enchant", 1.5f), ("purple-enchant", 2f) })
+        {
+            var animation = WorldScene.Obj(id + " FX", root);
+            animation.SetActive(false);
+            enchant.stones.Add(new EnchantStone { item = data.items.items.First(i => i.ID == id), animation = animation, chanceMultiplier = chance });
+        }
+        foreach (var name in new[] { "statusGainText", "levelsAtRiskText", "chanceText", "priceText", "goldItemsText", "silverItemsText", "cooperItemsText" })
+            typeof(UIController_Enchantment).GetField(name).SetValue(enchant, Text(name, root));
+        enchant.successText = WorldScene.Obj("Success", root);
+        enchant.failText = WorldScene.Obj("Fail", root);
+        enchant.enchantButton = WorldScene.Obj("EnchantButton", root).AddComponent<Button>();
+        enchant.itemTypes = Gear;
+        enchant.itemXp = AnimationCurve.Linear(1, 20, 25, 500);
+        return root;
+    }
+
+    /// <summary>Disenchanting: the gear list, six input slots, the three enchant outputs and the button.</summary>
+    static GameObject BuildDisenchant(GameObject canvas)
+    {
+        var root = WorldScene.Obj("Disenchant", canvas);
+        var disenchant = root.AddComponent<UIController_Disenchantment>();
+        disenchant.itemGrid = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) disenchant.itemStacks.Add(Stack("Item" + i, disenchant.itemGrid));
+        disenchant.inputGrid = WorldScene.Obj("Inputs", root);
+        for (int i = 0; i < 6; i++) disenchant.inputStacks.Add(Stack("Input" + i, disenchant.inputGrid));
+        disenchant.greenStack = Stack("Green", root);
+        disenchant.blueStack = Stack("Blue", root);
+        disenchant.purpleStack = Stack("Purple", root);
+        disenchant.disenchantButton = WorldScene.Obj("DisenchantButton", root).AddComponent<Button>();
+        disenchant.itemTypes = Gear;
+        return root;
     }
 
     /// <summary>The hero's part: the loot finder that opens the loot window with E when bags are near.</summary>

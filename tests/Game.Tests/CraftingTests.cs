@@ -42,5 +42,42 @@ namespace Game.Tests
             Assert.True(crafting.outputStacks[0].item.IsEmpty);
             Assert.Equal(xp + 10, Level.Instance.currentXp);
         }
+    
+        static ItemStack Slot(string id) => PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item.ID == id);
+
+        [Fact]
+        public void J30_EnchantingRaisesPowerForAStoneAndDisenchantingGivesStones()
+        {
+            World.Open();
+            LineReader.Run("AddItem wooden_sword 1 Rare");
+            LineReader.Run("AddItem green-enchant 3");
+            var enchant = UIController_Enchantment.Instance;
+            enchant.itemStacks.Find(s => s.item == Slot("wooden_sword")).RightClickInvoker();
+            enchant.itemStacks.Find(s => s.item == Slot("green-enchant")).RightClickInvoker();
+            Assert.Equal("wooden_sword", enchant.equipment.item.instance.item.ID);
+            Assert.Equal(3, enchant.stone.item.amount);
+
+            // At power 0 the green stone always holds (chance x1) and costs nothing; it takes 2.4 s.
+            int xp = Level.Instance.currentXp;
+            LineReader.Run(":click Canvas/Enchant/EnchantButton");
+            Assert.Equal("100%", GameObject.Find("Canvas/Enchant/chanceText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            LineReader.Run(":wait 2.5");
+            Assert.Equal(1, enchant.equipment.item.instance.power);
+            Assert.Equal(2, enchant.stone.item.amount);
+            Assert.Equal(xp + 20, Level.Instance.currentXp);
+            Assert.Equal("1", GameObject.Find("Canvas/Enchant/priceText").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            // Closing the screen gives both back; a tier-1 Rare sword disenchants into 1 + 2^2 green stones.
+            enchant.Clear();
+            LineReader.Run("");
+            var disenchant = UIController_Disenchantment.Instance;
+            disenchant.itemStacks.Find(s => s.item == Slot("wooden_sword")).RightClickInvoker();
+            LineReader.Run(":click Canvas/Disenchant/DisenchantButton");
+            Assert.True(disenchant.inputStacks[0].item.IsEmpty);
+            Assert.Equal(5, disenchant.greenStack.item.amount);
+            disenchant.greenStack.RightClickInvoker();
+            Assert.Equal(7, Slot("green-enchant").amount);
+            Assert.Null(Slot("wooden_sword"));
+        }
     }
 }

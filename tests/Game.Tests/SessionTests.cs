@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.Equal(5f, Dravirel.Buff.GlobalBuffManager.Get("burning").duration);
             Assert.Equal(10f, Dravirel.DefinitiveCombat.GlobalSkillManager.Get("slash").damage);
             Assert.Equal(5, Dravirel.Entity.GlobalEntityManager.GlobalEntities["Slime"].maxInWorld);
-            Assert.Equal(4, Dravirel.Item.GlobalItemManager.items.Count);
+            Assert.Equal(WorldData.Load().items.items.Count, Dravirel.Item.GlobalItemManager.items.Count);
         }
 
         [Fact]

@@ -35,7 +35,7 @@ public sealed class WorldData
             rooms = Rows("rooms.tsv"),
         };
         data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank);
-        data.items.items.AddRange(Assets<Item>("items-enchant.tsv", i => i.sprite = Blank));
+        data.items.items.AddRange(Assets<Item>("items-crafting.tsv", i => i.sprite = Blank));
         data.buffs.buffs = Assets<Buff>("buffs.tsv", b => b.icon = Blank);
         data.skills.skills = Assets<Skill>("skills.tsv", s => s.buffs = new List<Buff>());
         return data;

@@ -35,10 +35,49 @@ public static class WorldItems
         BuildTooltip(canvas);
         Menu("storage", "Storage", BuildStorage(canvas));
         Menu("vendor", "Vendor", BuildVendor(canvas)).SetActive(false);
-        Menu("crafting", "Anvil", BuildCrafting(canvas, data));
+        var craftingScreen = BuildCrafting(canvas, data);
+        var crafting = craftingScreen.GetComponent<UIController_Crafting>().database;
+        Menu("crafting", "Anvil", craftingScreen);
         BuildLoot(canvas, prefabs);
         Menu("enchant", "Enchant", BuildEnchant(canvas, data));
         Menu("disenchant", "Disenchant", BuildDisenchant(canvas));
+        Menu("furnace", "Furnace", BuildFurnace(canvas, data, crafting));
+    }
+
+    /// <summary>The city's furnace (its furnace recipes, a fuel burning 10 s, tiers of five reagent slots) and its
+    /// screen: fuel slot and bar, on/off toggle, the inventory's ores and fuels, 25 reagent slots, 7 outputs.</summary>
+    static GameObject BuildFurnace(GameObject canvas, WorldData data, GlobalRecipeDatabase all)
+    {
+        var table = WorldScene.Obj("Furnace");
+        table.tag = "Furnace";
+        var furnace = table.AddComponent<Dravirel.Tables.Furnace>();
+        furnace.recipes = ScriptableObject.CreateInstance<GlobalRecipeDatabase>();
+        furnace.recipes.recipes = all.recipes.FindAll(r => r.type == Categories.Furnace);
+        furnace.fuelDuration = 10f;
+        furnace.tierPrices = new[] { 0, 5000, 10000, 20000, 40000 };
+
+        var root = WorldScene.Obj("FurnaceUI", canvas);
+        var ui = root.AddComponent<UIController_Furnace>();
+        ui.fuel = Stack("Fuel", root);
+        ui.fuelBar = WorldScene.Obj("FuelBar", root).AddComponent<Image>();
+        ui.furnaceToggle = WorldScene.Obj("Toggle", root).AddComponent<Toggle>();
+        ui.onGroup = WorldScene.Obj("On", root);
+        ui.offGroup = WorldScene.Obj("Off", root);
+        ui.itemGrid = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) Stack("Item" + i, ui.itemGrid);
+        for (int t = 0; t < 5; t++)
+        {
+            var group = WorldScene.Obj("Tier" + t, root);
+            for (int i = 0; i < 5; i++) Stack("Reagent" + i, group);
+            group.SetActive(t == 0);
+            ui.unlockedTierGrid.Add(group);
+            if (t > 0) ui.lockedTierGrid.Add(WorldScene.Obj("Locked" + t, root));
+        }
+        ui.outputGrid = WorldScene.Obj("Outputs", root);
+        for (int i = 0; i < 7; i++) Stack("Output" + i, ui.outputGrid);
+        ui.fuels = data.items.items.FindAll(i => i.ID == "wood");
+        ui.reagents = furnace.recipes.recipes.SelectMany(r => r.input.Select(i => i.item)).ToList();
+        return root;
     }
 
     static readonly List<Dravirel.Item.ItemType> Gear = new List<Dravirel.Item.ItemType>

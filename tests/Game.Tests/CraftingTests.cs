@@ -79,5 +79,33 @@ namespace Game.Tests
             Assert.Equal(7, Slot("green-enchant").amount);
             Assert.Null(Slot("wooden_sword"));
         }
+    
+        [Fact]
+        public void J29_TheFurnaceBurnsFuelAndSmeltsEachOreIntoABar()
+        {
+            World.Open();
+            LineReader.Run("AddItem iron_ore 3");
+            LineReader.Run("AddItem wood 2");
+            LineReader.Run("");
+            var ui = GameObject.Find("Canvas/FurnaceUI").GetComponent<UIController_Furnace>();
+            var furnace = Dravirel.Tables.Furnace.Instance;
+            ui.itemStacks.Find(s => s.item == Slot("wood")).RightClickInvoker();
+            ui.itemStacks.Find(s => s.item == Slot("iron_ore")).RightClickInvoker();
+            Assert.Equal(2, furnace.fuel.amount);
+            Assert.Equal(3, furnace.reagents[0].stack.amount);
+            Assert.True(furnace.reagents[5].locked);
+
+            // On: a wood burns 10 s, an ore takes 4 s.
+            ui.furnaceToggle.isOn = true;
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(1, furnace.fuel.amount);
+            LineReader.Run(":wait 9");
+            Assert.Equal("iron_bar", furnace.output[0].instance.item.ID);
+            Assert.Equal(3, furnace.output[0].amount);
+            Assert.True(furnace.reagents[0].stack.IsEmpty);
+
+            ui.outputStacks[0].RightClickInvoker();
+            Assert.Equal(3, Slot("iron_bar").amount);
+        }
     }
 }

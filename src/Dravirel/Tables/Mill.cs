@@ -245,8 +245,8 @@ namespace Dravirel.Tables
                 // queued so Output reads its item later.
                 while (!item.IsEmpty && isOn && isBurning)
                 {
+                    outputStream.Add(new ItemStack { instance = item.instance, amount = 1 }); // the last unit's Remove clears item
                     item.Remove(1);
-                    outputStream.Add(item);
                     yield return Timing.WaitForSeconds(4);
                 }
                 yield return 0;

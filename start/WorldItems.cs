@@ -167,7 +167,10 @@ public static class WorldItems
         area.AddComponent<Dravirel.Misc.LootEntityArea>();
         var ground = go.AddComponent<SensorToolkit.RangeSensor2D>();
         ground.SensorRange = 0.6f;
-        ground.DetectsOnLayers = 1 << GroundLayer;
+        // The ground: the rooms' floors (Default layer, or Ground), never the item itself.
+        ground.DetectsOnLayers = 1 | 1 << GroundLayer;
+        ground.IgnoreList.Add(go);
+        ground.IgnoreList.Add(area);
         var entity = go.AddComponent<Project.Framework.Items.ItemEntity>();
         WorldScene.Set(entity, "_spriteRenderer", go.AddComponent<SpriteRenderer>());
         WorldScene.Set(entity, "_collider", go.AddComponent<CircleCollider2D>());

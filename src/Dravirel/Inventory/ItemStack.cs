@@ -205,10 +205,10 @@ namespace Dravirel.Inventory
 			// took only part, so this stack keeps the remainder.
 			var addedAmount = PlayerInventory.Instance.AddItem(tempStack);
 			
-			if (addedAmount > 0)
+			if (!tempStack.IsEmpty) // AddItem returns what it placed and leaves the rest in tempStack
 			{
 				// We could only add partial amount
-				amount = addedAmount;
+				amount = tempStack.amount;
 			}
 			else
 			{

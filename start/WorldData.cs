@@ -37,6 +37,7 @@ public sealed class WorldData
         };
         var heals = Assets<BHeal>("heals.tsv", b => b.icon = Blank);
         data.items.items = Assets<Item>("items.tsv", i => i.sprite = Blank, heals);
+        data.items.items.AddRange(Assets<Item>("items-crafting.tsv", i => i.sprite = Blank));
         data.buffs.buffs = Assets<Buff>("buffs.tsv", b => b.icon = Blank);
         data.skills.skills = Assets<Skill>("skills.tsv", s => s.buffs = new List<Buff>());
         return data;

@@ -35,8 +35,95 @@ public static class WorldItems
         BuildTooltip(canvas);
         Menu("storage", "Storage", BuildStorage(canvas));
         Menu("vendor", "Vendor", BuildVendor(canvas)).SetActive(false);
-        Menu("crafting", "Anvil", BuildCrafting(canvas, data));
+        var craftingScreen = BuildCrafting(canvas, data);
+        var crafting = craftingScreen.GetComponent<UIController_Crafting>().database;
+        Menu("crafting", "Anvil", craftingScreen);
         BuildLoot(canvas, prefabs);
+        Menu("enchant", "Enchant", BuildEnchant(canvas, data));
+        Menu("disenchant", "Disenchant", BuildDisenchant(canvas));
+        Menu("furnace", "Furnace", BuildFurnace(canvas, data, crafting));
+    }
+
+    /// <summary>The city's furnace (its furnace recipes, a fuel burning 10 s, tiers of five reagent slots) and its
+    /// screen: fuel slot and bar, on/off toggle, the inventory's ores and fuels, 25 reagent slots, 7 outputs.</summary>
+    static GameObject BuildFurnace(GameObject canvas, WorldData data, GlobalRecipeDatabase all)
+    {
+        var table = WorldScene.Obj("Furnace");
+        table.tag = "Furnace";
+        var furnace = table.AddComponent<Dravirel.Tables.Furnace>();
+        furnace.recipes = ScriptableObject.CreateInstance<GlobalRecipeDatabase>();
+        furnace.recipes.recipes = all.recipes.FindAll(r => r.type == Categories.Furnace);
+        furnace.fuelDuration = 10f;
+        furnace.tierPrices = new[] { 0, 5000, 10000, 20000, 40000 };
+
+        var root = WorldScene.Obj("FurnaceUI", canvas);
+        var ui = root.AddComponent<UIController_Furnace>();
+        ui.fuel = Stack("Fuel", root);
+        ui.fuelBar = WorldScene.Obj("FuelBar", root).AddComponent<Image>();
+        ui.furnaceToggle = WorldScene.Obj("Toggle", root).AddComponent<Toggle>();
+        ui.onGroup = WorldScene.Obj("On", root);
+        ui.offGroup = WorldScene.Obj("Off", root);
+        ui.itemGrid = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) Stack("Item" + i, ui.itemGrid);
+        for (int t = 0; t < 5; t++)
+        {
+            var group = WorldScene.Obj("Tier" + t, root);
+            for (int i = 0; i < 5; i++) Stack("Reagent" + i, group);
+            group.SetActive(t == 0);
+            ui.unlockedTierGrid.Add(group);
+            if (t > 0) ui.lockedTierGrid.Add(WorldScene.Obj("Locked" + t, root));
+        }
+        ui.outputGrid = WorldScene.Obj("Outputs", root);
+        for (int i = 0; i < 7; i++) Stack("Output" + i, ui.outputGrid);
+        ui.fuels = data.items.items.FindAll(i => i.ID == "wood");
+        ui.reagents = furnace.recipes.recipes.SelectMany(r => r.input.Select(i => i.item)).ToList();
+        return root;
+    }
+
+    static readonly List<Dravirel.Item.ItemType> Gear = new List<Dravirel.Item.ItemType>
+        { Dravirel.Item.ItemType.Weapons, Dravirel.Item.ItemType.Armors, Dravirel.Item.ItemType.Helmets, Dravirel.Item.ItemType.Accessories };
+
+    /// <summary>Enchanting: the gear list, the stone and equipment slots, the three stones with their success
+    /// multipliers, the texts and the XP a new power level gives.</summary>
+    static GameObject BuildEnchant(GameObject canvas, WorldData data)
+    {
+        var root = WorldScene.Obj("Enchant", canvas);
+        var enchant = root.AddComponent<UIController_Enchantment>();
+        var list = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) enchant.itemStacks.Add(Stack("Item" + i, list));
+        enchant.stone = Stack("Stone", root);
+        enchant.equipment = Stack("Equipment", root);
+        foreach (var (id, chance) in new[] { ("green-enchant", 1f), ("blue-enchant", 1.5f), ("purple-enchant", 2f) })
+        {
+            var animation = WorldScene.Obj(id + " FX", root);
+            animation.SetActive(false);
+            enchant.stones.Add(new EnchantStone { item = data.items.items.First(i => i.ID == id), animation = animation, chanceMultiplier = chance });
+        }
+        foreach (var name in new[] { "statusGainText", "levelsAtRiskText", "chanceText", "priceText", "goldItemsText", "silverItemsText", "cooperItemsText" })
+            typeof(UIController_Enchantment).GetField(name).SetValue(enchant, Text(name, root));
+        enchant.successText = WorldScene.Obj("Success", root);
+        enchant.failText = WorldScene.Obj("Fail", root);
+        enchant.enchantButton = WorldScene.Obj("EnchantButton", root).AddComponent<Button>();
+        enchant.itemTypes = Gear;
+        enchant.itemXp = AnimationCurve.Linear(1, 20, 25, 500);
+        return root;
+    }
+
+    /// <summary>Disenchanting: the gear list, six input slots, the three enchant outputs and the button.</summary>
+    static GameObject BuildDisenchant(GameObject canvas)
+    {
+        var root = WorldScene.Obj("Disenchant", canvas);
+        var disenchant = root.AddComponent<UIController_Disenchantment>();
+        disenchant.itemGrid = WorldScene.Obj("Items", root);
+        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) disenchant.itemStacks.Add(Stack("Item" + i, disenchant.itemGrid));
+        disenchant.inputGrid = WorldScene.Obj("Inputs", root);
+        for (int i = 0; i < 6; i++) disenchant.inputStacks.Add(Stack("Input" + i, disenchant.inputGrid));
+        disenchant.greenStack = Stack("Green", root);
+        disenchant.blueStack = Stack("Blue", root);
+        disenchant.purpleStack = Stack("Purple", root);
+        disenchant.disenchantButton = WorldScene.Obj("DisenchantButton", root).AddComponent<Button>();
+        disenchant.itemTypes = Gear;
+        return root;
     }
 
     /// <summary>The hero's part: the loot finder that opens the loot window with E when bags are near.</summary>
@@ -80,7 +167,10 @@ public static class WorldItems
         area.AddComponent<Dravirel.Misc.LootEntityArea>();
         var ground = go.AddComponent<SensorToolkit.RangeSensor2D>();
         ground.SensorRange = 0.6f;
-        ground.DetectsOnLayers = 1 << GroundLayer;
+        // The ground: the rooms' floors (Default layer, or Ground), never the item itself.
+        ground.DetectsOnLayers = 1 | 1 << GroundLayer;
+        ground.IgnoreList.Add(go);
+        ground.IgnoreList.Add(area);
         var entity = go.AddComponent<Project.Framework.Items.ItemEntity>();
         WorldScene.Set(entity, "_spriteRenderer", go.AddComponent<SpriteRenderer>());
         WorldScene.Set(entity, "_collider", go.AddComponent<CircleCollider2D>());

@@ -29,6 +29,10 @@ public static class Scenes
     public static void Open(string scene)
     {
         EngineHost.Reset();
+        // A new start has no message listeners or input from an earlier one (the game clears them when it leaves the world).
+        com.ootii.Messages.MessageDispatcher.ClearListeners();
+        com.ootii.Messages.MessageDispatcher.ClearMessages();
+        Rewired.ReInput.Reset();
         Register();
         SceneManager.LoadNow(scene);
     }

@@ -47,6 +47,7 @@ public static class WorldHero
         hero.AddComponent<FamiliarOwner>();
         hero.AddComponent<TalentManager>().tree = WorldScene.Obj("Talents", hero).AddComponent<TalentTree>();
         hero.AddComponent<MONPlayerLoad>();
+        WorldGathering.BuildHero(hero);
         return hero;
     }
 }

@@ -125,6 +125,7 @@ public static class WorldScene
         holder.lanTransporter = lan;
         holder.npcManager = npcs;
         holder.saver = saver;
+        WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

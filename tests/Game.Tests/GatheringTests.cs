@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dravirel.Economy;
+using Dravirel.Inventory;
+using Dravirel.RPG;
+using Project.Framework.Fishing;
+using Project.Framework.Items;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GatheringTests
+    {
+        static int Count(string id) => PlayerInventory.Instance.items.Where(s => !s.IsEmpty && s.instance.item.ID == id).Sum(s => s.amount);
+
+        static Gatherable Tree() => Object.FindObjectsOfType<Gatherable>().First(g => g.type == GatherKind.Tree);
+
+        [Fact]
+        public void J31_HittingATreeFellsItDropsWoodIntoTheBagAndGivesXP()
+        {
+            World.Open();
+            var tree = Tree();
+            int xp = Level.Instance.currentXp;
+
+            // Power 10 a hit, one hit every 0.3 s: the 30 HP tree falls on the third.
+            LineReader.Run(":hold Interaction 0.5");
+            Assert.Equal(10f, tree.hp);
+            LineReader.Run(":hold Interaction 1");
+            Assert.True(tree.dead);
+
+            LineReader.Run(":wait 3");
+            Assert.True(Count("wood") > 0);
+            Assert.True(Level.Instance.currentXp > xp);
+        }
+
+        [Fact]
+        public void J31_AFelledTreeIsRemovedItsCardWaitsAndNoSteamMeansNoWoodAchievement()
+        {
+            World.Open();
+            var tree = Tree();
+            var card = tree.mark.card;
+            LineReader.Run(":hold Interaction 1.5");
+            LineReader.Run(":wait 3");
+
+            Assert.True(tree == null);
+            Assert.False(card.CanSpawn);
+            Assert.False(Gathering.Instance.gatherCheck.IsTheResourceAlive);
+            Assert.Equal(0, NoyahSave.Instance.achievementStats.wood);
+        }
+
+        [Fact]
+        public void J31_StopGatherMessageBlocksHitsForASecond()
+        {
+            World.Open();
+            var tree = Tree();
+            com.ootii.Messages.MessageDispatcher.SendMessage("StopGather");
+            LineReader.Run(":hold Interaction 0.9");
+            Assert.Equal(30f, tree.hp);
+            LineReader.Run(":hold Interaction 0.3");
+            Assert.Equal(20f, tree.hp);
+        }
+
+        [Fact]
+        public void J31_ConsumeWoodAndDropWoodRunButAloneOnTheHostLeaveTheBagAsItIs()
+        {
+            World.Open();
+            var lines = new List<string>();
+            System.Action<LogType, string> listen = (type, text) => lines.Add(text);
+            Debug.Logged += listen;
+            try
+            {
+                LineReader.Run("AddItem wood 30");
+                LineReader.Run("ConsumeWood");
+                Assert.Equal(30, Count("wood"));
+                Assert.DoesNotContain(lines, l => l.Contains("Unknown command"));
+            }
+            finally { Debug.Logged -= listen; }
+        }
+
+        /// <summary>Casts, watches the float until a fish bites, and pulls.</summary>
+        static void CatchAFish(FishingController rod)
+        {
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Interaction");
+            Assert.True(rod.fishing);
+            for (int i = 0; i < 2000 && !rod.pullingFish; i++) EngineHost.Step();
+            Assert.True(rod.pullingFish);
+            LineReader.Run(":press Interaction");
+            Assert.False(rod.fishing);
+        }
+
+        [Fact]
+        public void J32_AtTheLakeACastBitesAndAPullLandsADayFish()
+        {
+            World.Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var rod = Stats.Instance.GetComponent<FishingController>();
+            Assert.True(rod.canFish);
+            int xp = Level.Instance.currentXp;
+
+            for (int i = 0; i < 3; i++) CatchAFish(rod);
+
+            Assert.Equal(3, Count("carp"));
+            Assert.Equal(0, Count("moonfish"));
+            Assert.True(Level.Instance.currentXp > xp);
+        }
+
+        [Fact]
+        public void J32_PullingBeforeABiteOrAfterTheWindowCatchesNothing()
+        {
+            World.Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var rod = Stats.Instance.GetComponent<FishingController>();
+
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Interaction");
+            Assert.False(rod.fishing);
+
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Interaction");
+            for (int i = 0; i < 2000 && !rod.pullingFish; i++) EngineHost.Step();
+            LineReader.Run(":wait 1.6");
+            Assert.False(rod.fishing);
+            Assert.False(rod.pullingFish);
+            Assert.Equal(0, Count("carp"));
+        }
+
+        [Fact]
+        public void J32_NightFishBiteOnlyAtNight()
+        {
+            World.Open();
+            LineReader.Run("Travel city");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 1");
+            var rod = Stats.Instance.GetComponent<FishingController>();
+            for (int i = 0; i < 8 && Count("moonfish") == 0; i++) CatchAFish(rod);
+            Assert.Equal(1, Count("moonfish"));
+        }
+
+        static FarmSlot Plot() => Object.FindObjectOfType<FarmSlot>();
+
+        [Fact]
+        public void J33_APlantedSeedGrowsRipensAndIsCollectedAsCrops()
+        {
+            World.Open();
+            var plot = Plot();
+            var seed = FarmSeedDatabase.Instance.seeds.First(s => s.itemId == "wheat_seed");
+            plot.PlantSeed(seed);
+            Assert.False(plot.isEmpty);
+
+            LineReader.Run(":wait 10");
+            Assert.False(plot.IsReady);
+            plot.Collect();
+            Assert.False(plot.isEmpty);
+
+            LineReader.Run(":wait 10.5");
+            Assert.True(plot.IsReady);
+            plot.Collect();
+            LineReader.Run(":wait 0.5");
+            Assert.True(plot.isEmpty);
+            Assert.True(Object.FindObjectsOfType<ItemEntity>().Count(e => e.isSpawned && e.id == "wheat") >= 3);
+        }
+
+        [Fact]
+        public void J33_RainTriplesGrowthAndThePlotIsSavedAndLoaded()
+        {
+            World.Open(hero => hero.farm = new Dictionary<string, FarmState>
+            {
+                ["plot1"] = new FarmState { id = "plot1", seedId = "wheat_seed", currentProgress = 4f, isEmpty = false },
+            });
+            var plot = Plot();
+            Assert.Equal("wheat_seed", plot.currentSeed.itemId);
+            Assert.True(plot.currentProgress >= 4f);
+
+            LineReader.Run("srain");
+            Assert.True(Dravirel.Invasion.InvasionManager.Instance.raining);
+            float before = plot.currentProgress;
+            LineReader.Run(":wait 2");
+            Assert.InRange(plot.currentProgress - before, 5.9f, 6.1f);
+            Assert.InRange(NoyahSave.Instance.currentCharacter.farm["plot1"].currentProgress, before, plot.currentProgress);
+        }
+
+        [Fact]
+        public void J51_TheSavedAchievementCountersAreLoadedWithoutSteam()
+        {
+            World.Open(hero =>
+            {
+                var meta = new AchievementMetadata { wood = 12 };
+                meta.fishes["carp"] = true;
+                meta.fishes["moonfish"] = true;
+                ES3.Save(NoyahSave.AchievementKey, meta);
+            });
+            LineReader.Run(":wait 6");
+
+            Assert.Equal(12, NoyahAchievements.Instance.stats["wood"]);
+            Assert.Equal(2, NoyahAchievements.Instance.stats["fishes"]);
+            Assert.False(SteamManager.Initialized);
+        }
+    }
+}

@@ -313,8 +313,7 @@ public static class WorldGathering
             v.name = Text(entry, "Name");
             v.rewards = WorldScene.Obj("Done", entry);
             v.followed = WorldScene.Obj("Followed", entry);
-            var button = entry.AddComponent<Button>();
-            button.onClick.AddListener(v.OnSelectInvoker);
+            MenuButtonCall.Add(entry, v, nameof(Visualizer_Quest.OnSelectInvoker));
             return entry;
         }
     }

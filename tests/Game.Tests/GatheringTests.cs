@@ -95,9 +95,11 @@ namespace Game.Tests
         {
             World.Open();
             LineReader.Run("Travel city");
+            LineReader.Run("SetDay");
             LineReader.Run(":wait 1");
             var rod = Stats.Instance.GetComponent<FishingController>();
             Assert.True(rod.canFish);
+            Assert.True(Dravirel.Time.TimeCounter.Instance.isDay);
             int xp = Level.Instance.currentXp;
 
             for (int i = 0; i < 3; i++) CatchAFish(rod);
@@ -134,8 +136,10 @@ namespace Game.Tests
         {
             World.Open();
             LineReader.Run("Travel city");
+            // SetNight sets 17:54; the night falls six seconds later.
             LineReader.Run("SetNight");
-            LineReader.Run(":wait 1");
+            LineReader.Run(":wait 8");
+            Assert.False(Dravirel.Time.TimeCounter.Instance.isDay);
             var rod = Stats.Instance.GetComponent<FishingController>();
             for (int i = 0; i < 8 && Count("moonfish") == 0; i++) CatchAFish(rod);
             Assert.Equal(1, Count("moonfish"));

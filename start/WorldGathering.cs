@@ -59,10 +59,10 @@ public static class WorldGathering
         var exchange = WorldScene.Obj("CombatExchange");
         exchange.AddComponent<NetworkIdentity>();
         exchange.AddComponent<CombatExchange>();
-        var ui = WorldScene.Obj("CombatUIConfig").AddComponent<CombatUIConfig>();
-        ui.IngameCanvas = WorldScene.Obj("IngameCanvas").transform;
-        ui.physicalDamagePopup = PopupPrefab(prefabs);
-        ui.ItemEntity = ItemEntityPrefab(prefabs);
+        var ui = Object.FindObjectOfType<CombatUIConfig>() ?? WorldScene.Obj("CombatUIConfig").AddComponent<CombatUIConfig>();
+        if (ui.IngameCanvas == null) ui.IngameCanvas = WorldScene.Obj("IngameCanvas").transform;
+        if (ui.physicalDamagePopup == null) ui.physicalDamagePopup = PopupPrefab(prefabs);
+        if (ui.ItemEntity == null) ui.ItemEntity = ItemEntityPrefab(prefabs);
         WorldScene.Obj("GatheringBallons").AddComponent<GatheringBallonsManager>();
 
         // The tutorial room: a floor, the gathering cards, a fishing spot and the biome.
@@ -77,12 +77,11 @@ public static class WorldGathering
         Card(cards, GatheringCardType.Ore, 10f);
         Card(cards, GatheringCardType.Herb, 20f);
         Card(cards, GatheringCardType.Treasure, -10f);
-        var biome = ScriptableObject.CreateInstance<BiomeSpawn>();
+        var biome = Biome(room);
         biome.trees.Add(Record(Resource(prefabs, "Tree", GatherKind.Tree, items["wood"], 2, 4, 30f, 20)));
         biome.ores.Add(Record(Resource(prefabs, "Ore", GatherKind.Ore, items["ore"], 1, 2, 60f, 30)));
         biome.herbs.Add(Record(Resource(prefabs, "Herb", GatherKind.Herb, items["herb"], 1, 1, 10f, 10)));
         biome.chests.Add(Record(Chest(prefabs, items["wood"])));
-        room.GetComponent<RoomData>().spawnData = biome;
 
         // The city: a floor, a lake at its spawn point (day and night fishes) and a farm plot.
         var city = rooms.roomList.rooms.First(r => r.id == "city").prefab;
@@ -96,10 +95,9 @@ public static class WorldGathering
         var water = spot.AddComponent<BoxCollider2D>();
         water.isTrigger = true;
         water.size = new Vector2(4f, 2f);
-        var lake = ScriptableObject.CreateInstance<BiomeSpawn>();
+        var lake = Biome(city);
         lake.fishes.Add(new FishData { lootObject = items["carp"], dropChance = 100f, xp = 50 });
         lake.fishes.Add(new FishData { lootObject = items["moonfish"], dropChance = 100f, xp = 80, spawnOnlyOnNight = true });
-        city.GetComponent<RoomData>().spawnData = lake;
         // Travel shows or hides the sky before it hands the room's biome to the GPS.
         if (Object.FindObjectOfType<SunMoon>() == null)
         {
@@ -107,12 +105,11 @@ public static class WorldGathering
             var sunMoon = sky.AddComponent<SunMoon>();
             sunMoon.timeCounter = time;
             sunMoon.camera = sky.AddComponent<Camera>();
-            sunMoon.camera.orthographic = true;
             sunMoon.sun = WorldScene.Obj("Sun", sky);
             sunMoon.moon = WorldScene.Obj("Moon", sky);
             sunMoon.stars = WorldScene.Obj("Stars", sky);
         }
-        var gps = WorldScene.Obj("BiomeGPS").AddComponent<BiomeGPS>();
+        var gps = Object.FindObjectOfType<BiomeGPS>() ?? WorldScene.Obj("BiomeGPS").AddComponent<BiomeGPS>();
         gps.globalFishes.Add(new FishData { lootObject = items["boot"], dropChance = 100f, xp = 5 });
 
         // Farming: the seed list and a plot in the city.
@@ -157,6 +154,14 @@ public static class WorldGathering
         foreach (var row in Rows("gathering.tsv").Where(r => r.Length > 4))
             all[row[0]].farmSeed.loot[0].item = all[row[4]];
         return all;
+    }
+
+    /// <summary>The room's biome, made when the room has none yet.</summary>
+    static BiomeSpawn Biome(GameObject room)
+    {
+        var data = room.GetComponent<RoomData>();
+        if (data.spawnData == null) data.spawnData = ScriptableObject.CreateInstance<BiomeSpawn>();
+        return data.spawnData;
     }
 
     static void Card(GameObject cards, GatheringCardType type, float x)
@@ -263,15 +268,6 @@ public static class WorldGathering
             database.quests.Add(quest);
             if (row[1].Length > 0) manager.lvlQuests.Add(new LvlQuest { level = int.Parse(row[1]), questId = quest.id });
         }
-        // The kill steps name their enemy by its spawner prefab.
-        foreach (var enemy in database.quests.SelectMany(q => q.steps).Select(s => s.enemyID).Where(e => e != null).Distinct())
-            if (!spawner.spawnerItems.Any(i => i.name == enemy))
-            {
-                var mob = WorldScene.Prefab(prefabs, enemy, typeof(NetworkIdentity));
-                var e = mob.AddComponent<Dravirel.RPG.Enemies.Enemy>();
-                e.defaultName = e.translationId = enemy;
-                spawner.spawnerItems.Add(new Dravirel.Helpers.GodSpawnerItem { name = enemy, prefab = mob });
-            }
         for (int i = 0; i < 5; i++) manager.chests.Add(new QuestChest { items = { new QuestItem { item = items["wood"], amount = 10 * (i + 1) } } });
 
         var canvas = GameObject.Find("Canvas") ?? WorldScene.Obj("Canvas");

@@ -1,9 +1,7 @@
 using System.Linq;
-using com.ootii.Messages;
 using Dravirel.Economy;
 using Dravirel.Inventory;
 using Dravirel.RPG;
-using Dravirel.RPG.Enemies;
 using Project.Framework.Quest;
 using UnityEngine;
 using Xunit;
@@ -16,24 +14,19 @@ namespace Game.Tests
 
         static bool Active(string id) => QuestManager.Instance.currentQuests.Any(q => q.id == id);
 
-        /// <summary>A slime dies near the hero, as its health announces it to the server.</summary>
-        static void SlimeDies()
-            => MessageDispatcher.SendMessage(null, "ServerMobDeath",
-                new EnemyDeathData(Stats.Instance.transform.position, 0, 0, default(DeathParticleType), 1, "Slime(Clone)"), 0f);
+        static QuestState Quest(string id) => QuestManager.Instance.currentQuests.First(q => q.id == id);
 
         [Fact]
-        public void J34_TheTutorialQuestIsDoneByKillsItsRewardsAreTakenInTheWindowAndTheNextOneStarts()
+        public void J34_TheTutorialQuestIsDoneByCollectingItsRewardsAreTakenInTheWindowAndTheNextOneStarts()
         {
             World.Open();
-            Assert.True(Active("tut_slimes"));
-            Assert.False(Active("tut_more"));
+            Assert.True(Active("tut_wood"));
+            Assert.False(Active("tut_ore"));
 
-            SlimeDies();
-            SlimeDies();
+            LineReader.Run("AddItem wood 5");
             LineReader.Run(":wait 0.6");
-            var quest = QuestManager.Instance.currentQuests.First(q => q.id == "tut_slimes");
-            Assert.True(quest.isDone);
-            Assert.Contains("2/2", GameObject.Find(Window + "/Tracker").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(Quest("tut_wood").isDone);
+            Assert.Contains("5/5", GameObject.Find(Window + "/Tracker").GetComponent<TMPro.TextMeshProUGUI>().text);
 
             int money = Wallet.Instance.money;
             LineReader.Run(":click " + Window + "/List/Quest(Clone)");
@@ -41,40 +34,44 @@ namespace Game.Tests
 
             Assert.Equal(money + 100, Wallet.Instance.money);
             Assert.Equal(2, PlayerInventory.Instance.items.Where(s => !s.IsEmpty && s.instance.item.ID == "herb").Sum(s => s.amount));
-            Assert.False(Active("tut_slimes"));
-            Assert.True(Active("tut_more"));
+            Assert.False(Active("tut_wood"));
+            Assert.True(Active("tut_ore"));
             Assert.Equal(1, QuestManager.Instance.questsCompleted);
         }
 
         [Fact]
-        public void J34_AQuestNotDoneGivesNoRewardAndOtherKillsDoNotCount()
+        public void J34_AQuestNotDoneGivesNoRewardAndACollectStepStaysDoneWhenTheItemsAreUsed()
         {
             World.Open();
-            MessageDispatcher.SendMessage(null, "ServerMobDeath",
-                new EnemyDeathData(Stats.Instance.transform.position, 0, 0, default(DeathParticleType), 1, "Wolf"), 0f);
-            SlimeDies();
+            LineReader.Run("AddItem wood 4");
             LineReader.Run(":wait 0.1");
-            var quest = QuestManager.Instance.currentQuests.First(q => q.id == "tut_slimes");
-            Assert.Equal(1, quest.steps[0].state);
+            var quest = Quest("tut_wood");
             Assert.False(quest.isDone);
 
             int money = Wallet.Instance.money;
             LineReader.Run(":click " + Window + "/List/Quest(Clone)");
             Assert.Null(GameObject.Find(Window + "/Rewards"));
-            UnityEngine.Object.FindObjectOfType<Dravirel.UI.Controllers.UIController_Quest>().GiveRewards(quest);
+            Object.FindObjectOfType<Dravirel.UI.Controllers.UIController_Quest>().GiveRewards(quest);
             Assert.Equal(money, Wallet.Instance.money);
-            Assert.True(Active("tut_slimes"));
+            Assert.True(Active("tut_wood"));
+
+            LineReader.Run("AddItem wood 1");
+            LineReader.Run(":wait 0.1");
+            Assert.True(quest.isDone);
+            PlayerInventory.Instance.Consume(PlayerInventory.Instance.GetItemInDatabase("wood"), 5);
+            LineReader.Run(":wait 0.1");
+            Assert.True(quest.isDone);
         }
 
         [Fact]
         public void J34_ReachingALevelStartsItsQuests()
         {
             World.Open();
-            Assert.False(Active("lvl2_hunt"));
+            Assert.False(Active("lvl2_herbs"));
             LineReader.Run("AddXP " + Level.Instance.XPToNextLevel);
             LineReader.Run(":wait 0.1");
             Assert.Equal(2, Level.Instance.current);
-            Assert.True(Active("lvl2_hunt"));
+            Assert.True(Active("lvl2_herbs"));
         }
     }
 }

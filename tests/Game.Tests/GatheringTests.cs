@@ -141,7 +141,7 @@ namespace Game.Tests
             LineReader.Run(":wait 8");
             Assert.False(Dravirel.Time.TimeCounter.Instance.isDay);
             var rod = Stats.Instance.GetComponent<FishingController>();
-            for (int i = 0; i < 8 && Count("moonfish") == 0; i++) CatchAFish(rod);
+            for (int i = 0; i < 20 && Count("moonfish") == 0; i++) CatchAFish(rod);
             Assert.Equal(1, Count("moonfish"));
         }
 

@@ -54,6 +54,7 @@ public static class WorldHero
         spring.talentManager = talents;
         hero.AddComponent<MONPlayerLoad>();
         WorldCombat.BuildHero(hero);
+        WorldGathering.BuildHero(hero);
         WorldItems.BuildHero(hero);
         WorldRooms.Hero(hero);
         WorldEnemies.Hero(hero);

@@ -135,6 +135,7 @@ public static class WorldScene
         WorldBuffs.Build(prefabs, hero);
         WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
+        WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

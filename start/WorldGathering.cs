@@ -56,9 +56,12 @@ public static class WorldGathering
         var items = ItemAssets(data, database);
 
         // Combat exchange (XP to all near), the drop prefab and the popups.
-        var exchange = WorldScene.Obj("CombatExchange");
-        exchange.AddComponent<NetworkIdentity>();
-        exchange.AddComponent<CombatExchange>();
+        if (Object.FindObjectOfType<CombatExchange>() == null)
+        {
+            var exchange = WorldScene.Obj("CombatExchange");
+            exchange.AddComponent<NetworkIdentity>();
+            exchange.AddComponent<CombatExchange>();
+        }
         var ui = Object.FindObjectOfType<CombatUIConfig>() ?? WorldScene.Obj("CombatUIConfig").AddComponent<CombatUIConfig>();
         if (ui.IngameCanvas == null) ui.IngameCanvas = WorldScene.Obj("IngameCanvas").transform;
         if (ui.physicalDamagePopup == null) ui.physicalDamagePopup = PopupPrefab(prefabs);
@@ -73,7 +76,7 @@ public static class WorldGathering
         floor.transform.localPosition = new Vector3(0, -1f, 0);
         floor.AddComponent<BoxCollider2D>().size = new Vector2(60f, 1f);
         var cards = WorldScene.Obj("cards", room);
-        Card(cards, GatheringCardType.Tree, 0f);
+        Card(cards, GatheringCardType.Tree, 5f);
         Card(cards, GatheringCardType.Ore, 10f);
         Card(cards, GatheringCardType.Herb, 20f);
         Card(cards, GatheringCardType.Treasure, -10f);

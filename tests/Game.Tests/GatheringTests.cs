@@ -14,7 +14,14 @@ namespace Game.Tests
     {
         static int Count(string id) => PlayerInventory.Instance.items.Where(s => !s.IsEmpty && s.instance.item.ID == id).Sum(s => s.amount);
 
-        static Gatherable Tree() => Object.FindObjectsOfType<Gatherable>().First(g => g.type == GatherKind.Tree);
+        // The hero walks up to the tree (it stands beside the room's entry).
+        static Gatherable Tree()
+        {
+            var tree = Object.FindObjectsOfType<Gatherable>().First(g => g.type == GatherKind.Tree);
+            Stats.Instance.transform.position = tree.transform.position;
+            LineReader.Run(":wait 0.1");
+            return tree;
+        }
 
         [Fact]
         public void J31_HittingATreeFellsItDropsWoodIntoTheBagAndGivesXP()

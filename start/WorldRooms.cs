@@ -29,6 +29,7 @@ public static class WorldRooms
             floor.transform.localPosition = new Vector3(0f, -1f, 0f);
             floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
         }
+        var god = Object.FindObjectOfType<GodSpawner>();
         var city = Room(rooms, "city");
         var tutorial = Room(rooms, "tutorial");
         // The tutorial's exit leads to the city; the city's portal leads back to where a portal was summoned.
@@ -37,8 +38,9 @@ public static class WorldRooms
         cityPortal.needToPressE = true;
         cityPortal.gameObject.AddComponent<CityPortal>();
 
+        Dungeons(rooms, god, prefabs);
+
         // The summoned portal: opened where the hero stands, it leads to the city.
-        var god = Object.FindObjectOfType<GodSpawner>();
         god.networkPortal.AddComponent<NetworkPortal>();
         var summoned = god.networkPortal.AddComponent<Portal>();
         summoned.whereItGoes = "city";
@@ -71,6 +73,7 @@ public static class WorldRooms
     }
 
     public const int GroundLayer = 8;
+    public const int DungeonMobLayer = 9;
 
     /// <summary>The hero's parts for travel: a body the room and portal triggers meet, and the unstucker that
     /// sends the hero back to the room's entry when buried in the ground.</summary>
@@ -82,6 +85,58 @@ public static class WorldRooms
         unstucker._groundSensor = WorldScene.Obj("GroundSensor", hero).AddComponent<SensorToolkit.RangeSensor2D>();
         unstucker._groundSensor.SensorRange = 0.1f;
         unstucker._groundSensor.DetectsOnLayers = 1 << GroundLayer;
+    }
+
+    /// <summary>The witch's dungeon: one cluster of one room, whose spawner fills it with mobs of the chosen tier;
+    /// their deaths raise the gate.</summary>
+    static void Dungeons(RoomManager rooms, GodSpawner god, GameObject prefabs)
+    {
+        var go = WorldScene.Obj("Dungeons");
+        go.AddComponent<RoomClusterManager>();
+        go.AddComponent<DungeonManager>();
+        var cluster = WorldScene.Obj("Witch", go).AddComponent<RoomCluster>();
+        cluster.id = "witch";
+        cluster.entryPoint = "wd1";
+        cluster.roomList.Add("wd1");
+        cluster.timeToPlus1 = 2f;
+        cluster.timeToPlus2 = 4f;
+        go.GetComponent<RoomClusterManager>().clusters.Add(cluster);
+
+        // Mobs need the seal particle their stats attach.
+        if (god.staticSealParticle == null) god.staticSealParticle = WorldScene.Prefab(prefabs, "StaticSeal", typeof(ParticleSystem));
+        var room = Room(rooms, "wd1");
+        var dungeon = room.gameObject.AddComponent<Dungeon>();
+        dungeon.clusterId = "witch";
+        dungeon.progressable = true;
+        var spawner = WorldScene.Obj("Spawner", room.transform.GetChild(0).gameObject).AddComponent<DungeonSpawner>();
+        spawner.transform.localPosition = new Vector3(20f, 0f, 0f);
+        spawner.mobType = DungeonMobType.Trash;
+        spawner.prefab = DungeonMob(prefabs);
+        spawner.amount = 7;
+        dungeon.spawners.Add(spawner);
+
+        // The gate at the room's end, with its progress bar drawn on the in-game canvas.
+        var canvas = WorldScene.Obj("IngameCanvas");
+        canvas.tag = "IngameCanvas";
+        var gate = WorldScene.Obj("Gate", room.transform.GetChild(0).gameObject).AddComponent<DungeonGate>();
+        gate.transform.localPosition = new Vector3(300f, 0f, 0f);
+        gate.bar = WorldScene.Prefab(prefabs, "GateBar");
+        gate.bar.AddComponent<DungeonGateBar>().bar = WorldScene.Obj("Fill", gate.bar).AddComponent<UnityEngine.UI.Image>();
+        dungeon.gate = gate;
+    }
+
+    static GameObject DungeonMob(GameObject prefabs)
+    {
+        var mob = WorldScene.Prefab(prefabs, "Witchling", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer));
+        // Mobs pass through each other.
+        LayerMask.SetLayerName(DungeonMobLayer, "DungeonMobs");
+        Physics2D.IgnoreLayerCollision(DungeonMobLayer, DungeonMobLayer);
+        mob.layer = DungeonMobLayer;
+        mob.AddComponent<EnemyStats>();
+        mob.AddComponent<Dravirel.RPG.StatsModifier>();
+        mob.AddComponent<EnemyHealth>();
+        mob.AddComponent<Dravirel.RPG.EnemyReward>();
+        return mob;
     }
 
     static void Shower(GameObject parent, string name, bool snow)

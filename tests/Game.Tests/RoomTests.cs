@@ -1,4 +1,8 @@
+using System.Linq;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
 using Dravirel.Rooms;
+using Dravirel.Rooms.Dungeons;
 using UnityEngine;
 using Xunit;
 
@@ -95,6 +99,61 @@ namespace Game.Tests
             Assert.Equal(spawn.x + 10f, Hero.position.x);
             LineReader.Run(":wait 2");
             Assert.Equal(spawn.x, Hero.position.x);
+        }
+    
+        static EnemyStats[] DungeonMobs => Object.FindObjectsOfType<DungeonMobController>().Select(m => m.GetComponent<EnemyStats>()).ToArray();
+
+        [Fact]
+        public void J36_ANormalDungeonTakesTheHeroInItsMobsDeathsRaiseTheGateAndTheEndBringsItHome()
+        {
+            World.Open();
+            LineReader.Run("StartDungeon witch 0");
+            var clusters = RoomClusterManager.Instance;
+            Assert.True(clusters.currentCluster.IsNormal);
+            Assert.Equal(20, clusters.currentCluster.counter);
+            // The entry opens after a 20 second countdown.
+            LineReader.Run(":wait 22");
+            Assert.Equal("wd1", Passport.Instance.whereIam);
+            var dungeon = DungeonManager.Instance.dungeons.Single();
+            Assert.True(dungeon.roomData.dungeonInProgress);
+            Assert.Equal(7, DungeonMobs.Length);
+            Assert.All(DungeonMobs, m => Assert.Equal(12, m.currentLevel));
+            Assert.False(dungeon.gate.unlocked);
+
+            foreach (var mob in DungeonMobs) mob.GetComponent<EnemyHealth>().RemoveHP(1e6f, DamageType.Physical);
+            LineReader.Run(":wait 1");
+            Assert.Equal(105f, dungeon.currentProgress);
+            Assert.True(dungeon.gate.unlocked);
+
+            clusters.EndDungeon();
+            LineReader.Run(":wait 3");
+            Assert.Null(clusters.currentCluster);
+            LineReader.Run(":wait 20");
+            Assert.Equal("city", Passport.Instance.whereIam);
+        }
+
+        [Fact]
+        public void AMythicDungeonSpendsAKeyRunsTheClockAndRaisesItsMobs()
+        {
+            World.Open();
+            var clusters = RoomClusterManager.Instance;
+            clusters.SetKey("witch", 3);
+            LineReader.Run("StartDungeon witch 1");
+            Assert.True(clusters.currentCluster.IsHeroic);
+            Assert.Equal(3, clusters.GetKey("witch"));
+
+            LineReader.Run("StartDungeon witch 3");
+            Assert.True(clusters.currentCluster.IsMythic);
+            Assert.Equal(2, clusters.GetKey("witch"));
+            LineReader.Run(":wait 22");
+            Assert.True(clusters.n_isRunningMythic);
+            // 8 minutes on the clock; more than 4 left is worth two keys.
+            Assert.Equal(2, clusters.ShouldIncreaseKeyTimes());
+            Assert.All(DungeonMobs, m => Assert.Equal(12 + 3 * 2, m.currentLevel));
+
+            // An unknown dungeon starts nothing.
+            LineReader.Run("StartDungeon nowhere 0");
+            Assert.Equal("witch", clusters.currentCluster.id);
         }
     }
 }

@@ -1,10 +1,15 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Dravirel.Rooms;
+using Dravirel.SpawnSystem;
 using Doozy.Engine.UI.Input;
 using Dravirel.GameInput;
 using Dravirel.RPG;
 using Rewired;
 using Dravirel.UI;
+using Dravirel.UI.Controllers;
+using Dravirel.UI.Visualizers;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Tooltips;
 using Mirror;
@@ -40,11 +45,13 @@ public static class WorldInterface
         if (Object.FindObjectOfType<Tooltip_Item>() == null) TooltipItem(canvas);
 
         var menus = WorldScene.Obj("Menus", canvas);
-        var controller = menus.AddComponent<GameMenusController>();
-        controller.gameMenus = new List<GameMenu>();
+        // One menus controller for the scene: the item screens may have made it already.
+        var controller = Object.FindObjectOfType<GameMenusController>() ?? menus.AddComponent<GameMenusController>();
+        if (controller.gameMenus == null) controller.gameMenus = new List<GameMenu>();
+        if (controller.interactionMenus == null) controller.interactionMenus = new List<InteractionMenu>();
         foreach (var name in new[] { "Inventory", "Profile", "Bestiary" })
             controller.gameMenus.Add(new GameMenu { id = name.ToLowerInvariant(), inputAction = name, UIPrefab = Panel(menus, name) });
-        controller.interactionMenus = new List<InteractionMenu>();
+        Profile(controller.gameMenus.Find(m => m.id == "profile").UIPrefab, prefabs);
         controller.pause = Random(menus, "pause", "Pause");
         controller.options = Random(menus, "options", "Options");
         controller.map = Random(menus, "map", "Map");
@@ -95,6 +102,8 @@ public static class WorldInterface
         exit.Method = nameof(GameOverContext.ExitMenu);
 
         Chat(canvas, prefabs, controller.chat.UIPrefab);
+
+        Audio(prefabs);
 
         var notice = WorldScene.Obj("Notification", canvas);
         notice.AddComponent<NetworkIdentity>();
@@ -172,6 +181,80 @@ public static class WorldInterface
         var restore = new ActionToEvent.UIAction { actions = new List<string> { "RestoreDefaults" }, onTrigger = new UnityEngine.Events.UnityEvent() };
         restore.onTrigger.AddListener(rebind.RestoreDefaults);
         shortcuts.list = new List<ActionToEvent.UIAction> { restore };
+    }
+
+    /// <summary>Audio: each room's biome names its music and ambience for day and night; the music and the ambience
+    /// managers loop the named track; the global sound player plays one-off sounds; the sun and moon that travel shows.</summary>
+    static void Audio(GameObject prefabs)
+    {
+        var rows = File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "interface-biomes.tsv")).Skip(1)
+            .Where(l => l.Trim().Length > 0).Select(l => l.Split('\t')).ToList();
+        var biomes = rows.ToDictionary(f => f[0], f =>
+        {
+            var biome = ScriptableObject.CreateInstance<BiomeSpawn>();
+            biome.name = f[0];
+            (biome.dayMusic, biome.nightMusic, biome.dayAmbient, biome.nightAmbient) = (f[1], f[2], f[3], f[4]);
+            return biome;
+        });
+        foreach (var room in Object.FindObjectOfType<RoomManager>().roomList.rooms)
+        {
+            var data = room.prefab.GetComponent<RoomData>();
+            if (data.spawnData == null && biomes.TryGetValue(room.id, out var biome)) data.spawnData = biome;
+        }
+        WorldScene.Obj("BiomeGPS").AddComponent<BiomeGPS>();
+
+        var music = WorldScene.Obj("Music").AddComponent<AmbientSoundManager>();
+        var ambience = WorldScene.Obj("Ambience").AddComponent<AmbientSoundManager>();
+        ambience.SFXManager = true;
+        var tracks = rows.SelectMany(f => new[] { f[1], f[2] }).Append("invasion").Distinct();
+        foreach (var id in tracks) music.AmbientSounds.Add(new AmbientSound { id = id, sound = Looper(music.gameObject, id) });
+        foreach (var id in rows.SelectMany(f => new[] { f[3], f[4] }).Distinct())
+            ambience.AmbientSounds.Add(new AmbientSound { id = id, sound = Looper(ambience.gameObject, id) });
+        music.verommusPart1 = Looper(music.gameObject, "verommus_1");
+        music.verommusPart2 = Looper(music.gameObject, "verommus_2");
+
+        var global = WorldScene.Obj("GlobalSound");
+        global.AddComponent<GlobalSoundPlayer>().source = global.AddComponent<AudioSource>();
+
+        if (Object.FindObjectOfType<SunMoon>() == null)
+        {
+            var sky = WorldScene.Obj("SunMoon").AddComponent<SunMoon>();
+            sky.camera = WorldScene.Obj("SkyCamera", sky.gameObject).AddComponent<Camera>();
+            sky.camera.orthographicSize = 5;
+            sky.sun = WorldScene.Obj("Sun", sky.gameObject);
+            sky.moon = WorldScene.Obj("Moon", sky.gameObject);
+            sky.stars = WorldScene.Obj("Stars", sky.gameObject);
+        }
+    }
+
+    static AudioLooper Looper(GameObject parent, string id)
+    {
+        var go = WorldScene.Obj(id, parent);
+        var source = go.AddComponent<AudioSource>();
+        source.volume = 0.8f;
+        var looper = go.AddComponent<AudioLooper>();
+        looper.music = AudioClip.Create(id, 44100 * 60, 2, 44100, false);
+        return looper;
+    }
+
+    /// <summary>The profile page: level, XP and its bar, and the relics the hero carries.</summary>
+    static void Profile(GameObject page, GameObject prefabs)
+    {
+        var profile = page.AddComponent<UIController_Profile>();
+        profile.level = WorldScene.Obj("Level", page).AddComponent<TextMeshProUGUI>();
+        profile.currentXp = WorldScene.Obj("XP", page).AddComponent<TextMeshProUGUI>();
+        profile.levelProgressBar = WorldScene.Obj("XPBar", page).AddComponent<Image>();
+        profile.relicGrid = WorldScene.Obj("Relics", page);
+        var relic = WorldScene.Prefab(prefabs, "RelicVisualizer");
+        var visualizer = relic.AddComponent<Visualizer_Relic>();
+        visualizer.sprite = relic.AddComponent<Image>();
+        visualizer.amount = WorldScene.Obj("Amount", relic).AddComponent<TextMeshProUGUI>();
+        profile.relicVisualizerPrefab = relic;
+        profile.relicSprite = WorldScene.Obj("RelicIcon", page).AddComponent<Image>();
+        profile.relicFade = WorldScene.Obj("RelicInfo", page).AddComponent<CanvasGroup>();
+        profile.relicName = WorldScene.Obj("Name", profile.relicFade.gameObject).AddComponent<TextMeshProUGUI>();
+        profile.relicDescription = WorldScene.Obj("Description", profile.relicFade.gameObject).AddComponent<TextMeshProUGUI>();
+        profile.selectable = page.AddComponent<Dravirel.UI.General.SetSelectedOnEnable>();
     }
 
     static Sprite Blank(string name)

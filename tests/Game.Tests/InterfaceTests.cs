@@ -39,7 +39,9 @@ namespace Game.Tests
             LineReader.Run(":press MenuRight");
             Assert.Equal("profile", Current);
             Assert.Null(Menu("Inventory"));
-            Assert.NotNull(Menu("Profile"));
+            LineReader.Run("AddXP 50");
+            Assert.Equal("Level 1", Menu("Profile/Level").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(50f / Level.Instance.XPToNextLevel, Menu("Profile/XPBar").GetComponent<Image>().fillAmount, 3);
 
             LineReader.Run(":press Cancel");
             LineReader.Run("");
@@ -186,6 +188,30 @@ namespace Game.Tests
             LineReader.Run("");
             Assert.Equal("Xbox", icon.sprite.name);
             Rewired.ReInput.controllers.DisconnectJoystick(xbox);
+        }
+    
+
+        [Fact]
+        public void J50_TheRoomsBiomeMusicAndAmbiencePlayAndFollowTheNight()
+        {
+            Open();
+            bool Playing(string track) => GameObject.Find(track).GetComponent<AudioSource>().isPlaying;
+            LineReader.Run("SetDay");
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 7");
+            Assert.True(Playing("Music/city_day"));
+            Assert.True(Playing("Ambience/birds"));
+            Assert.False(Playing("Music/city_night"));
+
+            // Night falls 6 minutes (6 s) after SetNight; the day tracks fade out over 5 s and the night ones start after 6 s.
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 5");
+            Assert.True(Playing("Music/city_day"));
+            LineReader.Run(":wait 8");
+            Assert.False(Playing("Music/city_day"));
+            Assert.True(Playing("Music/city_night"));
+            Assert.False(Playing("Ambience/birds"));
+            Assert.True(Playing("Ambience/crickets"));
         }
     }
 }

@@ -222,6 +222,7 @@ public static class WorldInterface
         if (Object.FindObjectOfType<SunMoon>() == null)
         {
             var sky = WorldScene.Obj("SunMoon").AddComponent<SunMoon>();
+            sky.timeCounter = Object.FindObjectOfType<Dravirel.Time.TimeCounter>();
             sky.camera = WorldScene.Obj("SkyCamera", sky.gameObject).AddComponent<Camera>();
             sky.camera.orthographicSize = 5;
             sky.sun = WorldScene.Obj("Sun", sky.gameObject);

@@ -47,5 +47,164 @@ namespace Game.Tests
             // The other lots stay empty.
             Assert.Equal(BuildingType.None, Lot("lot2").buildingType);
         }
+
+        [Fact]
+        public void WithoutTheItemsItAsksForTheBuildingIsNotBuilt()
+        {
+            World.Open();
+            // The furnace asks for 5 wood and 2 ore.
+            LineReader.Run("AddItem wood 5");
+            var lot = StandOn("lot2");
+            LineReader.Run(":key P");
+            LineReader.Run(":click Canvas/CityUI/Build/Furnace");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(BuildingType.None, lot.buildingType);
+            Assert.True(CityActionsUI.Instance.isBuildingUIOpen);
+
+            // Leaving the lot closes the window.
+            Stats.Instance.transform.position = lot.transform.position + new Vector3(0f, 30f, 0f);
+            LineReader.Run(":wait 0.2");
+            Assert.False(LotDetector.Instance.isOnLot);
+            Assert.False(CityActionsUI.Instance.isBuildingUIOpen);
+        }
+
+        [Fact]
+        public void RepairRestoresTheHealthUpgradeChangesTheTowerAndABuildingAtNoHealthFalls()
+        {
+            World.Open();
+            LineReader.Run("AddItem wood 10");
+            var lot = StandOn("lot3");
+            LineReader.Run(":key P");
+            LineReader.Run(":click Canvas/CityUI/Build/MinorTower");
+            LineReader.Run(":wait 0.1");
+            // A minor tower is not upgradable; the upgrade's target tiers are.
+            Assert.False(lot.IsUpgradable);
+
+            Health(lot).RemoveHP(500f, DamageType.Physical, false);
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(700f, Health(lot).currentHp);
+            LotDetector.Instance.Repair("lot3");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(1200f, Health(lot).currentHp);
+            Assert.Equal(BuildingType.MinorTower, lot.buildingType);
+
+            LotDetector.Instance.Upgrade(BuildingType.HeavyTower, "lot3");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(BuildingType.HeavyTower, lot.buildingType);
+            Assert.Equal(3000f, Health(lot).maxHp);
+            Assert.True(lot.heavyTower.instance.activeSelf);
+            Assert.False(lot.minorTower.instance.activeSelf);
+            Assert.True(lot.IsUpgradable);
+            // The lot's shape follows the building.
+            Assert.Equal(lot.heavyTower.collider.size, lot.GetComponent<BoxCollider2D>().size);
+
+            Health(lot).RemoveHP(5000f, DamageType.Physical, false);
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(BuildingType.None, lot.buildingType);
+            Assert.False(lot.heavyTower.instance.activeSelf);
+            // Nothing stands to repair on an empty lot.
+            LotDetector.Instance.Repair("lot3");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(BuildingType.None, lot.buildingType);
+        }
+
+        static BuildingContainer Site(int id) => Object.FindObjectsOfType<BuildingContainer>().First(c => c.id == id);
+
+        [Fact]
+        public void J41_ABlueprintBuildsAnExtractorWhoseGoodsATapCollectsAndAHoldTearsItDown()
+        {
+            World.Open();
+            LineReader.Run("AddItem extractor_blueprint");
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var site = Site(1);
+            Stats.Instance.transform.position = site.transform.position;
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            var menus = Dravirel.UI.Navigation.GameMenusController.Instance;
+            Assert.Equal("construct", menus.currentMenu?.id);
+
+            var window = Dravirel.UI.Controllers.UIController_Construct.Instance;
+            Assert.Same(site, window.current);
+            window.itemStacks.First(s => s.gameObject.activeSelf && s.item.instance.item.ID == "extractor_blueprint").RightClickInvoker();
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("extractor", site.token);
+            Assert.Equal(1000f, site.CurrentHP);
+            Assert.Equal(0, Count("extractor_blueprint"));
+            Assert.False(menus.uiIsOpen);
+
+            // 5 s to start, then one wood each 2 s.
+            LineReader.Run(":wait 10");
+            var extractor = (Extractor)site.currentBuilding;
+            Assert.Equal(2, extractor.currentAmount);
+            int wood = Count("wood");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(wood + 2, Count("wood"));
+            Assert.Equal(0, extractor.currentAmount);
+
+            // Held 2 s, the building comes down and throws its blueprint back.
+            LineReader.Run(":hold Interaction 2.2");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("", site.token);
+            Assert.Contains(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>(), e => e.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>The chest of the corruption's level stands in the scene.</summary>
+        static bool ChestShown() => Object.FindObjectsOfType<Transform>().Any(t => t.parent == null
+            && t.name.StartsWith("CrystalChest" + Dravirel.Corruption.CorruptionManager.Instance.CurrentLevel));
+
+        /// <summary>The world once the sites stand and the new crystal's health bar has done its start-up dips.</summary>
+        static BuildingContainer Crystal()
+        {
+            World.Open();
+            LineReader.Run(":wait 8");
+            return Site(0);
+        }
+
+        [Fact]
+        public void TheCrystalStandsInTheFirstSiteAndItsFallLosesTheInvasion()
+        {
+            var crystal = Crystal();
+            Assert.True(crystal.isCrystal);
+            Assert.Equal("crystal", crystal.token);
+            Assert.Equal(50000f, crystal.CurrentHP);
+            var invasion = Dravirel.Invasion.InvasionManager.Instance;
+            LineReader.Run("SetDayTo 14");
+            LineReader.Run("AddCorruption 1000");
+            invasion.StartCorruptionInvasion();
+            Assert.True(invasion.invasionInProgress);
+
+            crystal.GetComponent<BuildingHealth>().RemoveHP(50000f, DamageType.Physical, false);
+            LineReader.Run(":wait 0.5");
+            Assert.False(invasion.invasionInProgress);
+            Assert.True(invasion.AnyInvasionIsFinishedToday);
+            // A fallen crystal gives no chest and stays down (it rises again after 6 minutes).
+            Assert.False(ChestShown());
+            LineReader.Run(":wait 20");
+            Assert.Equal(0f, crystal.CurrentHP);
+        }
+
+        [Fact]
+        public void AStandingCrystalHealsOutsideInvasionsAndGivesAChestWhenTheInvasionIsWon()
+        {
+            var crystal = Crystal();
+            crystal.GetComponent<BuildingHealth>().RemoveHP(100f, DamageType.Physical, false);
+            LineReader.Run(":wait 16");
+            Assert.Equal(50000f, crystal.CurrentHP);
+
+            LineReader.Run("SetDayTo 14");
+            LineReader.Run("AddCorruption 1000");
+            var invasion = Dravirel.Invasion.InvasionManager.Instance;
+            invasion.StartCorruptionInvasion();
+            crystal.GetComponent<BuildingHealth>().RemoveHP(100f, DamageType.Physical, false);
+            LineReader.Run(":wait 16");
+            // No healing while the invasion lasts.
+            Assert.Equal(49900f, crystal.CurrentHP);
+            invasion.RemoveHP(invasion.HP);
+            LineReader.Run(":wait 0.1");
+            Assert.False(invasion.invasionInProgress);
+            Assert.True(ChestShown());
+        }
     }
 }

@@ -150,6 +150,32 @@ namespace Game.Tests
             Assert.Contains(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>(), e => e.gameObject.activeInHierarchy);
         }
 
+        [Fact]
+        public void AWatchtowerShootsItsBoltsAtAnEnemyWithinItsRadius()
+        {
+            World.Open();
+            LineReader.Run("AddItem watchtower_blueprint");
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var site = Site(2);
+            Stats.Instance.transform.position = site.transform.position;
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            Dravirel.UI.Controllers.UIController_Construct.Instance.itemStacks.First(s => s.gameObject.activeSelf && s.item.instance.item.ID == "watchtower_blueprint").RightClickInvoker();
+            LineReader.Run(":wait 1");
+            Assert.Equal("watchtower", site.token);
+            Assert.Empty(Bolts());
+
+            LineReader.Run("Spawn slime 1 1 8");
+            LineReader.Run(":wait 0.5");
+            var bolts = Bolts();
+            Assert.Single(bolts);
+            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.EnemyStats>().Single();
+            Assert.Equal(Mathf.Sign(slime.transform.position.x - site.transform.position.x), Mathf.Sign(bolts[0].GetComponent<Rigidbody2D>().velocity.x));
+        }
+
+        static GameObject[] Bolts() => Object.FindObjectsOfType<Dravirel.Misc.ProjectileController>().Select(p => p.gameObject).Where(g => g.transform.parent == null).ToArray();
+
         /// <summary>The chest of the corruption's level stands in the scene.</summary>
         static bool ChestShown() => Object.FindObjectsOfType<Transform>().Any(t => t.parent == null
             && t.name.StartsWith("CrystalChest" + Dravirel.Corruption.CorruptionManager.Instance.CurrentLevel));

@@ -69,6 +69,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCityHoldsOneFurnaceAndAnotherLotTakesADifferentBuilding()
+        {
+            World.Open();
+            LineReader.Run("AddItem wood 30");
+            LineReader.Run("AddItem ore 4");
+            var first = StandOn("lot1");
+            LineReader.Run(":key P");
+            LineReader.Run(":click Canvas/CityUI/Build/Furnace");
+            LineReader.Run(":wait 1");
+            Assert.Equal(BuildingType.Furnace, first.buildingType);
+            Assert.True(first.furnace.activeSelf);
+
+            var second = Lot("lot2");
+            Stats.Instance.transform.position = second.transform.position;
+            LineReader.Run(":wait 0.2");
+            LineReader.Run(":key P");
+            LineReader.Run(":click Canvas/CityUI/Build/Furnace");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(BuildingType.None, second.buildingType);
+            LineReader.Run(":click Canvas/CityUI/Build/Mill");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(BuildingType.Mill, second.buildingType);
+        }
+
+        [Fact]
         public void RepairRestoresTheHealthUpgradeChangesTheTowerAndABuildingAtNoHealthFalls()
         {
             World.Open();

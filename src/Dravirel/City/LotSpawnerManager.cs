@@ -28,6 +28,7 @@ namespace Dravirel.City
         void Start()
         {
             if (!isServer) return;
+            InvokeRepeating(nameof(SerializeLotStates), 0f, 0.5f);
         }
 
         private void SerializeLotStates()

@@ -103,6 +103,46 @@ public static class WorldCity
         var menus = Object.FindObjectOfType<GameMenusController>();
         menus.interactionMenus.Add(new InteractionMenu { id = "construct", tag = "Construct", UIPrefab = panel });
         panel.SetActive(false);
+
+        BuildFactions(manager.timeCounter);
+    }
+
+    /// <summary>The factions: the director that each turn of day and night lets the five factions build (from the
+    /// sixth day) and sends the chaos on the seventh evening, each faction's portals, the event manager their attacks
+    /// set the event of, and the faction counts in the profile window.</summary>
+    public static void BuildFactions(Dravirel.Time.TimeCounter time)
+    {
+        var go = WorldScene.Obj("Factions");
+        go.AddComponent<NetworkIdentity>();
+        var director = go.AddComponent<Dravirel.Factions.FactionsDirector>();
+        director.timeManager = time;
+        Dravirel.Factions.FactionManager Faction(string name, FactionKind kind)
+        {
+            var faction = WorldScene.Obj(name, go).AddComponent<Dravirel.Factions.FactionManager>();
+            faction.type = kind;
+            faction.director = director;
+            faction.eventKey = name.ToLowerInvariant();
+            faction.InvasionObject = WorldScene.Obj("Portals", faction.gameObject);
+            return faction;
+        }
+        director.Orcs = Faction("Orcs", FactionKind.Orcs);
+        director.Nomads = Faction("Nomads", FactionKind.Nomads);
+        director.IceTrolls = Faction("IceTrolls", FactionKind.IceTrolls);
+        director.Tikis = Faction("Tikis", FactionKind.Tikis);
+        director.Locust = Faction("Locust", FactionKind.Locust);
+        director.Chaos = Faction("Chaos", FactionKind.Locust);
+        if (Object.FindObjectOfType<Dravirel.NoyahEvents.EventManager>() == null)
+            WorldScene.Obj("EventManager").AddComponent<Dravirel.NoyahEvents.EventManager>();
+
+        var profile = Object.FindObjectOfType<GameMenusController>().gameMenus.Find(m => m.id == "profile").UIPrefab;
+        var counts = WorldScene.Obj("Factions", profile);
+        var ui = counts.AddComponent<FactionUI>();
+        TextMeshProUGUI Count(string name) => WorldScene.Obj(name, counts).AddComponent<TextMeshProUGUI>();
+        ui.orcBuildings = Count("Orcs");
+        ui.nomadsBuildings = Count("Nomads");
+        ui.iceTrollsBuildings = Count("IceTrolls");
+        ui.tikisBuildings = Count("Tikis");
+        ui.locustBuildings = Count("Locust");
     }
 
     /// <summary>The hero's parts: the lot detector (what lot the hero stands on) and the interaction detector (the

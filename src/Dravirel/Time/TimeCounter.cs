@@ -61,7 +61,7 @@ namespace Dravirel.Time
 
         private void Awake()
         {
-            Instance = this;
+            Instance = Singletons.AccessUtility.timeCounter = this;
         }
 
         private void Start()

@@ -1,0 +1,67 @@
+using System.Linq;
+using Dravirel.Factions;
+using Dravirel.Singletons;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class FactionTests
+    {
+        static FactionsDirector Director => AccessUtility.factionsDirector;
+        static FactionManager[] Builders => new[] { Director.Orcs, Director.Nomads, Director.IceTrolls, Director.Tikis, Director.Locust };
+        static int Buildings => Builders.Sum(f => f.currentBuildings);
+
+        /// <summary>Evening, then morning: two turns of day and night (SetNight sets 17:54; night falls at 18:00).</summary>
+        static void TurnTwice()
+        {
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 6.5");
+            LineReader.Run("SetDay");
+            LineReader.Run(":wait 0.3");
+        }
+
+        [Fact]
+        public void J42_FromTheSixthDayTheFactionsBuildAsDayAndNightTurnAndTheProfileCountsThem()
+        {
+            World.Open();
+            LineReader.Run("SetDayTo 6");
+            for (int i = 0; i < 5; i++) TurnTwice();
+            Assert.Equal(0, Buildings);
+
+            LineReader.Run("SetDayTo 8");
+            for (int i = 0; i < 10 && Buildings == 0; i++) TurnTwice();
+            Assert.InRange(Buildings, 1, 20);
+            // The chaos never builds: it only comes on the seventh evening.
+            Assert.Equal(0, Director.Chaos.currentBuildings);
+
+            LineReader.Run(":press Profile");
+            LineReader.Run(":wait 0.1");
+            var counts = Object.FindObjectOfType<FactionUI>();
+            Assert.Equal(Director.Orcs.currentBuildings.ToString(), counts.orcBuildings.text);
+            Assert.Equal(Director.Locust.currentBuildings.ToString(), counts.locustBuildings.text);
+        }
+
+        [Fact]
+        public void J42_OnTheSeventhEveningTheChaosAttacksThroughItsPortals()
+        {
+            World.Open();
+            LineReader.Run("SetDayTo 6");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 6.5");
+            Assert.False(Director.Chaos.invasionActive);
+
+            LineReader.Run("SetDay");
+            LineReader.Run("SetDayTo 7");
+            LineReader.Run(":wait 0.5");
+            Assert.False(Director.Chaos.invasionActive);
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 6.5");
+            Assert.True(Director.Chaos.invasionActive);
+            Assert.True(Director.Chaos.InvasionObject.activeSelf);
+            Assert.Equal(0, Director.Chaos.currentBuildings);
+            Assert.All(Builders, f => Assert.False(f.InvasionObject.activeSelf));
+        }
+    }
+}

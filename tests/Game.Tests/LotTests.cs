@@ -176,6 +176,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASitesBuildingAndHealthAreKeptInTheWorldAndLoadedOnTheNextStart()
+        {
+            var save = World.Open();
+            LineReader.Run(":wait 1");
+            var site = Site(3);
+            site.Build("watchtower");
+            LineReader.Run(":wait 13");
+            site.GetComponent<BuildingHealth>().RemoveHP(300f, DamageType.Physical, false);
+            LineReader.Run(":wait 1.1");
+            var kept = save.currentWorld.buildings[3];
+            Assert.Equal("watchtower", kept.token);
+            Assert.Equal(500f, kept.currentHp);
+
+            World.Open(world: w => w.buildings[3] = kept);
+            LineReader.Run(":wait 1");
+            site = Site(3);
+            Assert.Equal("watchtower", site.token);
+            Assert.Equal(500f, site.CurrentHP);
+            Assert.Equal("", Site(2).token);
+        }
+
+        [Fact]
         public void AWatchtowerShootsItsBoltsAtAnEnemyWithinItsRadius()
         {
             World.Open();

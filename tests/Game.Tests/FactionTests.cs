@@ -44,6 +44,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFactionThatReachesFiveBuildingsSpendsThemOnAnAttackThroughItsPortals()
+        {
+            World.Open();
+            LineReader.Run("SetDayTo 8");
+            FactionManager attacker = null;
+            for (int i = 0; i < 20 && attacker == null; i++)
+            {
+                TurnTwice();
+                attacker = Builders.FirstOrDefault(f => f.invasionActive);
+            }
+            Assert.NotNull(attacker);
+            Assert.True(attacker.InvasionObject.activeSelf);
+            // The turn after the attack may have begun a new building.
+            Assert.InRange(attacker.currentBuildings, 0, 1);
+            Assert.All(Builders.Where(f => f != attacker), f => Assert.InRange(f.currentBuildings, 0, 4));
+        }
+
+        [Fact]
         public void J42_OnTheSeventhEveningTheChaosAttacksThroughItsPortals()
         {
             World.Open();

@@ -17,6 +17,7 @@ public static class Scenes
         SceneManager.Register(Boot, BuildBoot);
         SceneManager.Register(Menu, MenuScene.Build);
         SceneManager.Register(World, WorldScene.Build);
+        ChunkScene.Register();
     }
 
     /// <summary>The first scene: the licence check.</summary>

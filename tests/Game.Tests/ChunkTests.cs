@@ -1,0 +1,60 @@
+using System.Linq;
+using Dravirel.DefinitiveNetwork;
+using Dravirel.Game;
+using Dravirel.Network;
+using Dravirel.World;
+using Photon.Pun;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The Photon-era chunk world: the lobby's single-player room, then the scene "World".</summary>
+    public class ChunkTests
+    {
+        /// <summary>A fresh Photon client (offline, in no room), the lobby open, and no world chosen yet.</summary>
+        internal static void OpenLobby()
+        {
+            Sandbox.NewDataDir();
+            MenuCommunicator.Reset();
+            PersistenceManager.noyah = null;
+            if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
+            Scenes.Open(PhotonLobby.Name);
+        }
+
+        /// <summary>From the lobby: a new world named Noyah (or the saved world of that seed), the offline room, Start;
+        /// then runs until the host has started (3 s) and the world is made.</summary>
+        static ChunkQuadrantRepository OpenWorld(int? seed = null)
+        {
+            OpenLobby();
+            GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Noyah";
+            LineReader.Run(":click MasterCanvas/Worlds/Create");
+            if (seed != null) { Dravirel.Game.World.worldNew = false; Dravirel.Game.World.seed = seed.Value; }
+            LineReader.Run(":click MasterCanvas/Play/Offline");
+            LineReader.Run(":click MasterCanvas/Play/Start");
+            LineReader.Run(":wait 3.5");
+            return GameObject.FindGameObjectWithTag("WorldChunksRepository").GetComponent<ChunkQuadrantRepository>();
+        }
+
+        [Fact]
+        public void J45_StartingANewWorldMakesItsChunksFromASavedSeed()
+        {
+            var world = OpenWorld();
+
+            // Two biomes of 12 by 3 chunks, less the pattern's empty cells, each placed once by position.
+            Assert.InRange(world.chunks.Count, 60, 72);
+            Assert.Equal(world.chunks.Count, world.spatialChunks.Count);
+            Assert.Equal(world.chunks.Count, world.quadrantChunks.Values.Sum(q => q.Count));
+            var last = world.chunks.Last();
+            Assert.Equal(1, last.GetBiomeOrder());
+            Assert.Equal(102f * 12 + 102f * last.horizontalPosition, last.position.x);
+            Assert.Equal(2, Object.FindObjectsOfType<Faction>().Length);
+            // The new world is saved with the seed it was made from; the room, closed while it was made, is open again.
+            var saved = PersistenceManager.GetWorld(Dravirel.Game.World.index);
+            Assert.Equal("Noyah", saved.name);
+            Assert.Equal(SeedManager.seed, saved.seed);
+            Assert.True(PhotonNetwork.CurrentRoom.IsOpen);
+        }
+    }
+}

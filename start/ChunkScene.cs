@@ -113,7 +113,7 @@ public static class ChunkScene
         manager.connectingView = Obj("ConnectingView");
         manager.charSelectionScreen = Obj("CharacterSelection");
         manager.charSelectionScreen.SetActive(false);
-        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D));
+        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity));
         manager.playerPrefab.tag = "Player";
         manager.autoCreatePlayer = true;
         var world = Obj("NetworkWorld");

@@ -56,5 +56,47 @@ namespace Game.Tests
             Assert.Equal(SeedManager.seed, saved.seed);
             Assert.True(PhotonNetwork.CurrentRoom.IsOpen);
         }
+    
+        [Fact]
+        public void TheSameSeedMakesTheSameWorldAndEachChunkPacksIntoOneNumber()
+        {
+            int[] Layout(int seed) => OpenWorld(seed).chunks.Select(ChunkEncoder.Encode).ToArray();
+            var first = Layout(4242);
+            Assert.Equal(4242, SeedManager.seed);
+            Assert.Equal(first, Layout(4242));
+            Assert.NotEqual(first, Layout(7));
+
+            // A packed chunk gives back its room, variation, column, level (stored as a depth) and biome.
+            var world = GameObject.FindGameObjectWithTag("WorldChunksRepository").GetComponent<ChunkQuadrantRepository>();
+            var deep = world.chunks.Last(c => c.verticalLevel == -2);
+            var back = ChunkEncoder.Decode(ChunkEncoder.Encode(deep));
+            Assert.Equal((deep.roomType, deep.roomVariation, deep.horizontalPosition, -2, deep.GetBiomeOrder()),
+                (back.roomType, back.roomVariation, back.horizontalPosition, back.verticalLevel, back.GetBiomeOrder()));
+        }
+
+        [Fact]
+        public void ChunksLoadAroundThePlayerAndUnloadOutOfRange()
+        {
+            var world = OpenWorld();
+            var loaded = GameObject.FindGameObjectWithTag("LoadedChunksRepository").GetComponent<ChunkRepository>();
+            var hero = GameObject.FindGameObjectWithTag("Player");
+            // The server lists its players' transforms as they join (the list the chunk director streams for).
+            GameObject.FindGameObjectWithTag("NetworkManager").GetComponent<ClientTransformSync>().GetClientTransform();
+            LineReader.Run(":wait 1");
+
+            // Around the hero's chunk coordinate (0, 1): the eight neighbours that exist, and not that chunk itself.
+            var near = loaded.chunks.Select(c => c.position).OrderBy(p => p.x).ThenBy(p => p.y).ToArray();
+            Assert.Equal(new[] { new Vector2(0, -204), new Vector2(0, 0), new Vector2(102, -204), new Vector2(102, -102), new Vector2(102, 0) }, near);
+            Assert.All(loaded.chunks, c => Assert.NotNull(c.concreteInstance));
+            var first = loaded.chunks.ToList();
+
+            hero.transform.position = new Vector3(102 * 6 + 10, 0, 0);
+            LineReader.Run(":wait 2");
+
+            Assert.All(first, c => { Assert.False(c.isLoaded); Assert.True(c.concreteInstance == null); });
+            Assert.NotEmpty(loaded.chunks);
+            Assert.All(loaded.chunks, c => Assert.InRange(c.position.x, 102 * 5, 102 * 7));
+            Assert.Equal(world.chunks.Where(c => c.isLoaded), loaded.chunks.OrderBy(c => c.worldChunkIndex));
+        }
     }
 }

@@ -16,7 +16,8 @@ using UnityEngine.SceneManagement;
 public static class PhotonLobby
 {
     public const string Name = "Lobby";
-    public const int Rooms = 3;
+    /// <summary>The room list's pool: LobbyManager's refresh walks 100 slots.</summary>
+    public const int Rooms = 100;
 
     public static void Build()
     {

@@ -21,6 +21,7 @@ namespace Game.Tests
             PersistenceManager.noyah = null;
             if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
             Scenes.Open(PhotonLobby.Name);
+            LineReader.Run("");
         }
 
         /// <summary>From the lobby: a new world named Noyah (or the saved world of that seed), the offline room, Start;
@@ -30,6 +31,7 @@ namespace Game.Tests
             OpenLobby();
             GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Noyah";
             LineReader.Run(":click MasterCanvas/Worlds/Create");
+            LineReader.Run(":click MasterCanvas/Worlds/SinglePlayer");
             if (seed != null) { Dravirel.Game.World.worldNew = false; Dravirel.Game.World.seed = seed.Value; }
             LineReader.Run(":click MasterCanvas/Play/Offline");
             LineReader.Run(":click MasterCanvas/Play/Start");

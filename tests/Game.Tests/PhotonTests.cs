@@ -1,0 +1,86 @@
+using System.Linq;
+using Doozy.Engine.UI;
+using Dravirel.Game;
+using Dravirel.World;
+using Photon.Pun;
+using Project.Framework;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The Photon-era lobby: rooms on the offline Photon client, the room list, a room's password.</summary>
+    public class PhotonTests
+    {
+        [Fact]
+        public void J52_ARoomsPasswordLetsThePlayerJoinItAndTheWorldLoads()
+        {
+            ChunkTests.OpenLobby();
+            LineReader.Run(":click MasterCanvas/Rooms/Room0/Join");
+            var popup = UIPopup.VisiblePopups.Single();
+            Assert.Equal("Password", popup.Data.Labels[1].GetComponent<TextMeshProUGUI>().text);
+
+            // A wrong password leaves the player in the lobby, the keyboard open.
+            popup.Data.Labels[0].GetComponent<TMP_InputField>().text = "guess";
+            LineReader.Run(":click MasterCanvas/Rooms/Room0/Enter");
+            Assert.False(PhotonNetwork.InRoom);
+            Assert.True(popup.IsVisible);
+
+            popup.Data.Labels[0].GetComponent<TMP_InputField>().text = "ROOM_PASSWORD";
+            LineReader.Run(":click MasterCanvas/Rooms/Room0/Enter");
+            Assert.True(PhotonNetwork.InRoom);
+            LineReader.Run(":wait 3.5");
+            Assert.NotEmpty(GameObject.FindGameObjectWithTag("WorldChunksRepository").GetComponent<ChunkQuadrantRepository>().chunks);
+        }
+
+        [Fact]
+        public void ASinglePlayerRoomIsOfflineAndAnOnlineRoomNeedsAServer()
+        {
+            ChunkTests.OpenLobby();
+            LineReader.Run(":click MasterCanvas/Play/Offline");
+            Assert.True(PhotonNetwork.OfflineMode);
+            Assert.Equal(("Mists of Noyah", 5), (PhotonNetwork.CurrentRoom.Name, (int)PhotonNetwork.CurrentRoom.MaxPlayers));
+
+            // An online room leaves offline mode; with no Photon server reachable, no room is made.
+            LineReader.Run(":click MasterCanvas/Play/Host");
+            Assert.False(PhotonNetwork.OfflineMode);
+            Assert.False(PhotonNetwork.InRoom);
+        }
+
+        [Fact]
+        public void ConnectingJoinsTheLobbyAndTheEmptyRoomListHidesEveryEntry()
+        {
+            ChunkTests.OpenLobby();
+            var rooms = Object.FindObjectsOfType<GameRoom>();
+            Assert.Equal(PhotonLobby.Rooms, rooms.Length);
+            // The list is refreshed only after the first roomRefreshRate (2 s) of play.
+            LineReader.Run(":click MasterCanvas/Play/Connect");
+            Assert.All(rooms, r => Assert.True(r.gameObject.activeSelf));
+
+            LineReader.Run(":wait 2");
+            LineReader.Run(":click MasterCanvas/Play/Connect");
+            LineReader.Run(":wait 3");
+            Assert.Equal(("0.1pa", "sa"), (PhotonNetwork.GameVersion, PhotonNetwork.PhotonServerSettings.AppSettings.FixedRegion));
+            Assert.True(PhotonNetwork.IsConnected);
+            Assert.All(rooms, r => Assert.False(r.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void AMultiplayerWorldIsSavedAmongTheMultiplayerWorlds()
+        {
+            ChunkTests.OpenLobby();
+            GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Shared";
+            LineReader.Run(":click MasterCanvas/Worlds/Create");
+            LineReader.Run(":click MasterCanvas/Worlds/MultiPlayer");
+            LineReader.Run(":click MasterCanvas/Play/Offline");
+            LineReader.Run(":click MasterCanvas/Play/Start");
+            LineReader.Run(":wait 3.5");
+
+            Assert.True(PersistenceManager.isMultiplayer);
+            Assert.Equal("Shared", PersistenceManager.GetWorld(Dravirel.Game.World.index, true).name);
+            Assert.Null(PersistenceManager.GetWorld(Dravirel.Game.World.index, false));
+            PersistenceManager.isMultiplayer = false;
+        }
+    }
+}

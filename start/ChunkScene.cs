@@ -17,7 +17,8 @@ using ScriptableBiome = Dravirel.Scriptable.Biome;
 /// <summary>
 /// The chunk world of the Photon era, the scene "World" (the name CharacterSelector loads): the session of
 /// DefinitiveNetwork (NonNetworkReferenceHolder starts the host; Network's OnStartServer readies the chunk
-/// director), NetworkWorld which picks the seed and calls WorldMaker.Init, the biome grid of WorldMaker
+/// director; 5 s later it loads the saved hour and day), NetworkWorld which picks the seed and calls
+/// WorldMaker.Init, MistsOfNoyah (catalogues, the saved world by seed), the time, the biome grid of WorldMaker
 /// (Assets/Data/chunk-biomes.tsv, patterns in StreamingAssets/Biomes), the world and loaded chunk
 /// repositories, the chunk manager (quadrants, instantiator, destroyer, director) and the entity objects
 /// each Chunk looks up when it is made. The lobby of that era is in PhotonLobby.
@@ -36,6 +37,25 @@ public static class ChunkScene
     {
         var prefabs = Obj("(ChunkPrefabs)");
         prefabs.SetActive(false);
+
+        // The game of this era: its catalogues, and the saved world it finds by the networked seed.
+        var data = WorldData.Load();
+        var game = Obj("MistsOfNoyah");
+        game.tag = "MistsOfNoyah";
+        var mon = game.AddComponent<Dravirel.Game.MistsOfNoyah>();
+        mon.itemDatabase = data.items;
+        mon.buffDatabase = data.buffs;
+        mon.entityDatabase = data.Entities(prefabs.transform);
+        mon.skillDatabase = data.skills;
+
+        // Time and days (networked), which the server loads from the save once it has started.
+        var time = Obj("TimeManager");
+        time.tag = "TimeManager";
+        var counter = time.AddComponent<Dravirel.Time.TimeCounter>();
+        counter.minutesInADay = 24;
+        counter.startHour = new Dravirel.Time.TimeData { Hours = 6 };
+        counter.currentHour = new Dravirel.Time.TimeData { Hours = 6 };
+        time.AddComponent<Dravirel.DayCycle.DayCounter>();
 
         // Chat, which each faction finds at its start.
         var chat = Obj("Chat");
@@ -109,6 +129,7 @@ public static class ChunkScene
         finder.Stop = true;
         var manager = net.AddComponent<Network>();
         manager.TransformSync = transforms;
+        manager.TimeManager = counter;
         manager._chunkChargeDirector = director;
         manager.connectingView = Obj("ConnectingView");
         manager.charSelectionScreen = Obj("CharacterSelection");
@@ -128,6 +149,7 @@ public static class ChunkScene
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);
+        time.SetActive(false);
     }
 
     /// <summary>A biome asset from one row: its pattern files, and as many room prefabs of each kind as the row gives.</summary>

@@ -1,5 +1,6 @@
 using Doozy.Engine.UI;
 using Dravirel.Game;
+using Dravirel.UI;
 using Dravirel.UI.Structures;
 using Project.Framework;
 using TMPro;
@@ -10,7 +11,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The Photon-era lobby, the scene "Lobby": the master canvas with LobbyManager (connect to a region, create an
 /// online or a single-player room, the room list as a pool of GameRoom entries with their password keyboard),
-/// WorldCreator (new world, single or multiplayer saves), and the Doozy graph's node that loads the chunk world
+/// WorldCreator (new world, single or multiplayer saves), the saved worlds' slots (WorldButton), and the Doozy graph's node that loads the chunk world
 /// ("World") once a room is entered (Play, or the event PasswordCorrect).
 /// </summary>
 public static class PhotonLobby
@@ -41,6 +42,18 @@ public static class PhotonLobby
         MenuUi.Button(play.transform, "Offline", () => lobby.CreateSinglePlayerRoom("Mists of Noyah"));
         MenuUi.Button(play.transform, "Host", () => lobby.CreateRoom("Mists of Noyah Game Room", "Mists of Noyah Match"));
         MenuUi.Button(play.transform, "Start", () => SceneManager.LoadScene(ChunkScene.Name));
+
+        // The saved worlds' slots: Load picks a saved world (its seed), Create is for an empty slot.
+        var slots = MenuUi.Child(canvas.transform, "Slots");
+        for (int i = 0; i < 3; i++)
+        {
+            var slot = MenuUi.Child(slots.transform, "Slot" + i).AddComponent<WorldButton>();
+            slot.index = i;
+            slot.LobbyManager = lobby;
+            slot.textMesh = MenuUi.Text(slot.transform, "Name");
+            slot.createBtn = MenuUi.Button(slot.transform, "Create").gameObject;
+            slot.loadBtn = MenuUi.Button(slot.transform, "Load", slot.SelectWorld).gameObject;
+        }
 
         var rooms = MenuUi.Child(canvas.transform, "Rooms");
         for (int i = 0; i < Rooms; i++)

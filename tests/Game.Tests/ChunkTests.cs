@@ -2,6 +2,8 @@ using System.Linq;
 using Dravirel.DefinitiveNetwork;
 using Dravirel.Game;
 using Dravirel.Network;
+using Dravirel.Singletons;
+using Dravirel.Time;
 using Dravirel.World;
 using Photon.Pun;
 using TMPro;
@@ -14,25 +16,27 @@ namespace Game.Tests
     public class ChunkTests
     {
         /// <summary>A fresh Photon client (offline, in no room), the lobby open, and no world chosen yet.</summary>
-        internal static void OpenLobby()
+        internal static void OpenLobby(bool keepSaves = false)
         {
-            Sandbox.NewDataDir();
+            if (!keepSaves) { Sandbox.NewDataDir(); PersistenceManager.noyah = null; }
             MenuCommunicator.Reset();
-            PersistenceManager.noyah = null;
             if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
             Scenes.Open(PhotonLobby.Name);
             LineReader.Run("");
         }
 
-        /// <summary>From the lobby: a new world named Noyah (or the saved world of that seed), the offline room, Start;
-        /// then runs until the host has started (3 s) and the world is made.</summary>
-        static ChunkQuadrantRepository OpenWorld(int? seed = null)
+        /// <summary>From the lobby: a new world named Noyah (or the world saved in the first slot), the offline room,
+        /// Start; then runs until the host has started (3 s) and the world is made.</summary>
+        static ChunkQuadrantRepository OpenWorld(bool saved = false)
         {
-            OpenLobby();
-            GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Noyah";
-            LineReader.Run(":click MasterCanvas/Worlds/Create");
+            OpenLobby(saved);
             LineReader.Run(":click MasterCanvas/Worlds/SinglePlayer");
-            if (seed != null) { Dravirel.Game.World.worldNew = false; Dravirel.Game.World.seed = seed.Value; }
+            if (saved) LineReader.Run(":click MasterCanvas/Slots/Slot0/Load");
+            else
+            {
+                GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Noyah";
+                LineReader.Run(":click MasterCanvas/Worlds/Create");
+            }
             LineReader.Run(":click MasterCanvas/Play/Offline");
             LineReader.Run(":click MasterCanvas/Play/Start");
             LineReader.Run(":wait 3.5");
@@ -60,13 +64,32 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void TheSameSeedMakesTheSameWorldAndEachChunkPacksIntoOneNumber()
+        public void ASavedWorldIsMadeAgainFromItsSeedAndResumesItsDay()
         {
-            int[] Layout(int seed) => OpenWorld(seed).chunks.Select(ChunkEncoder.Encode).ToArray();
-            var first = Layout(4242);
-            Assert.Equal(4242, SeedManager.seed);
-            Assert.Equal(first, Layout(4242));
-            Assert.NotEqual(first, Layout(7));
+            var first = OpenWorld().chunks.Select(ChunkEncoder.Encode).ToArray();
+            int seed = SeedManager.seed;
+            var save = PersistenceManager.GetWorld(0);
+            save.currentDay = 3;
+            save.currentHour = new TimeData { Hours = 10 };
+            PersistenceManager.SaveNoyah();
+
+            var again = OpenWorld(saved: true).chunks.Select(ChunkEncoder.Encode).ToArray();
+            Assert.Equal(seed, SeedManager.seed);
+            Assert.Equal(first, again);
+            // The server loads the saved day 5 s after it starts, and starts the clock.
+            Assert.False(TimeCounter.Instance.started);
+            LineReader.Run(":wait 5");
+            Assert.Equal(3, AccessUtility.dayCounter.daysPassed);
+            Assert.True(TimeCounter.Instance.started);
+
+            // Another new world has another seed, and so another layout.
+            Assert.NotEqual(first, OpenWorld().chunks.Select(ChunkEncoder.Encode).ToArray());
+        }
+
+        [Fact]
+        public void EachChunkPacksIntoOneNumber()
+        {
+            OpenWorld();
 
             // A packed chunk gives back its room, variation, column, level (stored as a depth) and biome.
             var world = GameObject.FindGameObjectWithTag("WorldChunksRepository").GetComponent<ChunkQuadrantRepository>();

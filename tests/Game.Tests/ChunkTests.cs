@@ -1,5 +1,4 @@
 using System.Linq;
-using Dravirel.DefinitiveNetwork;
 using Dravirel.Game;
 using Dravirel.Network;
 using Dravirel.Singletons;
@@ -44,7 +43,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J45_StartingANewWorldMakesItsChunksFromASavedSeed()
+        public void J45_StartingANewWorldMakesItsChunksAndSavesItsSeed()
         {
             var world = OpenWorld();
 
@@ -62,7 +61,7 @@ namespace Game.Tests
             Assert.Equal(SeedManager.seed, saved.seed);
             Assert.True(PhotonNetwork.CurrentRoom.IsOpen);
         }
-    
+
         [Fact]
         public void ASavedWorldIsMadeAgainFromItsSeedAndResumesItsDay()
         {

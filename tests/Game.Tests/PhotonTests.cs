@@ -17,8 +17,9 @@ namespace Game.Tests
         public void J52_ARoomsPasswordLetsThePlayerJoinItAndTheWorldLoads()
         {
             ChunkTests.OpenLobby();
+            LineReader.Run(":click MasterCanvas/Worlds/Create");
             LineReader.Run(":click MasterCanvas/Rooms/Room0/Join");
-            var popup = UIPopup.VisiblePopups.Single();
+            var popup = UIPopup.VisiblePopups.Last(p => p != null && p.PopupName == "Keyboard");
             Assert.Equal("Password", popup.Data.Labels[1].GetComponent<TextMeshProUGUI>().text);
 
             // A wrong password leaves the player in the lobby, the keyboard open.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Dravirel.DefinitiveNetwork;
 using Dravirel.General;
@@ -6,6 +7,7 @@ using Dravirel.Network;
 using Dravirel.World;
 using Dravirel.World.Entities;
 using Dravirel.World.Entities.Network;
+using Dravirel.Treasures.Network;
 using Mirror;
 using Mirror.FizzySteam;
 using Photon.Pun;
@@ -91,11 +93,36 @@ public static class ChunkScene
         sync.AddComponent<ChunkEntitiesSynchronizer>();
         sync.AddComponent<ChunkEntitySyncRequester>();
 
+        // What each chunk entity finds when it is made or opened: the cooldown queue of the dynamic entities, the
+        // chests' network parts and their expiration timers; then one pool of dynamic entities (a repository) per row
+        // of Assets/Data/chunk-entities.tsv, which rooms mark with spots of that tag.
+        var queue = Obj("DynamicEntityQueue");
+        queue.tag = "DynamicEntityQueue";
+        queue.AddComponent<DynamicEntityQueue>();
+        var lootSync = Obj("LootSynchronizers");
+        lootSync.tag = "LootSynchronizers";
+        lootSync.AddComponent<PhotonView>();
+        lootSync.AddComponent<ChestTimerSync>();
+        lootSync.AddComponent<RequestToOpenChest>();
+        var timers = Obj("ChunkEntityExpirationTimerManager");
+        timers.tag = "ChunkEntityExpirationTimerManager";
+        timers.AddComponent<ChunkEntityExpirationTimerManager>();
+        entityRows = WorldData.Table("chunk-entities.tsv");
+        var pools = new System.Collections.Generic.List<EntityRepository>();
+        foreach (var row in entityRows)
+        {
+            var pool = provider.AddComponent<DynamicEntityRepository>();
+            pool.tag = row["tag"];
+            pool.entites.Add(Entity(row, prefabs));
+            pools.Add(pool);
+        }
+        WorldScene.Set(provider.GetComponent<EntityRepositoryProvider>(), "dynamicEntitiesRepositories", pools);
+
         // The chunk manager: quadrants, the instantiator (chunks go under the biome confiner), the destroyer and
         // the director that streams chunks around the players.
         var confiner = Obj("BiomeConfiner");
         confiner.tag = "BiomeConfiner";
-        confiner.AddComponent<Rigidbody2D>();
+        confiner.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
         var shape = confiner.AddComponent<CompositeCollider2D>();
         var chunks = Obj("ChunkManager");
         chunks.tag = "ChunkManager";
@@ -134,8 +161,11 @@ public static class ChunkScene
         manager.connectingView = Obj("ConnectingView");
         manager.charSelectionScreen = Obj("CharacterSelection");
         manager.charSelectionScreen.SetActive(false);
-        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity));
+        // The hero: its PlayerLoad, on the copy the local player owns, lists the players for the chunk director and
+        // gives the hero its camera (copies owned by others become kinematic triggers).
+        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D));
         manager.playerPrefab.tag = "Player";
+        manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         manager.autoCreatePlayer = true;
         var world = Obj("NetworkWorld");
         world.AddComponent<NetworkIdentity>();
@@ -171,13 +201,49 @@ public static class ChunkScene
         return biome;
     }
 
-    /// <summary>A room: its ground, one chunk wide.</summary>
+    /// <summary>A room: its ground, one chunk wide, and a spot for each kind of chunk entity.</summary>
     static GameObject Room(GameObject prefabs, string name)
     {
         var room = Prefab(prefabs, name);
         var ground = Obj("Ground", room);
         ground.AddComponent<BoxCollider2D>().size = new Vector2(BiomeFactory.CHUNKSIZE, 2);
+        foreach (var row in entityRows)
+        {
+            var spot = Obj(row["name"] + "Spot", room);
+            spot.tag = row["tag"];
+            spot.transform.localPosition = new Vector3(float.Parse(row["x"], CultureInfo.InvariantCulture), 1, 0);
+        }
         return room;
+    }
+
+    static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> entityRows;
+
+    static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+
+    /// <summary>A dynamic chunk entity from one row: its prefab (a chest: a blank sprite, a trigger, the loot its provider
+    /// rolls from the row's item) and how many of it may be out at once.</summary>
+    static Dravirel.Scriptable.DynamicChunkEntity Entity(System.Collections.Generic.Dictionary<string, string> row, GameObject prefabs)
+    {
+        var prefab = Prefab(prefabs, row["name"]);
+        prefab.AddComponent<SpriteRenderer>().sprite = Blank;
+        prefab.AddComponent<BoxCollider2D>().isTrigger = true;
+        prefab.AddComponent<Dravirel.Loot.Loot>();
+        var item = ScriptableObject.CreateInstance<Dravirel.Scriptable.Item>();
+        item.name = row["loot"];
+        item.stackable = true;
+        prefab.AddComponent<Dravirel.Loot.LootProvider>().loots.Add(new Dravirel.Loot.LootInfo
+        {
+            name = row["loot"], item = item, percentage = float.Parse(row["lootPercentage"], CultureInfo.InvariantCulture),
+            minAmount = int.Parse(row["lootMin"]), maxAmount = int.Parse(row["lootMax"]),
+        });
+        var entity = ScriptableObject.CreateInstance<Dravirel.Scriptable.DynamicChunkEntity>();
+        entity.name = row["name"];
+        entity.type = (ChunkEntityType)Enum.Parse(typeof(ChunkEntityType), row["type"]);
+        entity.prefab = prefab;
+        entity.maxActive = int.Parse(row["maxActive"]);
+        entity.spawnProbability = float.Parse(row["spawnProbability"], CultureInfo.InvariantCulture);
+        entity.expirationTime = float.Parse(row["expirationTime"], CultureInfo.InvariantCulture);
+        return entity;
     }
 
     static GameObject Obj(string name, GameObject parent = null) => WorldScene.Obj(name, parent);

@@ -4,6 +4,7 @@ using Dravirel.Network;
 using Dravirel.Singletons;
 using Dravirel.Time;
 using Dravirel.World;
+using Dravirel.World.Entities;
 using Photon.Pun;
 using TMPro;
 using UnityEngine;
@@ -75,11 +76,10 @@ namespace Game.Tests
             var again = OpenWorld(saved: true).chunks.Select(ChunkEncoder.Encode).ToArray();
             Assert.Equal(seed, SeedManager.seed);
             Assert.Equal(first, again);
-            // The server loads the saved day 5 s after it starts, and starts the clock.
-            Assert.False(TimeCounter.Instance.started);
+            // The server loads the saved day 5 s after it starts (the hero's load has started the clock).
+            Assert.NotEqual(3, AccessUtility.dayCounter.daysPassed);
             LineReader.Run(":wait 5");
             Assert.Equal(3, AccessUtility.dayCounter.daysPassed);
-            Assert.True(TimeCounter.Instance.started);
 
             // Another new world has another seed, and so another layout.
             Assert.NotEqual(first, OpenWorld().chunks.Select(ChunkEncoder.Encode).ToArray());
@@ -104,8 +104,6 @@ namespace Game.Tests
             var world = OpenWorld();
             var loaded = GameObject.FindGameObjectWithTag("LoadedChunksRepository").GetComponent<ChunkRepository>();
             var hero = GameObject.FindGameObjectWithTag("Player");
-            // The server lists its players' transforms as they join (the list the chunk director streams for).
-            GameObject.FindGameObjectWithTag("NetworkManager").GetComponent<ClientTransformSync>().GetClientTransform();
             LineReader.Run(":wait 1");
 
             // Around the hero's chunk coordinate (0, 1): the eight neighbours that exist, and not that chunk itself.
@@ -121,6 +119,65 @@ namespace Game.Tests
             Assert.NotEmpty(loaded.chunks);
             Assert.All(loaded.chunks, c => Assert.InRange(c.position.x, 102 * 5, 102 * 7));
             Assert.Equal(world.chunks.Where(c => c.isLoaded), loaded.chunks.OrderBy(c => c.worldChunkIndex));
+        }
+
+        /// <summary>The chunk entity of each chunk loaded around the hero at its chest spot (child 1 of every room).</summary>
+        static System.Collections.Generic.List<(Chunk chunk, Dravirel.World.Entities.ChunkEntity spot)> Spots()
+        {
+            var loaded = GameObject.FindGameObjectWithTag("LoadedChunksRepository").GetComponent<ChunkRepository>();
+            return loaded.chunks.Select(c => (c, c.entityHolder.entities[1])).ToList();
+        }
+
+        [Fact]
+        public void J45_ChunksLoadedAroundThePlayerGetTheirChestsFromThePool()
+        {
+            OpenWorld();
+            LineReader.Run(":wait 1");
+
+            // The pool holds four chests: four of the five chunks around the hero get one at their spot, the fifth none.
+            var spots = Spots();
+            Assert.Equal(5, spots.Count);
+            var chests = spots.Where(s => s.spot.type == ChunkEntityType.Chest).ToList();
+            Assert.Equal(4, chests.Count);
+            Assert.Null(spots.Single(s => s.spot.type == ChunkEntityType.None).spot.concreteInstance);
+            Assert.All(chests, s =>
+            {
+                var chest = s.spot.concreteInstance;
+                Assert.Same(s.chunk.concreteInstance.transform, chest.transform.parent);
+                Assert.Equal(s.chunk.position + new Vector2(30, 1), (Vector2)chest.transform.position);
+                Assert.False(s.chunk.concreteInstance.transform.GetChild(1).gameObject.activeSelf);
+                // The master rolled each chest's loot: 3 gold coins.
+                var loot = chest.GetComponent<Dravirel.Loot.Loot>().items.Single();
+                Assert.Equal(("Gold Coin", 3), (loot.item.name, loot.amount));
+            });
+        }
+
+        [Fact]
+        public void AChestKeepsItsLootWhenItsChunkIsLoadedAgain()
+        {
+            OpenWorld();
+            LineReader.Run(":wait 1");
+            var before = Spots().Where(s => s.spot.type == ChunkEntityType.Chest)
+                .ToDictionary(s => s.chunk, s => s.spot.concreteInstance.GetComponent<Dravirel.Loot.Loot>().items.Single());
+            var hero = GameObject.FindGameObjectWithTag("Player");
+            var start = hero.transform.position;
+
+            // Away: the chunks unload with their chests, and the pool, all out, has none for the chunks there.
+            hero.transform.position = new Vector3(102 * 6 + 10, 0, 0);
+            LineReader.Run(":wait 2");
+            Assert.All(before.Keys, c => Assert.False(c.isLoaded));
+            Assert.All(Spots(), s => Assert.Equal(ChunkEntityType.None, s.spot.type));
+
+            // Back: each chest is made again in its chunk with the loot it had, not rolled anew.
+            hero.transform.position = start;
+            LineReader.Run(":wait 2");
+            Assert.All(before, pair =>
+            {
+                Assert.True(pair.Key.isLoaded);
+                var chest = pair.Key.entityHolder.entities[1].concreteInstance;
+                Assert.Same(pair.Key.concreteInstance.transform, chest.transform.parent);
+                Assert.Same(pair.Value, chest.GetComponent<Dravirel.Loot.Loot>().items.Single());
+            });
         }
     }
 }

@@ -88,12 +88,14 @@ namespace Dravirel.World
             // chunk.
             instance.AddComponent<ChunkDetails>().worldIndex = this.worldChunkIndex;
             isLoaded = true;
+            entityHolder?.LoadEntities(Dravirel.World.Biomes.World, new Levels());
         }
 
         public void Unload()
         {
             // Clears only the flag; the instance and any faction object stay referenced.
             isLoaded = false;
+            entityHolder?.UnloadEntities();
         }
 
         public void LoadFaction(GameObject instance)

@@ -53,8 +53,8 @@ namespace Dravirel.World
                     var currentChunk = _worldChunks.spatialChunks[chunk.key];
                     if (currentChunk.isLoaded == false)
                     {
-                        // The index passed in is the position in the near list, not a world index.
-                        InstantiateChunk(currentChunk, i);
+                        // The index passed in is the chunk's place in its quadrant, by which entity sync finds it.
+                        InstantiateChunk(currentChunk, _worldChunks.quadrantChunks[currentChunk.quadrantId].IndexOf(currentChunk));
                         shouldUpdateConfiner = true;
                     }
                     yield return null;

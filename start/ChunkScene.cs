@@ -104,6 +104,7 @@ public static class ChunkScene
         lootSync.AddComponent<PhotonView>();
         lootSync.AddComponent<ChestTimerSync>();
         lootSync.AddComponent<RequestToOpenChest>();
+        ChestWindow();
         var timers = Obj("ChunkEntityExpirationTimerManager");
         timers.tag = "ChunkEntityExpirationTimerManager";
         timers.AddComponent<ChunkEntityExpirationTimerManager>();
@@ -163,8 +164,11 @@ public static class ChunkScene
         manager.charSelectionScreen.SetActive(false);
         // The hero: its PlayerLoad, on the copy the local player owns, lists the players for the chunk director and
         // gives the hero its camera (copies owned by others become kinematic triggers).
-        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D));
+        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
         manager.playerPrefab.tag = "Player";
+        var unit = manager.playerPrefab.GetComponent<Unit>();
+        unit.hp = 100;
+        unit.shouldHaveDespawner = false;
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         manager.autoCreatePlayer = true;
         var world = Obj("NetworkWorld");
@@ -218,6 +222,40 @@ public static class ChunkScene
 
     static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> entityRows;
 
+    /// <summary>The chest's loot window, which a chest finds through the UI manager: a grid of item slots (icon, amount,
+    /// rarity overlays) under the window's controller, with the inventory the slots hand items to.</summary>
+    static void ChestWindow()
+    {
+        var inventory = Obj("Inventory");
+        inventory.tag = "Inventory";
+        inventory.AddComponent<Dravirel.Inventory.Inventory>();
+        inventory.AddComponent<Dravirel.Inventory.InventoryManipulator>();
+        var ui = Obj("UI");
+        ui.tag = "UIManager";
+        var events = Obj("EventSystem", ui).AddComponent<UnityEngine.EventSystems.EventSystem>();
+        var window = Obj("ChestWindow", ui);
+        var controller = window.AddComponent<Dravirel.UI.ChestUIController>();
+        controller.eventSystem = events;
+        controller.expirationTimeFillbar = Obj("Time", window).AddComponent<UnityEngine.UI.Image>();
+        var grid = Obj("Grid", window).AddComponent<Dravirel.UI.ItemGridItemSlotProvider>();
+        for (int i = 0; i < 8; i++)
+        {
+            var slot = Obj("Slot" + i, grid.gameObject).AddComponent<Dravirel.UI.ItemSlot>();
+            slot.itemImage = Obj("Icon", slot.gameObject);
+            slot.itemImage.AddComponent<UnityEngine.UI.Image>();
+            slot.itemAmount = Obj("Amount", slot.gameObject);
+            slot.itemAmount.AddComponent<UnityEngine.UI.Text>();
+            slot.itemRaritiesContainer = Obj("Rarities", slot.gameObject);
+            grid.itemSlots.Add(slot);
+        }
+        controller._itemGridProvider = grid;
+        controller.firstNavigationElement = grid.itemSlots[0].gameObject;
+        window.AddComponent<Dravirel.UI.ItemGridProvider>().itemGrid = grid;
+        window.SetActive(false);
+        ui.AddComponent<Dravirel.UI.UIProvider>().chestLootWindow = new Dravirel.UI.UIPartial { gameObject = window, controller = controller };
+        controller.UIManager = ui.AddComponent<Dravirel.UI.UIManager>();
+    }
+
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
     /// <summary>A dynamic chunk entity from one row: its prefab (a chest: a blank sprite, a trigger, the loot its provider
@@ -228,6 +266,7 @@ public static class ChunkScene
         prefab.AddComponent<SpriteRenderer>().sprite = Blank;
         prefab.AddComponent<BoxCollider2D>().isTrigger = true;
         prefab.AddComponent<Dravirel.Loot.Loot>();
+        prefab.AddComponent<Dravirel.Treasures.Chest>();
         var item = ScriptableObject.CreateInstance<Dravirel.Scriptable.Item>();
         item.name = row["loot"];
         item.stackable = true;

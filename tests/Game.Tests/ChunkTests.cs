@@ -179,5 +179,38 @@ namespace Game.Tests
                 Assert.Same(pair.Value, chest.GetComponent<Dravirel.Loot.Loot>().items.Single());
             });
         }
+
+        [Fact]
+        public void OpeningAChestShowsItsLootAndStartsItsExpiry()
+        {
+            OpenWorld();
+            LineReader.Run(":wait 1");
+            var chest = Spots().First(s => s.spot.type == ChunkEntityType.Chest).spot.concreteInstance;
+            var loot = chest.GetComponent<Dravirel.Loot.Loot>().items.Single();
+
+            // The hero at the chest presses Interaction: the chest window opens with the chest's loot, the chest is in use,
+            // its expiry runs and the hero is held still.
+            GameObject.FindGameObjectWithTag("Player").transform.position = chest.transform.position;
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 1.5");
+            var window = GameObject.Find("UI/ChestWindow").GetComponent<Dravirel.UI.ChestUIController>();
+            Assert.True(window.Opened);
+            var slot = window._itemGridProvider.itemSlots[0];
+            Assert.Same(loot, slot.item);
+            Assert.Equal("3", slot.itemAmount.GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(chest.GetComponent<Dravirel.Treasures.Chest>().inUse);
+            Assert.True(chest.GetComponent<ChunkEntityExpirationTimer>().isTimerRunning);
+            Assert.InRange(window.identity.entity.currentExpirationTime, 57, 59);
+            Assert.True(PlayerManager.unit.paralized);
+
+            // Interaction again closes it: the chest is free, the slots empty, the hero free.
+            LineReader.Run(":press Interaction");
+            LineReader.Run("");
+            Assert.False(window.Opened);
+            Assert.False(chest.GetComponent<Dravirel.Treasures.Chest>().inUse);
+            Assert.True(slot.isEmpty);
+            Assert.False(PlayerManager.unit.paralized);
+        }
     }
 }

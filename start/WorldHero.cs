@@ -58,6 +58,7 @@ public static class WorldHero
         WorldItems.BuildHero(hero);
         WorldRooms.Hero(hero);
         WorldEnemies.Hero(hero);
+        WorldNpcs.Hero(hero);
         return hero;
     }
 }

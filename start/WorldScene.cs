@@ -136,6 +136,7 @@ public static class WorldScene
         WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
+        WorldNpcs.Build(prefabs);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

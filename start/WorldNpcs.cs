@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dravirel;
+using Dravirel.Economy;
+using Dravirel.Game;
+using Dravirel.MONNetwork.Core;
+using Dravirel.NPCS;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.Rooms;
+using Dravirel.Sensors;
+using Dravirel.TALSAREL;
+using Mirror;
+using SensorToolkit;
+using UnityEngine;
+
+/// <summary>The city's people: the NPCs the NPC manager spawns at their places when the world loads (and revives),
+/// from Assets/Data/npcs.tsv; the citizens the rooms free from their nodes, from npc-citizens.tsv; the items that act
+/// on them (npc-items.tsv); and the hero's reach for a citizen to rescue.</summary>
+public static class WorldNpcs
+{
+    public const string CitizenTag = "Citzen";
+
+    public static void Build(GameObject prefabs)
+    {
+        // The NPCs stand in the city, laid out by the room manager at its place in the room list.
+        var rooms = Object.FindObjectOfType<RoomManager>();
+        int city = rooms.roomList.rooms.FindIndex(r => r.id == "city");
+        float cityX = rooms.worldContainer.position.x + rooms.physicalDistanceBetweenEachRoom * (city + 1);
+        var manager = Object.FindObjectOfType<NPCManager>();
+        var places = WorldScene.Obj("NPCPoints");
+        foreach (var row in WorldData.Table("npcs.tsv"))
+        {
+            var point = WorldScene.Obj(row["name"] + "Point", places).transform;
+            point.position = new Vector3(cityX + float.Parse(row["x"], System.Globalization.CultureInfo.InvariantCulture), 0f, 0f);
+            manager.npcs.Add(new Dravirel.NPCS.NPC { id = row["id"], prefab = Npc(prefabs, row), point = point, isAlive = true });
+        }
+
+        // The items that act on the NPCs (the phoenix feather brings the dead back).
+        var mon = Object.FindObjectOfType<MistsOfNoyah>();
+        var database = Object.FindObjectOfType<Database>();
+        var blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        foreach (var row in WorldData.Table("npc-items.tsv"))
+        {
+            var item = ScriptableObject.CreateInstance<Dravirel.Item.Scriptable.Item>();
+            item.name = item.ID = row["ID"];
+            item.type = (Dravirel.Item.ItemType)System.Enum.Parse(typeof(Dravirel.Item.ItemType), row["type"]);
+            item.defaultTitle = row["defaultTitle"];
+            item.stackable = bool.Parse(row["stackable"]);
+            item.sprite = blank;
+            mon.itemDatabase.items.Add(item);
+            database.items.Add(item);
+        }
+
+        // The citizens a room frees where a resource was not found.
+        var repository = WorldScene.Obj("CitzenRepository").AddComponent<CitzenRepository>();
+        foreach (var row in WorldData.Table("npc-citizens.tsv"))
+        {
+            var loot = mon.itemDatabase.items.First(i => i.ID == row["loot"]);
+            repository.citzens.Add(Citizen(prefabs, row["name"], loot, int.Parse(row["amount"])));
+        }
+    }
+
+    /// <summary>The hero's reach: the interaction detector (shared with the other interactions) also finds
+    /// citizens.</summary>
+    public static void Hero(GameObject hero)
+    {
+        var interaction = hero.GetComponent<InteractionDetector>() ?? hero.AddComponent<InteractionDetector>();
+        var sensor = interaction.sensor as RangeSensor2D;
+        if (sensor == null)
+        {
+            sensor = WorldScene.Obj("InteractionSensor", hero).AddComponent<RangeSensor2D>();
+            sensor.SensorRange = 1.5f;
+            sensor.EnableTagFilter = true;
+            sensor.AllowedTags = new string[0];
+            interaction.sensor = sensor;
+        }
+        sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { CitizenTag }).ToArray();
+    }
+
+    /// <summary>An NPC: a body with the health, stats and reward of a level-<c>level</c> fighter, a brain (frozen at
+    /// its place out of invasions) that sees the enemies, and its controller.</summary>
+    static GameObject Npc(GameObject prefabs, Dictionary<string, string> row)
+    {
+        var go = WorldScene.Prefab(prefabs, row["name"], typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
+        go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
+        go.AddComponent<NoyahID>();
+        var stats = go.AddComponent<EnemyStats>();
+        stats.currentLevel = int.Parse(row["level"]);
+        go.AddComponent<EnemyHealth>();
+        go.AddComponent<StatsModifier>();
+        go.AddComponent<EnemyReward>();
+        var brain = go.AddComponent<AIBrain>();
+        brain.vision = WorldScene.Obj("Vision", go).AddComponent<RangeSensor2D>();
+        ((RangeSensor2D)brain.vision).SensorRange = 10f;
+        ((RangeSensor2D)brain.vision).DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
+        brain.groundCheck = go.transform;
+        go.AddComponent<NPCController>();
+        return go;
+    }
+
+    /// <summary>A citizen: a trigger tagged for the hero's reach, with the loot it gives when freed.</summary>
+    static GameObject Citizen(GameObject prefabs, string name, Dravirel.Item.Scriptable.Item loot, int amount)
+    {
+        var go = WorldScene.Prefab(prefabs, name, typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
+        go.tag = CitizenTag;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var citizen = go.AddComponent<Citzen>();
+        citizen.loot = new List<LootSet> { new LootSet { item = loot, minAmount = amount, maxAmount = amount, chance = 100f } };
+        citizen.freedFeedback = go.AddComponent<MoreMountains.Feedbacks.MMFeedbacks>();
+        go.AddComponent<CitzenInspector>();
+        return go;
+    }
+}

@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dravirel.Invasion;
+using Dravirel.Inventory;
+using Dravirel.Item;
+using Dravirel.NPCS;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.TALSAREL;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class NpcTests
+    {
+        /// <summary>The world once the host has summoned its NPCs (5 s after it starts).</summary>
+        static NoyahSave Open(System.Action<WorldState> world = null)
+        {
+            var save = World.Open(world: world);
+            LineReader.Run(":wait 1.5");
+            return save;
+        }
+
+        static NPCController Npc(string id) => Object.FindObjectsOfType<NPCController>().SingleOrDefault(n => n.id == id);
+        static float Place(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).point.position.x;
+        static bool Alive(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).isAlive;
+        static Dravirel.Item.Scriptable.Item Feather => GlobalItemManager.Get("phoenix-feather");
+
+        static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
+
+        [Fact]
+        public void J43_NpcsStandAtTheirPlacesDieStaySavedDeadAndAPhoenixFeatherBringsThemBack()
+        {
+            var save = Open();
+            Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
+            Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
+
+            Kill("warder");
+            LineReader.Run(":wait 3");
+            Assert.Null(Npc("warder"));
+            Assert.False(Alive("warder"));
+            save.SaveWorld();
+            Assert.False(save.currentWorld.npcStates.Single(s => s.id == "warder").isAlive);
+            Assert.True(save.currentWorld.npcStates.Single(s => s.id == "saege").isAlive);
+
+            LineReader.Run("AddItem phoenix-feather");
+            PlayerInventory.Instance.Consume(Feather, 1);
+            LineReader.Run(":wait 0.5");
+            Assert.True(Alive("warder"));
+            Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
+            Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
+            // Only the dead come back: the living are not doubled.
+            Assert.Equal(2, Object.FindObjectsOfType<NPCController>().Length);
+        }
+
+        [Fact]
+        public void J43_ACitizenIsFreedWithTheInteractionButtonAndLeavesOneVillager()
+        {
+            Open();
+            var hero = Stats.Instance.transform;
+            // A room frees a citizen where a resource was not found.
+            CitzenRepository.Instance.SpawnCitzen(hero.position + Vector3.right);
+            LineReader.Run(":wait 0.2");
+            var citizen = Object.FindObjectOfType<Citzen>();
+            Assert.False(citizen.recovered);
+
+            LineReader.Run(":press Interaction");
+            Assert.True(citizen.recovered);
+            // A second press while it fades frees nothing more.
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 3.1");
+            Assert.True(citizen == null);
+            // The villager is not multiplied by the loot rate.
+            Assert.Equal(1, PlayerInventory.Instance.Has(GlobalItemManager.Get("villager")));
+        }
+
+        [Fact]
+        public void ANpcSavedDeadIsNotSummonedAndOneWithNoSavedStateIs()
+        {
+            Open(w => w.npcStates = new List<NPCStates> { new NPCStates { id = "warder", isAlive = false } });
+            Assert.Null(Npc("warder"));
+            Assert.False(Alive("warder"));
+            Assert.NotNull(Npc("saege"));
+        }
+
+        [Fact]
+        public void OutOfAnInvasionNpcsAreHeldAtTheirPlacesFrozen()
+        {
+            Open();
+            var warder = Npc("warder");
+            warder.transform.position += new Vector3(5, 3, 0);
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(new Vector3(Place("warder"), 0, 0), warder.transform.position);
+            Assert.True(warder.GetComponent<AIBrain>().Frozen);
+        }
+
+        [Fact]
+        public void AWorldSavedInAnInvasionResumesItWithTheNpcsFreeAndTheFeatherDoesNotRevive()
+        {
+            Open(w =>
+            {
+                w.day = 6; // days passed: the seventh day
+                w.corruption = 1000;
+                w.invasionInProgress = true;
+                w.npcStates = new List<NPCStates> { new NPCStates { id = "saege", isAlive = false } };
+            });
+            Assert.True(InvasionManager.Instance.invasionInProgress);
+            var warder = Npc("warder");
+            Assert.False(warder.GetComponent<AIBrain>().Frozen);
+            warder.transform.position += new Vector3(5, 0, 0);
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(Place("warder") + 5, warder.transform.position.x);
+
+            LineReader.Run("AddItem phoenix-feather");
+            PlayerInventory.Instance.Consume(Feather, 1);
+            LineReader.Run(":wait 0.5");
+            Assert.False(Alive("saege"));
+            Assert.Null(Npc("saege"));
+            Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
+        }
+    }
+}

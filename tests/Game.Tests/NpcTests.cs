@@ -51,7 +51,8 @@ namespace Game.Tests
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
             // Only the dead come back: the living are not doubled.
-            Assert.Equal(2, Object.FindObjectsOfType<NPCController>().Length);
+            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "saege");
+            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "warder");
         }
 
         [Fact]

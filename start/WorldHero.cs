@@ -59,6 +59,7 @@ public static class WorldHero
         WorldRooms.Hero(hero);
         WorldEnemies.Hero(hero);
         WorldCity.BuildHero(hero);
+        WorldNpcs.Hero(hero);
         return hero;
     }
 }

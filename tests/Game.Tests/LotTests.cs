@@ -217,7 +217,7 @@ namespace Game.Tests
             LineReader.Run(":wait 0.5");
             var bolts = Bolts();
             Assert.Single(bolts);
-            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.EnemyStats>().Single();
+            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.EnemyStats>().Single(s => s.GetComponent<NPCController>() == null);
             Assert.Equal(Mathf.Sign(slime.transform.position.x - site.transform.position.x), Mathf.Sign(bolts[0].GetComponent<Rigidbody2D>().velocity.x));
         }
 

@@ -61,6 +61,8 @@ public class RadialController : MonoBehaviour
 
     private ES3Settings _settings;
 
+    void Awake() => AccessUtility.radialController = this;
+
     public void Load()
     {
         foreach (string s in itemsId)

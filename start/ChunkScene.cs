@@ -104,6 +104,7 @@ public static class ChunkScene
         lootSync.AddComponent<PhotonView>();
         lootSync.AddComponent<ChestTimerSync>();
         lootSync.AddComponent<RequestToOpenChest>();
+        lootSync.AddComponent<GrabItemOnChestSync>();
         ChestWindow();
         var timers = Obj("ChunkEntityExpirationTimerManager");
         timers.tag = "ChunkEntityExpirationTimerManager";
@@ -162,6 +163,8 @@ public static class ChunkScene
         manager.connectingView = Obj("ConnectingView");
         manager.charSelectionScreen = Obj("CharacterSelection");
         manager.charSelectionScreen.SetActive(false);
+        var world = Obj("NetworkWorld");
+        world.AddComponent<NetworkIdentity>();
         // The hero: its PlayerLoad, on the copy the local player owns, lists the players for the chunk director and
         // gives the hero its camera (copies owned by others become kinematic triggers).
         manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
@@ -170,10 +173,9 @@ public static class ChunkScene
         unit.hp = 100;
         unit.shouldHaveDespawner = false;
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
+        HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
         manager.autoCreatePlayer = true;
-        var world = Obj("NetworkWorld");
-        world.AddComponent<NetworkIdentity>();
-        WorldScene.Set(manager, "_networkWorld", world.AddComponent<NetworkWorld>());
+        WorldScene.Set(manager, "_networkWorld", world.GetComponent<NetworkWorld>());
         WorldScene.Set(manager, "_spawnPathFinder", finder);
         var holder = Obj("NonNetworkReferenceHolder").AddComponent<NonNetworkReferenceHolder>();
         holder.networkManager = manager;
@@ -228,8 +230,12 @@ public static class ChunkScene
     {
         var inventory = Obj("Inventory");
         inventory.tag = "Inventory";
-        inventory.AddComponent<Dravirel.Inventory.Inventory>();
-        inventory.AddComponent<Dravirel.Inventory.InventoryManipulator>();
+        var manipulator = inventory.AddComponent<Dravirel.Inventory.InventoryManipulator>();
+        manipulator.inventory = inventory.AddComponent<Dravirel.Inventory.Inventory>();
+        var audio = Obj("LootAudio", inventory).AddComponent<Project.Framework.Sound.LootAudio>();
+        audio.source = audio.gameObject.AddComponent<AudioSource>();
+        audio.sfx = AudioClip.Create("loot", 22050, 1, 44100, false);
+        manipulator.lootAudio = audio;
         var ui = Obj("UI");
         ui.tag = "UIManager";
         var events = Obj("EventSystem", ui).AddComponent<UnityEngine.EventSystems.EventSystem>();
@@ -250,10 +256,152 @@ public static class ChunkScene
         }
         controller._itemGridProvider = grid;
         controller.firstNavigationElement = grid.itemSlots[0].gameObject;
-        window.AddComponent<Dravirel.UI.ItemGridProvider>().itemGrid = grid;
+        var provider = window.AddComponent<Dravirel.UI.ItemGridProvider>();
+        provider.itemGrid = grid;
+        // Cancel takes all the loot into the inventory (through the manipulator) and closes; Confirm takes the selected slot's.
+        var grabber = window.AddComponent<Dravirel.UI.ItemSlotGrabber>();
+        grabber.eventSystem = events;
+        grabber._itemGridProvider = provider;
+        grabber._controller = controller;
+        grabber.inventoryManipulator = manipulator;
         window.SetActive(false);
         ui.AddComponent<Dravirel.UI.UIProvider>().chestLootWindow = new Dravirel.UI.UIPartial { gameObject = window, controller = controller };
         controller.UIManager = ui.AddComponent<Dravirel.UI.UIManager>();
+    }
+
+    /// <summary>What the hero's PlayerLoad and Unit find on the local player's start: its Level and Wallet, the level
+    /// curve, the HUD's health and mana bars, the bag (the inventory window the Inventory object reads by child position,
+    /// its InventoryState), the storage of nine 48-slot tabs, the autosave, the tutorial chain, the power-up save and the
+    /// radial shortcut menu; the saves are keyed by the NetworkWorld's id.</summary>
+    static void HeroLoad(GameObject game, GameObject hero, NetworkWorld world, GameObject prefabs)
+    {
+        hero.AddComponent<Dravirel.RPG.Level>();
+        hero.AddComponent<Dravirel.Economy.Wallet>();
+        game.AddComponent<Dravirel.RPG.LevelManager>().xpCurve = AnimationCurve.Linear(1, 100, 50, 5000);
+        var camera = Obj("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+
+        var hud = Obj("HUD");
+        foreach (var (name, tag, mana) in new[] { ("HPBar", "PlayerHealthBar", false), ("ManaBar", "PlayerManaBar", true) })
+        {
+            var bar = Obj(name, hud).AddComponent<Dravirel.Combat.UI.HeroHealthBar>();
+            bar.tag = tag;
+            bar.isManaBar = mana;
+            bar.bar = Obj("Fill", bar.gameObject).AddComponent<UnityEngine.UI.Image>();
+            bar.delayedBar = Obj("Trail", bar.gameObject).AddComponent<UnityEngine.UI.Image>();
+            bar.delayedBarTime = 0.05f;
+            bar.HPText = Obj("Text", bar.gameObject).AddComponent<TextMeshProUGUI>();
+        }
+        var notificator = Obj("Notificator", hud);
+        notificator.tag = "Notificator";
+        var notices = notificator.AddComponent<Dravirel.UI.Inventory.InventoryNotificator>();
+
+        // The bag window (closed): tabs, the character panel with its three equipment slots, the grids, and at child 10
+        // the enchanting overlays (disenchant, enchant at children 2 and 3).
+        var owner = GameObject.FindGameObjectWithTag("Inventory");
+        owner.GetComponent<Dravirel.Inventory.InventoryManipulator>().notificator = notices;
+        var bag = owner.AddComponent<Dravirel.Item.Inventory>();
+        bag.inventory = Obj("InventoryWindow", hud);
+        bag.inventory.SetActive(false);
+        Obj("Tabs", bag.inventory);
+        var character = Obj("Character", bag.inventory);
+        Obj("Portrait", character);
+        Obj("Stats", character);
+        var equipment = Obj("Equipment", character);
+        foreach (var slot in new[] { "Weapon", "Chest", "Helmet" }) ItemSlot(slot, equipment);
+        bag.itemGrid = Obj("ItemGrid", bag.inventory);
+        for (int i = 0; i < 30; i++) ItemSlot("Slot" + i, bag.itemGrid);
+        bag.acessoriesGrid = Obj("AccessoriesGrid", bag.inventory);
+        for (int i = 0; i < 4; i++) ItemSlot("Slot" + i, bag.acessoriesGrid);
+        for (int i = 4; i < 10; i++) Obj("Panel" + i, bag.inventory);
+        var enchanting = Obj("Enchanting", bag.inventory);
+        foreach (var part in new[] { "Background", "Title", "Disenchant", "Enchant" }) Obj(part, enchanting);
+        bag.shortcuts = new System.Collections.Generic.List<Dravirel.Item.UI.Slot>();
+        bag.tests = new System.Collections.Generic.List<Dravirel.Item.TestItens>();
+        var state = owner.AddComponent<Dravirel.UI.Inventory.InventoryState>();
+        state.Inventory = owner;
+        state.world = world;
+
+        // Storage: nine tab headers (buy, owned, current marker) beside nine grids of 48 slots, closed.
+        var storageWindow = Obj("StorageWindow", hud);
+        storageWindow.SetActive(false);
+        var headers = Obj("Tabs", storageWindow);
+        var storage = Obj("Storage").AddComponent<Dravirel.Item.Storage>();
+        storage.itemGrid = Obj("Grids", storageWindow);
+        for (int t = 0; t < 9; t++)
+        {
+            var header = Obj("Tab" + t, headers);
+            Obj("Buy", header).AddComponent<UnityEngine.UI.Button>();
+            Obj("Owned", header).AddComponent<UnityEngine.UI.Button>().gameObject.SetActive(false);
+            Obj("Current", header).SetActive(t == 0);
+            var grid = Obj("Grid" + t, storage.itemGrid);
+            grid.SetActive(t == 0);
+            for (int i = 0; i < 48; i++) ItemSlot("Slot" + i, grid);
+        }
+
+        var saves = Obj("Saves");
+        var autosaving = Obj("AutosavingNotice", hud);
+        var autosave = saves.AddComponent<Dravirel.Save.Autosave>();
+        autosave.autosavingUI = autosaving;
+        autosave.networkWorld = world;
+        saves.AddComponent<Dravirel.Save.PowerUpSave>().networkWorld = world;
+
+        // The tutorial: one quest, gather wood, whose objective lines go under the tutorial panel.
+        var tutorial = saves.AddComponent<Dravirel.Quests.Misc.TutorialChain>();
+        tutorial.networkWorld = world;
+        tutorial.tutorialUI = Obj("Tutorial", hud);
+        tutorial.objective = Prefab(prefabs, "ObjectiveLine", typeof(Dravirel.Quests.ObjectiveUI));
+        var line = tutorial.objective.GetComponent<Dravirel.Quests.ObjectiveUI>();
+        line.title = Obj("Title", line.gameObject).AddComponent<TextMeshProUGUI>();
+        line.description = Obj("Description", line.gameObject).AddComponent<TextMeshProUGUI>();
+        var wood = ScriptableObject.CreateInstance<Dravirel.Item.Scriptable.Item>();
+        wood.name = wood.ID = wood.key = "wood";
+        var quest = ScriptableObject.CreateInstance<Dravirel.Quests.Scriptable.Quest>();
+        quest.title = "Gather wood";
+        quest.objectives.Add(new Dravirel.Quests.Scriptable.Objective { Type = Dravirel.Quests.Scriptable.ObjectiveType.CollectItem, item = wood, howMany = 5 });
+        tutorial.quests.Add(quest);
+
+        // The radial shortcut menu: a ring of eight shortcut slots around the selector.
+        var menu = Obj("RadialMenu", hud);
+        var shortcut = Obj("Shortcut", menu);
+        shortcut.SetActive(false);
+        var radial = menu.AddComponent<RadialController>();
+        radial.shortcut = shortcut;
+        radial.mainCamera = camera.GetComponent<Camera>();
+        var ring = Obj("Ring", shortcut);
+        radial.radialLayout = ring.AddComponent<Doozy.Engine.Layouts.RadialLayout>();
+        radial.holder = Obj("Holder", shortcut);
+        radial.selector = Obj("Selector", radial.holder);
+        radial.selectorPadding = 8;
+        radial.buttons = new System.Collections.Generic.List<UnityEngine.UI.Button>();
+        radial.slots = new System.Collections.Generic.List<Dravirel.Item.UI.Slot>();
+        for (int i = 0; i < 8; i++) radial.buttons.Add(ItemSlot("Slot" + i, ring).GetComponent<UnityEngine.UI.Button>());
+    }
+
+    /// <summary>An inventory slot: a button with its icon, placeholder, selection frame (child 2), favourite mark, amount
+    /// and level texts and four rarity frames.</summary>
+    static Dravirel.Item.UI.Slot ItemSlot(string name, GameObject parent)
+    {
+        var go = Obj(name, parent);
+        go.AddComponent<UnityEngine.UI.Button>();
+        var slot = go.AddComponent<Dravirel.Item.UI.Slot>();
+        slot.itemSprite = Obj("Icon", go).AddComponent<UnityEngine.UI.Image>();
+        slot.itemSprite.gameObject.SetActive(false);
+        slot.placeHolder = Obj("PlaceHolder", go);
+        Obj("Selected", go).SetActive(false);
+        slot.favorite = Obj("Favorite", go);
+        slot.favorite.SetActive(false);
+        slot.itemAmount = Obj("Amount", go).AddComponent<TextMeshProUGUI>();
+        slot.itemLevel = Obj("Level", go).AddComponent<TextMeshProUGUI>();
+        var rarities = Obj("Rarities", go);
+        for (int r = 1; r <= 4; r++)
+        {
+            var frame = Obj("Rarity" + r, rarities);
+            frame.SetActive(false);
+            slot.rarities.Add(frame);
+        }
+        return slot;
     }
 
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);

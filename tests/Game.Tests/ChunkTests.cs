@@ -61,6 +61,16 @@ namespace Game.Tests
             Assert.Equal("Noyah", saved.name);
             Assert.Equal(SeedManager.seed, saved.seed);
             Assert.True(PhotonNetwork.CurrentRoom.IsOpen);
+
+            // The hero has loaded: its HUD bars show its health, its bag took the radial menu's eight shortcut slots, and
+            // 8 s after the load the tutorial chain starts its first quest (day 0) and lists its objective.
+            Assert.Equal("100", GameObject.Find("HUD/HPBar/Text").GetComponent<TextMeshProUGUI>().text);
+            Assert.Same(AccessUtility.inventory, PlayerManager.inventory);
+            Assert.Equal(AccessUtility.radialController.slots, PlayerManager.inventory.shortcuts);
+            Assert.Equal(8, PlayerManager.inventory.shortcuts.Count);
+            LineReader.Run(":wait 8");
+            Assert.Equal("Gather wood", AccessUtility.tutorial.currentQuestName);
+            Assert.Equal("0/5", GameObject.Find("HUD/Tutorial").transform.GetChild(0).GetComponent<Dravirel.Quests.ObjectiveUI>().description.text);
         }
 
         [Fact]
@@ -178,6 +188,30 @@ namespace Game.Tests
                 Assert.Same(pair.Key.concreteInstance.transform, chest.transform.parent);
                 Assert.Same(pair.Value, chest.GetComponent<Dravirel.Loot.Loot>().items.Single());
             });
+        }
+
+        [Fact]
+        public void J45_CancelOnAnOpenChestTakesItsLootIntoTheInventory()
+        {
+            OpenWorld();
+            LineReader.Run(":wait 1");
+            var chest = Spots().First(s => s.spot.type == ChunkEntityType.Chest).spot.concreteInstance;
+            var loot = chest.GetComponent<Dravirel.Loot.Loot>();
+            var coins = loot.items.Single();
+            GameObject.FindGameObjectWithTag("Player").transform.position = chest.transform.position;
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 1.5");
+            var window = GameObject.Find("UI/ChestWindow").GetComponent<Dravirel.UI.ChestUIController>();
+
+            // Cancel: the 3 gold coins go into the inventory, the chest keeps an empty item in their place, the window closes.
+            LineReader.Run(":press Cancel");
+            LineReader.Run("");
+            var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
+            Assert.Equal(("Gold Coin", 3, 0), (bag.items.Single().item.name, bag.items.Single().amount, bag.items.Single().indexOnLoot));
+            Assert.NotSame(coins, loot.items.Single());
+            Assert.False(window.Opened);
+            Assert.False(PlayerManager.unit.paralized);
         }
 
         [Fact]

@@ -277,7 +277,7 @@ public static class ChunkScene
     {
         hero.AddComponent<Dravirel.RPG.Level>();
         hero.AddComponent<Dravirel.Economy.Wallet>();
-        game.AddComponent<Dravirel.RPG.LevelManager>().xpCurve = AnimationCurve.Linear(1, 100, 50, 5000);
+        game.AddComponent<Dravirel.RPG.LevelManager>().xpCurve = AnimationCurve.Linear(1, 100, 50, 50000);
         var camera = Obj("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();

@@ -46,7 +46,7 @@ namespace Dravirel.Misc
         public void LoadState()
         {
             Save.World world = PersistenceManager.GetWorldList().ToList().Where(w => {
-                return w.seed == networkWorld.seed;
+                return w != null && w.seed == networkWorld.seed;
             }).ToList().FirstOrDefault();
 
             // With no matching world or gate list, the gate keeps its current type.

@@ -1,0 +1,125 @@
+using Dravirel.Game;
+using Dravirel.Item;
+using Dravirel.Misc;
+using Dravirel.Singletons;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The gates of the chunk world: the gate NPC's builder, the gate and its doors, their save.</summary>
+    public class GateTests
+    {
+        /// <summary>The lobby, a new world (or the one saved in the first slot), offline, Start; runs until the hero has loaded.</summary>
+        static void OpenWorld(bool saved = false)
+        {
+            ChunkTests.OpenLobby(saved);
+            LineReader.Run(":click MasterCanvas/Worlds/SinglePlayer");
+            if (saved) LineReader.Run(":click MasterCanvas/Slots/Slot0/Load");
+            else
+            {
+                GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Noyah";
+                LineReader.Run(":click MasterCanvas/Worlds/Create");
+            }
+            LineReader.Run(":click MasterCanvas/Play/Offline");
+            LineReader.Run(":click MasterCanvas/Play/Start");
+            LineReader.Run(":wait 3.5");
+        }
+
+        /// <summary>The hero's bag gets items by id, as a quest reward or a pickup gives them.</summary>
+        static void Give(string id, int amount) => PlayerManager.inventory.Add(new ItemEntity(GlobalItemManager.Get(id)), amount);
+
+        static GateScript Gate(string tag) => GameObject.FindGameObjectWithTag(tag).GetComponent<GateScript>();
+
+        [Fact]
+        public void J44_TheHeroBuildsAWoodenGateFromItsMaterials()
+        {
+            OpenWorld();
+            Give("wood", 25);
+            var gate = Gate("Gate");
+            Assert.Equal(GateType.None, gate.type);
+
+            // The right gate's builder: choosing the wooden gate shows its recipe (20 wood, 25 held); Build spends it and the
+            // wooden door stands at full health.
+            LineReader.Run(":click GateUI/GateRightBuilder/Gates/Wood");
+            Assert.Equal("20", GameObject.Find("GateUI/GateRightBuilder/Slots/Slot0/Required").GetComponent<TextMeshProUGUI>().text);
+            LineReader.Run(":click GateUI/GateRightBuilder/Build");
+            LineReader.Run("");
+            Assert.Equal(5, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
+            Assert.Equal(GateType.Wood, gate.type);
+            Assert.True(gate.WoodDoor.activeSelf);
+            Assert.False(gate.IronDoor.activeSelf || gate.GoldDoor.activeSelf);
+            Assert.Same(gate.WoodDoor.GetComponent<Unit>(), gate.current);
+            Assert.Equal(300, gate.current.currentHp);
+            Assert.Equal(GateType.None, Gate("Gate2").type);
+
+            // At the gate the hero pushes up: the gate rises and its door lets units by; up again lowers it.
+            GameObject.FindGameObjectWithTag("Player").transform.position = gate.transform.position;
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Vertical");
+            Assert.Equal("TOP", gate.GetComponent<PlayMakerFSM>().ActiveStateName);
+            Assert.False(gate.current.isActive);
+            LineReader.Run(":press Vertical");
+            Assert.Equal("GROUND", gate.GetComponent<PlayMakerFSM>().ActiveStateName);
+            Assert.True(gate.current.isActive);
+        }
+
+        [Fact]
+        public void WithoutEnoughMaterialsTheGateCannotBeBuiltAndABrokenDoorLeavesNoGate()
+        {
+            OpenWorld();
+            Give("iron_bar", 9);
+            Give("wood", 5);
+            var gate = Gate("Gate2");
+
+            // The iron gate needs 10 iron bars: the Build button stays off, nothing is spent and no door stands.
+            LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Iron");
+            LineReader.Run("");
+            Assert.False(GameObject.Find("GateUI/GateLeftBuilder/Build").GetComponent<UnityEngine.UI.Button>().interactable);
+            LineReader.Run(":click GateUI/GateLeftBuilder/Build");
+            LineReader.Run("");
+            Assert.Equal(9, PlayerManager.inventory.Search(GlobalItemManager.Get("iron_bar")));
+            Assert.Equal(GateType.None, gate.type);
+            Assert.False(gate.IronDoor.activeSelf);
+
+            // With the tenth bar it is built; a door broken below 1 hp leaves the gate empty.
+            Give("iron_bar", 1);
+            LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Iron");
+            LineReader.Run(":click GateUI/GateLeftBuilder/Build");
+            LineReader.Run("");
+            Assert.Equal(0, PlayerManager.inventory.Search(GlobalItemManager.Get("iron_bar")));
+            Assert.True(gate.IronDoor.activeSelf);
+            gate.current.currentHp = 0.5f;
+            LineReader.Run("");
+            LineReader.Run("");
+            Assert.Equal(GateType.None, gate.type);
+            Assert.False(gate.IronDoor.activeSelf);
+        }
+
+        [Fact]
+        public void ABuiltGateIsSavedByTheAutosaveAndStandsAgainInTheLoadedWorld()
+        {
+            OpenWorld();
+            Give("wood", 20);
+            LineReader.Run(":click GateUI/GateRightBuilder/Gates/Wood");
+            LineReader.Run(":click GateUI/GateRightBuilder/Build");
+
+            // The autosave, 150 s after the hero's load, writes both gates into the saved world.
+            LineReader.Run(":wait 150");
+            var saved = PersistenceManager.GetWorld(0).gates;
+            Assert.Equal((GateType.Wood, 300f), (saved[0].type, saved[0].hp));
+            Assert.Equal(GateType.None, saved[1].type);
+
+            // The saved world again: 5 s after the server starts, the right gate is wooden again.
+            OpenWorld(saved: true);
+            Assert.Equal(GateType.None, Gate("Gate").type);
+            LineReader.Run(":wait 5");
+            var gate = Gate("Gate");
+            Assert.Equal(GateType.Wood, gate.type);
+            Assert.True(gate.WoodDoor.activeSelf);
+            Assert.Same(gate.WoodDoor.GetComponent<Unit>(), gate.current);
+            Assert.Equal(GateType.None, Gate("Gate2").type);
+        }
+    }
+}

@@ -238,7 +238,9 @@ public static class WorldCity
         body.gravityScale = 0f;
         go.AddComponent<BoxCollider2D>().isTrigger = true;
         go.AddComponent<BuildingHurtDamager>().damage = 50f;
-        go.AddComponent<ProjectileController>().timeAlive = 3f;
+        var projectile = go.AddComponent<ProjectileController>();
+        projectile.timeAlive = 3f;
+        projectile.HITFx = WorldScene.Prefab(prefabs, "TowerBoltHit", typeof(ParticleSystem));
         return go;
     }
 

@@ -144,6 +144,7 @@ public static class WorldEnemies
         go.AddComponent<StatsModifier>();
         go.AddComponent<Stun>();
         go.AddComponent<PXKnockback>();
+        go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
         go.AddComponent<Archetypes>().archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
         go.AddComponent<EnemyReward>();
         var enemy = go.AddComponent<Enemy>();

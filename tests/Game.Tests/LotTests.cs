@@ -49,6 +49,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALotsTowerShootsAnEnemyInItsRangeAndItsBoltsHurtIt()
+        {
+            World.Open();
+            LineReader.Run("AddItem wood 10");
+            var lot = StandOn("lot1");
+            LineReader.Run(":key P");
+            LineReader.Run(":click Canvas/CityUI/Build/MinorTower");
+            Stats.Instance.transform.position = lot.transform.position + new Vector3(-30, 0, 0);
+            LineReader.Run(":wait 0.2");
+            LineReader.Run("Spawn slime 1 1 33");
+            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.Enemy>().Single();
+
+            LineReader.Run(":wait 5");
+            Assert.Same(slime.gameObject, lot.target);
+            Assert.True(slime.health._current < slime.health.Max);
+        }
+
+        [Fact]
         public void WithoutTheItemsItAsksForTheBuildingIsNotBuilt()
         {
             World.Open();

@@ -1,0 +1,49 @@
+using Dravirel.MONNetwork.Core;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.Rooms;
+using Dravirel.Rooms.Dungeons;
+using Dravirel.Rooms.Dungeons.Bosses;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BossIceTests
+    {
+        [Fact]
+        public void J20_TheIceDungeonBringsTheIceBossWhoseAttacksHitTheHeroAndWhoseDeathEndsTheDungeon()
+        {
+            var save = World.Open();
+            LineReader.Run("StartDungeon ice 0");
+            LineReader.Run(":wait 22");
+            Assert.Equal("id1", Passport.Instance.whereIam);
+            var boss = Object.FindObjectOfType<IceBossScript>();
+            Assert.NotNull(boss);
+            Assert.Equal(GameObject.FindWithTag("IceBossSpawnPoint").transform.position, boss.transform.position);
+
+            // It turns through its attacks (dash, spikes, bolts) until one reaches the hero.
+            var hero = Stats.Instance.GetComponent<Health>();
+            var animator = boss.GetComponent<Animator>();
+            float heroHp = hero.Normalized;
+            var attacks = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 600 && hero.Normalized >= heroHp; i++)
+            {
+                LineReader.Run(":wait 0.1");
+                foreach (var attack in new[] { "Attack1", "Attack2", "Attack3" })
+                    if (animator.GetBool(attack)) attacks.Add(attack);
+            }
+            Assert.NotEmpty(attacks);
+            Assert.True(hero.Normalized < heroHp);
+
+            // Its death ends the dungeon and records the kill.
+            var health = boss.GetComponent<EnemyHealth>();
+            CombatExchange.Instance.ApplyDamage(boss.GetComponent<NoyahID>().GetID(), health.Max, DamageType.Physic, false, false, 0, 1, Elements.Physic);
+            LineReader.Run(":wait 0.5");
+            Assert.True(health.isDead);
+            Assert.True(save.achievementStats.killIceBoss);
+            LineReader.Run(":wait 3");
+            Assert.Null(RoomClusterManager.Instance.currentCluster);
+        }
+    }
+}

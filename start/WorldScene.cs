@@ -139,6 +139,7 @@ public static class WorldScene
         WorldCity.Build(data, prefabs, roomManager, manager, buildings, database);
         WorldNpcs.Build(prefabs);
         WorldBossCuca.Build(prefabs);
+        WorldBossHell.Build(prefabs);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

@@ -140,6 +140,8 @@ public static class WorldScene
         WorldNpcs.Build(prefabs);
         WorldBossKraken.Build(prefabs);
         WorldBossIce.Build(prefabs);
+        WorldBossCuca.Build(prefabs);
+        WorldBossHell.Build(prefabs);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

@@ -138,6 +138,7 @@ public static class WorldScene
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
         WorldCity.Build(data, prefabs, roomManager, manager, buildings, database);
         WorldNpcs.Build(prefabs);
+        WorldBossVeromus.Build(prefabs);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dravirel.Helpers;
+using Dravirel.MONNetwork.Core;
+using Dravirel.RPG.Misc;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.Rooms;
+using Dravirel.Rooms.Dungeons;
+using Mirror;
+using SensorToolkit;
+using UnityEngine;
+
+/// <summary>Veromus's castle: the "castle" dungeon of one room "vr", whose boss spawner brings Veromus with the
+/// anchors and skill points his Awake looks up by tag; the city's blocker that lifts once the five other bosses
+/// have fallen.</summary>
+public static class WorldBossVeromus
+{
+    public static void Build(GameObject prefabs)
+    {
+        var rooms = Object.FindObjectOfType<RoomManager>();
+        var room = CastleRoom(rooms, prefabs);
+        var content = room.transform.GetChild(0).gameObject;
+
+        // The castle cluster ("castle" is the veromus key's tag), entered at "vr".
+        var clusters = Object.FindObjectOfType<RoomClusterManager>();
+        var cluster = WorldScene.Obj("Castle", clusters.gameObject).AddComponent<RoomCluster>();
+        cluster.id = "castle";
+        cluster.entryPoint = "vr";
+        cluster.roomList.Add("vr");
+        cluster.timeToPlus1 = 2f;
+        cluster.timeToPlus2 = 4f;
+        clusters.clusters.Add(cluster);
+
+        var dungeon = room.AddComponent<Dungeon>();
+        dungeon.clusterId = "castle";
+        var spawner = WorldScene.Obj("BossSpawner", content).AddComponent<DungeonSpawner>();
+        spawner.transform.localPosition = new Vector3(10f, 3f, 0f);
+        spawner.mobType = DungeonMobType.Boss;
+        spawner.prefab = Boss(prefabs);
+        spawner.amount = 1;
+        dungeon.spawners.Add(spawner);
+
+        // The arena's anchors and skill points, found by tag when Veromus wakes.
+        Point(content, "VE_Right", 10f, 3f);
+        Point(content, "VE_Left", -10f, 3f);
+        Point(content, "VE_TopRight", 10f, 8f);
+        Point(content, "VE_TopLeft", -10f, 8f);
+        Point(content, "VE_Center", 0f, 5f);
+        Point(content, "VE_RazielPosition", 0f, 0f);
+        Point(content, "VE_Purge", 0f, 0f);
+        Point(content, "PurgatoryPoint", 0f, 6f);
+        foreach (var x in new[] { -6f, 6f }) Point(content, "VE_RazielDomePoints", x, 0f);
+        foreach (var x in new[] { -8f, 0f, 8f }) Point(content, "VE_IL_A", x, 0f);
+        foreach (var x in new[] { -4f, 4f }) Point(content, "VE_IL_B", x, 0f);
+        foreach (var x in new[] { -7f, -2f, 3f }) Point(content, "VE_Souls_A", x, 2f);
+
+        // The city's way to the castle stays blocked until Veromus can be fought.
+        var city = rooms.roomList.rooms.First(r => r.id == "city").prefab.transform.GetChild(0).gameObject;
+        var gate = WorldScene.Obj("VeromusGate", city);
+        gate.transform.localPosition = new Vector3(60f, 0f, 0f);
+        gate.AddComponent<VeromusDungeonBlocker>().blocker = WorldScene.Obj("Blocker", gate);
+    }
+
+    /// <summary>The room "vr", made as the other rooms are (content first, then the spawn point), with its trigger
+    /// and floor.</summary>
+    static GameObject CastleRoom(RoomManager rooms, GameObject prefabs)
+    {
+        var prefab = WorldScene.Obj("Room vr", prefabs);
+        prefab.tag = "Room";
+        var content = WorldScene.Obj("Content", prefab);
+        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
+        var room = prefab.AddComponent<RoomData>();
+        room.id = "vr";
+        room.name = "Veromus' Castle";
+        room.spawnPoints.Add(spawn);
+        var area = prefab.AddComponent<BoxCollider2D>();
+        area.isTrigger = true;
+        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
+        var floor = WorldScene.Obj("Floor", content);
+        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
+        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
+        rooms.roomList.rooms.Add(new Room { id = "vr", name = room.name, prefab = prefab });
+        return prefab;
+    }
+
+    static void Point(GameObject parent, string tag, float x, float y)
+    {
+        var go = WorldScene.Obj(tag, parent);
+        go.tag = tag;
+        go.transform.localPosition = new Vector3(x, y, 0f);
+    }
+
+    /// <summary>Veromus: an enemy body with his sensors and the areas and projectiles of his skills.</summary>
+    static GameObject Boss(GameObject prefabs)
+    {
+        var go = WorldScene.Prefab(prefabs, "Veromus", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator), typeof(PXFeedbackPlayer), typeof(NoyahID));
+        go.layer = WorldEnemies.EnemyLayer;
+        go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 4f);
+        var stats = go.AddComponent<EnemyStats>();
+        stats.balanceBase = MobBalanceType.BossFighter;
+        stats.patent = MobPatent.Legendary;
+        go.AddComponent<StatsModifier>();
+        go.AddComponent<EnemyHealth>().isBoss = true;
+        go.AddComponent<EnemyReward>();
+        go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
+
+        var v = go.AddComponent<Veromus>();
+        v.player = Sensor(go, "PlayerSensor", 60f, "Player");
+        v.heroSensor = Sensor(go, "HeroSensor", 60f, "Player");
+        v.heroSoulSensor = Sensor(go, "HeroSoulSensor", 1f, "HeroSoul");
+        v.shadowRecoverySoulSensor = Sensor(go, "SoulSensor", 1f, "Soul");
+        v.purgatoryPortal = WorldScene.Obj("PurgatoryPortal", go);
+        v.castPoint = WorldScene.Obj("CastPoint", go).transform;
+        v.bombardCastPosition = WorldScene.Obj("BombardPoint", go).transform;
+        v.penitenceCastPoints = new List<Transform> { WorldScene.Obj("PenitencePoint", go).transform };
+        v.penitenceProjectileSpeed = new Vector2(10f, 0f);
+        v.penitenceTimeBetweenProjectiles = 0.2f;
+        v.phase2PenitenceTimeBetweenProjectile = 0.1f;
+        v.delayToStartCastPurge = 0.5f;
+        v.timeCastingPurge = 1f;
+        v.razielAnimationName = "Skill3";
+        v.horizontalAnimation = "Horizontal";
+        v.diagonalAnimation = "Diagonal";
+        v.purgeAnimation = "Purge";
+        v.purgatoryAnimationName = "Purgatory";
+        v.shadowRecoveryAnimationName = "ShadowRecovery";
+        v.pagodeAnimation = "Pagode";
+        v.GenerateSequence();
+
+        // Areas that hurt the heroes standing in them; projectiles that fly and hurt what they meet.
+        v.purgeAOE = Area(prefabs, "PurgeArea", new Vector2(30f, 4f));
+        v.razielAOE = Area(prefabs, "RazielArea", new Vector2(40f, 2f));
+        v.inocenceAOE = Area(prefabs, "InnocenceArea", new Vector2(3f, 6f));
+        v.razielDome = WorldScene.Prefab(prefabs, "RazielDome");
+        v.penitenceProjectile = Projectile(prefabs, "PenitenceProjectile");
+        v.bombardBullet = Projectile(prefabs, "BombardBullet");
+        v.mine = Projectile(prefabs, "Mine");
+        v.pagodeBulletPrefab = Projectile(prefabs, "PagodeBullet");
+        v.consumeImpact = WorldScene.Prefab(prefabs, "ConsumeImpact", typeof(ImpactFX));
+        v.damageParticle = WorldScene.Prefab(prefabs, "PurgatoryImpact", typeof(ImpactFX));
+        v.soulHealer = WorldScene.Prefab(prefabs, "Soul", typeof(NetworkIdentity), typeof(BoxCollider2D));
+        v.soulHealer.tag = "Soul";
+        v.heroSoul = WorldScene.Prefab(prefabs, "HeroSoul", typeof(NetworkIdentity), typeof(BoxCollider2D));
+        v.heroSoul.tag = "HeroSoul";
+        return go;
+    }
+
+    static RangeSensor2D Sensor(GameObject go, string name, float range, string tag)
+    {
+        var sensor = WorldScene.Obj(name, go).AddComponent<RangeSensor2D>();
+        sensor.SensorRange = range;
+        sensor.DetectsOnLayers = ~(1 << WorldEnemies.EnemyLayer);
+        sensor.EnableTagFilter = true;
+        sensor.AllowedTags = new[] { tag };
+        return sensor;
+    }
+
+    static GameObject Area(GameObject prefabs, string name, Vector2 size)
+    {
+        var go = WorldScene.Prefab(prefabs, name);
+        var box = go.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = size;
+        go.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
+        return go;
+    }
+
+    static GameObject Projectile(GameObject prefabs, string name)
+    {
+        var go = WorldScene.Prefab(prefabs, name, typeof(Rigidbody2D));
+        go.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        var box = go.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(0.5f, 0.5f);
+        go.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
+        go.AddComponent<Dravirel.Misc.ProjectileController>();
+        return go;
+    }
+}

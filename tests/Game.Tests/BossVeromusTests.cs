@@ -1,0 +1,47 @@
+using System.Linq;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.Rooms;
+using Dravirel.Rooms.Dungeons;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BossVeromusTests
+    {
+        [Fact]
+        public void J20_TheCastleOpensAfterTheFiveBossesVeromusPurgesTheHeroAndHisDeathEndsTheDungeon()
+        {
+            var save = World.Open();
+            // The way to the castle is blocked until the five other bosses have fallen.
+            var blocker = Object.FindObjectOfType<VeromusDungeonBlocker>().blocker;
+            LineReader.Run(":wait 0.1");
+            Assert.True(blocker.activeSelf);
+            var a = save.achievementStats;
+            a.killCuca = a.killIceBoss = a.killHellBoss = a.killJungleBoss = a.killKraken = true;
+            LineReader.Run(":wait 0.1");
+            Assert.False(blocker.activeSelf);
+
+            LineReader.Run("StartDungeon castle 0");
+            LineReader.Run(":wait 22");
+            Assert.Equal("vr", Passport.Instance.whereIam);
+            var boss = Veromus.Instance;
+            Assert.NotNull(boss);
+            Assert.Equal(GameObject.FindWithTag("VE_Right").transform.position.x, boss.transform.position.x, 1);
+
+            // After the global cooldown his first skill is the Purge, whose area falls on the hero.
+            var hero = Stats.Instance.GetComponent<Health>();
+            float before = hero.Current;
+            LineReader.Run(":wait 4");
+            Assert.True(hero.Current < before);
+
+            boss.GetComponent<EnemyHealth>().RemoveHP(1e9f, DamageType.Physical);
+            LineReader.Run(":wait 3");
+            // His death sets the achievement, ends the dungeon and counts the hero out of the castle.
+            Assert.True(a.killVerommus);
+            Assert.Null(RoomClusterManager.Instance.currentCluster);
+            Assert.InRange(RoomClusterManager.Instance.exitCounter, 1, 20);
+        }
+    }
+}

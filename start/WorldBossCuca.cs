@@ -25,23 +25,10 @@ public static class WorldBossCuca
         var cluster = clusters.clusters.First(c => c.id == "witch");
 
         // The boss room, after the world's other rooms, as the room list lays them out.
-        var prefab = new GameObject("Room wd2");
-        prefab.transform.SetParent(prefabs.transform, false);
-        var content = WorldScene.Obj("Content", prefab);
-        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
+        var prefab = WorldRooms.ArenaRoom(prefabs, "wd2", "Witch's Lair");
+        var content = prefab.transform.GetChild(0).gameObject;
+        var spawn = prefab.GetComponent<RoomData>().spawnPoints[0];
         spawn.transform.localPosition = new Vector3(-15f, 0f, 0f);
-        var room = prefab.AddComponent<RoomData>();
-        room.id = "wd2";
-        room.name = "Witch's Lair";
-        room.spawnPoints.Add(spawn);
-        rooms.roomList.rooms.Add(new Room { id = "wd2", name = room.name, prefab = prefab });
-        prefab.tag = "Room";
-        var area = prefab.AddComponent<BoxCollider2D>();
-        area.isTrigger = true;
-        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
-        var floor = WorldScene.Obj("Floor", content);
-        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
-        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
         cluster.roomList.Add("wd2");
 
         // Her places: A on the right (she faces left), B on the left, two cauldron spots between them.
@@ -50,13 +37,7 @@ public static class WorldBossCuca
         Point(content, "WitchCouldron", -10f, 0f);
         Point(content, "WitchCouldron", 10f, 0f);
 
-        var dungeon = prefab.AddComponent<Dungeon>();
-        dungeon.clusterId = "witch";
-        var spawner = WorldScene.Obj("BossSpawner", content).AddComponent<DungeonSpawner>();
-        spawner.transform.localPosition = new Vector3(25f, 3f, 0f);
-        spawner.mobType = DungeonMobType.Boss;
-        spawner.prefab = Cuca(prefabs);
-        dungeon.spawners.Add(spawner);
+        WorldRooms.BossSpawner(prefab, "witch", Cuca(prefabs), new Vector3(25f, 3f, 0f));
 
         // The first room's way on, past its gate.
         var wd1 = rooms.roomList.rooms.First(r => r.id == "wd1").prefab.GetComponent<RoomData>();

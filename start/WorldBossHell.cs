@@ -19,35 +19,13 @@ public static class WorldBossHell
 {
     public static void Build(GameObject prefabs)
     {
-        var rooms = Object.FindObjectOfType<RoomManager>();
-        var clusters = Object.FindObjectOfType<RoomClusterManager>();
         var god = Object.FindObjectOfType<GodSpawner>();
 
-        var cluster = WorldScene.Obj("Hell", clusters.gameObject).AddComponent<RoomCluster>();
-        cluster.id = "hell";
-        cluster.entryPoint = "hb1";
-        cluster.roomList.Add("hb1");
-        cluster.timeToPlus1 = 2f;
-        cluster.timeToPlus2 = 4f;
-        clusters.clusters.Add(cluster);
+        WorldRooms.BossCluster("Hell", "hell", "hb1");
 
         // The arena, after the world's other rooms, as the room list lays them out.
-        var prefab = new GameObject("Room hb1");
-        prefab.transform.SetParent(prefabs.transform, false);
-        var content = WorldScene.Obj("Content", prefab);
-        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
-        var room = prefab.AddComponent<RoomData>();
-        room.id = "hb1";
-        room.name = "Zamak's Pit";
-        room.spawnPoints.Add(spawn);
-        rooms.roomList.rooms.Add(new Room { id = "hb1", name = room.name, prefab = prefab });
-        prefab.tag = "Room";
-        var area = prefab.AddComponent<BoxCollider2D>();
-        area.isTrigger = true;
-        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
-        var floor = WorldScene.Obj("Floor", content);
-        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
-        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
+        var prefab = WorldRooms.ArenaRoom(prefabs, "hb1", "Zamak's Pit");
+        var content = prefab.transform.GetChild(0).gameObject;
 
         // The places his code finds by name.
         Place(content, "HB Spawn Position", 0f, 8f);
@@ -55,13 +33,7 @@ public static class WorldBossHell
         Place(content, "BlockArea Down", 0f, 0f);
         Place(content, "BlockArea Vertical", 0f, 2f);
 
-        var dungeon = prefab.AddComponent<Dungeon>();
-        dungeon.clusterId = "hell";
-        var spawner = WorldScene.Obj("BossSpawner", content).AddComponent<DungeonSpawner>();
-        spawner.transform.localPosition = new Vector3(0f, 8f, 0f);
-        spawner.mobType = DungeonMobType.Boss;
-        spawner.prefab = Boss(prefabs);
-        dungeon.spawners.Add(spawner);
+        WorldRooms.BossSpawner(prefab, "hell", Boss(prefabs), new Vector3(0f, 8f, 0f));
 
         god.spawnerItems.Add(new GodSpawnerItem { name = "hbarm_right", prefab = Arm(prefabs, "HellBossArmRight") });
         god.spawnerItems.Add(new GodSpawnerItem { name = "hbarm_left", prefab = Arm(prefabs, "HellBossArmLeft") });

@@ -20,23 +20,8 @@ public static class WorldBossIce
     public static void Build(GameObject prefabs)
     {
         // The room, made as the room list's others are (content first, then its spawn point), with its trigger and floor.
-        var rooms = Object.FindObjectOfType<RoomManager>();
-        var prefab = WorldScene.Obj("Room id1", prefabs);
-        var content = WorldScene.Obj("Content", prefab);
-        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
-        var room = prefab.AddComponent<RoomData>();
-        room.id = "id1";
-        room.name = "Frozen Halls";
-        room.spawnPoints.Add(spawn);
-        rooms.roomList.rooms.Add(new Room { id = "id1", name = "Frozen Halls", prefab = prefab });
-        prefab.tag = "Room";
-        var area = prefab.AddComponent<BoxCollider2D>();
-        area.isTrigger = true;
-        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
-        var floor = WorldScene.Obj("Floor", content);
-        floor.layer = WorldEnemies.GroundLayer;
-        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
-        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
+        var prefab = WorldRooms.ArenaRoom(prefabs, "id1", "Frozen Halls");
+        var content = prefab.transform.GetChild(0).gameObject;
         // The arena's walls and ceiling, which the dash bounces between.
         Wall(content, "WallLeft", new Vector3(-20f, 8f, 0f), new Vector2(1f, 20f));
         Wall(content, "WallRight", new Vector3(30f, 8f, 0f), new Vector2(1f, 20f));
@@ -45,23 +30,9 @@ public static class WorldBossIce
         point.tag = "IceBossSpawnPoint";
         point.transform.localPosition = new Vector3(8f, 4f, 0f);
 
-        // The cluster: one room, its entry.
-        var clusters = Object.FindObjectOfType<RoomClusterManager>();
-        var cluster = WorldScene.Obj("Ice", clusters.gameObject).AddComponent<RoomCluster>();
-        cluster.id = "ice";
-        cluster.entryPoint = "id1";
-        cluster.roomList.Add("id1");
-        cluster.timeToPlus1 = 2f;
-        cluster.timeToPlus2 = 4f;
-        clusters.clusters.Add(cluster);
+        WorldRooms.BossCluster("Ice", "ice", "id1");
 
-        var dungeon = prefab.AddComponent<Dungeon>();
-        dungeon.clusterId = "ice";
-        var spawner = WorldScene.Obj("BossSpawner", content).AddComponent<DungeonSpawner>();
-        spawner.transform.localPosition = new Vector3(8f, 4f, 0f);
-        spawner.mobType = DungeonMobType.Boss;
-        spawner.prefab = Boss(prefabs);
-        dungeon.spawners.Add(spawner);
+        WorldRooms.BossSpawner(prefab, "ice", Boss(prefabs), new Vector3(8f, 4f, 0f));
     }
 
     static void Wall(GameObject content, string name, Vector3 at, Vector2 size)

@@ -20,44 +20,15 @@ public static class WorldBossKraken
     public static void Build(GameObject prefabs)
     {
         // The room, made as the room list's others are (content first, then its spawn point), with its trigger and floor.
-        var rooms = Object.FindObjectOfType<RoomManager>();
-        var prefab = WorldScene.Obj("Room od1", prefabs);
-        var content = WorldScene.Obj("Content", prefab);
-        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
-        var room = prefab.AddComponent<RoomData>();
-        room.id = "od1";
-        room.name = "Ocean Depths";
-        room.spawnPoints.Add(spawn);
-        rooms.roomList.rooms.Add(new Room { id = "od1", name = "Ocean Depths", prefab = prefab });
-        prefab.tag = "Room";
-        var area = prefab.AddComponent<BoxCollider2D>();
-        area.isTrigger = true;
-        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
-        var floor = WorldScene.Obj("Floor", content);
-        floor.layer = WorldEnemies.GroundLayer;
-        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
-        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
+        var prefab = WorldRooms.ArenaRoom(prefabs, "od1", "Ocean Depths");
+        var content = prefab.transform.GetChild(0).gameObject;
         var point = WorldScene.Obj("KrakenSpawn", content);
         point.tag = "KrakenSpawn";
         point.transform.localPosition = new Vector3(10f, 0f, 0f);
 
-        // The cluster: one room, its entry.
-        var clusters = Object.FindObjectOfType<RoomClusterManager>();
-        var cluster = WorldScene.Obj("Ocean", clusters.gameObject).AddComponent<RoomCluster>();
-        cluster.id = "ocean";
-        cluster.entryPoint = "od1";
-        cluster.roomList.Add("od1");
-        cluster.timeToPlus1 = 2f;
-        cluster.timeToPlus2 = 4f;
-        clusters.clusters.Add(cluster);
+        WorldRooms.BossCluster("Ocean", "ocean", "od1");
 
-        var dungeon = prefab.AddComponent<Dungeon>();
-        dungeon.clusterId = "ocean";
-        var spawner = WorldScene.Obj("BossSpawner", content).AddComponent<DungeonSpawner>();
-        spawner.transform.localPosition = new Vector3(10f, 0f, 0f);
-        spawner.mobType = DungeonMobType.Boss;
-        spawner.prefab = Kraken(prefabs);
-        dungeon.spawners.Add(spawner);
+        WorldRooms.BossSpawner(prefab, "ocean", Kraken(prefabs), new Vector3(10f, 0f, 0f));
     }
 
     static GameObject Kraken(GameObject prefabs)

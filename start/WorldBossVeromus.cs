@@ -19,27 +19,13 @@ public static class WorldBossVeromus
     public static void Build(GameObject prefabs)
     {
         var rooms = Object.FindObjectOfType<RoomManager>();
-        var room = CastleRoom(rooms, prefabs);
+        var room = WorldRooms.ArenaRoom(prefabs, "vr", "Veromus' Castle");
         var content = room.transform.GetChild(0).gameObject;
 
         // The castle cluster ("castle" is the veromus key's tag), entered at "vr".
-        var clusters = Object.FindObjectOfType<RoomClusterManager>();
-        var cluster = WorldScene.Obj("Castle", clusters.gameObject).AddComponent<RoomCluster>();
-        cluster.id = "castle";
-        cluster.entryPoint = "vr";
-        cluster.roomList.Add("vr");
-        cluster.timeToPlus1 = 2f;
-        cluster.timeToPlus2 = 4f;
-        clusters.clusters.Add(cluster);
+        WorldRooms.BossCluster("Castle", "castle", "vr");
 
-        var dungeon = room.AddComponent<Dungeon>();
-        dungeon.clusterId = "castle";
-        var spawner = WorldScene.Obj("BossSpawner", content).AddComponent<DungeonSpawner>();
-        spawner.transform.localPosition = new Vector3(10f, 3f, 0f);
-        spawner.mobType = DungeonMobType.Boss;
-        spawner.prefab = Boss(prefabs);
-        spawner.amount = 1;
-        dungeon.spawners.Add(spawner);
+        WorldRooms.BossSpawner(room, "castle", Boss(prefabs), new Vector3(10f, 3f, 0f)).amount = 1;
 
         // The arena's anchors and skill points, found by tag when Veromus wakes.
         Point(content, "VE_Right", 10f, 3f);
@@ -60,28 +46,6 @@ public static class WorldBossVeromus
         var gate = WorldScene.Obj("VeromusGate", city);
         gate.transform.localPosition = new Vector3(60f, 0f, 0f);
         gate.AddComponent<VeromusDungeonBlocker>().blocker = WorldScene.Obj("Blocker", gate);
-    }
-
-    /// <summary>The room "vr", made as the other rooms are (content first, then the spawn point), with its trigger
-    /// and floor.</summary>
-    static GameObject CastleRoom(RoomManager rooms, GameObject prefabs)
-    {
-        var prefab = WorldScene.Obj("Room vr", prefabs);
-        prefab.tag = "Room";
-        var content = WorldScene.Obj("Content", prefab);
-        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
-        var room = prefab.AddComponent<RoomData>();
-        room.id = "vr";
-        room.name = "Veromus' Castle";
-        room.spawnPoints.Add(spawn);
-        var area = prefab.AddComponent<BoxCollider2D>();
-        area.isTrigger = true;
-        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
-        var floor = WorldScene.Obj("Floor", content);
-        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
-        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
-        rooms.roomList.rooms.Add(new Room { id = "vr", name = room.name, prefab = prefab });
-        return prefab;
     }
 
     static void Point(GameObject parent, string tag, float x, float y)

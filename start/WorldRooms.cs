@@ -153,6 +153,56 @@ public static class WorldRooms
         shower.thunderStormObject.SetActive(false);
     }
 
+    /// <summary>A boss's room, after the world's other rooms, made as they are (content first, then the spawn point),
+    /// with its trigger and floor.</summary>
+    public static GameObject ArenaRoom(GameObject prefabs, string id, string name)
+    {
+        var rooms = Object.FindObjectOfType<RoomManager>();
+        var prefab = WorldScene.Obj("Room " + id, prefabs);
+        prefab.tag = "Room";
+        var content = WorldScene.Obj("Content", prefab);
+        var spawn = WorldScene.Obj("SpawnPoint", prefab).AddComponent<SpawnPoint>();
+        var room = prefab.AddComponent<RoomData>();
+        room.id = id;
+        room.name = name;
+        room.spawnPoints.Add(spawn);
+        rooms.roomList.rooms.Add(new Room { id = id, name = name, prefab = prefab });
+        var area = prefab.AddComponent<BoxCollider2D>();
+        area.isTrigger = true;
+        area.size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 400f);
+        var floor = WorldScene.Obj("Floor", content);
+        floor.layer = WorldEnemies.GroundLayer;
+        floor.transform.localPosition = new Vector3(0f, -1f, 0f);
+        floor.AddComponent<BoxCollider2D>().size = new Vector2(rooms.physicalDistanceBetweenEachRoom * 0.9f, 1f);
+        return prefab;
+    }
+
+    /// <summary>A dungeon of one room, its entry.</summary>
+    public static void BossCluster(string name, string id, string room)
+    {
+        var clusters = Object.FindObjectOfType<RoomClusterManager>();
+        var cluster = WorldScene.Obj(name, clusters.gameObject).AddComponent<RoomCluster>();
+        cluster.id = id;
+        cluster.entryPoint = room;
+        cluster.roomList.Add(room);
+        cluster.timeToPlus1 = 2f;
+        cluster.timeToPlus2 = 4f;
+        clusters.clusters.Add(cluster);
+    }
+
+    /// <summary>The room's dungeon and its boss spawner, which brings the boss when the room is joined.</summary>
+    public static DungeonSpawner BossSpawner(GameObject room, string clusterId, GameObject boss, Vector3 at)
+    {
+        var dungeon = room.AddComponent<Dungeon>();
+        dungeon.clusterId = clusterId;
+        var spawner = WorldScene.Obj("BossSpawner", room.transform.GetChild(0).gameObject).AddComponent<DungeonSpawner>();
+        spawner.transform.localPosition = at;
+        spawner.mobType = DungeonMobType.Boss;
+        spawner.prefab = boss;
+        dungeon.spawners.Add(spawner);
+        return spawner;
+    }
+
     static RoomData Room(RoomManager rooms, string id) => rooms.roomList.rooms.First(r => r.id == id).prefab.GetComponent<RoomData>();
 
     static Portal PortalObj(RoomData room, string name, float x, string where)

@@ -4,6 +4,7 @@ using DebuggingEssentials;
 using Rewired;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -49,6 +50,31 @@ public static class LineReader
                 if (button == null) Console.WriteLine("No button at " + parts[1]);
                 else if (button.IsInteractable()) button.onClick.Invoke();
                 break;
+            case ":rclick" when parts.Length > 1:
+            case ":dclick" when parts.Length > 1:
+                var doozy = Find(line.Substring(parts[0].Length).Trim())?.GetComponent<Doozy.Engine.UI.UIButton>();
+                if (doozy == null) Console.WriteLine("No button at " + parts[1]);
+                else if (parts[0] == ":rclick") doozy.ExecuteRightClick();
+                else doozy.ExecuteDoubleClick();
+                break;
+            case ":hover":
+                Hover(parts.Length > 1 ? Find(line.Substring(parts[0].Length).Trim()) : null);
+                break;
+            case ":toggle" when parts.Length > 1:
+                var toggle = Find(line.Substring(parts[0].Length).Trim())?.GetComponent<Toggle>();
+                if (toggle == null) Console.WriteLine("No toggle at " + parts[1]);
+                else toggle.OnPointerClick(new PointerEventData(EventSystem.current));
+                break;
+            case ":drag" when parts.Length > 2:
+                // A long press on the first stack, the pointer moved onto the second, and the button released there.
+                var from = Find(parts[1])?.GetComponent<Doozy.Engine.UI.UIButton>();
+                if (from == null) { Console.WriteLine("No button at " + parts[1]); break; }
+                Input.SetKey(KeyCode.Mouse0, true);
+                from.ExecuteLongClick();
+                Hover(Find(parts[2]));
+                EngineHost.Step();
+                Input.SetKey(KeyCode.Mouse0, false);
+                break;
             case ":show" when parts.Length > 1:
                 var root = Find(line.Substring(parts[0].Length).Trim());
                 if (root == null) { Console.WriteLine("Nothing at " + parts[1]); break; }
@@ -65,6 +91,20 @@ public static class LineReader
     }
 
     static GameObject Find(string path) => GameObject.Find(path);
+
+    static GameObject hovered;
+
+    /// <summary>Moves the pointer onto an object (null: off the UI): the one it leaves gets pointer exit, the new
+    /// one pointer enter, and the mouse stands at the object's screen point.</summary>
+    static void Hover(GameObject target)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        if (hovered != null) ExecuteEvents.Execute<IPointerExitHandler>(hovered, data, (h, d) => h.OnPointerExit((PointerEventData)d));
+        hovered = target;
+        if (target == null) return;
+        if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
+        ExecuteEvents.Execute<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter((PointerEventData)d));
+    }
 
     static float Number(string[] parts, int index, float fallback)
         => parts.Length > index && float.TryParse(parts[index], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : fallback;

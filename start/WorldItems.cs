@@ -355,12 +355,24 @@ public static class WorldItems
         return db;
     }
 
-    /// <summary>One inventory cell: icon, overlay, button, fade, amount and power texts, a mark per rarity above Common.</summary>
+    /// <summary>One inventory cell: icon, overlay, button, fade, amount and power texts, a mark per rarity above Common.
+    /// Its Doozy button is wired as the prefab's inspector wires it: click selects, right-click, double-click,
+    /// long click (drag), pointer enter/exit to the stack's invokers, and three action buttons.</summary>
     internal static UIStack Stack(string name, GameObject parent)
     {
         var go = WorldScene.Obj(name, parent);
         var stack = go.AddComponent<UIStack>();
         stack.button = go.AddComponent<Button>();
+        var doozy = go.AddComponent<Doozy.Engine.UI.UIButton>();
+        doozy.OnClick.OnTrigger.Event.AddListener(stack.OnSelectInvoker);
+        doozy.OnRightClick.OnTrigger.Event.AddListener(stack.RightClickInvoker);
+        doozy.OnDoubleClick.OnTrigger.Event.AddListener(stack.DoubleClickedInvoker);
+        doozy.OnLongClick.OnTrigger.Event.AddListener(stack.OnHoldInvoker);
+        doozy.OnPointerEnter.OnTrigger.Event.AddListener(stack.OnMouseEnterInvoker);
+        doozy.OnPointerExit.OnTrigger.Event.AddListener(stack.OnMouseExitInvoker);
+        WorldScene.Obj("ActionOne", go).AddComponent<Button>().onClick.AddListener(stack.OnActionOneInvoker);
+        WorldScene.Obj("ActionTwo", go).AddComponent<Button>().onClick.AddListener(stack.OnActionTwoInvoker);
+        WorldScene.Obj("ActionThree", go).AddComponent<Button>().onClick.AddListener(stack.OnActionThreeInvoker);
         stack.sprite = WorldScene.Obj("Sprite", go).AddComponent<Image>();
         stack.overlay = WorldScene.Obj("Overlay", go).AddComponent<Image>();
         stack.fade = go.AddComponent<CanvasGroup>();

@@ -1,4 +1,4 @@
-// Stand-in for Doozy's UIButton: its click and right-click behaviours run their UnityEvent and send their game events.
+// Stand-in for Doozy's UIButton: its click, right-click, double-click, long-click and pointer enter/exit behaviours run their UnityEvent and send their game events.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -32,10 +32,14 @@ namespace Doozy.Engine.UI
         };
     }
 
-    public class UIButton : MonoBehaviour
+    public class UIButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
         public UIButtonBehavior OnClick = new UIButtonBehavior();
         public UIButtonBehavior OnRightClick = new UIButtonBehavior();
+        public UIButtonBehavior OnDoubleClick = new UIButtonBehavior();
+        public UIButtonBehavior OnLongClick = new UIButtonBehavior();
+        public UIButtonBehavior OnPointerEnter = new UIButtonBehavior();
+        public UIButtonBehavior OnPointerExit = new UIButtonBehavior();
 
         /// <summary>A Unity Button on the same object triggers the click behaviour, as Doozy wires it.</summary>
         void Awake()
@@ -46,6 +50,10 @@ namespace Doozy.Engine.UI
 
         public void ExecuteClick(bool debug = false) => Execute(OnClick, "click", debug);
         public void ExecuteRightClick(bool debug = false) => Execute(OnRightClick, "right click", debug);
+        public void ExecuteDoubleClick(bool debug = false) => Execute(OnDoubleClick, "double click", debug);
+        public void ExecuteLongClick(bool debug = false) => Execute(OnLongClick, "long click", debug);
+        void IPointerEnterHandler.OnPointerEnter(PointerEventData eventData) => Execute(OnPointerEnter, "pointer enter", false);
+        void IPointerExitHandler.OnPointerExit(PointerEventData eventData) => Execute(OnPointerExit, "pointer exit", false);
 
         void Execute(UIButtonBehavior behavior, string what, bool debug)
         {
@@ -55,7 +63,12 @@ namespace Doozy.Engine.UI
         }
 
         /// <summary>A copy gets its own behaviours: the game events are copied, run-time listeners are not.</summary>
-        internal override void Cloned() { base.Cloned(); OnClick = OnClick.Copy(); OnRightClick = OnRightClick.Copy(); }
+        internal override void Cloned()
+        {
+            base.Cloned();
+            OnClick = OnClick.Copy(); OnRightClick = OnRightClick.Copy(); OnDoubleClick = OnDoubleClick.Copy();
+            OnLongClick = OnLongClick.Copy(); OnPointerEnter = OnPointerEnter.Copy(); OnPointerExit = OnPointerExit.Copy();
+        }
 
         /// <summary>Drops the selection when this button holds it.</summary>
         public void DeselectButton()

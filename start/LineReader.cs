@@ -95,14 +95,14 @@ public static class LineReader
     static GameObject hovered;
 
     /// <summary>Moves the pointer onto an object (null: off the UI): the one it leaves gets pointer exit, the new
-    /// one pointer enter, and the mouse stands at the object's screen point.</summary>
+    /// one pointer enter, and the mouse stands on it (a UI object's position is its screen point).</summary>
     static void Hover(GameObject target)
     {
         var data = new PointerEventData(EventSystem.current);
         if (hovered != null) ExecuteEvents.Execute<IPointerExitHandler>(hovered, data, (h, d) => h.OnPointerExit((PointerEventData)d));
         hovered = target;
         if (target == null) return;
-        if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
+        Input.mousePosition = target.transform.position;
         ExecuteEvents.Execute<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter((PointerEventData)d));
     }
 

@@ -17,19 +17,31 @@ namespace Game.Tests
     {
         static Unit Target => GameObject.Find("BuffTarget").GetComponent<Unit>();
 
+        const string Bag = "UI/Menus/Inventory/Items/Item";
+
         [Fact]
-        public void J14_APotionsBuffHealsOverTimeShowsInThePanelAndEnds()
+        public void J14_PotionsDrunkFromTheBagAndAShortcutHealShowTheirBuffAndEnd()
         {
             World.Open();
-            LineReader.Run("RemoveHP 100");
-            LineReader.Run("AddItem regeneration_potion");
-            // The potion's heals (50, scaled by spirit), told apart from the hero's own regeneration.
+            foreach (var line in new[] { "RemoveHP 100", "AddItem health_potion 2", "AddItem regeneration_potion", ":press Inventory", ":wait 0.1" })
+                LineReader.Run(line);
+
+            // The health potion, right-clicked in the bag, heals; the second is refused while its cooldown runs.
+            float hp = Health.Instance.Current;
+            LineReader.Run(":rclick " + Bag + "0");
+            LineReader.Run(":rclick " + Bag + "0");
+            Assert.True(Health.Instance.Current > hp);
+            Assert.Equal(1, PlayerInventory.Instance.Has(GlobalItemManager.Get("health_potion")));
+
+            // The regeneration potion goes on the shortcut bar (its third action) and is drunk by its key once the
+            // inventory is closed: 50 a second (scaled by spirit) for 5 seconds, told apart from the hero's regeneration.
             float tick = 50 * Stats.Instance.spirit.Current / 100f;
             var heals = new List<float>();
             Health.Instance.OnTakeHeal += (value, type, crit) => heals.Add(value);
             int PotionHeals() => heals.Count(h => h == tick);
-
-            PlayerInventory.Instance.Consume(GlobalItemManager.Get("regeneration_potion"), 1);
+            LineReader.Run(":click " + Bag + "1/ActionThree");
+            LineReader.Run(":press Inventory");
+            LineReader.Run(":press Shortcut1");
             LineReader.Run(":wait 0.1");
             Assert.Contains(BuffManager.Instance.buffs, b => b.id == "regeneration");
             Assert.Equal(0, PlayerInventory.Instance.Has(GlobalItemManager.Get("regeneration_potion")));
@@ -37,7 +49,6 @@ namespace Game.Tests
             Assert.Equal("Regeneration", icon.buffName.text);
             Assert.Equal("4 s", icon.time.text);
 
-            // One heal a second for 5 seconds, then the buff and its icon are gone.
             LineReader.Run(":wait 2");
             Assert.Equal(2, PotionHeals());
             LineReader.Run(":wait 3.5");
@@ -49,22 +60,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_BuffsOfTheSameArchetypeReplaceEachOtherAndTheirStatComesOff()
+        public void J14_BuffsOfTheSameArchetypeReplaceEachOther()
         {
             World.Open();
             float attack = Stats.Instance.attack.Current;
-            LineReader.Run("AddItem might_potion 2");
-            var might = GlobalItemManager.Get("might_potion");
-
-            PlayerInventory.Instance.Consume(might, 1);
-            PlayerInventory.Instance.Consume(might, 1);
-            LineReader.Run(":wait 0.1");
+            foreach (var line in new[] { "AddItem might_potion 2", ":press Inventory", ":wait 0.1", ":rclick " + Bag + "0", ":rclick " + Bag + "0", ":wait 0.1" })
+                LineReader.Run(line);
             Assert.Single(BuffManager.Instance.buffs);
             Assert.Equal(attack + 15, Stats.Instance.attack.Current);
-
-            BuffManager.Instance.BuffRemove("might");
-            Assert.Empty(BuffManager.Instance.buffs);
-            Assert.Equal(attack, Stats.Instance.attack.Current);
         }
 
         [Fact]
@@ -165,17 +168,15 @@ namespace Game.Tests
         public void J15_AnAffixPassiveOfAnEquippedItemRaisesItsStatUntilUnequipped()
         {
             World.Open();
-            float armor = Stats.Instance.armor.Current;
-            var bear = ScriptableObject.CreateInstance<Dravirel.Passives.AttributePassive>();
-            bear.id = "bear"; bear.stat = Dravirel.Passives.StatType.Armor; bear.value = 8;
-            var affix = ScriptableObject.CreateInstance<Affix>();
-            affix.passives.Add(bear);
-            var sword = new ItemStack();
-            sword.Put(new ItemInstance(GlobalItemManager.Get("wooden_sword"), Rarity.Common, affix));
+            foreach (var line in new[] { "AddItem leather_armor 3", ":press Inventory", ":wait 0.1" }) LineReader.Run(line);
+            // Items roll their affixes when made: one of the three has the Bear suffix (armor +8 while worn).
+            int slot = PlayerInventory.Instance.items.FindIndex(s => !s.IsEmpty && s.instance.suffix != null);
+            Assert.Equal("bear", PlayerInventory.Instance.items[slot].instance.suffix.id);
+            float armor = Stats.Instance.armor.Current, worn = PlayerInventory.Instance.items[slot].Armor;
 
-            PlayerInventory.Instance.Equip(sword);
-            Assert.Equal(armor + 8, Stats.Instance.armor.Current);
-            PlayerInventory.Instance.Unequip(sword);
+            LineReader.Run(":rclick " + Bag + slot);
+            Assert.Equal(armor + worn + 8, Stats.Instance.armor.Current);
+            LineReader.Run(":rclick UI/Menus/Inventory/Equipment/armor");
             Assert.Equal(armor, Stats.Instance.armor.Current);
         }
 

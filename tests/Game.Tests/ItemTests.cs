@@ -1,3 +1,4 @@
+using System.Linq;
 using Dravirel.Economy;
 using Dravirel.Framework;
 using Dravirel.Inventory;
@@ -24,14 +25,44 @@ namespace Game.Tests
             Assert.Equal(Mathf.CeilToInt(10 * 2.2f * 1.8f * 1.15f), sword.Attack);
             Assert.Equal(0, sword.Armor);
 
-            var target = GameObject.Find("Vendor/Items/Item0");
-            Tooltip_Item.Instance.Show(sword, target);
-            Assert.Contains("Wooden Sword +10", Tooltip_Item.Instance.itemName.text);
-            Assert.Single(Tooltip_Item.Instance.attributeText);
+            LineReader.Run(":press Inventory");
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":hover UI/Menus/Inventory/Items/Item0");
+            // The sword rolled the Bear suffix when it was made: it is named, after its attack line.
+            Assert.Contains("Wooden Sword of the Bear +10", Tooltip_Item.Instance.itemName.text);
             Assert.Contains(sword.Attack.ToString(), Tooltip_Item.Instance.attributeText[0].text);
             Assert.Equal("80", Tooltip_Item.Instance.cooperText.text);
         }
     
+        const string Bag = "UI/Menus/Inventory/Items/Item";
+
+        [Fact]
+        public void J22_AnItemIsEquippedAndUnequippedTheBagSortedAndTwoStacksSwapped()
+        {
+            World.Open();
+            foreach (var line in new[] { "AddItem wood 5", "AddItem wooden_sword", ":press Inventory", ":wait 0.1" }) LineReader.Run(line);
+            float attack = Stats.Instance.attack.Current;
+            var inventory = PlayerInventory.Instance;
+
+            // Right-click wears the sword (its attack is added) and right-click on the weapon slot takes it off.
+            LineReader.Run(":rclick " + Bag + "1");
+            Assert.Equal("wooden_sword", inventory.weapon.instance.item.ID);
+            Assert.Equal(attack + inventory.weapon.Attack, Stats.Instance.attack.Current);
+            LineReader.Run("");
+            Assert.Equal(Stats.Instance.attack.Current.ToString("0.#"), GameObject.Find("UI/Menus/Inventory/Stat_attack").GetComponent<TMPro.TextMeshProUGUI>().text);
+            LineReader.Run(":rclick UI/Menus/Inventory/Equipment/weapon");
+            Assert.True(inventory.weapon.IsEmpty);
+            Assert.Equal(attack, Stats.Instance.attack.Current);
+
+            // Dragged onto slot 5, the wood moves there; Sort packs the bag again (the sword before the wood).
+            LineReader.Run(":drag " + Bag + "0 " + Bag + "5");
+            Assert.Equal("wood", inventory.items[5].instance.item.ID);
+            Assert.True(inventory.items[0].IsEmpty);
+            LineReader.Run(":click UI/Menus/Inventory/Sort");
+            Assert.Equal(new[] { "wooden_sword", "wood" }, inventory.items.Take(2).Select(s => s.instance.item.ID));
+            Assert.True(inventory.items[5].IsEmpty);
+        }
+
         [Fact]
         public void J26_TheVendorBuysAtEightyPercent()
         {

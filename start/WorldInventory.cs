@@ -19,10 +19,11 @@ public static class WorldInventory
     /// <summary>The UI layer: the stacks' drop areas, which only the drag-and-drop hand looks for.</summary>
     const int UiLayer = 5;
 
-    public static void Build()
+    public static void Build(GameObject prefabs)
     {
         var canvas = GameObject.Find("Canvas");
         Affixes();
+        Perks(prefabs, canvas);
         Hand(canvas);
         Shortcuts(canvas);
 
@@ -105,6 +106,8 @@ public static class WorldInventory
     static void Affixes()
     {
         var database = Object.FindObjectOfType<AffixDatabase>();
+        // Out of 10000: every item made rolls an affix from the table.
+        database.chanceToGainAffix = 0;
         foreach (var f in File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "affixes.tsv")).Skip(1).Where(l => l.Trim().Length > 0).Select(l => l.Split('\t')))
         {
             var affix = ScriptableObject.CreateInstance<Affix>();
@@ -121,4 +124,66 @@ public static class WorldInventory
             database.affixes.Add(affix);
         }
     }
+
+    /// <summary>The perks a point buys (Assets/Data/perks.tsv: id, title, stat, value), the perk window of the profile
+    /// page (six perks on offer, the hero's perks, the details of the selected one, the points) and the HUD's points
+    /// notices.</summary>
+    static void Perks(GameObject prefabs, GameObject canvas)
+    {
+        var database = Object.FindObjectOfType<Dravirel.Perks.PerkDatabase>();
+        foreach (var f in File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "perks.tsv")).Skip(1).Where(l => l.Trim().Length > 0).Select(l => l.Split('\t')))
+        {
+            var perk = WorldScene.Prefab(prefabs, f[0]).AddComponent<Dravirel.Perks.AttributePerk>();
+            perk.id = f[0];
+            perk.defaultTitle = f[1];
+            perk.stat = (Dravirel.Passives.StatType)System.Enum.Parse(typeof(Dravirel.Passives.StatType), f[2]);
+            perk.value = float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture);
+            database.perkPrefabs.Add(perk.gameObject);
+        }
+
+        var page = Object.FindObjectOfType<GameMenusController>().gameMenus.Find(m => m.id == "profile").UIPrefab;
+        var root = WorldScene.Obj("Perks", page);
+        var ui = root.AddComponent<UIController_Perk>();
+        ui.perkGrid = WorldScene.Obj("Mine", root);
+        for (int i = 0; i < 12; i++)
+        {
+            var mine = Selectable("Perk" + i, ui.perkGrid).AddComponent<Visualizer_Perk>();
+            mine.sprite = WorldScene.Obj("Icon", mine.gameObject).AddComponent<Image>();
+            mine.fade = mine.gameObject.AddComponent<CanvasGroup>();
+            mine.amount = WorldScene.Obj("Amount", mine.gameObject).AddComponent<TextMeshProUGUI>();
+            mine.rarities = Marks(mine.gameObject);
+        }
+        var offer = WorldScene.Obj("Offer", root);
+        for (int i = 0; i < 6; i++)
+        {
+            var cold = Selectable("Perk" + i, offer).AddComponent<Visualizer_ColdPerk>();
+            cold.sprite = WorldScene.Obj("Icon", cold.gameObject).AddComponent<Image>();
+            cold.rarities = Marks(cold.gameObject);
+            cold.GetComponent<Doozy.Engine.UI.UIButton>().OnRightClick.OnTrigger.Event.AddListener(cold.RightClickInvoker);
+            ui.getPerks.Add(cold);
+        }
+        ui.perkSprite = WorldScene.Obj("Icon", root).AddComponent<Image>();
+        ui.perkFade = ui.perkSprite.gameObject.AddComponent<CanvasGroup>();
+        foreach (var name in new[] { "perkName", "perkRarity", "perkDescription", "currentPoints" })
+            typeof(UIController_Perk).GetField(name).SetValue(ui, WorldScene.Obj(name, root).AddComponent<TextMeshProUGUI>());
+
+        var points = WorldScene.Obj("Points", canvas).AddComponent<UIController_Points>();
+        points.talentPoints = WorldScene.Obj("TalentPoints", points.gameObject);
+        points.perksPoints = WorldScene.Obj("PerkPoints", points.gameObject);
+        points.questDone = WorldScene.Obj("QuestDone", points.gameObject);
+        foreach (var notice in new[] { points.talentPoints, points.perksPoints, points.questDone }) notice.SetActive(false);
+    }
+
+    /// <summary>A cell that a click selects (as Unity's event system selects a clicked selectable) and that a Doozy
+    /// button right-clicks.</summary>
+    static GameObject Selectable(string name, GameObject parent)
+    {
+        var go = WorldScene.Obj(name, parent);
+        var button = go.AddComponent<Button>();
+        go.AddComponent<Doozy.Engine.UI.UIButton>().OnClick.OnTrigger.Event.AddListener(button.Select);
+        return go;
+    }
+
+    static System.Collections.Generic.List<GameObject> Marks(GameObject parent)
+        => Enumerable.Range(1, 5).Select(i => WorldScene.Obj("Rarity" + i, parent)).ToList();
 }

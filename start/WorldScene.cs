@@ -133,7 +133,7 @@ public static class WorldScene
         WorldCombat.Build(prefabs);
         WorldInterface.Build(prefabs, hero);
         WorldBuffs.Build(prefabs, hero);
-        WorldInventory.Build();
+        WorldInventory.Build(prefabs);
         WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);

@@ -155,7 +155,24 @@ namespace Rewired
         sealed class Ticker : UnityEngine.MonoBehaviour
         {
             internal InputMapper mapper;
-            void Update() => mapper?.CheckTimeout();
+            void Update() { mapper?.Poll(); mapper?.CheckTimeout(); }
+        }
+
+        /// While listening, the first keyboard key pressed this frame is the element assigned ("Left Shift" for LeftShift).
+        void Poll()
+        {
+            if (context == null || context.controllerMap.controllerType != ControllerType.Keyboard) return;
+            foreach (UnityEngine.KeyCode key in Enum.GetValues(typeof(UnityEngine.KeyCode)))
+                if (key != UnityEngine.KeyCode.None && key < UnityEngine.KeyCode.Mouse0 && UnityEngine.Input.GetKeyDown(key))
+                { Assign(System.Text.RegularExpressions.Regex.Replace(key.ToString().Replace("Alpha", ""), "(?<=[a-z])(?=[A-Z0-9])", " ")); return; }
+        }
+
+        /// The Unity key of a keyboard element name ("Left Shift" -> LeftShift, "1" -> Alpha1); None when it names no key.
+        internal static UnityEngine.KeyCode KeyOf(string element)
+        {
+            var name = element?.Replace(" ", "") ?? "";
+            if (name.Length == 1 && char.IsDigit(name[0])) name = "Alpha" + name;
+            return name.Length > 0 && char.IsLetter(name[0]) && Enum.TryParse(name, true, out UnityEngine.KeyCode k) ? k : UnityEngine.KeyCode.None;
         }
 
         Ticker ticker;

@@ -1,5 +1,6 @@
-// Stand-in for Rewired: Player, whose actions read what the host pressed, held or set for each frame, and its controllers and maps.
+// Stand-in for Rewired: Player, whose actions read what the host pressed, held or set for each frame and the Unity keys its keyboard maps bind, and its controllers and maps.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -79,8 +80,14 @@ namespace Rewired
 
         public float GetAxis(string actionName) => ValueAt(actionName, Time.frameCount);
         public float GetAxisRaw(string actionName) => ValueAt(actionName, Time.frameCount);
-        public bool GetButton(string actionName) => ValueAt(actionName, Time.frameCount) > 0f;
-        public bool GetButtonDown(string actionName) => GetButton(actionName) && ValueAt(actionName, Time.frameCount - 1) <= 0f;
+        public bool GetButton(string actionName) => ValueAt(actionName, Time.frameCount) > 0f || KeyFor(actionName, false);
+        public bool GetButtonDown(string actionName)
+            => (ValueAt(actionName, Time.frameCount) > 0f && ValueAt(actionName, Time.frameCount - 1) <= 0f) || KeyFor(actionName, true);
+
+        /// A Unity key that the player's keyboard maps bind to the action is held (or, with down, pressed this frame).
+        bool KeyFor(string action, bool down) => controllers.maps.AllMaps.Where(m => m.controllerType == ControllerType.Keyboard)
+            .SelectMany(m => m.ElementMapsWithAction(action)).Select(e => InputMapper.KeyOf(e.elementIdentifierName))
+            .Any(k => k != KeyCode.None && (down ? Input.GetKeyDown(k) : Input.GetKey(k)));
         public bool GetButtonUp(string actionName) => !GetButton(actionName) && ValueAt(actionName, Time.frameCount - 1) > 0f;
 
         /// True on the press frame, then every RepeatInterval once held RepeatDelay.

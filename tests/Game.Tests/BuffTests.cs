@@ -41,7 +41,7 @@ namespace Game.Tests
             int PotionHeals() => heals.Count(h => h == tick);
             LineReader.Run(":click " + Bag + "1/ActionThree");
             LineReader.Run(":press Inventory");
-            LineReader.Run(":press Shortcut1");
+            LineReader.Run(":key Alpha1");
             LineReader.Run(":wait 0.1");
             Assert.Contains(BuffManager.Instance.buffs, b => b.id == "regeneration");
             Assert.Equal(0, PlayerInventory.Instance.Has(GlobalItemManager.Get("regeneration_potion")));
@@ -146,6 +146,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J15_ALevelsPointBuysAPerkInThePerkWindowAndNoneWithoutPoints()
+        {
+            World.Open();
+            const string offer = "UI/Menus/Profile/Perks/Offer/Perk";
+            foreach (var line in new[] { "AddXP 500", ":press Profile", ":wait 3" }) LineReader.Run(line);
+            int points = Dravirel.Perks.PerkDatabase.Instance.currentPoints;
+            float armor = Stats.Instance.armor.Current;
+            Assert.True(points > 0);
+            Assert.True(GameObject.Find("Canvas/Points/PerkPoints").activeSelf);
+
+            // The fifth perk on offer (armor +5): selected, it shows its details; right-clicked, it is bought.
+            LineReader.Run(":click " + offer + "4");
+            LineReader.Run("");
+            Assert.Equal("Toughness", GameObject.Find("UI/Menus/Profile/Perks/perkName").GetComponent<TMPro.TextMeshProUGUI>().text);
+            for (int i = 0; i < points; i++) LineReader.Run(":rclick " + offer + "4");
+            Assert.Equal(armor + 5 * points, Stats.Instance.armor.Current);
+            LineReader.Run("");
+            Assert.Null(GameObject.Find("Canvas/Points/PerkPoints"));
+
+            // With no point left, the perk is refused.
+            LineReader.Run(":rclick " + offer + "4");
+            Assert.Equal(armor + 5 * points, Stats.Instance.armor.Current);
+            Assert.Equal(points, Relics.Instance.perks.Single().amount);
+        }
+
+        [Fact]
         public void J15_ARelicPickedUpRaisesHealthAndIsLostOnDeath()
         {
             World.Open();
@@ -168,13 +194,13 @@ namespace Game.Tests
         public void J15_AnAffixPassiveOfAnEquippedItemRaisesItsStatUntilUnequipped()
         {
             World.Open();
-            foreach (var line in new[] { "AddItem leather_armor 3", ":press Inventory", ":wait 0.1" }) LineReader.Run(line);
-            // Items roll their affixes when made: one of the three has the Bear suffix (armor +8 while worn).
-            int slot = PlayerInventory.Instance.items.FindIndex(s => !s.IsEmpty && s.instance.suffix != null);
-            Assert.Equal("bear", PlayerInventory.Instance.items[slot].instance.suffix.id);
-            float armor = Stats.Instance.armor.Current, worn = PlayerInventory.Instance.items[slot].Armor;
+            foreach (var line in new[] { "AddItem leather_armor", ":press Inventory", ":wait 0.1" }) LineReader.Run(line);
+            // Items roll their affix when made: the armour has the Bear suffix (armor +8 while worn).
+            var bag = PlayerInventory.Instance.items[0];
+            Assert.Equal("bear", bag.instance.suffix.id);
+            float armor = Stats.Instance.armor.Current, worn = bag.Armor;
 
-            LineReader.Run(":rclick " + Bag + slot);
+            LineReader.Run(":rclick " + Bag + "0");
             Assert.Equal(armor + worn + 8, Stats.Instance.armor.Current);
             LineReader.Run(":rclick UI/Menus/Inventory/Equipment/armor");
             Assert.Equal(armor, Stats.Instance.armor.Current);

@@ -169,6 +169,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J49_JumpIsReboundToFWhichThenJumps()
+        {
+            Open();
+            const string controls = "UI/Menus/Options/Controls/";
+            foreach (var line in new[] { ":press Pause", ":click UI/Menus/Pause/Options", ":wait 0.1", ":click " + controls + "Jump",
+                ":click " + controls + "Confirmation/Confirm", ":wait 0.2", ":key F", ":wait 0.2" })
+                LineReader.Run(line);
+            Assert.Equal("F", GameObject.Find(controls + "Jump/Key/Text").GetComponent<TextMeshProUGUI>().text);
+            Assert.False(ButtonHolder.isRebiding);
+
+            // Out of the menus, F jumps and Space no longer does.
+            LineReader.Run(":press Pause");
+            LineReader.Run(":wait 0.5");
+            float y = Dravirel.RPG.Stats.Instance.transform.position.y;
+            LineReader.Run(":key Space");
+            LineReader.Run(":wait 0.2");
+            Assert.Equal(y, Dravirel.RPG.Stats.Instance.transform.position.y, 2);
+            LineReader.Run(":key F");
+            LineReader.Run(":wait 0.2");
+            Assert.True(Dravirel.RPG.Stats.Instance.transform.position.y > y + 0.5f);
+        }
+
+        [Fact]
         public void J49_PluggingAPadSwitchesThePadIconByItsMaker()
         {
             Open();

@@ -24,6 +24,7 @@ public static class WorldInventory
         var canvas = GameObject.Find("Canvas");
         Affixes();
         Perks(prefabs, canvas);
+        EpicChest(prefabs);
         Hand(canvas);
         Shortcuts(canvas);
 
@@ -186,4 +187,18 @@ public static class WorldInventory
 
     static System.Collections.Generic.List<GameObject> Marks(GameObject parent)
         => Enumerable.Range(1, 5).Select(i => WorldScene.Obj("Rarity" + i, parent)).ToList();
+
+    /// <summary>The forest's epic chest: a loot bag with iron ore that the room puts by its spawn point when it
+    /// spawns; E opens it in the loot window.</summary>
+    static void EpicChest(GameObject prefabs)
+    {
+        Object.FindObjectOfType<Dravirel.Helpers.GodSpawner>().epicChest = Object.FindObjectOfType<Dravirel.UI.RPG.CombatUIConfig>().LootPrefab;
+        var room = prefabs.transform.Find("Room forest").GetComponent<Dravirel.Rooms.RoomData>();
+        room.epicChestNode = WorldScene.Obj("EpicChest", room.gameObject);
+        room.epicChestNode.transform.localPosition = room.spawnPoints[0].transform.localPosition + new Vector3(1, 0, 0);
+        room.epicChestLoot.Add(new Dravirel.Economy.LootSet { item = PlayerInventoryData("iron_ore"), minAmount = 2, maxAmount = 2, chance = 100 });
+    }
+
+    static Dravirel.Item.Scriptable.Item PlayerInventoryData(string id)
+        => Object.FindObjectOfType<Dravirel.Database>().items.First(i => i.ID == id);
 }

@@ -135,38 +135,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_DroppedItemsAreDrawnToTheHeroAndLootBagsAreTakenWithGetAll()
+        public void J24_ASlainSlimesDropIsPickedUpAndTheForestChestIsTakenWithGetAll()
         {
             // The loot windows of earlier worlds in this process keep listening (they never unsubscribe).
             com.ootii.Messages.MessageDispatcher.ClearListeners();
             World.Open();
-            var ore = PlayerInventory.Instance.GetItemInDatabase("iron_ore");
-            var drop = new System.Collections.Generic.List<LootSet> { new LootSet { item = ore, minAmount = 2, maxAmount = 2, chance = 100 } };
-            int units = 2 + (int)Mathf.Floor(2 * ItemStackFactory.Rate);
 
-            // A mob's drop: one item per unit, that falls, comes to the hero and is picked up.
-            Dravirel.Helpers.GodSpawner.Instance.ThrowLootSimple(drop, Stats.Instance.transform.position, 0);
-            Assert.Equal(units, Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>().Length);
+            // A slime beside the hero, struck until it dies: its drop (a wooden sword) falls, comes to him and is taken.
+            LineReader.Run("Spawn slime 1 1 1");
+            for (int i = 0; i < 40 && Object.FindObjectsOfType<Dravirel.RPG.Enemies.EnemyHealth>().Length > 0; i++)
+            {
+                LineReader.Run(":press Attack");
+                LineReader.Run(":wait 0.3");
+            }
             LineReader.Run(":wait 4");
-            Assert.Equal(units, Count("iron_ore"));
-            Assert.Empty(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>());
+            Assert.Equal(1, Count("wooden_sword"));
 
-            // A loot bag by the hero: the loot window opens (E, once the hero has its Gathering: the finder reads it
-            // first), Get All takes everything and the bag goes.
-            var bag = Lean.Pool.LeanPool.Spawn(Dravirel.UI.RPG.CombatUIConfig.Instance.LootPrefab, Stats.Instance.transform.position, Quaternion.identity).GetComponent<LootBag>();
-            bag.GenerateLoot(new System.Collections.Generic.List<LootSet> { new LootSet { item = PlayerInventory.Instance.GetItemInDatabase("wood"), minAmount = 1, maxAmount = 1, chance = 100 } });
-            LineReader.Run(":wait 0.2");
-            Assert.True(LootHandler.Instance.HasLoot);
-            com.ootii.Messages.MessageDispatcher.SendMessage("OpenLootWindow");
-            LineReader.Run("");
+            // In the forest, the epic chest by the arrival point: E opens the loot window, Get All takes the ore.
+            LineReader.Run("Travel forest");
+            LineReader.Run(":wait 1");
+            LineReader.Run(":key E");
             var window = Object.FindObjectsOfType<LootWindow>(true)[0];
             Assert.True(window.isOpen);
             Assert.Single(window.stacks);
             LineReader.Run(":click Canvas/LootWindow/GetAll");
-            Assert.Equal(1 + (int)Mathf.Floor(ItemStackFactory.Rate), Count("wood"));
+            Assert.Equal(2 + (int)Mathf.Floor(2 * ItemStackFactory.Rate), Count("iron_ore"));
             LineReader.Run("");
             Assert.False(LootHandler.Instance.HasLoot);
-            Assert.False(bag.gameObject.activeSelf);
         }
     }
 }

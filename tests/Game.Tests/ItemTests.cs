@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_ASlainSlimesDropIsPickedUpAndTheForestChestIsTakenWithGetAll()
+        public void J24_ASlainSlimesDropIsPickedUpAndTheForestChestIsTakenWithGetAllAndNoticed()
         {
             // The loot windows of earlier worlds in this process keep listening (they never unsubscribe).
             com.ootii.Messages.MessageDispatcher.ClearListeners();
@@ -160,6 +160,8 @@ namespace Game.Tests
             Assert.Single(window.stacks);
             LineReader.Run(":click Canvas/LootWindow/GetAll");
             Assert.Equal(2 + (int)Mathf.Floor(2 * ItemStackFactory.Rate), Count("iron_ore"));
+            // The pickup notice of the HUD tells the ore taken.
+            Assert.Contains(Dravirel.UI.Inventory.InventoryNotificator.Instance.notifications, n => n.item.item.ID == "iron_ore" && n.text.text.Length > 0);
             LineReader.Run("");
             Assert.False(LootHandler.Instance.HasLoot);
         }

@@ -126,7 +126,7 @@ public static class WorldInventory
         }
     }
 
-    /// <summary>The perks a point buys (Assets/Data/perks.tsv: id, title, stat, value), the perk window of the profile
+    /// <summary>The perks a point buys (Assets/Data/perks.tsv: id, title, kind: health % / mana / a stat, value), the perk window of the profile
     /// page (six perks on offer, the hero's perks, the details of the selected one, the points) and the HUD's points
     /// notices.</summary>
     static void Perks(GameObject prefabs, GameObject canvas)
@@ -134,12 +134,16 @@ public static class WorldInventory
         var database = Object.FindObjectOfType<Dravirel.Perks.PerkDatabase>();
         foreach (var f in File.ReadAllLines(Path.Combine(Application.dataPath, "Data", "perks.tsv")).Skip(1).Where(l => l.Trim().Length > 0).Select(l => l.Split('\t')))
         {
-            var perk = WorldScene.Prefab(prefabs, f[0]).AddComponent<Dravirel.Perks.AttributePerk>();
+            var go = WorldScene.Prefab(prefabs, f[0]);
+            float value = float.Parse(f[4], System.Globalization.CultureInfo.InvariantCulture);
+            Dravirel.Perks.Perk perk;
+            if (f[2] == "health") perk = go.AddComponent<Dravirel.Perks.HealthPerk>().With(p => p.healthPercentage = value);
+            else if (f[2] == "mana") perk = go.AddComponent<Dravirel.Perks.ManaPerk>().With(p => p.power = value);
+            else perk = go.AddComponent<Dravirel.Perks.AttributePerk>().With(p =>
+                { p.stat = (Dravirel.Passives.StatType)System.Enum.Parse(typeof(Dravirel.Passives.StatType), f[3]); p.value = value; });
             perk.id = f[0];
             perk.defaultTitle = f[1];
-            perk.stat = (Dravirel.Passives.StatType)System.Enum.Parse(typeof(Dravirel.Passives.StatType), f[2]);
-            perk.value = float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture);
-            database.perkPrefabs.Add(perk.gameObject);
+            database.perkPrefabs.Add(go);
         }
 
         var page = Object.FindObjectOfType<GameMenusController>().gameMenus.Find(m => m.id == "profile").UIPrefab;
@@ -201,4 +205,10 @@ public static class WorldInventory
 
     static Dravirel.Item.Scriptable.Item PlayerInventoryData(string id)
         => Object.FindObjectOfType<Dravirel.Database>().items.First(i => i.ID == id);
+}
+
+static class PerkSetup
+{
+    /// <summary>Sets a new component's fields in place, as the inspector does.</summary>
+    public static T With<T>(this T perk, System.Action<T> set) { set(perk); return perk; }
 }

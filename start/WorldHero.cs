@@ -60,6 +60,7 @@ public static class WorldHero
         WorldEnemies.Hero(hero);
         WorldCity.BuildHero(hero);
         WorldNpcs.Hero(hero);
+        WorldStations.Hero(hero);
         return hero;
     }
 }

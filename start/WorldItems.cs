@@ -19,7 +19,7 @@ using Item = Dravirel.Item.Scriptable.Item;
 /// screens with the recipes of Assets/Data/recipes.tsv, as Unity's loader would build them.</summary>
 public static class WorldItems
 {
-    static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+    internal static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
     public static void Build(WorldData data, GameObject prefabs)
     {
@@ -42,6 +42,7 @@ public static class WorldItems
         Menu("enchant", "Enchant", BuildEnchant(canvas, data));
         Menu("disenchant", "Disenchant", BuildDisenchant(canvas));
         Menu("furnace", "Furnace", BuildFurnace(canvas, data, crafting));
+        WorldStations.Build(data, canvas, crafting);
     }
 
     /// <summary>The city's furnace (its furnace recipes, a fuel burning 10 s, tiers of five reagent slots) and its
@@ -57,26 +58,7 @@ public static class WorldItems
         furnace.tierPrices = new[] { 0, 5000, 10000, 20000, 40000 };
 
         var root = WorldScene.Obj("FurnaceUI", canvas);
-        var ui = root.AddComponent<UIController_Furnace>();
-        ui.fuel = Stack("Fuel", root);
-        ui.fuelBar = WorldScene.Obj("FuelBar", root).AddComponent<Image>();
-        ui.furnaceToggle = WorldScene.Obj("Toggle", root).AddComponent<Toggle>();
-        ui.onGroup = WorldScene.Obj("On", root);
-        ui.offGroup = WorldScene.Obj("Off", root);
-        ui.itemGrid = WorldScene.Obj("Items", root);
-        for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) Stack("Item" + i, ui.itemGrid);
-        for (int t = 0; t < 5; t++)
-        {
-            var group = WorldScene.Obj("Tier" + t, root);
-            for (int i = 0; i < 5; i++) Stack("Reagent" + i, group);
-            group.SetActive(t == 0);
-            ui.unlockedTierGrid.Add(group);
-            if (t > 0) ui.lockedTierGrid.Add(WorldScene.Obj("Locked" + t, root));
-        }
-        ui.outputGrid = WorldScene.Obj("Outputs", root);
-        for (int i = 0; i < 7; i++) Stack("Output" + i, ui.outputGrid);
-        ui.fuels = data.items.items.FindAll(i => i.ID == "wood");
-        ui.reagents = furnace.recipes.recipes.SelectMany(r => r.input.Select(i => i.item)).ToList();
+        WorldStations.Screen(root.AddComponent<UIController_Furnace>(), "furnaceToggle", data.items.items.FindAll(i => i.ID == "wood"), furnace.recipes);
         return root;
     }
 
@@ -202,7 +184,7 @@ public static class WorldItems
     }
 
     /// <summary>Registers a screen with the menus controller as an interaction menu of that id.</summary>
-    static GameObject Menu(string id, string tag, GameObject screen)
+    internal static GameObject Menu(string id, string tag, GameObject screen)
     {
         var menus = Object.FindObjectOfType<GameMenusController>();
         if (menus.interactionMenus == null) menus.interactionMenus = new List<InteractionMenu>();
@@ -262,16 +244,22 @@ public static class WorldItems
             tier.storage.SetActive(false);
             for (int i = 0; i < 18; i++) tier.storageStacks.Add(Stack("Slot" + i, tier.storage));
             storage.storageTier.Add(tier);
-            var button = WorldScene.Obj("TierButton" + t, root);
-            storage.buttons.Add(new StorageButton
-            {
-                button = button.AddComponent<Button>(),
-                image = button.AddComponent<Image>(),
-                current = WorldScene.Obj("Current", button).AddComponent<Image>(),
-                gold = WorldScene.Obj("Gold", button),
-            });
+            storage.buttons.Add(TierButton(root, t));
         }
         return root;
+    }
+
+    /// <summary>A tier's button of the storage and the stash: its image, the current mark and the price mark.</summary>
+    internal static StorageButton TierButton(GameObject root, int t)
+    {
+        var button = WorldScene.Obj("TierButton" + t, root);
+        return new StorageButton
+        {
+            button = button.AddComponent<Button>(),
+            image = button.AddComponent<Image>(),
+            current = WorldScene.Obj("Current", button).AddComponent<Image>(),
+            gold = WorldScene.Obj("Gold", button),
+        };
     }
 
     static GameObject BuildVendor(GameObject canvas)
@@ -305,7 +293,10 @@ public static class WorldItems
             var slot = go.AddComponent<Recipe_Slot>();
             slot.icon = WorldScene.Obj("Icon", go).AddComponent<Image>();
             slot.blocked = WorldScene.Obj("Blocked", go);
+            go.AddComponent<Button>();
             slot.uIButton = go.AddComponent<Doozy.Engine.UI.UIButton>();
+            slot.uIButton.OnClick.OnTrigger.Event.AddListener(slot.OnSelectedInvoker);
+            slot.uIButton.OnRightClick.OnTrigger.Event.AddListener(slot.OnRightClickInvoker);
             crafting.recipeSlots.Add(slot);
         }
         var reagents = WorldScene.Obj("Reagents", root);
@@ -385,5 +376,5 @@ public static class WorldItems
         return box;
     }
 
-    static TextMeshProUGUI Text(string name, GameObject parent) => WorldScene.Obj(name, parent).AddComponent<TextMeshProUGUI>();
+    internal static TextMeshProUGUI Text(string name, GameObject parent) => WorldScene.Obj(name, parent).AddComponent<TextMeshProUGUI>();
 }

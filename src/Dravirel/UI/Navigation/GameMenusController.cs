@@ -100,8 +100,6 @@ namespace Dravirel.UI.Navigation
                             case "Anvil":
                             case "Cooking":
                             case "Alchemy":
-                            case "Furnace":
-                            case "Mill":
                                 Enable("crafting");
                                 break;
                             case "Dungeon":

@@ -33,26 +33,26 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void J26_TheVendorBuysAtEightyPercent()
+        public void J26_AtTheVendorAnItemIsSoldAtEightyPercentAndAnotherBoughtWithEnoughMoney()
         {
             World.Open();
             LineReader.Run("AddItem health_potion 5");
-            LineReader.Run("AddItem wooden_sword");
-            Dravirel.UI.Navigation.GameMenusController.Instance.Enable("vendor");
-            LineReader.Run("");
+            Stations.Open("Vendor");
+            Assert.Equal("vendor", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
 
-            var vendor = GameObject.Find("Canvas/Vendor").GetComponent<UIController_Vendor>();
-            var potions = vendor.itemStacks.Find(s => s.item == Slot("health_potion"));
-            potions.RightClickInvoker();
+            // A right-click sells one potion (price 50) at 80 %.
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Vendor/Items", "health_potion"));
             Assert.Equal(40, Wallet.Instance.money);
-            Assert.Equal(4, Slot("health_potion").amount);
+            Assert.Equal(4, Stations.Count("health_potion"));
 
-            potions.OnActionTwoInvoker();
-            Assert.Equal(200, Wallet.Instance.money);
-            Assert.Null(Slot("health_potion"));
-
-            vendor.itemStacks.Find(s => s.item == Slot("wooden_sword")).OnActionOneInvoker();
-            Assert.Equal(280, Wallet.Instance.money);
+            // The armour (80) is refused with 40, bought with 140.
+            LineReader.Run(":rclick Canvas/Vendor/Store/Offer1");
+            Assert.True(Stations.ChatSays("Not enough gold"));
+            Assert.Equal(0, Stations.Count("leather_armor"));
+            LineReader.Run("AddMoney 100");
+            LineReader.Run(":rclick Canvas/Vendor/Store/Offer1");
+            Assert.Equal(1, Stations.Count("leather_armor"));
+            Assert.Equal(60, Wallet.Instance.money);
         }
     
         [Fact]

@@ -1,0 +1,42 @@
+using System.Linq;
+using Dravirel.Inventory;
+using Dravirel.RPG;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>The city's stations: the hero goes to one and presses Interaction; the paths of stacks and what the
+    /// chat said, read for the asserts.</summary>
+    static class Stations
+    {
+        /// <summary>Travels to the city (first time), stands at the station of that tag and presses Interaction.</summary>
+        public static void Open(string tag)
+        {
+            var station = GameObject.FindWithTag(tag).transform.position;
+            if (Mathf.Abs(Stats.Instance.transform.position.x - station.x) > 50)
+            {
+                LineReader.Run("Travel city");
+                LineReader.Run(":wait 1");
+            }
+            Stats.Instance.transform.position = station;
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+        }
+
+        public static int Count(string id) => PlayerInventory.Instance.items.Where(s => !s.IsEmpty && s.instance.item.ID == id).Sum(s => s.amount);
+
+        /// <summary>The path of the first active stack below <paramref name="root"/> holding the item.</summary>
+        public static string Stack(string root, string id)
+        {
+            var stack = GameObject.Find(root).GetComponentsInChildren<Dravirel.UI.Inventory.UIStack>()
+                .First(s => s.gameObject.activeInHierarchy && !s.item.IsEmpty && s.item.instance.item.ID == id);
+            var path = stack.name;
+            for (var t = stack.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            return path;
+        }
+
+        public static bool ChatSays(string text)
+            => Chat.Instance.history.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text.Contains(text));
+    }
+}

@@ -56,14 +56,15 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void J27_StorageTakesItemsSellsTiersAndIsSavedWithTheHero()
+        public void J27_StorageAndStashTakeItemsAndGiveThemBackStorageSellsTiersAndIsSavedWithTheHero()
         {
             var save = World.Open();
             string world = save.currentWorld.persistentName, hero = save.currentCharacter.persistentName;
             LineReader.Run("AddItem wood 10");
+            LineReader.Run("AddItem iron_ore 4");
             var storage = UIController_Storage.Instance;
-
-            storage.itemStacks.Find(s => s.item == Slot("wood")).RightClickInvoker();
+            Stations.Open("Storage");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Storage/Items", "wood"));
             Assert.Null(Slot("wood"));
             Assert.Equal(10, storage.storageTier[0].storageStacks[0].item.amount);
             Assert.Equal(10, PlayerInventory.Instance.GeneralHas(PlayerInventory.Instance.GetItemInDatabase("wood")));
@@ -78,6 +79,16 @@ namespace Game.Tests
             Assert.Equal(0, Wallet.Instance.money);
             LineReader.Run(":click Canvas/Storage/TierButton1");
             Assert.Same(storage.storageTier[1], storage.currentTier);
+
+            // The stash (Cancel, then its station) takes the ore and gives it back.
+            LineReader.Run(":press Cancel");
+            Stations.Open("Stash");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Stash/Items", "iron_ore"));
+            Assert.Equal(0, Stations.Count("iron_ore"));
+            Assert.Equal(4, UIController_Stash.Instance.stashTier[0].stashStacks[0].item.amount);
+            LineReader.Run(":rclick Canvas/Stash/Tier0/Slot0");
+            Assert.Equal(4, Stations.Count("iron_ore"));
+            Assert.True(UIController_Stash.Instance.stashTier[0].stashStacks[0].item.IsEmpty);
 
             // Saved with the hero (saves wait 30 s after the start) and loaded back on the next start.
             LineReader.Run(":wait 30");

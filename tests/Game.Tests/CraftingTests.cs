@@ -17,30 +17,35 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_CraftingConsumesInputsFillsOutputsInTimeAndCollects()
+        public void J28_AtTheAnvilARecipeTakesItsInputsItsOutputIsCollectedAfterItsTimeAndMissingInputsAreRefused()
         {
             World.Open();
             LineReader.Run("AddItem wood 12");
+            Stations.Open("Anvil");
+            Assert.Equal("crafting", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             LineReader.Run(":click Canvas/Crafting/Categories/weapons");
-            var slot = GameObject.Find("Canvas/Crafting/Recipes/Recipe0").GetComponent<Recipe_Slot>();
-            Assert.Equal("wooden_sword", slot.recipe.output.item.ID);
-            slot.OnSelectedInvoker();
+            LineReader.Run(":click Canvas/Crafting/Recipes/Recipe0");
+            var crafting = UIController_Crafting.Instance;
+            Assert.Equal("wooden_sword", crafting.currentRecipe.output.item.ID);
             LineReader.Run(":click Canvas/Crafting/Amount/Increase");
             LineReader.Run(":click Canvas/Crafting/Craft");
 
             // Two swords at 5 wood each, each in its own output stack, done after the recipe's 2 s.
             Assert.Equal(2, Count("wood"));
-            var crafting = UIController_Crafting.Instance;
             Assert.True(crafting.outputStacks[0].item.IsEmpty);
             LineReader.Run(":wait 2.2");
-            Assert.Equal("wooden_sword", crafting.outputStacks[0].item.instance.item.ID);
             Assert.Equal("wooden_sword", crafting.outputStacks[1].item.instance.item.ID);
-
             int xp = Level.Instance.currentXp;
-            crafting.outputStacks[0].RightClickInvoker();
+            LineReader.Run(":rclick Canvas/Crafting/Outputs/Output0");
             Assert.Equal(1, Count("wooden_sword"));
             Assert.True(crafting.outputStacks[0].item.IsEmpty);
             Assert.Equal(xp + 10, Level.Instance.currentXp);
+
+            // With 2 wood left the craft button is shut: nothing is taken, nothing made.
+            LineReader.Run(":click Canvas/Crafting/Craft");
+            LineReader.Run(":wait 2.2");
+            Assert.Equal(2, Count("wood"));
+            Assert.True(crafting.outputStacks[0].item.IsEmpty);
         }
     
         static ItemStack Slot(string id) => PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item.ID == id);

@@ -86,31 +86,61 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void J29_TheFurnaceBurnsFuelAndSmeltsEachOreIntoABar()
+        public void J29_TheFurnaceOpensItsWindowBurnsFuelAndSmeltsEachOreIntoABar()
         {
             World.Open();
             LineReader.Run("AddItem iron_ore 3");
             LineReader.Run("AddItem wood 2");
-            LineReader.Run("");
-            var ui = GameObject.Find("Canvas/FurnaceUI").GetComponent<UIController_Furnace>();
+            Stations.Open("Furnace");
+            Assert.Equal("furnace", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             var furnace = Dravirel.Tables.Furnace.Instance;
-            ui.itemStacks.Find(s => s.item == Slot("wood")).RightClickInvoker();
-            ui.itemStacks.Find(s => s.item == Slot("iron_ore")).RightClickInvoker();
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "wood"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "iron_ore"));
             Assert.Equal(2, furnace.fuel.amount);
             Assert.Equal(3, furnace.reagents[0].stack.amount);
             Assert.True(furnace.reagents[5].locked);
 
             // On: a wood burns 10 s, an ore takes 4 s.
-            ui.furnaceToggle.isOn = true;
+            LineReader.Run(":toggle Canvas/FurnaceUI/Toggle");
             LineReader.Run(":wait 0.5");
             Assert.Equal(1, furnace.fuel.amount);
             LineReader.Run(":wait 9");
             Assert.Equal("iron_bar", furnace.output[0].instance.item.ID);
             Assert.Equal(3, furnace.output[0].amount);
-            Assert.True(furnace.reagents[0].stack.IsEmpty);
+            LineReader.Run(":rclick Canvas/FurnaceUI/Outputs/Output0");
+            Assert.Equal(3, Count("iron_bar"));
+        }
 
-            ui.outputStacks[0].RightClickInvoker();
-            Assert.Equal(3, Slot("iron_bar").amount);
+        [Fact]
+        public void J29_TheMillGrindsAndTheTableCooksOnTheirFuel()
+        {
+            World.Open();
+            LineReader.Run("AddItem barley 2");
+            LineReader.Run("AddItem raw_meat 2");
+            LineReader.Run("AddItem wood 2");
+            Stations.Open("Mill");
+            Assert.Equal("mill", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/MillUI/Items", "barley"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/MillUI/Items", "wood"));
+            LineReader.Run(":toggle Canvas/MillUI/Toggle");
+            LineReader.Run(":wait 4.5");
+            LineReader.Run(":rclick Canvas/MillUI/Outputs/Output0");
+            Assert.Equal(2, Count("flour"));
+
+            // The table: its button lights it only with fuel; one meat after the other cooks in the recipe's 3 s.
+            LineReader.Run(":press Cancel");
+            Stations.Open("Table");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "raw_meat"));
+            var on = Object.FindObjectOfType<UIController_Table>().onGroup;
+            LineReader.Run(":click Canvas/TableUI/Toggle");
+            Assert.False(on.activeSelf);
+            LineReader.Run("AddItem wood 1");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "wood"));
+            LineReader.Run(":click Canvas/TableUI/Toggle");
+            LineReader.Run(":wait 6.5");
+            Assert.True(on.activeSelf);
+            LineReader.Run(":rclick Canvas/TableUI/Outputs/Output0");
+            Assert.Equal(2, Count("cooked_meat"));
         }
     }
 }

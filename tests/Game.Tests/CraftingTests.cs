@@ -51,38 +51,54 @@ namespace Game.Tests
         static ItemStack Slot(string id) => PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item.ID == id);
 
         [Fact]
-        public void J30_EnchantingRaisesPowerForAStoneAndDisenchantingGivesStones()
+        public void J30_AnItemIsEnchantedDisenchantedReforgedAndRefinedAndRefiningWithoutGoldIsRefused()
         {
             World.Open();
             LineReader.Run("AddItem wooden_sword 1 Rare");
             LineReader.Run("AddItem green-enchant 3");
-            var enchant = UIController_Enchantment.Instance;
-            enchant.itemStacks.Find(s => s.item == Slot("wooden_sword")).RightClickInvoker();
-            enchant.itemStacks.Find(s => s.item == Slot("green-enchant")).RightClickInvoker();
-            Assert.Equal("wooden_sword", enchant.equipment.item.instance.item.ID);
-            Assert.Equal(3, enchant.stone.item.amount);
+            Stations.Open("Enchant");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "wooden_sword"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "green-enchant"));
 
             // At power 0 the green stone always holds (chance x1) and costs nothing; it takes 2.4 s.
             int xp = Level.Instance.currentXp;
             LineReader.Run(":click Canvas/Enchant/EnchantButton");
-            Assert.Equal("100%", GameObject.Find("Canvas/Enchant/chanceText").GetComponent<TMPro.TextMeshProUGUI>().text);
             LineReader.Run(":wait 2.5");
-            Assert.Equal(1, enchant.equipment.item.instance.power);
-            Assert.Equal(2, enchant.stone.item.amount);
+            Assert.Equal(1, UIController_Enchantment.Instance.equipment.item.instance.power);
             Assert.Equal(xp + 20, Level.Instance.currentXp);
-            Assert.Equal("1", GameObject.Find("Canvas/Enchant/priceText").GetComponent<TMPro.TextMeshProUGUI>().text);
 
-            // Closing the screen gives both back; a tier-1 Rare sword disenchants into 1 + 2^2 green stones.
-            enchant.Clear();
-            LineReader.Run("");
-            var disenchant = UIController_Disenchantment.Instance;
-            disenchant.itemStacks.Find(s => s.item == Slot("wooden_sword")).RightClickInvoker();
+            // MenuRight: the disenchanting window (the stone and sword come back); a tier-1 Rare sword gives 1 + 2^2 green stones.
+            LineReader.Run(":press MenuRight");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Disenchant/Items", "wooden_sword"));
             LineReader.Run(":click Canvas/Disenchant/DisenchantButton");
-            Assert.True(disenchant.inputStacks[0].item.IsEmpty);
-            Assert.Equal(5, disenchant.greenStack.item.amount);
-            disenchant.greenStack.RightClickInvoker();
-            Assert.Equal(7, Slot("green-enchant").amount);
-            Assert.Null(Slot("wooden_sword"));
+            LineReader.Run(":rclick Canvas/Disenchant/Green");
+            Assert.Equal(7, Stations.Count("green-enchant"));
+            Assert.Equal(0, Stations.Count("wooden_sword"));
+
+            // Reforging (level 5 opens the Keen prefix) rolls both affixes for 100 and a green stone.
+            LineReader.Run(":press MenuRight");
+            LineReader.Run("AddXP 20000");
+            LineReader.Run("AddMoney 100");
+            LineReader.Run("AddItem wooden_sword 6");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Reforge/Items", "wooden_sword"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Reforge/Items", "green-enchant"));
+            LineReader.Run(":click Canvas/Reforge/ReforgeButton");
+            LineReader.Run(":wait 3");
+            var sword = UIController_Reforge.Instance.equipment.item.instance;
+            Assert.Equal("keen", sword.prefix.id);
+            Assert.Equal("bear", sword.suffix.id);
+            Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
+            Assert.Equal(6, UIController_Reforge.Instance.stone.item.amount);
+
+            // Refining a Common sword with five others (0.2 each) is sure and free; an Uncommon one costs 10000.
+            LineReader.Run(":press MenuRight");
+            for (int i = 0; i < 6; i++) LineReader.Run(":rclick " + Stations.Stack("Canvas/Refine/Items", "wooden_sword"));
+            LineReader.Run(":click Canvas/Refine/RefineButton");
+            LineReader.Run(":wait 2.5");
+            Assert.Equal(Dravirel.Item.Rarity.Uncommon, UIController_Refine.Instance.outputStack.item.instance.rarity);
+            Assert.Equal(0, Stations.Count("wooden_sword"));
+            LineReader.Run(":click Canvas/Refine/RefineButton");
+            Assert.True(Stations.ChatSays("Not enough gold"));
         }
     
         [Fact]

@@ -268,6 +268,7 @@ public static class ChunkScene
         window.SetActive(false);
         ui.AddComponent<Dravirel.UI.UIProvider>().chestLootWindow = new Dravirel.UI.UIPartial { gameObject = window, controller = controller };
         controller.UIManager = ui.AddComponent<Dravirel.UI.UIManager>();
+        ChunkCrafting.Build(ui, events, manipulator);
     }
 
     /// <summary>What the hero's PlayerLoad and Unit find on the local player's start: its Level and Wallet, the level

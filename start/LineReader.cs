@@ -65,6 +65,11 @@ public static class LineReader
                 if (toggle == null) Console.WriteLine("No toggle at " + parts[1]);
                 else toggle.OnPointerClick(new PointerEventData(EventSystem.current));
                 break;
+            case ":pclick" when parts.Length > 1:
+                var clicked = Find(line.Substring(parts[0].Length).Trim());
+                if (clicked == null) Console.WriteLine("Nothing at " + parts[1]);
+                else ExecuteEvents.Execute<IPointerClickHandler>(clicked, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+                break;
             case ":drag" when parts.Length > 2:
                 // A long press on the first stack, the pointer moved onto the second, and the button released there.
                 var from = Find(parts[1])?.GetComponent<Doozy.Engine.UI.UIButton>();

@@ -327,7 +327,7 @@ public static class WorldItems
     }
 
     /// <summary>The recipes: title, category, seconds, output item and amount, inputs as id:amount pairs.</summary>
-    static GlobalRecipeDatabase Recipes(WorldData data)
+    internal static GlobalRecipeDatabase Recipes(WorldData data)
     {
         var db = ScriptableObject.CreateInstance<GlobalRecipeDatabase>();
         Item Find(string id) => data.items.items.FirstOrDefault(i => i.ID == id) ?? throw new InvalidDataException("No item " + id);

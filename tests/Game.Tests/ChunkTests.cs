@@ -246,5 +246,23 @@ namespace Game.Tests
             Assert.True(slot.isEmpty);
             Assert.False(PlayerManager.unit.paralized);
         }
+
+        [Fact]
+        public void J28_TheChunkWorldsCraftingWindowShowsACategorysRecipesAndItsAgentRefusesOneWithInputs()
+        {
+            OpenWorld();
+            LineReader.Run(":click UI/CraftingWindow/Categories/Weapon");
+            LineReader.Run(":pclick UI/CraftingWindow/Recipes/Recipe0");
+            LineReader.Run(":click UI/CraftingWindow/Counter/Plus");
+            var holder = GameObject.Find("UI/CraftingWindow/Craft").GetComponent<Dravirel.UI.Crafting.CraftButtonController>().recipeHolder;
+            Assert.Equal("wooden_sword", holder.recipe.output.item.ID);
+            Assert.Equal("5", GameObject.Find("UI/CraftingWindow/Ingredients/Ingredient0/Amount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("4s", GameObject.Find("UI/CraftingWindow/Counter/Time").GetComponent<TextMeshProUGUI>().text);
+
+            // The agent queues only recipes whose inputs are all zero: the sword's five wood keep the queue empty.
+            LineReader.Run(":click UI/CraftingWindow/Craft");
+            LineReader.Run(":wait 1");
+            Assert.All(Object.FindObjectOfType<Project.Framework.Crafting.CraftingQueue>().crafts, c => Assert.True(c.slot.isEmpty));
+        }
     }
 }

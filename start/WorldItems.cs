@@ -297,6 +297,8 @@ public static class WorldItems
             slot.uIButton = go.AddComponent<Doozy.Engine.UI.UIButton>();
             slot.uIButton.OnClick.OnTrigger.Event.AddListener(slot.OnSelectedInvoker);
             slot.uIButton.OnRightClick.OnTrigger.Event.AddListener(slot.OnRightClickInvoker);
+            slot.uIButton.OnPointerEnter.OnTrigger.Event.AddListener(slot.OnMouseEnterInvoker);
+            slot.uIButton.OnPointerExit.OnTrigger.Event.AddListener(slot.OnMouseExitInvoker);
             crafting.recipeSlots.Add(slot);
         }
         var reagents = WorldScene.Obj("Reagents", root);

@@ -79,7 +79,7 @@ namespace Game.Tests
             LineReader.Run(":press MenuRight");
             LineReader.Run("AddXP 20000");
             LineReader.Run("AddMoney 100");
-            LineReader.Run("AddItem wooden_sword 6");
+            LineReader.Run("AddItem wooden_sword 6 Uncommon");
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Reforge/Items", "wooden_sword"));
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Reforge/Items", "green-enchant"));
             LineReader.Run(":click Canvas/Reforge/ReforgeButton");
@@ -90,15 +90,17 @@ namespace Game.Tests
             Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
             Assert.Equal(6, UIController_Reforge.Instance.stone.item.amount);
 
-            // Refining a Common sword with five others (0.2 each) is sure and free; an Uncommon one costs 10000.
+            // Refining an Uncommon sword with five others (0.2 each) is sure; its 10000 are refused without the gold.
             LineReader.Run(":press MenuRight");
             for (int i = 0; i < 6; i++) LineReader.Run(":rclick " + Stations.Stack("Canvas/Refine/Items", "wooden_sword"));
             LineReader.Run(":click Canvas/Refine/RefineButton");
-            LineReader.Run(":wait 2.5");
-            Assert.Equal(Dravirel.Item.Rarity.Uncommon, UIController_Refine.Instance.outputStack.item.instance.rarity);
-            Assert.Equal(0, Stations.Count("wooden_sword"));
-            LineReader.Run(":click Canvas/Refine/RefineButton");
             Assert.True(Stations.ChatSays("Not enough gold"));
+            LineReader.Run("AddMoney 10000");
+            LineReader.Run(":click Canvas/Refine/RefineButton");
+            LineReader.Run(":wait 2.5");
+            Assert.Equal(Dravirel.Item.Rarity.Rare, UIController_Refine.Instance.outputStack.item.instance.rarity);
+            Assert.Equal(0, Stations.Count("wooden_sword"));
+            Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
         }
     
         [Fact]

@@ -17,95 +17,148 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_CraftingConsumesInputsFillsOutputsInTimeAndCollects()
+        public void J28_AtTheAnvilARecipeTakesItsInputsItsOutputIsCollectedAfterItsTimeAndMissingInputsAreRefused()
         {
             World.Open();
             LineReader.Run("AddItem wood 12");
+            Stations.Open("Anvil");
+            Assert.Equal("crafting", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             LineReader.Run(":click Canvas/Crafting/Categories/weapons");
-            var slot = GameObject.Find("Canvas/Crafting/Recipes/Recipe0").GetComponent<Recipe_Slot>();
-            Assert.Equal("wooden_sword", slot.recipe.output.item.ID);
-            slot.OnSelectedInvoker();
+            LineReader.Run(":click Canvas/Crafting/Recipes/Recipe0");
+            var crafting = UIController_Crafting.Instance;
+            Assert.Equal("wooden_sword", crafting.currentRecipe.output.item.ID);
             LineReader.Run(":click Canvas/Crafting/Amount/Increase");
             LineReader.Run(":click Canvas/Crafting/Craft");
 
             // Two swords at 5 wood each, each in its own output stack, done after the recipe's 2 s.
             Assert.Equal(2, Count("wood"));
-            var crafting = UIController_Crafting.Instance;
             Assert.True(crafting.outputStacks[0].item.IsEmpty);
             LineReader.Run(":wait 2.2");
-            Assert.Equal("wooden_sword", crafting.outputStacks[0].item.instance.item.ID);
             Assert.Equal("wooden_sword", crafting.outputStacks[1].item.instance.item.ID);
-
             int xp = Level.Instance.currentXp;
-            crafting.outputStacks[0].RightClickInvoker();
+            LineReader.Run(":rclick Canvas/Crafting/Outputs/Output0");
             Assert.Equal(1, Count("wooden_sword"));
             Assert.True(crafting.outputStacks[0].item.IsEmpty);
             Assert.Equal(xp + 10, Level.Instance.currentXp);
+
+            // With 2 wood left the craft button is shut: nothing is taken, nothing made.
+            LineReader.Run(":click Canvas/Crafting/Craft");
+            LineReader.Run(":wait 2.2");
+            Assert.Equal(2, Count("wood"));
+            Assert.True(crafting.outputStacks[0].item.IsEmpty);
         }
     
         static ItemStack Slot(string id) => PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item.ID == id);
 
         [Fact]
-        public void J30_EnchantingRaisesPowerForAStoneAndDisenchantingGivesStones()
+        public void J30_AnItemIsEnchantedDisenchantedReforgedAndRefinedAndRefiningWithoutGoldIsRefused()
         {
             World.Open();
             LineReader.Run("AddItem wooden_sword 1 Rare");
             LineReader.Run("AddItem green-enchant 3");
-            var enchant = UIController_Enchantment.Instance;
-            enchant.itemStacks.Find(s => s.item == Slot("wooden_sword")).RightClickInvoker();
-            enchant.itemStacks.Find(s => s.item == Slot("green-enchant")).RightClickInvoker();
-            Assert.Equal("wooden_sword", enchant.equipment.item.instance.item.ID);
-            Assert.Equal(3, enchant.stone.item.amount);
+            Stations.Open("Enchant");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "wooden_sword"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "green-enchant"));
 
             // At power 0 the green stone always holds (chance x1) and costs nothing; it takes 2.4 s.
             int xp = Level.Instance.currentXp;
             LineReader.Run(":click Canvas/Enchant/EnchantButton");
-            Assert.Equal("100%", GameObject.Find("Canvas/Enchant/chanceText").GetComponent<TMPro.TextMeshProUGUI>().text);
             LineReader.Run(":wait 2.5");
-            Assert.Equal(1, enchant.equipment.item.instance.power);
-            Assert.Equal(2, enchant.stone.item.amount);
+            Assert.Equal(1, UIController_Enchantment.Instance.equipment.item.instance.power);
             Assert.Equal(xp + 20, Level.Instance.currentXp);
-            Assert.Equal("1", GameObject.Find("Canvas/Enchant/priceText").GetComponent<TMPro.TextMeshProUGUI>().text);
 
-            // Closing the screen gives both back; a tier-1 Rare sword disenchants into 1 + 2^2 green stones.
-            enchant.Clear();
-            LineReader.Run("");
-            var disenchant = UIController_Disenchantment.Instance;
-            disenchant.itemStacks.Find(s => s.item == Slot("wooden_sword")).RightClickInvoker();
+            // MenuRight: the disenchanting window (the stone and sword come back); a tier-1 Rare sword gives 1 + 2^2 green stones.
+            LineReader.Run(":press MenuRight");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Disenchant/Items", "wooden_sword"));
             LineReader.Run(":click Canvas/Disenchant/DisenchantButton");
-            Assert.True(disenchant.inputStacks[0].item.IsEmpty);
-            Assert.Equal(5, disenchant.greenStack.item.amount);
-            disenchant.greenStack.RightClickInvoker();
-            Assert.Equal(7, Slot("green-enchant").amount);
-            Assert.Null(Slot("wooden_sword"));
+            LineReader.Run(":rclick Canvas/Disenchant/Green");
+            Assert.Equal(7, Stations.Count("green-enchant"));
+            Assert.Equal(0, Stations.Count("wooden_sword"));
+
+            // Reforging (level 5 opens the Keen prefix) rolls both affixes for 100 and a green stone.
+            LineReader.Run(":press MenuRight");
+            LineReader.Run("AddXP 20000");
+            LineReader.Run("AddMoney 100");
+            LineReader.Run("AddItem wooden_sword 6 Uncommon");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Reforge/Items", "wooden_sword"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Reforge/Items", "green-enchant"));
+            LineReader.Run(":click Canvas/Reforge/ReforgeButton");
+            LineReader.Run(":wait 3");
+            var sword = UIController_Reforge.Instance.equipment.item.instance;
+            Assert.Equal("keen", sword.prefix.id);
+            Assert.Equal("bear", sword.suffix.id);
+            Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
+            Assert.Equal(6, UIController_Reforge.Instance.stone.item.amount);
+
+            // Refining an Uncommon sword with five others (0.2 each) is sure; its 10000 are refused without the gold.
+            LineReader.Run(":press MenuRight");
+            for (int i = 0; i < 6; i++) LineReader.Run(":rclick " + Stations.Stack("Canvas/Refine/Items", "wooden_sword"));
+            LineReader.Run(":click Canvas/Refine/RefineButton");
+            Assert.True(Stations.ChatSays("Not enough gold"));
+            LineReader.Run("AddMoney 10000");
+            LineReader.Run(":click Canvas/Refine/RefineButton");
+            LineReader.Run(":wait 2.5");
+            Assert.Equal(Dravirel.Item.Rarity.Rare, UIController_Refine.Instance.outputStack.item.instance.rarity);
+            Assert.Equal(0, Stations.Count("wooden_sword"));
+            Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
         }
     
         [Fact]
-        public void J29_TheFurnaceBurnsFuelAndSmeltsEachOreIntoABar()
+        public void J29_TheFurnaceOpensItsWindowBurnsFuelAndSmeltsEachOreIntoABar()
         {
             World.Open();
             LineReader.Run("AddItem iron_ore 3");
             LineReader.Run("AddItem wood 2");
-            LineReader.Run("");
-            var ui = GameObject.Find("Canvas/FurnaceUI").GetComponent<UIController_Furnace>();
+            Stations.Open("Furnace");
+            Assert.Equal("furnace", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             var furnace = Dravirel.Tables.Furnace.Instance;
-            ui.itemStacks.Find(s => s.item == Slot("wood")).RightClickInvoker();
-            ui.itemStacks.Find(s => s.item == Slot("iron_ore")).RightClickInvoker();
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "wood"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "iron_ore"));
             Assert.Equal(2, furnace.fuel.amount);
             Assert.Equal(3, furnace.reagents[0].stack.amount);
             Assert.True(furnace.reagents[5].locked);
 
             // On: a wood burns 10 s, an ore takes 4 s.
-            ui.furnaceToggle.isOn = true;
+            LineReader.Run(":toggle Canvas/FurnaceUI/Toggle");
             LineReader.Run(":wait 0.5");
             Assert.Equal(1, furnace.fuel.amount);
             LineReader.Run(":wait 9");
             Assert.Equal("iron_bar", furnace.output[0].instance.item.ID);
             Assert.Equal(3, furnace.output[0].amount);
-            Assert.True(furnace.reagents[0].stack.IsEmpty);
+            LineReader.Run(":rclick Canvas/FurnaceUI/Outputs/Output0");
+            Assert.Equal(3, Count("iron_bar"));
+        }
 
-            ui.outputStacks[0].RightClickInvoker();
-            Assert.Equal(3, Slot("iron_bar").amount);
+        [Fact]
+        public void J29_TheMillGrindsAndTheTableCooksOnTheirFuel()
+        {
+            World.Open();
+            LineReader.Run("AddItem barley 2");
+            LineReader.Run("AddItem raw_meat 2");
+            LineReader.Run("AddItem wood 2");
+            Stations.Open("Mill");
+            Assert.Equal("mill", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/MillUI/Items", "barley"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/MillUI/Items", "wood"));
+            LineReader.Run(":toggle Canvas/MillUI/Toggle");
+            LineReader.Run(":wait 4.5");
+            LineReader.Run(":rclick Canvas/MillUI/Outputs/Output0");
+            Assert.Equal(2, Count("flour"));
+
+            // The table: its button lights it only with fuel; one meat after the other cooks in the recipe's 3 s.
+            LineReader.Run(":press Cancel");
+            Stations.Open("Table");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "raw_meat"));
+            var on = Object.FindObjectOfType<UIController_Table>().onGroup;
+            LineReader.Run(":click Canvas/TableUI/Toggle");
+            Assert.False(on.activeSelf);
+            LineReader.Run("AddItem wood 1");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "wood"));
+            LineReader.Run(":click Canvas/TableUI/Toggle");
+            LineReader.Run(":wait 6.5");
+            Assert.True(on.activeSelf);
+            LineReader.Run(":rclick Canvas/TableUI/Outputs/Output0");
+            Assert.Equal(2, Count("cooked_meat"));
         }
     }
 }

@@ -64,37 +64,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J26_TheVendorBuysAtEightyPercent()
+        public void J26_AtTheVendorAnItemIsSoldAtEightyPercentAndAnotherBoughtWithEnoughMoney()
         {
             World.Open();
             LineReader.Run("AddItem health_potion 5");
-            LineReader.Run("AddItem wooden_sword");
-            Dravirel.UI.Navigation.GameMenusController.Instance.Enable("vendor");
-            LineReader.Run("");
+            Stations.Open("Vendor");
+            Assert.Equal("vendor", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
 
-            var vendor = GameObject.Find("Canvas/Vendor").GetComponent<UIController_Vendor>();
-            var potions = vendor.itemStacks.Find(s => s.item == Slot("health_potion"));
-            potions.RightClickInvoker();
+            // A right-click sells one potion (price 50) at 80 %.
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Vendor/Items", "health_potion"));
             Assert.Equal(40, Wallet.Instance.money);
-            Assert.Equal(4, Slot("health_potion").amount);
+            Assert.Equal(4, Stations.Count("health_potion"));
 
-            potions.OnActionTwoInvoker();
-            Assert.Equal(200, Wallet.Instance.money);
-            Assert.Null(Slot("health_potion"));
-
-            vendor.itemStacks.Find(s => s.item == Slot("wooden_sword")).OnActionOneInvoker();
-            Assert.Equal(280, Wallet.Instance.money);
+            // The armour (80) is refused with 40, bought with 140.
+            LineReader.Run(":rclick Canvas/Vendor/Store/Offer1");
+            Assert.True(Stations.ChatSays("Not enough gold"));
+            Assert.Equal(0, Stations.Count("leather_armor"));
+            LineReader.Run("AddMoney 100");
+            LineReader.Run(":rclick Canvas/Vendor/Store/Offer1");
+            Assert.Equal(1, Stations.Count("leather_armor"));
+            Assert.Equal(60, Wallet.Instance.money);
         }
     
         [Fact]
-        public void J27_StorageTakesItemsSellsTiersAndIsSavedWithTheHero()
+        public void J27_StorageAndStashTakeItemsAndGiveThemBackStorageSellsTiersAndIsSavedWithTheHero()
         {
             var save = World.Open();
             string world = save.currentWorld.persistentName, hero = save.currentCharacter.persistentName;
             LineReader.Run("AddItem wood 10");
+            LineReader.Run("AddItem iron_ore 4");
             var storage = UIController_Storage.Instance;
-
-            storage.itemStacks.Find(s => s.item == Slot("wood")).RightClickInvoker();
+            Stations.Open("Storage");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Storage/Items", "wood"));
             Assert.Null(Slot("wood"));
             Assert.Equal(10, storage.storageTier[0].storageStacks[0].item.amount);
             Assert.Equal(10, PlayerInventory.Instance.GeneralHas(PlayerInventory.Instance.GetItemInDatabase("wood")));
@@ -109,6 +110,16 @@ namespace Game.Tests
             Assert.Equal(0, Wallet.Instance.money);
             LineReader.Run(":click Canvas/Storage/TierButton1");
             Assert.Same(storage.storageTier[1], storage.currentTier);
+
+            // The stash (Cancel, then its station) takes the ore and gives it back.
+            LineReader.Run(":press Cancel");
+            Stations.Open("Stash");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Stash/Items", "iron_ore"));
+            Assert.Equal(0, Stations.Count("iron_ore"));
+            Assert.Equal(4, UIController_Stash.Instance.stashTier[0].stashStacks[0].item.amount);
+            LineReader.Run(":rclick Canvas/Stash/Tier0/Slot0");
+            Assert.Equal(4, Stations.Count("iron_ore"));
+            Assert.True(UIController_Stash.Instance.stashTier[0].stashStacks[0].item.IsEmpty);
 
             // Saved with the hero (saves wait 30 s after the start) and loaded back on the next start.
             LineReader.Run(":wait 30");

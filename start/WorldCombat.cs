@@ -67,8 +67,6 @@ public static class WorldCombat
     /// box manager as Combo1..3) and the animator states atk_1..atk_3 whose clips switch each hit box on and off.</summary>
     static void Melee(GameObject hero)
     {
-        // Attack speed in percent of the clips' speed: 100 at every level.
-        hero.GetComponent<Stats>().attackSpeed.growthCurve = AnimationCurve.Linear(0, 100, 50, 100);
         var timers = hero.AddComponent<CharacterTimerManager>();
         timers.GroundMeleeTimer = new PXTimer();
         timers.DashTimer = new PXTimer();
@@ -76,7 +74,7 @@ public static class WorldCombat
         var combo = hero.AddComponent<CharacterMeleeCombo>();
         combo.actionButton = "Attack";
         combo.dropTime = 0.5f;
-        combo.attack1Stun = 0.1f;
+        combo.attack1Stun = 0f;
         combo.trigger = "MeleeComboFreeze";
 
         var manager = hero.AddComponent<HitboxManager>();

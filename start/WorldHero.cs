@@ -26,7 +26,7 @@ public static class WorldHero
         hero.AddComponent<NoyahID>();
         // The level first: the stats, vitals and money read Level.Instance when they start.
         hero.AddComponent<Level>();
-        hero.AddComponent<Stats>();
+        Attributes(hero.AddComponent<Stats>());
         var health = hero.AddComponent<Health>();
         health.animator = hero.AddComponent<Animator>();
         // The sensor finds the zones that make the hero invincible, which lie on their own layer.
@@ -62,4 +62,19 @@ public static class WorldHero
         WorldNpcs.Hero(hero);
         return hero;
     }
+
+    /// <summary>The stats as the prefab holds them (Assets/Data/hero-stats.tsv): each attribute's name, floor and
+    /// its growth from level 1 to level 50.</summary>
+    static void Attributes(Stats stats)
+    {
+        foreach (var row in WorldData.Table("hero-stats.tsv"))
+        {
+            var attribute = (Attribute)typeof(Stats).GetField(row["field"]).GetValue(stats);
+            attribute.name = row["name"];
+            attribute.minValue = Number(row["minValue"]);
+            attribute.growthCurve = AnimationCurve.Linear(1, Number(row["level1"]), 50, Number(row["level50"]));
+        }
+    }
+
+    static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 }

@@ -68,20 +68,18 @@ namespace Game.Tests
             World.Open();
             LineReader.Run("Spawn CombatDummy 1");
             var dummy = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyHealth>();
-            float hp = dummy._current;
 
-            LineReader.Run(":press Attack");
-            LineReader.Run(":wait 0.3");
-            Assert.True(dummy._current < hp);
-            Assert.Equal(10, ProcManager.Instance.procLoad, 3);
-
-            // The second and third attacks of the combo land one hit each (each hit feeds the proc meter).
-            LineReader.Run(":press Attack");
-            LineReader.Run(":wait 0.3");
-            LineReader.Run(":press Attack");
-            LineReader.Run(":wait 0.6");
+            // Each press lands its step's hit: the hit box's damage plus the hero's attack (10 at level 1).
+            var dealt = new System.Collections.Generic.List<float>();
+            foreach (var wait in new[] { 0.3f, 0.3f, 0.6f })
+            {
+                float hp = dummy._current;
+                LineReader.Run(":press Attack");
+                LineReader.Run(":wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                dealt.Add(hp - dummy._current);
+            }
+            Assert.Equal(new float[] { 20, 30, 40 }, dealt);
             Assert.Equal(30, ProcManager.Instance.procLoad, 3);
-            Assert.True(dummy._current <= hp - 60);
         }
 
         [Fact]

@@ -90,12 +90,12 @@ namespace Game.Tests
             try
             {
                 int money = Wallet.Instance.money, level = Level.Instance.current, xp = Level.Instance.currentXp;
-                int gold = reward.Gold + (int)Mathf.Floor(reward.Gold * Wallet.Instance.Rate);
                 CombatExchange.Instance.ApplyDamage(slime.GetComponent<NoyahID>().GetID(), 10000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
                 LineReader.Run(":wait 0.5");
 
-                Assert.Equal(money + gold, Wallet.Instance.money);
-                Assert.True(Level.Instance.current > level || Level.Instance.currentXp > xp);
+                // The rates add nothing on a first day: the tables' gold and XP arrive as they are.
+                Assert.Equal(money + reward.Gold, Wallet.Instance.money);
+                Assert.Equal(xp + reward.XP, Level.Instance.currentXp);
                 Assert.Equal(new[] { "Slime" }, kills);
                 Assert.Contains(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>(), e => e.id == "wooden_sword");
             }

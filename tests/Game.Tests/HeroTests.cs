@@ -23,6 +23,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J12_ShowStatsNamesEachStatAndHealsAreWhole()
+        {
+            World.Open();
+            var logged = new System.Collections.Generic.List<string>();
+            System.Action<UnityEngine.LogType, string> listen = (type, text) => logged.Add(text);
+            UnityEngine.Debug.Logged += listen;
+            try { LineReader.Run("ShowStats"); }
+            finally { UnityEngine.Debug.Logged -= listen; }
+            Assert.Equal(10, logged.Count);
+            Assert.Contains(logged, l => l.StartsWith(" Name: Attack\n Base: 10\n"));
+            Assert.DoesNotContain(logged, l => l.StartsWith(" Name: \n"));
+
+            // Spirit is 100%: a heal over time heals its full amount each tick.
+            var heals = new System.Collections.Generic.List<float>();
+            Health.Instance.OnTakeHeal += (value, type, critical) => heals.Add(value);
+            LineReader.Run("AddHOT 12 3");
+            LineReader.Run(":wait 1.1");
+            Assert.Contains(12f, heals);
+        }
+
+        [Fact]
         public void J11_RemoveHPTakesHealthFromTheHero()
         {
             World.Open();

@@ -64,24 +64,28 @@ public static class WorldCombat
     }
 
     /// <summary>The hero's ground combo: the ability, its three hit boxes in front of the hero (registered with the hit
-    /// box manager as Combo1..3) and the animator states atk_1..atk_3 whose clips switch each hit box on and off.</summary>
-    static void Melee(GameObject hero)
+    /// box manager as Combo1..3) and the animator states atk_1..atk_3 whose clips switch each hit box on and off; or,
+    /// given <paramref name="shot"/>, whose clips call that method with the step's number (a shooter's combo).</summary>
+    public static void Melee(GameObject hero, string shot = null)
     {
-        var timers = hero.AddComponent<CharacterTimerManager>();
-        timers.GroundMeleeTimer = new PXTimer();
-        timers.DashTimer = new PXTimer();
-        timers.CrouchMeleeTimer = new PXTimer();
         var combo = hero.AddComponent<CharacterMeleeCombo>();
         combo.actionButton = "Attack";
         combo.dropTime = 0.5f;
         combo.attack1Stun = 0f;
         combo.trigger = "MeleeComboFreeze";
 
-        var manager = hero.AddComponent<HitboxManager>();
+        var manager = hero.GetComponent<HitboxManager>();
         var controller = new RuntimeAnimatorController();
         controller.AddState("idle", 1f, true);
         for (int i = 1; i <= 3; i++)
         {
+            string state = "atk_" + i;
+            controller.AddParameter("Attack" + i, AnimatorControllerParameterType.Trigger);
+            controller.AddState(state, 0.4f, false);
+            controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), state, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
+            controller.AddTransition(state, "idle", true, 1f);
+            if (shot != null) { controller.AddEvent(state, 0.25f, shot + i); continue; }
+
             var box = WorldScene.Obj("Combo" + i, hero);
             box.transform.localPosition = new Vector3(2f, 0, 0);
             var collider = box.AddComponent<BoxCollider2D>();
@@ -92,17 +96,20 @@ public static class WorldCombat
             hitbox.damage = new DamageSource { damage = 10 * i, statusPercentage = 100, type = DamageType.Physic, intent = DamageIntent.Damage };
             hitbox.targets = 1 << EnemyLayer;
             manager.hitboxes.Add(new HitboxData { name = "Combo" + i, internalName = "Combo" + i, hitbox = hitbox });
-
-            string state = "atk_" + i;
-            controller.AddParameter("Attack" + i, AnimatorControllerParameterType.Trigger);
-            controller.AddState(state, 0.4f, false);
             controller.AddEvent(state, 0.25f, nameof(AttackClips.HitboxOn), box.name);
             controller.AddEvent(state, 0.75f, nameof(AttackClips.HitboxOff), box.name);
-            controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), state, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
-            controller.AddTransition(state, "idle", true, 1f);
         }
         hero.GetComponent<Animator>().runtimeAnimatorController = controller;
         hero.AddComponent<AttackClips>();
+    }
+
+    /// <summary>The timers that the hero's attack and dash abilities share.</summary>
+    public static void Timers(GameObject hero)
+    {
+        var timers = hero.AddComponent<CharacterTimerManager>();
+        timers.GroundMeleeTimer = new PXTimer();
+        timers.DashTimer = new PXTimer();
+        timers.CrouchMeleeTimer = new PXTimer();
     }
 
     /// <summary>A talent of the hero's tree cast on input: Heaven Shield (Skill1), with its mana and cooldown curves and
@@ -111,6 +118,7 @@ public static class WorldCombat
     {
         var tree = hero.GetComponentInChildren<Dravirel.RPG.Talents.TalentTree>(true).gameObject;
         var shield = WorldScene.Obj("HeavenShield", tree).AddComponent<HeavenShield>();
+        shield.id = 2;
         shield.name = "heaven-shield";
         shield.inputAction = "Skill1";
         shield.spawnPoint = hero.transform;
@@ -144,6 +152,8 @@ public static class WorldCombat
         hero.AddComponent<PXKnockback>().isPlayer = true;
         hero.AddComponent<PlayerStatsStatus>();
         hero.AddComponent<ProcManager>();
+        Timers(hero);
+        hero.AddComponent<HitboxManager>();
 
         // Movement: Corgi's walk, jump (double jump) and crouch, and the game's own dash.
         hero.AddComponent<CharacterHorizontalMovement>();
@@ -154,7 +164,6 @@ public static class WorldCombat
         // The body that meets triggers (ladders, zones); the controller moves it.
         if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 
-        Melee(hero);
         Talents(hero);
     }
 }

@@ -24,6 +24,7 @@ public static class WorldHero
         hero.AddComponent<MoreMountains.CorgiEngine.CorgiController>();
         hero.AddComponent<MoreMountains.CorgiEngine.Character>();
         hero.AddComponent<NoyahID>();
+        hero.AddComponent<PlayerName>();
         // The level first: the stats, vitals and money read Level.Instance when they start.
         hero.AddComponent<Level>();
         Attributes(hero.AddComponent<Stats>());

@@ -116,7 +116,6 @@ public static class WorldScene
         manager.buildingDispatcher = buildings;
         manager.dummy = Prefab(prefabs, "TrainingDummy", typeof(NetworkIdentity));
         var hero = WorldHero.Build(prefabs);
-        manager.Allure = manager.Ninn = manager.Lance = manager.Rhys = manager.Vylat = hero;
         mon.NetworkManager = net;
         var steam = Obj("SteamTransport", net).AddComponent<FizzySteamworks>();
         var lan = Obj("LanTransport", net).AddComponent<TelepathyTransport>();
@@ -143,6 +142,7 @@ public static class WorldScene
         WorldBossCuca.Build(prefabs);
         WorldBossHell.Build(prefabs);
         WorldBossVeromus.Build(prefabs);
+        WorldHeroClasses.Build(manager, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

@@ -199,6 +199,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J16_TheFamiliarShootsAnEnemyInItsSensorsRange()
+        {
+            World.Open();
+            LineReader.Run("EquipFamiliar wisp");
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyHealth>();
+            float hp = dummy._current;
+
+            // It shoots every 3 s what its sensor sees: its bolt's 10 and the attack at the level's bonus.
+            LineReader.Run(":wait 4");
+            Assert.True(dummy._current < hp);
+        }
+
+        [Fact]
         public void J16_TheEquippedFamiliarSharesTheHerosXPAndLevelsUp()
         {
             World.Open();

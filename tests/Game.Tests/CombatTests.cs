@@ -83,37 +83,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_HeavenShieldCastOnInputCostsManaShieldsTheHeroAndWaitsForItsCooldown()
-        {
-            World.Open();
-            var talents = TalentManager.Instance;
-            var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
-            Assert.True(talents.AddPoint(shield));
-            Assert.Equal(1, shield.currentLevel);
-            float mana = Mana.Instance.Current;
-            float hp = Health.Instance.Current;
-
-            LineReader.Run(":press Skill1");
-            Assert.Equal(mana - shield.manaCost, Mana.Instance.Current, 3);
-            LineReader.Run(":wait 2");
-            LineReader.Run("RemoveHP 50");
-            Assert.Equal(hp, Health.Instance.Current, 3);
-
-            // Still cooling down: a second press neither casts nor costs.
-            mana = Mana.Instance.Current;
-            LineReader.Run(":press Skill1");
-            Assert.Equal(mana, Mana.Instance.Current, 3);
-
-            // The area is gone: blows land again. Resetting gives every point back.
-            LineReader.Run(":wait 3");
-            LineReader.Run("RemoveHP 50");
-            Assert.Equal(hp - 50, Health.Instance.Current, 3);
-            LineReader.Run("reset-talents");
-            Assert.Equal(0, shield.currentLevel);
-            Assert.Equal(Level.Instance.current * 3, talents.currentPoints);
-        }
-
-        [Fact]
         public void J13_ColdStacksSlowTwiceThenFreezeAndThawTogether()
         {
             World.Open();
@@ -150,23 +119,5 @@ namespace Game.Tests
             Assert.Equal(0, ProcManager.Instance.procLoad, 3);
         }
 
-        [Fact]
-        public void J10_TalentPointsRunOutAndEveryThirdRankCostsMore()
-        {
-            World.Open();
-            var talents = TalentManager.Instance;
-            var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
-            for (int i = 0; i < 3; i++) Assert.True(talents.AddPoint(shield));
-            Assert.False(talents.AddPoint(shield));
-            Assert.Equal(3, shield.currentLevel);
-
-            // A level up gives three points; rank 4 costs two of them, rank 5 two more.
-            LineReader.Run("AddXP " + Level.Instance.XPToNextLevel);
-            LineReader.Run(":wait 0.1");
-            Assert.True(talents.AddPoint(shield));
-            Assert.Equal(1, talents.currentPoints);
-            Assert.False(talents.AddPoint(shield));
-            Assert.Equal(4, shield.currentLevel);
-        }
     }
 }

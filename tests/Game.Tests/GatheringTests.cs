@@ -79,8 +79,9 @@ namespace Game.Tests
             {
                 LineReader.Run("AddItem wood 30");
                 LineReader.Run("ConsumeWood");
+                LineReader.Run("DropWood");
                 Assert.Equal(30, Count("wood"));
-                Assert.DoesNotContain(lines, l => l.Contains("Unknown command"));
+                Assert.DoesNotContain(lines, l => l.Contains("Unknown command") || l.Contains("Exception"));
             }
             finally { Debug.Logged -= listen; }
         }

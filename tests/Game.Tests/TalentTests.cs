@@ -1,3 +1,4 @@
+using System.Linq;
 using Dravirel.RPG;
 using Dravirel.RPG.Talents;
 using Xunit;
@@ -6,20 +7,100 @@ namespace Game.Tests
 {
     public class TalentTests
     {
+        const string Window = ":rclick UI/Talents/Talent";
+
+        /// <summary>Opens (or closes) the talent window; its cells find their talents in the frames after it opens.</summary>
+        static void Toggle()
+        {
+            LineReader.Run(":press Talents");
+            LineReader.Run(":wait 0.1");
+        }
+
+        /// <summary>A world whose hero spends a point on Heaven Shield in the window, then closes it.</summary>
+        static HeavenShield LearnHeavenShield()
+        {
+            World.Open();
+            var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
+            Toggle();
+            LineReader.Run(Window + shield.id);
+            Toggle();
+            return shield;
+        }
+
         [Fact]
-        public void J10_APointRaisesATalentAndResetGivesThreePointsALevelBack()
+        public void J10_APointSpentInTheWindowRaisesATalentAndResetGivesThreePointsALevelBack()
         {
             World.Open(c => c.currentLevel = 4);
             var spring = TalentTree.Instance.talents.Find(t => t is Spring);
             int points = TalentManager.Instance.currentPoints;
 
-            Assert.True(TalentManager.Instance.AddPoint(spring));
+            Toggle();
+            LineReader.Run(Window + spring.id);
             Assert.Equal(1, spring.currentLevel);
             Assert.Equal(points - 1, TalentManager.Instance.currentPoints);
 
             LineReader.Run("reset-talents");
             Assert.Equal(0, spring.currentLevel);
             Assert.Equal(12, TalentManager.Instance.currentPoints);
+        }
+
+        [Fact]
+        public void J10_HeavenShieldCastOnInputCostsManaShieldsTheHeroAndWaitsForItsCooldown()
+        {
+            var shield = LearnHeavenShield();
+            Assert.Equal(1, shield.currentLevel);
+            float mana = Mana.Instance.Current;
+            float hp = Health.Instance.Current;
+
+            LineReader.Run(":press Skill1");
+            Assert.Equal(mana - shield.manaCost, Mana.Instance.Current, 3);
+            LineReader.Run(":wait 2");
+            LineReader.Run("RemoveHP 50");
+            Assert.Equal(hp, Health.Instance.Current, 3);
+
+            // Still cooling down: a second press neither casts nor costs.
+            mana = Mana.Instance.Current;
+            LineReader.Run(":press Skill1");
+            Assert.Equal(mana, Mana.Instance.Current, 3);
+
+            // The area is gone: blows land again. Resetting gives every point back.
+            LineReader.Run(":wait 3");
+            LineReader.Run("RemoveHP 50");
+            Assert.Equal(hp - 50, Health.Instance.Current, 3);
+            LineReader.Run("reset-talents");
+            Assert.Equal(0, shield.currentLevel);
+            Assert.Equal(Level.Instance.current * 3, TalentManager.Instance.currentPoints);
+        }
+
+        [Fact]
+        public void J10_TalentPointsRunOutAndEveryThirdRankCostsMore()
+        {
+            World.Open();
+            var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
+            Toggle();
+            for (int i = 0; i < 4; i++) LineReader.Run(Window + shield.id);
+            Assert.Equal(3, shield.currentLevel);
+
+            // A level up gives three points; rank 4 costs two of them, rank 5 two more.
+            LineReader.Run("AddXP " + Level.Instance.XPToNextLevel);
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(Window + shield.id);
+            Assert.Equal(1, TalentManager.Instance.currentPoints);
+            LineReader.Run(Window + shield.id);
+            Assert.Equal(4, shield.currentLevel);
+        }
+
+        [Fact]
+        public void J10_ACastWithoutEnoughManaIsRefused()
+        {
+            var shield = LearnHeavenShield();
+            Assert.Equal(1, shield.currentLevel);
+            LineReader.Run("RemoveMana " + (int)(Mana.Instance.Current - shield.manaCost + 1));
+            float mana = Mana.Instance.Current;
+
+            LineReader.Run(":press Skill1");
+            Assert.Equal(mana, Mana.Instance.Current, 3);
+            Assert.False(Stats.Instance.protectedByHeavenShield);
         }
     }
 }

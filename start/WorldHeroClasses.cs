@@ -14,6 +14,8 @@ public static class WorldHeroClasses
 {
     public static void Build(MONNetworkManager manager, GameObject hero)
     {
+        WorldHeroParts.Hero(hero);
+        WorldHeroParts.Scene(hero.transform.parent.gameObject);
         manager.Lance = Variant(hero, Heroes.Lance);
         manager.Ninn = Variant(hero, Heroes.Ninn);
         manager.Rhys = Variant(hero, Heroes.Rhys);

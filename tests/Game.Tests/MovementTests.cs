@@ -59,5 +59,28 @@ namespace Game.Tests
             Assert.Equal(CharacterStates.MovementStates.Crouching, hero.MovementState.CurrentState);
             Assert.True(CorgiController.Instance.State.IsGrounded);
         }
+
+        [Fact]
+        public void J8_UnderWaterTheAirMeterRunsDownAndChokesTheHero()
+        {
+            World.Open();
+            var liquids = Dravirel.MONGeneral.Movement.LiquidController.Instance;
+            var meter = UnityEngine.Object.FindObjectOfType<Dravirel.UI.AirUI>(true);
+            float hp = Dravirel.RPG.Health.Instance.Current;
+
+            // The pool lies left of the spawn point: the hero walks in, slowed, and the meter shows.
+            LineReader.Run(":axis Horizontal -1 2.2");
+            Assert.True(liquids.inWater && meter.gameObject.activeSelf);
+            Assert.True(Dravirel.RPG.Stats.Instance.moveSpeed.HasModifier("Water"));
+            LineReader.Run(":wait 5");
+            Assert.InRange(meter.main.fillAmount, 0.2f, 0.6f);
+
+            // Out of air, each 1.25 s costs 5% of the health.
+            LineReader.Run(":wait 6");
+            Assert.True(Dravirel.RPG.Health.Instance.Current < hp);
+            LineReader.Run(":axis Horizontal 1 2");
+            Assert.False(liquids.inWater || meter.gameObject.activeSelf);
+            Assert.Equal(liquids.maxAir, liquids.currentAir);
+        }
     }
 }

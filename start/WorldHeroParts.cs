@@ -1,0 +1,48 @@
+using Dravirel.MONGeneral.Movement;
+using Dravirel.MONNetwork.Core;
+using Dravirel.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>The hero's parts shared by every class (water and its air meter), and what the scene holds for them: a
+/// pool of water in each room, left of the spawn point, and the air meter that follows the hero while it is under.</summary>
+public static class WorldHeroParts
+{
+    public const int WaterLayer = 4;
+
+    /// <summary>The hero prefab's side, before the class variants are copied from it.</summary>
+    public static void Hero(GameObject hero)
+    {
+        LayerMask.SetLayerName(WaterLayer, "Water");
+        var liquids = hero.AddComponent<LiquidController>();
+        liquids.airLoseRatio = 10;
+        liquids.airUIPivot = WorldScene.Obj("AirPivot", hero).transform;
+        liquids.airUIPivot.localPosition = new Vector3(0, 1.5f, 0);
+        var detector = WorldScene.Obj("LiquidDetector", hero);
+        var box = detector.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(0.5f, 0.5f);
+        liquids.detector = detector.AddComponent<LiquidDetector>();
+        liquids.detector.whatIsWater = 1 << WaterLayer;
+        var feedbacks = hero.AddComponent<LiquidFeedbackPlayer>();
+        feedbacks.controller = liquids;
+        feedbacks.owner = hero.GetComponent<NoyahID>();
+    }
+
+    /// <summary>The scene's side.</summary>
+    public static void Scene(GameObject prefabs)
+    {
+        foreach (var room in prefabs.GetComponentsInChildren<Dravirel.Rooms.RoomData>(true))
+        {
+            var water = WorldScene.Obj("Water", room.gameObject);
+            water.layer = WaterLayer;
+            water.tag = "Ocean";
+            water.transform.localPosition = room.spawnPoints[0].transform.localPosition + new Vector3(-14f, 0.5f, 0);
+            var pool = water.AddComponent<BoxCollider2D>();
+            pool.isTrigger = true;
+            pool.size = new Vector2(6f, 3f);
+        }
+        var air = WorldScene.Obj("AirUI", GameObject.Find("UI")).AddComponent<AirUI>();
+        air.main = WorldScene.Obj("Air", air.gameObject).AddComponent<Image>();
+    }
+}

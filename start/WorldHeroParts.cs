@@ -1,10 +1,14 @@
 using Dravirel.MONGeneral.Movement;
 using Dravirel.MONNetwork.Core;
+using Dravirel.ProcSystem;
+using Dravirel.RPG;
+using Dravirel.RPG.Talents;
 using Dravirel.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The hero's parts shared by every class (water and its air meter), and what the scene holds for them: a
+/// <summary>The hero's parts shared by every class (water and its air meter, the proc combo and the trinkets'
+/// procs), and what the scene holds for them: a
 /// pool of water in each room, left of the spawn point, and the air meter that follows the hero while it is under.</summary>
 public static class WorldHeroParts
 {
@@ -27,6 +31,39 @@ public static class WorldHeroParts
         var feedbacks = hero.AddComponent<LiquidFeedbackPlayer>();
         feedbacks.controller = liquids;
         feedbacks.owner = hero.GetComponent<NoyahID>();
+        Procs(hero);
+    }
+
+    /// <summary>The proc combo (up, forward, attack) and the container of the trinkets' procs beside the talent
+    /// tree: the fire trinket's proc shoots a fire bolt forward from a full proc meter.</summary>
+    static void Procs(GameObject hero)
+    {
+        hero.AddComponent<ProcCombo>();
+        var talents = hero.GetComponent<TalentManager>();
+        var container = WorldScene.Obj("Procs", talents.tree.gameObject).AddComponent<ProcContainer>();
+        talents.procContainer = container;
+        foreach (var point in new[] { "front", "back", "up", "down", "middle" })
+            typeof(ProcContainer).GetField(point).SetValue(container, WorldScene.Obj(point, container.gameObject).transform);
+        container.front.localPosition = new Vector3(1f, 0.5f, 0);
+        container.AnimationA = "Proc";
+        var proc = WorldScene.Obj("FireTrinket", container.gameObject).AddComponent<ProcCreator>();
+        proc.name = "fire_trinket";
+        proc.point = ProcUniversals.Front;
+        proc.status = BasedStatus.MagicAttack;
+        proc.baseValue = 50;
+        proc.statusPercentage = 100;
+        proc.lvlBonus = AnimationCurve.Linear(1, 0, 50, 100);
+        proc.castingTime = 0.2f;
+        proc.type = ProcType.Bullet;
+        proc.bulletType = BulletType.Normal;
+        proc.bulletAmount = 1;
+        proc.bulletSpeed = 500;
+        proc.bulletDuration = 3;
+        proc.bulletPrefab = WorldHeroClasses.Projectile(hero.transform.parent.gameObject, "FireBolt");
+        var hitbox = proc.bulletPrefab.AddComponent<Hitbox>();
+        hitbox.damage = new DamageSource { statusPercentage = 100, type = DamageType.Magic, intent = DamageIntent.Damage };
+        hitbox.targets = 1 << WorldCombat.EnemyLayer;
+        proc.bulletPrefab.AddComponent<Bullet>().projectileHit = WorldHeroClasses.Impact(hero.transform.parent.gameObject);
     }
 
     /// <summary>The scene's side.</summary>

@@ -119,5 +119,23 @@ namespace Game.Tests
             Assert.Equal(0, ProcManager.Instance.procLoad, 3);
         }
 
+
+        [Fact]
+        public void J17_WithAFullMeterTheProcComboFiresTheTrinketsProc()
+        {
+            World.Open(c => c.trinket = new ItemState { id = "fire_trinket", amount = 1 });
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyHealth>();
+            for (int i = 0; i < 10; i++) LineReader.Run("AddProcLoad");
+            float hp = dummy._current;
+
+            // Up, forward, attack within 0.4 s of each other: the meter is spent on the fire bolt.
+            LineReader.Run(":axis Vertical 1 0.1");
+            LineReader.Run(":axis Horizontal 1 0.1");
+            LineReader.Run(":press Attack");
+            Assert.Equal(0, ProcManager.Instance.procLoad, 3);
+            LineReader.Run(":wait 1");
+            Assert.True(dummy._current < hp - 20);
+        }
     }
 }

@@ -75,14 +75,14 @@ public static class WorldCombat
         combo.trigger = "MeleeComboFreeze";
 
         var manager = hero.GetComponent<HitboxManager>();
-        var controller = new RuntimeAnimatorController();
-        controller.AddState("idle", 1f, true);
+        var controller = Controller();
         for (int i = 1; i <= 3; i++)
         {
             string state = "atk_" + i;
             controller.AddParameter("Attack" + i, AnimatorControllerParameterType.Trigger);
             controller.AddState(state, 0.4f, false);
             controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), state, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
+            if (i == 1) controller.AddTransition("run_1", state, false, 0f, ("Attack1", AnimatorConditionMode.If, 0f));
             controller.AddTransition(state, "idle", true, 1f);
             if (shot != null) { controller.AddEvent(state, 0.25f, shot + i); continue; }
 
@@ -101,6 +101,18 @@ public static class WorldCombat
         }
         hero.GetComponent<Animator>().runtimeAnimatorController = controller;
         hero.AddComponent<AttackClips>();
+    }
+
+    /// <summary>The hero's animator: standing (idle) and running (run_1, while Walking), the attacks added to it.</summary>
+    public static RuntimeAnimatorController Controller()
+    {
+        var controller = new RuntimeAnimatorController();
+        controller.AddState("idle", 1f, true);
+        controller.AddState("run_1", 0.6f, true);
+        controller.AddParameter("Walking", AnimatorControllerParameterType.Bool);
+        controller.AddTransition("idle", "run_1", false, 0f, ("Walking", AnimatorConditionMode.If, 0f));
+        controller.AddTransition("run_1", "idle", false, 0f, ("Walking", AnimatorConditionMode.IfNot, 0f));
+        return controller;
     }
 
     /// <summary>The timers that the hero's attack and dash abilities share.</summary>

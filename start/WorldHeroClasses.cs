@@ -42,11 +42,10 @@ public static class WorldHeroClasses
         var combo = hero.AddComponent<CharacterLanceCombo>();
         combo.actionButton = "Attack";
         combo.dropTime = 0.5f;
-        var controller = new RuntimeAnimatorController();
-        controller.AddState("idle", 1f, true);
+        var controller = WorldCombat.Controller();
         controller.AddParameter("Attack1", AnimatorControllerParameterType.Trigger);
         controller.AddState("atk_1", 0.3f, false);
-        controller.AddTransition("idle", "atk_1", false, 0f, ("Attack1", AnimatorConditionMode.If, 0f));
+        foreach (var from in new[] { "idle", "run_1" }) controller.AddTransition(from, "atk_1", false, 0f, ("Attack1", AnimatorConditionMode.If, 0f));
         controller.AddTransition("atk_1", "idle", true, 1f);
         hero.GetComponent<Animator>().runtimeAnimatorController = controller;
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 /// <summary>The hero's parts shared by every class (water and its air meter, the proc combo and the trinkets'
 /// procs), and what the scene holds for them: a
-/// pool of water in each room, left of the spawn point, and the air meter that follows the hero while it is under.</summary>
+/// pool of water in each room, left of the spawn point, grass on its floor, the footstep sounds, and the air meter that follows the hero while it is under.</summary>
 public static class WorldHeroParts
 {
     public const int WaterLayer = 4;
@@ -32,6 +32,16 @@ public static class WorldHeroParts
         feedbacks.controller = liquids;
         feedbacks.owner = hero.GetComponent<NoyahID>();
         Procs(hero);
+
+        // Footsteps: a check under the feet finds the ground and its tag names the sound.
+        var steps = hero.AddComponent<Dravirel.Character.Movement.Footsteps>();
+        steps.stepCheck = WorldScene.Obj("StepCheck", hero).transform;
+        steps.stepCheck.localPosition = new Vector3(0, -0.8f, 0);
+        steps.groundCheckRadius = 0.2f;
+        steps.whatIsGround = 1 << WorldEnemies.GroundLayer;
+        steps.soundRate = 0.3f;
+        steps.source = steps.stepCheck.gameObject.AddComponent<AudioSource>();
+        WorldScene.Set(steps, "_sfxPoint", steps.stepCheck);
     }
 
     /// <summary>The proc combo (up, forward, attack) and the container of the trinkets' procs beside the talent
@@ -78,7 +88,11 @@ public static class WorldHeroParts
             var pool = water.AddComponent<BoxCollider2D>();
             pool.isTrigger = true;
             pool.size = new Vector2(6f, 3f);
+            var ground = room.transform.Find("Floor");
+            if (ground != null) ground.tag = "Grass";
         }
+        var footsteps = WorldScene.Obj("FootstepsManager").AddComponent<MONScripts.Misc.FootstepsManager>();
+        footsteps.grassSFX.Add(AudioClip.Create("GrassStep", 4410, 1, 44100, false));
         var air = WorldScene.Obj("AirUI", GameObject.Find("UI")).AddComponent<AirUI>();
         air.main = WorldScene.Obj("Air", air.gameObject).AddComponent<Image>();
     }

@@ -13,8 +13,11 @@ namespace Game.Tests
             var start = hero.transform.position;
             Assert.True(CorgiController.Instance.State.IsGrounded);
 
+            // Running on the grass floor plays its footsteps.
+            var steps = hero.GetComponent<Dravirel.Character.Movement.Footsteps>().source;
             LineReader.Run(":axis Horizontal 1 1");
             Assert.Equal(start.x + 6, hero.transform.position.x, 1);
+            Assert.Equal("GrassStep", steps.clip?.name);
             LineReader.Run(":axis Horizontal -1 0.5");
             Assert.False(hero.IsFacingRight);
 

@@ -70,6 +70,9 @@ namespace MoreMountains.CorgiEngine
                 else if (move == 0f && state == CharacterStates.MovementStates.Walking) _movement.ChangeState(CharacterStates.MovementStates.Idle);
             }
         }
+
+        /// Corgi's animator parameter for this ability: "Walking" while the character walks.
+        public override void UpdateAnimator() => _animator?.SetBool("Walking", _movement.CurrentState == CharacterStates.MovementStates.Walking);
     }
 
     /// Jumps on the "Jump" action, up to NumberOfJumps times before touching ground again.

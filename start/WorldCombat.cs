@@ -84,6 +84,8 @@ public static class WorldCombat
             controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), state, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
             if (i == 1) controller.AddTransition("run_1", state, false, 0f, ("Attack1", AnimatorConditionMode.If, 0f));
             controller.AddTransition(state, "idle", true, 1f);
+            controller.AddEvent(state, 0.05f, "PlayCombo" + i + "SFX");
+            controller.AddEvent(state, 0.1f, "ApplyMeleeCombo" + i + "Impulse");
             if (shot != null) { controller.AddEvent(state, 0.25f, shot + i); continue; }
 
             var box = WorldScene.Obj("Combo" + i, hero);
@@ -101,6 +103,23 @@ public static class WorldCombat
         }
         hero.GetComponent<Animator>().runtimeAnimatorController = controller;
         hero.AddComponent<AttackClips>();
+
+        // The clips' events: each step's push (to the combo, by the hero's id) and its swing sound.
+        hero.AddComponent<Dravirel.Character.CharacterAnimationEvents>()._noyahID = hero.GetComponent<NoyahID>();
+        var sfx = hero.AddComponent<Dravirel.Combat.PlayerCombatSFX>();
+        sfx.OnCombo1 = Sound(hero, "Swing1");
+        sfx.OnCombo2 = Sound(hero, "Swing2");
+        sfx.OnCombo3 = Sound(hero, "Swing3");
+    }
+
+    /// <summary>A sound of the hero's (its own source and clip) that an event plays.</summary>
+    public static Dravirel.Combat.OnCombatFx Sound(GameObject hero, string name)
+    {
+        var source = WorldScene.Obj(name, hero).AddComponent<AudioSource>();
+        source.clip = AudioClip.Create(name, 44100, 1, 44100, false);
+        var play = new Dravirel.Combat.OnCombatFx();
+        play.AddListener(source.Play);
+        return play;
     }
 
     /// <summary>The hero's animator: standing (idle) and running (run_1, while Walking), the attacks added to it.</summary>

@@ -25,6 +25,7 @@ public static class WorldHeroClasses
         Lance(manager.Lance);
         Ninn(manager.Ninn);
         WorldHeroTalents.Build(hero);
+        WorldHeroTalents.Familiars(hero.transform.parent.gameObject);
     }
 
     static GameObject Variant(GameObject hero, Heroes heroes)
@@ -48,6 +49,8 @@ public static class WorldHeroClasses
         foreach (var from in new[] { "idle", "run_1" }) controller.AddTransition(from, "atk_1", false, 0f, ("Attack1", AnimatorConditionMode.If, 0f));
         controller.AddTransition("atk_1", "idle", true, 1f);
         hero.GetComponent<Animator>().runtimeAnimatorController = controller;
+        controller.AddEvent("atk_1", 0.05f, nameof(HeroSFXAnim.OnCombo1));
+        hero.AddComponent<HeroSFXAnim>()._OnCombo1 = WorldCombat.Sound(hero, "Shot");
 
         var hold = hero.AddComponent<CharacterHold>();
         hold.actionButton = "Attack";

@@ -2,6 +2,7 @@ using Doozy.Engine.UI;
 using Dravirel.RPG.Talents;
 using Dravirel.UI.Controllers;
 using Dravirel.UI.Navigation;
+using Dravirel.UI.General;
 using Dravirel.UI.Visualizers;
 using TMPro;
 using UnityEngine;
@@ -9,7 +10,8 @@ using UnityEngine.UI;
 
 /// <summary>The talent window (a game menu opened by the Talents action): the points, a cell per talent of the tree
 /// whose right-click spends a point on it, and the selected talent's details; and the HUD's skill bar, a slot per
-/// skill with its cooldown and mana marks.</summary>
+/// skill with its cooldown and mana marks; and the familiar window (opened by the Familiars action), a card per
+/// familiar of the bag whose right-click equips or unequips it.</summary>
 public static class WorldHeroTalents
 {
     public static void Build(GameObject hero)
@@ -60,5 +62,38 @@ public static class WorldHeroTalents
         }
     }
 
+    public static void Familiars(GameObject prefabs)
+    {
+        var menus = Object.FindObjectOfType<GameMenusController>();
+        var window = WorldScene.Obj("Familiars", GameObject.Find("UI"));
+        window.SetActive(false);
+        menus.gameMenus.Add(new GameMenu { id = "familiars", inputAction = "Familiars", UIPrefab = window });
+        var ui = window.AddComponent<UIController_Familiars>();
+        ui.container = WorldScene.Obj("List", window);
+        ui.selector = window.AddComponent<SetSelectedOnEnable>();
+        (ui.familiarName, ui.familiarType, ui.familiarDescription) = (Text(window, "Name"), Text(window, "Type"), Text(window, "Description"));
+        (ui.familiarLevel, ui.familiarXp) = (Text(window, "Level"), Text(window, "Xp"));
+        ui.progressBar = WorldScene.Obj("Progress", window).AddComponent<Image>();
+
+        var card = WorldScene.Obj("FamiliarCard", prefabs);
+        var visualizer = card.AddComponent<Visualizer_Familiar>();
+        visualizer.image = card.AddComponent<Image>();
+        visualizer.level = Text(card, "Level");
+        visualizer.equip = WorldScene.Obj("Equipped", card);
+        visualizer.equip2 = WorldScene.Obj("EquippedMark", card);
+        visualizer.locker = WorldScene.Obj("Locked", card);
+        visualizer.cg = card.AddComponent<CanvasGroup>();
+        card.AddComponent<UIButton>();
+        card.AddComponent<FamiliarCardWiring>();
+        ui.prefab = card;
+    }
+
     static TextMeshProUGUI Text(GameObject parent, string name) => WorldScene.Obj(name, parent).AddComponent<TextMeshProUGUI>();
+}
+
+/// <summary>The card prefab's inspector wiring: its button's right-click calls its visualizer's RightClicked. Unity keeps
+/// such persistent listeners in each copy; here each copy wires its own when it wakes.</summary>
+public class FamiliarCardWiring : MonoBehaviour
+{
+    void Awake() => GetComponent<UIButton>().OnRightClick.OnTrigger.Event.AddListener(GetComponent<Visualizer_Familiar>().RightClicked);
 }

@@ -213,6 +213,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J16_AFamiliarCardRightClickedInTheWindowIsEquippedAndUnequipped()
+        {
+            World.Open();
+            LineReader.Run("AddFamiliar wisp");
+            LineReader.Run(":press Familiars");
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":rclick UI/Familiars/List/FamiliarCard(Clone)");
+            Assert.Equal("wisp", FamiliarOwner.Instance.equippedFamiliarId);
+            LineReader.Run(":rclick UI/Familiars/List/FamiliarCard(Clone)");
+            Assert.True(string.IsNullOrEmpty(FamiliarOwner.Instance.equippedFamiliarId));
+        }
+
+        [Fact]
         public void J16_TheEquippedFamiliarSharesTheHerosXPAndLevelsUp()
         {
             World.Open();

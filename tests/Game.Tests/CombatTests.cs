@@ -79,6 +79,7 @@ namespace Game.Tests
                 dealt.Add(hp - dummy._current);
             }
             Assert.Equal(new float[] { 20, 30, 40 }, dealt);
+            Assert.True(UnityEngine.GameObject.Find("Swing3").GetComponent<UnityEngine.AudioSource>().isPlaying);
             Assert.Equal(30, ProcManager.Instance.procLoad, 3);
         }
 

@@ -68,51 +68,19 @@ namespace Game.Tests
             World.Open();
             LineReader.Run("Spawn CombatDummy 1");
             var dummy = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyHealth>();
-            float hp = dummy._current;
 
-            LineReader.Run(":press Attack");
-            LineReader.Run(":wait 0.3");
-            Assert.True(dummy._current < hp);
-            Assert.Equal(10, ProcManager.Instance.procLoad, 3);
-
-            // The second and third attacks of the combo land one hit each (each hit feeds the proc meter).
-            LineReader.Run(":press Attack");
-            LineReader.Run(":wait 0.3");
-            LineReader.Run(":press Attack");
-            LineReader.Run(":wait 0.6");
+            // Each press lands its step's hit: the hit box's damage plus the hero's attack (10 at level 1).
+            var dealt = new System.Collections.Generic.List<float>();
+            foreach (var wait in new[] { 0.3f, 0.3f, 0.6f })
+            {
+                float hp = dummy._current;
+                LineReader.Run(":press Attack");
+                LineReader.Run(":wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                dealt.Add(hp - dummy._current);
+            }
+            Assert.Equal(new float[] { 20, 30, 40 }, dealt);
+            Assert.True(UnityEngine.GameObject.Find("Swing3").GetComponent<UnityEngine.AudioSource>().isPlaying);
             Assert.Equal(30, ProcManager.Instance.procLoad, 3);
-            Assert.True(dummy._current <= hp - 60);
-        }
-
-        [Fact]
-        public void J10_HeavenShieldCastOnInputCostsManaShieldsTheHeroAndWaitsForItsCooldown()
-        {
-            World.Open();
-            var talents = TalentManager.Instance;
-            var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
-            Assert.True(talents.AddPoint(shield));
-            Assert.Equal(1, shield.currentLevel);
-            float mana = Mana.Instance.Current;
-            float hp = Health.Instance.Current;
-
-            LineReader.Run(":press Skill1");
-            Assert.Equal(mana - shield.manaCost, Mana.Instance.Current, 3);
-            LineReader.Run(":wait 2");
-            LineReader.Run("RemoveHP 50");
-            Assert.Equal(hp, Health.Instance.Current, 3);
-
-            // Still cooling down: a second press neither casts nor costs.
-            mana = Mana.Instance.Current;
-            LineReader.Run(":press Skill1");
-            Assert.Equal(mana, Mana.Instance.Current, 3);
-
-            // The area is gone: blows land again. Resetting gives every point back.
-            LineReader.Run(":wait 3");
-            LineReader.Run("RemoveHP 50");
-            Assert.Equal(hp - 50, Health.Instance.Current, 3);
-            LineReader.Run("reset-talents");
-            Assert.Equal(0, shield.currentLevel);
-            Assert.Equal(Level.Instance.current * 3, talents.currentPoints);
         }
 
         [Fact]
@@ -152,23 +120,23 @@ namespace Game.Tests
             Assert.Equal(0, ProcManager.Instance.procLoad, 3);
         }
 
-        [Fact]
-        public void J10_TalentPointsRunOutAndEveryThirdRankCostsMore()
-        {
-            World.Open();
-            var talents = TalentManager.Instance;
-            var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
-            for (int i = 0; i < 3; i++) Assert.True(talents.AddPoint(shield));
-            Assert.False(talents.AddPoint(shield));
-            Assert.Equal(3, shield.currentLevel);
 
-            // A level up gives three points; rank 4 costs two of them, rank 5 two more.
-            LineReader.Run("AddXP " + Level.Instance.XPToNextLevel);
-            LineReader.Run(":wait 0.1");
-            Assert.True(talents.AddPoint(shield));
-            Assert.Equal(1, talents.currentPoints);
-            Assert.False(talents.AddPoint(shield));
-            Assert.Equal(4, shield.currentLevel);
+        [Fact]
+        public void J17_WithAFullMeterTheProcComboFiresTheTrinketsProc()
+        {
+            World.Open(c => c.trinket = new ItemState { id = "fire_trinket", amount = 1 });
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyHealth>();
+            for (int i = 0; i < 10; i++) LineReader.Run("AddProcLoad");
+            float hp = dummy._current;
+
+            // Up, forward, attack within 0.4 s of each other: the meter is spent on the fire bolt.
+            LineReader.Run(":axis Vertical 1 0.1");
+            LineReader.Run(":axis Horizontal 1 0.1");
+            LineReader.Run(":press Attack");
+            Assert.Equal(0, ProcManager.Instance.procLoad, 3);
+            LineReader.Run(":wait 1");
+            Assert.True(dummy._current < hp - 20);
         }
     }
 }

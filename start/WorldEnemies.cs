@@ -147,6 +147,8 @@ public static class WorldEnemies
         go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
         go.AddComponent<Archetypes>().archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
         go.AddComponent<EnemyReward>();
+        // The popups of the blows it takes (and of the retaliation the hero's hurt box sends back).
+        go.AddComponent<DamagePopupManager>().pivot = go.transform;
         var enemy = go.AddComponent<Enemy>();
         enemy.defaultName = row["defaultName"];
         enemy.translationId = row["translationId"];
@@ -181,13 +183,17 @@ public static class WorldEnemies
                 brain = boss;
                 break;
             default:
-                throw new InvalidDataException("No brain " + row["brain"]);
+                brain = WorldEnemyKinds.Brain(go, row["brain"], stats);
+                break;
         }
         var ground = WorldScene.Obj("GroundCheck", go);
         ground.transform.localPosition = new Vector3(0, -0.5f, 0);
-        brain.groundCheck = ground.transform;
-        brain.whatIsGround = 1 << GroundLayer;
-        brain.vision = Sensor(go, "Vision", 12f);
+        if (brain != null)
+        {
+            brain.groundCheck = ground.transform;
+            brain.whatIsGround = 1 << GroundLayer;
+            brain.vision = Sensor(go, "Vision", 12f);
+        }
 
         var body = WorldScene.Obj("BodyBox", go);
         body.layer = EnemyLayer;
@@ -202,7 +208,7 @@ public static class WorldEnemies
     }
 
     /// <summary>A sensor below the enemy that sees the heroes (tag Player) within its range.</summary>
-    static RangeSensor2D Sensor(GameObject go, string name, float range)
+    public static RangeSensor2D Sensor(GameObject go, string name, float range)
     {
         var sensor = WorldScene.Obj(name, go).AddComponent<RangeSensor2D>();
         sensor.SensorRange = range;

@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using Dravirel.Economy;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.TALSAREL;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J18: two kinds of each AI family, spawned by name; each sees the hero, closes in, hurts him, and dies
+    /// under his typed attacks, paying its rewards.</summary>
+    public class EnemyAITests
+    {
+        /// <summary>Spawns the kind 6 units right of the hero; checks that it sees him and closes in, that his HP
+        /// drops, then attacks until it dies and checks the pay and that it is gone.</summary>
+        static void MeetAndKill(string kind, Func<GameObject, bool> seesHero)
+        {
+            LineReader.Run($"Spawn {kind} 1 1 6");
+            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single().gameObject;
+            var hero = Stats.Instance.gameObject;
+            float start = mob.transform.position.x - hero.transform.position.x, hp = Health.Instance.Current;
+            bool hurt = false;
+            for (int i = 0; i < 40 && !(hurt && seesHero(mob)); i++, hp = Health.Instance.Current)
+            {
+                LineReader.Run(":wait 0.25");
+                hurt |= Health.Instance.Current < hp;
+            }
+            Assert.True(seesHero(mob), kind + " sees the hero");
+            Assert.True(hurt, kind + " hurts the hero");
+            Assert.True(mob.transform.position.x - hero.transform.position.x < start - 2, kind + " closes in");
+
+            int money = Wallet.Instance.money, xp = Level.Instance.currentXp, level = Level.Instance.current;
+            var health = mob.GetComponent<EnemyHealth>();
+            for (int i = 0; i < 30 && !health.isDead; i++) { LineReader.Run(":press Attack"); LineReader.Run(":wait 0.3"); }
+            Assert.True(health.isDead, kind + " dies");
+            LineReader.Run(":wait 2.5");
+            Assert.True(mob == null);
+            Assert.True(Wallet.Instance.money > money && (Level.Instance.currentXp > xp || Level.Instance.current > level));
+        }
+
+        static bool Targets(GameObject mob) => mob.GetComponent<AIBrain>().target == Stats.Instance.gameObject;
+
+        [Fact]
+        public void J18_TalsarelBrainsFighterAndChargerSeeChaseHitAndDie()
+        {
+            World.Open();
+            MeetAndKill("orc_melee", Targets);
+            MeetAndKill("boar", Targets);
+        }
+    }
+}

@@ -22,7 +22,7 @@ using UnityEngine;
 /// spawner's list and effects, the combat exchange that hands out kill rewards, and the boss manager.</summary>
 public static class WorldEnemies
 {
-    public const int GroundLayer = 8, EnemyLayer = 9;
+    public const int GroundLayer = 8, EnemyLayer = 9, PlayerLayer = 10;
 
     public static void Build(GameObject prefabs, GlobalEntityDatabase entities, Dravirel.Item.Scriptable.GlobalItemDatabase items)
     {
@@ -119,6 +119,9 @@ public static class WorldEnemies
     /// land on, the knockback they give. Each only when the hero has none yet.</summary>
     public static void Hero(GameObject hero)
     {
+        // The heroes' own layer, that the vision of the enemies looks on.
+        LayerMask.SetLayerName(PlayerLayer, "Player");
+        hero.layer = PlayerLayer;
         if (hero.GetComponent<Dravirel.RPG.Hero>() == null) hero.AddComponent<Dravirel.RPG.Hero>().heroes = Heroes.Vylat;
         if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         if (hero.GetComponent<PXKnockback>() == null) hero.AddComponent<PXKnockback>().isPlayer = true;

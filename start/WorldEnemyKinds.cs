@@ -1,8 +1,16 @@
 using System.IO;
+using System.Collections.Generic;
+using Dravirel.AI;
+using Dravirel.SMAI;
+using Dravirel.SMAI.AIs;
+using Noyah.AI;
+using TordeVel.AI;
+using TordeVel.AI.Behaviours;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
 using Dravirel.TALSAREL;
 using Dravirel.TALSAREL.Brains;
+using Dravirel.UtilityAI;
 using UnityEngine;
 
 /// <summary>The enemy kinds of each AI family the code holds, put on the mob prefabs of Assets/Data/enemies.tsv by
@@ -29,9 +37,152 @@ public static class WorldEnemyKinds
                 charger.timeCharging = 0.5f;
                 charger.timeStopCharger = 0.5f;
                 return charger;
+            case "GroundMeleeUtility":
+                Unit(go);
+                go.AddComponent<TordeVel.Movement.Scapegoat>();
+                var melee = go.AddComponent<GroundMeleeUtilityAI>();
+                melee.skill = Skill(go, "Attack");
+                melee.attackCurve = melee.rushCurve = melee.fleeCurve = melee.wanderingCurve = melee.chasingCurve = Identity;
+                Attacks(go, stats, "Attack");
+                return null;
+            case "Slimer":
+                Slimer(go);
+                return null;
+            case "BehaviourMachine":
+                Unit(go);
+                BehaviourMachine(go);
+                Attacks(go, stats, "Attack");
+                return null;
+            case "GroundMeleeMachine":
+                Unit(go);
+                go.AddComponent<TordeVel.Movement.Scapegoat>();
+                var states = typeof(AIGroundMelee).Assembly;
+                go.AddComponent(states.GetType("TordeVel.AI.StateMachine.GroundMelee.Walk"));
+                var chase = go.AddComponent(states.GetType("TordeVel.AI.StateMachine.GroundMelee.Chasing"));
+                // It stops close enough for its body box to touch the hero.
+                chase.GetType().GetField("stopDistance").SetValue(chase, 1);
+                Targeter(go);
+                go.AddComponent<AIGroundMelee>();
+                return null;
+            case "NoyahMelee":
+                NoyahMelee(go);
+                return null;
             default:
                 throw new InvalidDataException("No brain " + kind);
         }
+    }
+
+    /// <summary>The slime state machine: idle (random direction) and attack (toward the hero) states, each jumping, with
+    /// the sensor that switches between them.</summary>
+    static void Slimer(GameObject go)
+    {
+        var move = go.AddComponent<SlimeMovement>();
+        move.jumpDistance = 4f;
+        move.jumpHeight = 8f;
+        move.timeToNextJump = 0.4f;
+        var random = go.AddComponent<SlimerRandomDirection>();
+        var toward = go.AddComponent<SlimerTargetingPlayer>();
+        toward.enabled = false;
+        var slimer = go.AddComponent<Slimer>();
+        slimer.currentState = SlimerState();
+        slimer.idle = SlimerState(random, move);
+        slimer.attack = SlimerState(toward, move);
+        slimer.playerSensor = WorldEnemies.Sensor(go, "PlayerSensor", 12f);
+    }
+
+    static Dravirel.SMAI.State SlimerState(params SubState[] subStates) => new Dravirel.SMAI.State
+    {
+        OnEnter = new UnityEngine.Events.UnityEvent(), OnUpdate = new UnityEngine.Events.UnityEvent(), OnExit = new UnityEngine.Events.UnityEvent(),
+        subStates = new List<SubState>(subStates),
+    };
+
+    /// <summary>The targeter that looks for the heroes on their layer.</summary>
+    static Targeter Targeter(GameObject go)
+    {
+        var targeter = go.AddComponent<Targeter>();
+        targeter.radius = 12f;
+        targeter.autoSetOrigin = true;
+        targeter.whatIsTarget = 1 << WorldEnemies.PlayerLayer;
+        return targeter;
+    }
+
+    /// <summary>The behaviour machine and its behaviours, joined as the inspector joins them: the targeter gives the
+    /// aggro its target; the aggro sends the machine to chase, to attack in range, or back to idle.</summary>
+    static void BehaviourMachine(GameObject go)
+    {
+        var machine = go.AddComponent<BehaviourMachine>();
+        var idle = go.AddComponent<TordeVel.AI.Behaviours.Idle>();
+        idle.animatorParameter = "Speed";
+        var chase = go.AddComponent<TordeVel.AI.Behaviours.Chasing>();
+        chase.speedRange = new Vector2(150, 200);
+        chase.animatorParameter = "Speed";
+        var attack = go.AddComponent<MeleeAttack>();
+        attack.animatorParameter = "Attack";
+        attack.isAnimatorParameterBoolean = true;
+        attack.turnOffAnimationTime = 0.6f;
+        var hit = go.AddComponent<TakingHit>();
+        hit.animatorParameter = "Damage";
+        hit.isAnimatorParameterBoolean = true;
+        hit.hitTime = 0.4f;
+        hit.OffHit.AddListener(machine.Default);
+        machine.onDefault = idle;
+        machine.onAgro = chase;
+        machine.onIdealPositionToAttack = attack;
+        machine.onHit = hit;
+        machine.onDeath = go.AddComponent<TordeVel.AI.Behaviours.Death>();
+
+        var agro = go.AddComponent<Agro>();
+        agro.maxAttackDistance = 2.5f;
+        agro.OnAggro.AddListener(machine.AgroOn);
+        agro.OffAggro.AddListener(_ => machine.Default());
+        agro.OnGetIdealConditionsToAttack.AddListener(machine.IdealPositionToAttack);
+        agro.OnLoseIdealConditionsToAttack.AddListener(machine.AgroOn);
+        Targeter(go).OnTargetDetected.AddListener(agro.On);
+    }
+
+    /// <summary>The older creature AI: a melee creature whose data make it walk leftwards, the way its room leads it.</summary>
+    static void NoyahMelee(GameObject go)
+    {
+        var entity = go.AddComponent<EnemyAIEntity>();
+        entity.enemyType = BehaviourUtils.EnemyType.Melee;
+        entity.groundBehaviours = new[] { BehaviourList.GroundBehaviours.Walk, BehaviourList.GroundBehaviours.Flee };
+        entity.airBehaviours = new BehaviourList.AirBehaviours[0];
+        entity.mask = 1 << WorldEnemies.GroundLayer;
+        var data = ScriptableObject.CreateInstance<MeleeEnemy>();
+        data.name = "Melee";
+        data.moveSpeed = 150;
+        data.walkLeftPriority = data.walkRightPriority = 100;
+        data.movementUpdateRate = 2;
+        data.hitTime = 0.3f;
+        data.attackKnockbackForces = new[] { new Vector2(0.12f, 1), new Vector2(0.8f, 1), new Vector2(0.5f, 1) };
+        go.AddComponent<Noyah.Creatures.Enemies.Melee>().enemyData = data;
+    }
+
+    static AnimationCurve Identity => AnimationCurve.Linear(-1, -1, 1, 1);
+
+    /// <summary>The older unit parts the utility and behaviour AIs read (move speed, stun, snare) and the vision
+    /// service that finds the hero on his layer.</summary>
+    static Unit Unit(GameObject go)
+    {
+        var unit = go.AddComponent<Unit>();
+        unit.hp = unit.currentHp = 100;
+        unit.moveSpeed = unit.currentMoveSpeed = 150;
+        var vision = go.AddComponent<VisionService>();
+        vision.radius = 12f;
+        vision.whatIsTarget = 1 << WorldEnemies.PlayerLayer;
+        vision.maxAttackRange = 2.5f;
+        return unit;
+    }
+
+    /// <summary>A skill on a cooldown that plays the animator's bool <paramref name="param"/> while it lasts.</summary>
+    static MobSkill Skill(GameObject go, string param)
+    {
+        var skill = go.AddComponent<MobSkill>();
+        skill._animator = go.GetComponent<Animator>();
+        skill.paramName = param;
+        skill.animTime = 0.6f;
+        skill.cooldown = 1.5f;
+        return skill;
     }
 
     /// <summary>The animator's attack (bool <paramref name="param"/>, state "Attack") and damage states; the attack's clip

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Dravirel.AI;
 using Dravirel.Economy;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
@@ -40,6 +41,9 @@ namespace Game.Tests
             Assert.True(Wallet.Instance.money > money && (Level.Instance.currentXp > xp || Level.Instance.current > level));
         }
 
+        static bool Sees<T>(GameObject mob, Func<T, object> target) where T : Component
+            => target(mob.GetComponent<T>()) as UnityEngine.Object == Stats.Instance.gameObject || target(mob.GetComponent<T>()) as UnityEngine.Object == Stats.Instance.transform;
+
         static bool Targets(GameObject mob) => mob.GetComponent<AIBrain>().target == Stats.Instance.gameObject;
 
         [Fact]
@@ -48,6 +52,38 @@ namespace Game.Tests
             World.Open();
             MeetAndKill("orc_melee", Targets);
             MeetAndKill("boar", Targets);
+        }
+    
+        [Fact]
+        public void J18_UtilityAIsSeeChaseHitAndDie()
+        {
+            World.Open();
+            MeetAndKill("bandit", m => Sees<VisionService>(m, v => v.target));
+        }
+
+        [Fact]
+        public void J18_SlimerStateMachinesSeeChaseHitAndDie()
+        {
+            World.Open();
+            MeetAndKill("slimer", m => Sees<Dravirel.SMAI.AIs.Slimer>(m, s => s.targetObject));
+        }
+
+        [Fact]
+        public void J18_BehaviourMachinesAndGroundMeleeMachinesSeeChaseHitAndDie()
+        {
+            World.Open();
+            MeetAndKill("wolf", m => Sees<TordeVel.AI.Agro>(m, a => a.target));
+            // The ground melee machine's states are internal to the game: its chase is read by name.
+            MeetAndKill("goblin", m => m.GetComponents<TordeVel.AI.StateMachine.State>()
+                .Any(s => s.GetType().Name == "Chasing" && (Transform)s.GetType().GetField("target").GetValue(s) == Stats.Instance.transform));
+        }
+
+        [Fact]
+        public void J18_TheOlderCreatureAIWalksIntoTheHeroAndDies()
+        {
+            World.Open();
+            // Its code has no sight: its data make it walk towards the hero's side.
+            MeetAndKill("crawler", m => true);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Collections.Generic;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 using Dravirel.AI;
 using Dravirel.SMAI;
 using Dravirel.SMAI.AIs;
@@ -66,6 +68,12 @@ public static class WorldEnemyKinds
                 return null;
             case "NoyahMelee":
                 NoyahMelee(go);
+                return null;
+            case "BehaviorTree":
+                Unit(go);
+                go.AddComponent<TordeVel.Movement.Scapegoat>();
+                Tree(go, Skill(go, "Attack"));
+                Attacks(go, stats, "Attack");
                 return null;
             default:
                 throw new InvalidDataException("No brain " + kind);
@@ -156,6 +164,38 @@ public static class WorldEnemyKinds
         data.hitTime = 0.3f;
         data.attackKnockbackForces = new[] { new Vector2(0.12f, 1), new Vector2(0.8f, 1), new Vector2(0.5f, 1) };
         go.AddComponent<Noyah.Creatures.Enemies.Melee>().enemyData = data;
+    }
+
+    /// <summary>The behaviour tree as its asset holds it: attack when the hero is near (stop, cast the skill), else chase
+    /// him; its variables mapped onto the vision service (target, sight, attack range) and the object itself.</summary>
+    static void Tree(GameObject go, MobSkill skill)
+    {
+        var tree = go.AddComponent<BehaviorTree>();
+        tree.RestartWhenComplete = true;
+        tree.SetVariable("Owner", new SharedGameObject { PropertyMapping = "Transform/gameObject" });
+        tree.SetVariable("Target", new SharedTransform { PropertyMapping = "VisionService/target" });
+        tree.SetVariable("CanSeeTarget", new SharedBool { PropertyMapping = "VisionService/canSeeTarget" });
+        tree.SetVariable("IsTargetWithinAttackRange", new SharedBool { PropertyMapping = "VisionService/isWithinAttackRange" });
+        tree.SetVariable("FacingLeft", new SharedBool { Value = true });
+        tree.SetVariable("MobSkill", new SharedObject { Value = skill });
+        tree.SetVariable("MaxIdealDistance", new SharedFloat { Value = 2.5f });
+        var attack = new Sequence { Children = { Task("IsTargetValid"), Task("IsTargetNear"), Task("Stop"), Task("CastSkill") } };
+        var chase = new Sequence { Children = { Task("IsTargetValid"), Task("Chasing") } };
+        tree.RootTask = new Selector { Children = { attack, chase } };
+    }
+
+    /// <summary>One task of the game's actions, each shared field naming the tree's variable of its own name.</summary>
+    static Task Task(string name)
+    {
+        var task = (Task)System.Activator.CreateInstance(typeof(MobSkill).Assembly.GetType("Dravirel.BehaviourDesignerActions." + name));
+        foreach (var field in task.GetType().GetFields())
+            if (typeof(SharedVariable).IsAssignableFrom(field.FieldType))
+            {
+                var variable = (SharedVariable)System.Activator.CreateInstance(field.FieldType);
+                variable.Name = char.ToUpper(field.Name[0]) + field.Name.Substring(1);
+                field.SetValue(task, variable);
+            }
+        return task;
     }
 
     static AnimationCurve Identity => AnimationCurve.Linear(-1, -1, 1, 1);

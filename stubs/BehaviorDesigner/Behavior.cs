@@ -14,11 +14,29 @@ namespace BehaviorDesigner.Runtime
         public bool IsShared => !string.IsNullOrEmpty(Name);
         public abstract object GetValue();
         public abstract void SetValue(object value);
+
+        /// a variable mapped to a member of a component ("Component/member") on the mapping owner reads and writes that member
+        public string PropertyMapping;
+        public GameObject PropertyMappingOwner;
+        protected bool Mapped => !string.IsNullOrEmpty(PropertyMapping) && PropertyMappingOwner != null;
+        protected object MappedValue
+        {
+            get { var (c, f, p) = Member(); return f != null ? f.GetValue(c) : p.GetValue(c); }
+            set { var (c, f, p) = Member(); if (f != null) f.SetValue(c, value); else p.SetValue(c, value); }
+        }
+
+        (Component, FieldInfo, PropertyInfo) Member()
+        {
+            var parts = PropertyMapping.Split('/');
+            var c = Array.Find(PropertyMappingOwner.GetComponents<Component>(), x => x.GetType().Name == parts[0] || x.GetType().FullName == parts[0]);
+            return (c, c.GetType().GetField(parts[1]), c.GetType().GetProperty(parts[1]));
+        }
     }
 
     public abstract class SharedVariable<T> : SharedVariable
     {
-        public T Value;
+        T value;
+        public T Value { get => Mapped ? (T)MappedValue : value; set { if (Mapped) MappedValue = value; else this.value = value; } }
         public override object GetValue() => Value;
         public override void SetValue(object value) => Value = (T)value;
         public override string ToString() => Value == null ? "null" : Value.ToString();
@@ -38,14 +56,14 @@ namespace BehaviorDesigner.Runtime
         public bool StartWhenEnabled = true;
         public bool RestartWhenComplete;
 
-        readonly Dictionary<string, SharedVariable> variables = new Dictionary<string, SharedVariable>();
+        [SerializeField] List<SharedVariable> variables = new List<SharedVariable>();
         bool running, awoken;
 
         public TaskStatus ExecutionStatus { get; private set; } = TaskStatus.Inactive;
 
-        public SharedVariable GetVariable(string name) => variables.TryGetValue(name, out var v) ? v : null;
-        public void SetVariable(string name, SharedVariable item) { item.Name = name; variables[name] = item; }
-        public void SetVariableValue(string name, object value) { if (variables.TryGetValue(name, out var v)) v.SetValue(value); }
+        public SharedVariable GetVariable(string name) => variables.Find(v => v.Name == name);
+        public void SetVariable(string name, SharedVariable item) { item.Name = name; variables.RemoveAll(v => v.Name == name); variables.Add(item); }
+        public void SetVariableValue(string name, object value) => GetVariable(name)?.SetValue(value);
 
         protected virtual void OnEnable() { if (StartWhenEnabled) EnableBehavior(); }
         protected virtual void OnDisable() => DisableBehavior();
@@ -56,6 +74,8 @@ namespace BehaviorDesigner.Runtime
             if (!awoken)
             {
                 awoken = true;
+                // a mapped variable with no owner maps onto the tree's own object
+                foreach (var v in variables) if (!string.IsNullOrEmpty(v.PropertyMapping) && v.PropertyMappingOwner == null) v.PropertyMappingOwner = gameObject;
                 foreach (var t in RootTask.All()) { t.Owner = this; Bind(t); }
                 foreach (var t in RootTask.All()) t.OnAwake();
             }
@@ -71,6 +91,9 @@ namespace BehaviorDesigner.Runtime
             ExecutionStatus = TaskStatus.Inactive;
         }
 
+        /// a copy of the object gets its own tasks, as each copy of a prefab loads its own tree
+        internal override void Cloned() => RootTask = RootTask?.Copy();
+
         /// Points every named shared field of the task at the tree's variable of that name.
         void Bind(Task task)
         {
@@ -80,7 +103,7 @@ namespace BehaviorDesigner.Runtime
                     if (!typeof(SharedVariable).IsAssignableFrom(f.FieldType)) continue;
                     var v = (SharedVariable)f.GetValue(task);
                     if (v == null) { f.SetValue(task, v = (SharedVariable)Activator.CreateInstance(f.FieldType)); }
-                    if (v.IsShared && variables.TryGetValue(v.Name, out var shared) && f.FieldType.IsInstanceOfType(shared)) f.SetValue(task, shared);
+                    if (v.IsShared && GetVariable(v.Name) is SharedVariable shared && f.FieldType.IsInstanceOfType(shared)) f.SetValue(task, shared);
                 }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for Behavior Designer: tasks (actions, conditionals, sequence and selector) with their start/update/end calls, as a BehaviorTree runs them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime.Tasks
@@ -52,6 +53,13 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         internal virtual void FixedTick() { if (started) OnFixedUpdate(); }
         internal virtual IEnumerable<Task> All() { yield return this; }
+
+        internal Task Copy()
+        {
+            var copy = (Task)MemberwiseClone();
+            if (copy is ParentTask parent) parent.Children = parent.Children.Select(c => c.Copy()).ToList();
+            return copy;
+        }
     }
 
     public abstract class Action : Task { }

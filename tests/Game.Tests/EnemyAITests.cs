@@ -62,6 +62,13 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J18_BehaviourTreesSeeChaseHitAndDie()
+        {
+            World.Open();
+            MeetAndKill("skeleton", m => Sees<BehaviorDesigner.Runtime.BehaviorTree>(m, t => t.GetVariable("Target").GetValue()));
+        }
+
+        [Fact]
         public void J18_SlimerStateMachinesSeeChaseHitAndDie()
         {
             World.Open();

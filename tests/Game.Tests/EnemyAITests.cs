@@ -47,11 +47,12 @@ namespace Game.Tests
         static bool Targets(GameObject mob) => mob.GetComponent<AIBrain>().target == Stats.Instance.gameObject;
 
         [Fact]
-        public void J18_TalsarelBrainsFighterAndChargerSeeChaseHitAndDie()
+        public void J18_TalsarelBrainsSeeChaseHitAndDie()
         {
             World.Open();
             MeetAndKill("orc_melee", Targets);
             MeetAndKill("boar", Targets);
+            MeetAndKill("slime", Targets);
         }
     
         [Fact]

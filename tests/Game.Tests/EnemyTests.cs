@@ -37,47 +37,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J18_ASlimeSeesTheHeroChasesAndHitsHimThenTakesHitsAndDies()
-        {
-            World.Open();
-            LineReader.Run("Spawn slime 1 0 6");
-            var slime = Enemies().Single();
-            var brain = slime.GetComponent<AIBrain>();
-            float start = slime.transform.position.x;
-
-            LineReader.Run(":wait 1.5");
-            Assert.Same(Stats.Instance.gameObject, brain.target);
-            Assert.Equal(TALSARELState.Chasing, brain.CurrentState);
-            Assert.False(brain.IsFacingRight);
-            Assert.True(slime.transform.position.x < start - 2);
-
-            // It reaches the hero and its body box hurts him.
-            float hp = Health.Instance.Current;
-            for (int i = 0; i < 20 && Health.Instance.Current == hp; i++) LineReader.Run(":wait 0.5");
-            Assert.True(Health.Instance.Current < hp);
-
-            // A blow with knockback: it loses HP and reels; a lethal one kills it and it goes away.
-            var id = slime.GetComponent<NoyahID>().GetID();
-            float before = slime.health._current;
-            CombatExchange.Instance.ApplyDamage(id, 50, DamageType.Physic, false, true, 10, 1, Elements.Physic);
-            Assert.Equal(before - 50, slime.health._current);
-            LineReader.Run(":wait 0.1");
-            Assert.Equal(TALSARELState.TakingDamage, brain.CurrentState);
-
-            CombatExchange.Instance.ApplyDamage(id, 1000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
-            LineReader.Run(":wait 0.1");
-            Assert.True(slime.health.isDead);
-            LineReader.Run(":wait 2.5");
-            Assert.Empty(Enemies());
-        }
-
-        [Fact]
         public void J19_AKillPaysTheMobsXPAndGoldByLevelDropsItsLootAndCountsForQuests()
         {
             // A fresh process: the worlds of earlier tests leave their combat exchange listening, and each would pay.
             com.ootii.Messages.MessageDispatcher.ClearListeners();
             World.Open();
-            LineReader.Run("Spawn slime 1 5 6");
+            LineReader.Run("Spawn slime 1 5 1");
             var slime = Enemies().Single();
             var reward = slime.GetComponent<EnemyReward>();
             var preset = Difficulty.Instance.current;
@@ -91,13 +56,15 @@ namespace Game.Tests
             {
                 int money = Wallet.Instance.money, level = Level.Instance.current, xp = Level.Instance.currentXp;
                 int gold = reward.Gold + (int)Mathf.Floor(reward.Gold * Wallet.Instance.Rate);
-                CombatExchange.Instance.ApplyDamage(slime.GetComponent<NoyahID>().GetID(), 10000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
+                for (int i = 0; i < 40 && !slime.health.isDead; i++) { LineReader.Run(":press Attack"); LineReader.Run(":wait 0.3"); }
                 LineReader.Run(":wait 0.5");
 
                 Assert.Equal(money + gold, Wallet.Instance.money);
                 Assert.True(Level.Instance.current > level || Level.Instance.currentXp > xp);
                 Assert.Equal(new[] { "Slime" }, kills);
-                Assert.Contains(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>(), e => e.id == "wooden_sword");
+                // The loot falls beside the hero, who may pick it up at once.
+                Assert.True(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>().Any(e => e.id == "wooden_sword")
+                    || Dravirel.Inventory.PlayerInventory.Instance.Has(Dravirel.Item.GlobalItemManager.Get("wooden_sword")) > 0);
             }
             finally { com.ootii.Messages.MessageDispatcher.RemoveListener("QuestMobDeath", listen); }
         }

@@ -45,6 +45,7 @@ public static class WorldEnemies
         if (Object.FindObjectOfType<ArmorManager>() == null) WorldScene.Obj("ArmorManager").AddComponent<ArmorManager>();
         if (Object.FindObjectOfType<CombatUIConfig>() == null) LootConfig(prefabs);
 
+        WorldEnemyKinds.Interface(prefabs);
         var rows = WorldData.Table("enemies.tsv").ToDictionary(r => r["name"]);
         foreach (var entity in entities.GlobalEntitiesList.Where(e => rows.ContainsKey(e.prefab.name)))
         {
@@ -152,6 +153,7 @@ public static class WorldEnemies
         go.AddComponent<EnemyReward>();
         // The popups of the blows it takes (and of the retaliation the hero's hurt box sends back).
         go.AddComponent<DamagePopupManager>().pivot = go.transform;
+        WorldEnemyKinds.HealthBar(go, health.isBoss);
         var enemy = go.AddComponent<Enemy>();
         enemy.defaultName = row["defaultName"];
         enemy.translationId = row["translationId"];

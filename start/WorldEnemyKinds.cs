@@ -10,6 +10,8 @@ using TordeVel.AI;
 using TordeVel.AI.Behaviours;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
+using Dravirel.RPG.Misc;
+using Dravirel.UI.RPG;
 using Dravirel.TALSAREL;
 using Dravirel.TALSAREL.Brains;
 using Dravirel.UtilityAI;
@@ -21,6 +23,40 @@ using UnityEngine;
 /// (health, rewards, hurt box, body box).</summary>
 public static class WorldEnemyKinds
 {
+    /// <summary>The enemies' interface: the floating health bar each mob shows when hit and the
+    /// effect played where a mob dies.</summary>
+    public static void Interface(GameObject prefabs)
+    {
+        var config = Object.FindObjectOfType<CombatUIConfig>();
+        var bar = WorldScene.Prefab(prefabs, "MobHPBar");
+        var floating = bar.AddComponent<FloatingHealthBar>();
+        floating.mainBar = Image(bar, "Main");
+        floating.bgBar = Image(bar, "Background");
+        floating.shellMainBar = Image(bar, "Shell");
+        floating.shellBgBar = Image(bar, "ShellBackground");
+        floating.levelingText = WorldScene.Obj("Level", bar).AddComponent<TMPro.TextMeshProUGUI>();
+        floating.skull = WorldScene.Obj("Skull", bar);
+        config.MobHPBar = bar;
+
+        var fx = WorldScene.Prefab(prefabs, "EnemyDeathFX", typeof(ParticleSystem), typeof(AudioSource));
+        var death = fx.AddComponent<EnemyDeathFX>();
+        death.particle = fx.GetComponent<ParticleSystem>();
+        death.sound = fx.GetComponent<AudioSource>();
+        Object.FindObjectOfType<Dravirel.RPG.CombatExchange>().deathFx.Add(fx);
+    }
+
+    static UnityEngine.UI.Image Image(GameObject parent, string name) => WorldScene.Obj(name, parent).AddComponent<UnityEngine.UI.Image>();
+
+    /// <summary>The health bar above a mob, at its pivot (a boss shows its own bar instead).</summary>
+    public static void HealthBar(GameObject go, bool boss)
+    {
+        var pivot = WorldScene.Obj("HPBarPivot", go);
+        pivot.transform.localPosition = new Vector3(0, 1, 0);
+        var manager = go.AddComponent<EnemyHealthBarManager>();
+        manager.pivot = pivot.transform;
+        manager.isBoss = boss;
+    }
+
     /// <summary>Adds the kind's AI; answers the TALSAREL brain (whose vision and ground check the caller sets) or null.</summary>
     public static AIBrain Brain(GameObject go, string kind, EnemyStats stats)
     {

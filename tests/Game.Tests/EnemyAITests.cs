@@ -93,5 +93,31 @@ namespace Game.Tests
             // Its code has no sight: its data make it walk towards the hero's side.
             MeetAndKill("crawler", m => true);
         }
+    
+        [Fact]
+        public void J46_AMobShowsItsHealthBarWhenHitAndLeavesItsDeathEffectWhereItDies()
+        {
+            World.Open();
+            LineReader.Run("Spawn orc_melee 1 1 1");
+            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single();
+            LineReader.Run(":wait 1.5");
+            // The mob's bar, at its pivot, shows once it is hit.
+            var pivot = mob.transform.Find("HPBarPivot");
+            var bar = UnityEngine.Object.FindObjectsOfType<Dravirel.UI.RPG.FloatingHealthBar>(true).Single(b => b.pivot == pivot);
+            Assert.False(bar.gameObject.activeSelf);
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.3");
+            Assert.True(bar.gameObject.activeSelf);
+            Assert.InRange(bar.mainBar.fillAmount, 0.01f, 0.99f);
+            Assert.Equal(pivot.position, bar.transform.position);
+
+            for (int i = 0; i < 30 && !mob.health.isDead; i++) { LineReader.Run(":press Attack"); LineReader.Run(":wait 0.3"); }
+            var fx = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Misc.EnemyDeathFX>();
+            Assert.True(fx.particle.isPlaying);
+            Assert.InRange(fx.transform.position.x, mob.transform.position.x - 1.5f, mob.transform.position.x + 1.5f);
+            Assert.False(bar.gameObject.activeSelf);
+            LineReader.Run(":wait 5.5");
+            Assert.False(fx.gameObject.activeSelf);
+        }
     }
 }

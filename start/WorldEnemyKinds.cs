@@ -83,6 +83,14 @@ public static class WorldEnemyKinds
                 melee.attackCurve = melee.rushCurve = melee.fleeCurve = melee.wanderingCurve = melee.chasingCurve = Identity;
                 Attacks(go, stats, "Attack");
                 return null;
+            case "FlyMeleeUtility":
+                Unit(go);
+                go.GetComponent<Rigidbody2D>().gravityScale = 0f;
+                var flyer = go.AddComponent<FlyMeleeUtilityAI>();
+                flyer.skill = Skill(go, "Attack");
+                flyer.attackCurve = flyer.rushCurve = flyer.fleeCurve = flyer.wanderingCurve = flyer.chasingCurve = Identity;
+                Attacks(go, stats, "Attack");
+                return null;
             case "Slimer":
                 Slimer(go);
                 return null;

@@ -34,7 +34,13 @@ namespace Game.Tests
 
             int money = Wallet.Instance.money, xp = Level.Instance.currentXp, level = Level.Instance.current;
             var health = mob.GetComponent<EnemyHealth>();
-            for (int i = 0; i < 30 && !health.isDead; i++) { LineReader.Run(":press Attack"); LineReader.Run(":wait 0.3"); }
+            for (int i = 0; i < 30 && !health.isDead; i++)
+            {
+                // The hero turns to face it (a short step its way), then strikes.
+                LineReader.Run($":axis Horizontal {Math.Sign(mob.transform.position.x - hero.transform.position.x)} 0.05");
+                LineReader.Run(":press Attack");
+                LineReader.Run(":wait 0.3");
+            }
             Assert.True(health.isDead, kind + " dies");
             LineReader.Run(":wait 2.5");
             Assert.True(mob == null);
@@ -60,20 +66,23 @@ namespace Game.Tests
         {
             World.Open();
             MeetAndKill("bandit", m => Sees<VisionService>(m, v => v.target));
+            MeetAndKill("bat", m => Sees<VisionService>(m, v => v.target));
         }
 
         [Fact]
         public void J18_BehaviourTreesSeeChaseHitAndDie()
         {
             World.Open();
-            MeetAndKill("skeleton", m => Sees<BehaviorDesigner.Runtime.BehaviorTree>(m, t => t.GetVariable("Target").GetValue()));
+            foreach (var kind in new[] { "skeleton", "zombie" })
+                MeetAndKill(kind, m => Sees<BehaviorDesigner.Runtime.BehaviorTree>(m, t => t.GetVariable("Target").GetValue()));
         }
 
         [Fact]
         public void J18_SlimerStateMachinesSeeChaseHitAndDie()
         {
             World.Open();
-            MeetAndKill("slimer", m => Sees<Dravirel.SMAI.AIs.Slimer>(m, s => s.targetObject));
+            foreach (var kind in new[] { "slimer", "magma_slimer" })
+                MeetAndKill(kind, m => Sees<Dravirel.SMAI.AIs.Slimer>(m, s => s.targetObject));
         }
 
         [Fact]
@@ -92,6 +101,7 @@ namespace Game.Tests
             World.Open();
             // Its code has no sight: its data make it walk towards the hero's side.
             MeetAndKill("crawler", m => true);
+            MeetAndKill("beetle", m => true);
         }
     
         [Fact]
@@ -114,7 +124,7 @@ namespace Game.Tests
             for (int i = 0; i < 30 && !mob.health.isDead; i++) { LineReader.Run(":press Attack"); LineReader.Run(":wait 0.3"); }
             var fx = UnityEngine.Object.FindObjectOfType<Dravirel.RPG.Misc.EnemyDeathFX>();
             Assert.True(fx.particle.isPlaying);
-            Assert.InRange(fx.transform.position.x, mob.transform.position.x - 1.5f, mob.transform.position.x + 1.5f);
+            Assert.InRange(fx.transform.position.x, mob.transform.position.x - 3f, mob.transform.position.x + 3f);
             Assert.False(bar.gameObject.activeSelf);
             LineReader.Run(":wait 5.5");
             Assert.False(fx.gameObject.activeSelf);

@@ -75,6 +75,18 @@ public static class WorldEnemyKinds
                 charger.timeCharging = 0.5f;
                 charger.timeStopCharger = 0.5f;
                 return charger;
+            case "Turtle":
+                var turtle = go.AddComponent<AITurtle>();
+                turtle.timeWalkingOnIdle = turtle.timeStoppedOnIdle = 2f;
+                turtle.timeHiding = 1f;
+                turtle.timeExitingShell = 0.5f;
+                return turtle;
+            case "FlyFighter":
+                go.GetComponent<Rigidbody2D>().gravityScale = 0f;
+                var bird = go.AddComponent<AIFlyFighter>();
+                bird.attackSensor = WorldEnemies.Sensor(go, "AttackSensor", 4f);
+                bird.flyHeight = 1f;
+                return bird;
             case "GroundMeleeUtility":
                 Unit(go);
                 go.AddComponent<TordeVel.Movement.Scapegoat>();

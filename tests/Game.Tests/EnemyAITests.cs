@@ -56,9 +56,8 @@ namespace Game.Tests
         public void J18_TalsarelBrainsSeeChaseHitAndDie()
         {
             World.Open();
-            MeetAndKill("orc_melee", Targets);
-            MeetAndKill("boar", Targets);
-            MeetAndKill("slime", Targets);
+            foreach (var kind in new[] { "orc_melee", "boar", "slime", "turtle", "hawk" })
+                MeetAndKill(kind, Targets);
         }
     
         [Fact]

@@ -22,7 +22,7 @@ using UnityEngine;
 /// spawner's list and effects, the combat exchange that hands out kill rewards, and the boss manager.</summary>
 public static class WorldEnemies
 {
-    public const int GroundLayer = 8, EnemyLayer = 9;
+    public const int GroundLayer = 8, EnemyLayer = 9, PlayerLayer = 10;
 
     public static void Build(GameObject prefabs, GlobalEntityDatabase entities, Dravirel.Item.Scriptable.GlobalItemDatabase items)
     {
@@ -45,6 +45,7 @@ public static class WorldEnemies
         if (Object.FindObjectOfType<ArmorManager>() == null) WorldScene.Obj("ArmorManager").AddComponent<ArmorManager>();
         if (Object.FindObjectOfType<CombatUIConfig>() == null) LootConfig(prefabs);
 
+        WorldEnemyKinds.Interface(prefabs);
         var rows = WorldData.Table("enemies.tsv").ToDictionary(r => r["name"]);
         foreach (var entity in entities.GlobalEntitiesList.Where(e => rows.ContainsKey(e.prefab.name)))
         {
@@ -119,6 +120,9 @@ public static class WorldEnemies
     /// land on, the knockback they give. Each only when the hero has none yet.</summary>
     public static void Hero(GameObject hero)
     {
+        // The heroes' own layer, that the vision of the enemies looks on.
+        LayerMask.SetLayerName(PlayerLayer, "Player");
+        hero.layer = PlayerLayer;
         if (hero.GetComponent<Dravirel.RPG.Hero>() == null) hero.AddComponent<Dravirel.RPG.Hero>().heroes = Heroes.Vylat;
         if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         if (hero.GetComponent<PXKnockback>() == null) hero.AddComponent<PXKnockback>().isPlayer = true;
@@ -147,6 +151,9 @@ public static class WorldEnemies
         go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
         go.AddComponent<Archetypes>().archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
         go.AddComponent<EnemyReward>();
+        // The popups of the blows it takes (and of the retaliation the hero's hurt box sends back).
+        go.AddComponent<DamagePopupManager>().pivot = go.transform;
+        WorldEnemyKinds.HealthBar(go, health.isBoss);
         var enemy = go.AddComponent<Enemy>();
         enemy.defaultName = row["defaultName"];
         enemy.translationId = row["translationId"];
@@ -181,13 +188,17 @@ public static class WorldEnemies
                 brain = boss;
                 break;
             default:
-                throw new InvalidDataException("No brain " + row["brain"]);
+                brain = WorldEnemyKinds.Brain(go, row["brain"], stats);
+                break;
         }
         var ground = WorldScene.Obj("GroundCheck", go);
         ground.transform.localPosition = new Vector3(0, -0.5f, 0);
-        brain.groundCheck = ground.transform;
-        brain.whatIsGround = 1 << GroundLayer;
-        brain.vision = Sensor(go, "Vision", 12f);
+        if (brain != null)
+        {
+            brain.groundCheck = ground.transform;
+            brain.whatIsGround = 1 << GroundLayer;
+            brain.vision = Sensor(go, "Vision", 12f);
+        }
 
         var body = WorldScene.Obj("BodyBox", go);
         body.layer = EnemyLayer;
@@ -202,7 +213,7 @@ public static class WorldEnemies
     }
 
     /// <summary>A sensor below the enemy that sees the heroes (tag Player) within its range.</summary>
-    static RangeSensor2D Sensor(GameObject go, string name, float range)
+    public static RangeSensor2D Sensor(GameObject go, string name, float range)
     {
         var sensor = WorldScene.Obj(name, go).AddComponent<RangeSensor2D>();
         sensor.SensorRange = range;

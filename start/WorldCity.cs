@@ -104,18 +104,21 @@ public static class WorldCity
         menus.interactionMenus.Add(new InteractionMenu { id = "construct", tag = "Construct", UIPrefab = panel });
         panel.SetActive(false);
 
-        BuildFactions(manager.timeCounter);
+        BuildFactions(manager.timeCounter, prefabs);
     }
 
     /// <summary>The factions: the director that each turn of day and night lets the five factions build (from the
     /// sixth day) and sends the chaos on the seventh evening, each faction's portals, the event manager their attacks
     /// set the event of, and the faction counts in the profile window.</summary>
-    public static void BuildFactions(Dravirel.Time.TimeCounter time)
+    public static void BuildFactions(Dravirel.Time.TimeCounter time, GameObject prefabs)
     {
         var go = WorldScene.Obj("Factions");
         go.AddComponent<NetworkIdentity>();
         var director = go.AddComponent<Dravirel.Factions.FactionsDirector>();
         director.timeManager = time;
+        // The world whose id keys the saved counts. It makes the chunk world's seed when it wakes, so here it is held
+        // as an asset that never wakes (its id stays the default).
+        director.networkWorld = WorldScene.Prefab(prefabs, "NetworkWorld", typeof(NetworkIdentity)).AddComponent<Dravirel.DefinitiveNetwork.NetworkWorld>();
         Dravirel.Factions.FactionManager Faction(string name, FactionKind kind)
         {
             var faction = WorldScene.Obj(name, go).AddComponent<Dravirel.Factions.FactionManager>();
@@ -168,6 +171,10 @@ public static class WorldCity
             interaction.sensor = sensor;
         }
         sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { SiteTag }).ToArray();
+
+        // The hero's name and the corruption its items bring: the sources of the world's corruption.
+        if (hero.GetComponent<PlayerName>() == null) hero.AddComponent<PlayerName>();
+        if (hero.GetComponent<Dravirel.Corruption.Corruption>() == null) hero.AddComponent<Dravirel.Corruption.Corruption>();
     }
 
     /// <summary>A lot: a trigger tagged Lot with its health, the look of each building (shown by type), the shapes

@@ -84,7 +84,10 @@ public static class WorldNpcs
     {
         var go = WorldScene.Prefab(prefabs, row["name"], typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
+        // The body is a trigger: the hero walks past the NPCs.
+        var body = go.AddComponent<BoxCollider2D>();
+        body.size = new Vector2(1, 2);
+        body.isTrigger = true;
         go.AddComponent<NoyahID>();
         var stats = go.AddComponent<EnemyStats>();
         stats.currentLevel = int.Parse(row["level"]);

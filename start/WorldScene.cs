@@ -64,7 +64,9 @@ public static class WorldScene
         counter.minutesInADay = 24;
         counter.startHour = new TimeData { Hours = 6 };
         counter.currentHour = new TimeData { Hours = 6 };
-        time.AddComponent<DayCounter>();
+        var days = time.AddComponent<DayCounter>();
+        // Midnight turns the clock and passes a day (the inspector's persistent call).
+        counter.onClockTurned.AddListener(_ => days.DayPass());
         Obj("CorruptionManager").AddComponent<CorruptionManager>();
         var npcs = Obj("NPCManager").AddComponent<NPCManager>();
         var buildings = Obj("Buildings").AddComponent<BuildingDispatcher>();
@@ -138,6 +140,7 @@ public static class WorldScene
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
         WorldCity.Build(data, prefabs, roomManager, manager, buildings, database);
         WorldNpcs.Build(prefabs);
+        WorldSky.Build(prefabs, counter, days);
         WorldBossKraken.Build(prefabs);
         WorldBossIce.Build(prefabs);
         WorldBossCuca.Build(prefabs);

@@ -78,6 +78,11 @@ namespace Game.Tests
                 LineReader.Run(":wait 0.1");
                 Assert.Equal(CorruptionManager.Instance.totalCorruptionAmount, CorruptionManager.Instance.currentCorruption);
                 Assert.Equal(5, CorruptionManager.Instance.CurrentLevel);
+
+                // The sources: the day's corruption and each hero's.
+                LineReader.Run("ShowCorruptionSources");
+                Assert.Contains(lines, l => l.Contains("Daily Corruption " + CorruptionManager.Instance.dailyCorruption));
+                Assert.Contains(lines, l => l.Contains(Dravirel.RPG.Stats.Instance.name + " 0"));
             }
             finally { Debug.Logged -= listen; }
         }

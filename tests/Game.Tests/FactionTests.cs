@@ -23,7 +23,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J42_FromTheSixthDayTheFactionsBuildAsDayAndNightTurnAndTheProfileCountsThem()
+        public void J42_FromTheSixthDayTheFactionsBuildAsDayAndNightTurnTheProfileCountsThemAndTheCountsSurviveARestart()
         {
             World.Open();
             LineReader.Run("SetDayTo 6");
@@ -41,6 +41,10 @@ namespace Game.Tests
             var counts = Object.FindObjectOfType<FactionUI>();
             Assert.Equal(Director.Orcs.currentBuildings.ToString(), counts.orcBuildings.text);
             Assert.Equal(Director.Locust.currentBuildings.ToString(), counts.locustBuildings.text);
+
+            var before = Builders.Select(f => f.currentBuildings).ToArray();
+            World.Open(restart: true);
+            Assert.Equal(before, Builders.Select(f => f.currentBuildings).ToArray());
         }
 
         [Fact]

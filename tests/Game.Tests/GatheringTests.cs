@@ -69,20 +69,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J31_ConsumeWoodAndDropWoodRunButAloneOnTheHostLeaveTheBagAsItIs()
+        public void J31_ConsumeWoodTakesTwentyWoodAndWithLessTakesWhatThereIs()
         {
             World.Open();
-            var lines = new List<string>();
-            System.Action<LogType, string> listen = (type, text) => lines.Add(text);
-            Debug.Logged += listen;
-            try
-            {
-                LineReader.Run("AddItem wood 30");
-                LineReader.Run("ConsumeWood");
-                Assert.Equal(30, Count("wood"));
-                Assert.DoesNotContain(lines, l => l.Contains("Unknown command"));
-            }
-            finally { Debug.Logged -= listen; }
+            LineReader.Run("AddItem wood 30");
+            LineReader.Run("ConsumeWood");
+            Assert.Equal(10, Count("wood"));
+            LineReader.Run("ConsumeWood");
+            Assert.Equal(0, Count("wood"));
         }
 
         /// <summary>Casts, watches the float until a fish bites, and pulls.</summary>

@@ -120,5 +120,17 @@ namespace Game.Tests
             Assert.Null(Npc("saege"));
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
         }
+    
+        [Fact]
+        public void J43_TheHeroWalksPastTheNpcsToTheFarLots()
+        {
+            Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var hero = Stats.Instance.transform;
+            hero.position = new Vector3(Place("saege") - 3, hero.position.y, 0);
+            LineReader.Run(":axis Horizontal 1 2");
+            Assert.True(hero.position.x > Place("saege") + 1);
+        }
     }
 }

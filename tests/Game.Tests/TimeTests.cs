@@ -1,4 +1,8 @@
+using System.Linq;
+using Dravirel.DayCycle;
 using Dravirel.Time;
+using TMPro;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -23,6 +27,36 @@ namespace Game.Tests
             LineReader.Run(":wait 2");
             Assert.True(TimeCounter.Instance.IsDay);
             Assert.True(TimeCounter.Instance.isDay);
+        }
+    
+        [Fact]
+        public void J37_AtMidnightADayPassesAndTheClockTheMoonAndTheRoomLightsFollow()
+        {
+            World.Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            string Clock(string part) => GameObject.Find("TimeCounter/Sky/Clock/" + part).GetComponent<TextMeshProUGUI>().text;
+            bool Moon(string name) => Object.FindObjectOfType<MoonPhases>().moons.Single(m => m.name == name).moon.activeSelf;
+            Assert.EndsWith(" 1", Clock("Day"));
+            Assert.True(Moon("Full"));
+
+            // A day of 29 s; from 17:54 the night falls, then midnight turns the clock.
+            LineReader.Run("SetDayDuration 0.48");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 8");
+            Assert.Equal(1, DayCounter.Instance.daysPassed);
+            Assert.EndsWith(" 2", Clock("Day"));
+            Assert.StartsWith("00:", Clock("Time"));
+            Assert.True(GameObject.Find("TimeCounter/Sky/Clock/Moon").activeSelf);
+            var lights = RoomColorManager.Instance;
+            Assert.False(lights.isDayLight);
+            Assert.Equal(lights.currentRoom.character.night, lights.player.color);
+
+            // At 16:00 the moon turns to its next phase; the morning brought the day's lights back.
+            LineReader.Run(":wait 19");
+            Assert.False(Moon("Full"));
+            Assert.True(Moon("LastQuarter"));
+            Assert.Equal(lights.currentRoom.character.day.ToString(), lights.player.color.ToString());
         }
     }
 }

@@ -7,10 +7,10 @@ namespace Game.Tests
     static class World
     {
         /// <summary>Opens MONWorld with the save the menu hands over (a new world and a new hero, chosen), and runs
-        /// until the host has started (3 s) and the hero has loaded (3.5 s more).</summary>
-        public static NoyahSave Open(System.Action<CharacterState> hero = null, System.Action<WorldState> world = null)
+        /// until the host has started (3 s) and the hero has loaded (3.5 s more). A restart keeps the last run's saves.</summary>
+        public static NoyahSave Open(System.Action<CharacterState> hero = null, System.Action<WorldState> world = null, bool restart = false)
         {
-            Sandbox.NewDataDir();
+            if (!restart) Sandbox.NewDataDir();
             MenuCommunicator.Reset();
             Scenes.Open(Scenes.World);
             var save = new GameObject("NoyahSave").AddComponent<NoyahSave>();

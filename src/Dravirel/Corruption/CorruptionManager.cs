@@ -195,6 +195,9 @@ namespace Dravirel.Corruption
         [ConsoleCommand("ShowCorruptionSources", "Show Corruption Sources", AccessLevel.Moderator)]
         public static void ShowCurrentCorruptionSources()
         {
+            Instance.RefreshCorruptionSources();
+            foreach (var source in Instance.DecodeCorruptionSources())
+                Debug.Log(string.Format(" {0} {1} ", source.Item1, source.Item2));
         }
 
         [ConsoleCommand("ShowCorruptionInfo", "Show Corruption Info", AccessLevel.Moderator)]

@@ -92,6 +92,7 @@ namespace Dravirel.RPG.Console
             var stack = new ItemStack();
             stack.amount = 20;
             stack.instance = new ItemInstance(GlobalItemManager.Get("wood"));
+            PlayerInventory.Instance.Consume(stack.instance.item, stack.amount);
         }
         [ConsoleCommand("DropWood", "Drop Wood", AccessLevel.Everyone)]
         public static void DropWood()

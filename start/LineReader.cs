@@ -49,6 +49,12 @@ public static class LineReader
                 if (button == null) Console.WriteLine("No button at " + parts[1]);
                 else if (button.IsInteractable()) button.onClick.Invoke();
                 break;
+            case ":rclick" when parts.Length > 1:
+                // A right click on an item slot of the UI.
+                var stack = Find(line.Substring(parts[0].Length).Trim())?.GetComponent<Dravirel.UI.Inventory.UIStack>();
+                if (stack == null) Console.WriteLine("No item slot at " + parts[1]);
+                else stack.RightClickInvoker();
+                break;
             case ":show" when parts.Length > 1:
                 var root = Find(line.Substring(parts[0].Length).Trim());
                 if (root == null) { Console.WriteLine("Nothing at " + parts[1]); break; }

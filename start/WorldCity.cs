@@ -64,6 +64,11 @@ public static class WorldCity
                 slot.items.Add(new BuildingItemStack { item = Find(cost.Split(':')[0]), amount = int.Parse(cost.Split(':')[1]) });
         }
 
+        // The window's repair and upgrade buttons call the hero's lot detector for the lot it stands on.
+        WorldScene.Obj("Repair", ui.buildingUI).AddComponent<Button>().onClick.AddListener(() => LotDetector.Instance.Repair(LotDetector.Instance.lot.id));
+        foreach (var tier in new[] { BuildingType.HeavyTower, BuildingType.MagicTower })
+            WorldScene.Obj("Upgrade" + tier, ui.buildingUI).AddComponent<Button>().onClick.AddListener(() => LotDetector.Instance.Upgrade(tier, LotDetector.Instance.lot.id));
+
         // The building sites, their buildings, and the blueprints that build them.
         var tokens = WorldData.Table("city-tokens.tsv");
         foreach (var row in tokens.Where(r => r["blueprint"].Length > 0))
@@ -104,6 +109,7 @@ public static class WorldCity
         menus.interactionMenus.Add(new InteractionMenu { id = "construct", tag = "Construct", UIPrefab = panel });
         panel.SetActive(false);
 
+        Farm(Find);
         BuildFactions(manager.timeCounter, prefabs);
     }
 
@@ -170,7 +176,7 @@ public static class WorldCity
             sensor.AllowedTags = new string[0];
             interaction.sensor = sensor;
         }
-        sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { SiteTag }).ToArray();
+        sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { SiteTag, WorldGathering.FarmTag }).ToArray();
 
         // The hero's name and the corruption its items bring: the sources of the world's corruption.
         if (hero.GetComponent<PlayerName>() == null) hero.AddComponent<PlayerName>();
@@ -216,6 +222,8 @@ public static class WorldCity
         lot.mill = WorldScene.Obj("Mill", go);
         lot.inn = WorldScene.Obj("Inn", go);
         lot.farm = WorldScene.Obj("Farm", go);
+        // The farm's three camps, each with the plants it shows as they grow.
+        for (int i = 0; i < 3; i++) lot.farmCamps.Add(new PlantStatus { camp = Camp(lot.farm, i) });
         Tower Tower(string type)
         {
             var row = kinds[type];
@@ -235,6 +243,40 @@ public static class WorldCity
         lot.vision.SensorRange = lot.minorTower.range;
         lot.vision.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         return lot;
+    }
+
+    /// <summary>A farm camp: a trigger the hero's farm sensor finds, with a wheat, a coffee and a corn plant.</summary>
+    static FarmCamp Camp(GameObject farm, int i)
+    {
+        var go = WorldScene.Obj("Camp" + i, farm);
+        go.tag = "FarmCamp";
+        go.transform.localPosition = new Vector3(i - 1f, 0f, 0f);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var camp = go.AddComponent<FarmCamp>();
+        camp.OnCollectFeedback = go.AddComponent<MMFeedbacks>();
+        FarmPlant Plant(string name)
+        {
+            var plant = WorldScene.Obj(name, go).AddComponent<FarmPlant>();
+            (plant.small, plant.medium, plant.big) = (WorldScene.Obj("Small", plant.gameObject), WorldScene.Obj("Medium", plant.gameObject), WorldScene.Obj("Big", plant.gameObject));
+            return plant;
+        }
+        (camp.Wheat, camp.Coffee, camp.Corn) = (Plant("Wheat"), Plant("Coffee"), Plant("Corn"));
+        return camp;
+    }
+
+    /// <summary>The lots' farming: the seeds a farm takes and the fertilizers (Assets/Data/farm-seeds.tsv: id, item,
+    /// plant, crop, amount, seconds; farm-fertilizers.tsv).</summary>
+    static void Farm(System.Func<string, Item> find)
+    {
+        var farm = WorldScene.Obj("Farm").AddComponent<Farm>();
+        foreach (var row in WorldData.Table("farm-seeds.tsv"))
+            farm.seeds.Add(new Seed
+            {
+                id = row["id"], item = find(row["item"]), spriteType = (PlantSprite)System.Enum.Parse(typeof(PlantSprite), row["plant"]), time = F(row["seconds"]),
+                loot = new List<LootSet> { new LootSet { item = find(row["crop"]), minAmount = int.Parse(row["amount"]), maxAmount = int.Parse(row["amount"]), chance = 100f } },
+            });
+        foreach (var row in WorldData.Table("farm-fertilizers.tsv"))
+            farm.fertilizers.Add(new Fertilizer { id = row["id"], item = find(row["item"]), multiplier = F(row["multiplier"]), duration = F(row["duration"]) });
     }
 
     /// <summary>The towers' bolt: a weightless body flying at the target, hurting what it meets.</summary>

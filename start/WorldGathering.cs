@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Dravirel;
 using Dravirel.Economy;
+using Dravirel.Inventory;
 using Dravirel.Item.Scriptable;
 using Dravirel.Misc;
 using Dravirel.RPG;
@@ -30,6 +31,7 @@ public static class WorldGathering
 {
     public const int GroundLayer = 8;
     public const string Room = "tutorial";
+    public const string FarmTag = "Farm";
 
     /// <summary>The hero's parts: the gather check (a trigger around it), Gathering and the fishing rod.</summary>
     public static void BuildHero(GameObject hero)
@@ -118,14 +120,33 @@ public static class WorldGathering
         // Farming: the seed list and a plot in the city.
         var seeds = WorldScene.Obj("FarmSeedDatabase").AddComponent<FarmSeedDatabase>();
         foreach (var item in items.Values.Where(i => i.farmSeed != null)) seeds.seeds.Add(item.farmSeed);
-        var plot = WorldScene.Obj("FarmSlot");
+        var plot = WorldScene.Obj("FarmSlot", cityContent);
+        plot.tag = FarmTag;
+        plot.transform.localPosition = new Vector3(-6f, 0f, 0f);
         plot.AddComponent<SpriteRenderer>();
+        var soil = plot.AddComponent<BoxCollider2D>();
+        soil.isTrigger = true;
+        soil.size = new Vector2(1.5f, 1f);
         plot.AddComponent<FarmSlot>().id = "plot1";
+        FarmWindow();
 
         Quests(items, prefabs, spawner, saver);
 
         // The achievements' counters (no Steam: they only count in the save).
         WorldScene.Obj("NoyahAchievements").AddComponent<NoyahAchievements>().saver = saver;
+    }
+
+    /// <summary>The farm window that Interaction opens on an empty plot: the inventory's seeds, a right click plants one.</summary>
+    static void FarmWindow()
+    {
+        var farm = WorldScene.Obj("Farm", GameObject.Find("Canvas"));
+        var ui = farm.AddComponent<UIController_Farm>();
+        var panel = WorldScene.Obj("Window", farm);
+        var list = WorldScene.Obj("Items", panel);
+        for (int i = 0; i < PlayerInventory.inventorySize; i++) ui.itemStacks.Add(WorldItems.Stack("Item" + i, list));
+        Object.FindObjectOfType<Dravirel.UI.Navigation.GameMenusController>().interactionMenus
+            .Add(new Dravirel.UI.Navigation.InteractionMenu { id = "farm", tag = FarmTag, UIPrefab = panel });
+        panel.SetActive(false);
     }
 
     /// <summary>The gathering items (Assets/Data/gathering.tsv) join the item catalogue; seeds get their farm seed.</summary>

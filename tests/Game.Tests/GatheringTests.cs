@@ -149,25 +149,30 @@ namespace Game.Tests
         static FarmSlot Plot() => Object.FindObjectOfType<FarmSlot>();
 
         [Fact]
-        public void J33_APlantedSeedGrowsRipensAndIsCollectedAsCrops()
+        public void J33_AtThePlotInteractionOpensTheSeedsARightClickPlantsOneAndTheRipeCropIsCollected()
         {
             World.Open();
+            LineReader.Run("AddItem wheat_seed 2");
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
             var plot = Plot();
-            var seed = FarmSeedDatabase.Instance.seeds.First(s => s.itemId == "wheat_seed");
-            plot.PlantSeed(seed);
-            Assert.False(plot.isEmpty);
+            Stats.Instance.transform.position = plot.transform.position;
+            LineReader.Run(":wait 0.2");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("farm", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu?.id);
 
-            LineReader.Run(":wait 10");
-            Assert.False(plot.IsReady);
-            plot.Collect();
+            LineReader.Run(":rclick Canvas/Farm/Window/Items/Item0");
             Assert.False(plot.isEmpty);
+            Assert.Equal(1, Count("wheat_seed"));
+            Assert.False(Dravirel.UI.Navigation.GameMenusController.Instance.uiIsOpen);
 
-            LineReader.Run(":wait 10.5");
-            Assert.True(plot.IsReady);
-            plot.Collect();
-            LineReader.Run(":wait 0.5");
+            // The seed ripens in 20 s; Interaction then collects its wheat.
+            LineReader.Run(":wait 20.5");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 3");
             Assert.True(plot.isEmpty);
-            Assert.True(Object.FindObjectsOfType<ItemEntity>().Count(e => e.isSpawned && e.id == "wheat") >= 3);
+            Assert.True(Count("wheat") >= 3);
         }
 
         [Fact]

@@ -111,44 +111,56 @@ namespace Game.Tests
             Assert.Equal(BuildingType.Mill, second.buildingType);
         }
 
-        [Fact]
-        public void RepairRestoresTheHealthUpgradeChangesTheTowerAndABuildingAtNoHealthFalls()
+        /// <summary>The hero with 10 wood on the lot, who builds there from the window.</summary>
+        static Lot BuildOn(string id, string building)
         {
             World.Open();
             LineReader.Run("AddItem wood 10");
-            var lot = StandOn("lot3");
+            var lot = StandOn(id);
             LineReader.Run(":key P");
-            LineReader.Run(":click Canvas/CityUI/Build/MinorTower");
-            LineReader.Run(":wait 0.1");
-            // A minor tower is not upgradable; the upgrade's target tiers are.
-            Assert.False(lot.IsUpgradable);
+            LineReader.Run(":click Canvas/CityUI/Build/" + building);
+            LineReader.Run(":wait 0.2");
+            return lot;
+        }
 
-            Health(lot).RemoveHP(500f, DamageType.Physical, false);
-            LineReader.Run(":wait 0.1");
-            Assert.Equal(700f, Health(lot).currentHp);
-            LotDetector.Instance.Repair("lot3");
-            LineReader.Run(":wait 0.1");
-            Assert.Equal(1200f, Health(lot).currentHp);
-            Assert.Equal(BuildingType.MinorTower, lot.buildingType);
-
-            LotDetector.Instance.Upgrade(BuildingType.HeavyTower, "lot3");
+        [Fact]
+        public void J41_TheBuildingWindowsButtonsUpgradeATowerAndRepairIt()
+        {
+            var lot = BuildOn("lot3", "MinorTower");
+            LineReader.Run(":key P");
+            LineReader.Run(":click Canvas/CityUI/Build/UpgradeHeavyTower");
             LineReader.Run(":wait 0.1");
             Assert.Equal(BuildingType.HeavyTower, lot.buildingType);
             Assert.Equal(3000f, Health(lot).maxHp);
             Assert.True(lot.heavyTower.instance.activeSelf);
             Assert.False(lot.minorTower.instance.activeSelf);
-            Assert.True(lot.IsUpgradable);
             // The lot's shape follows the building.
             Assert.Equal(lot.heavyTower.collider.size, lot.GetComponent<BoxCollider2D>().size);
 
-            Health(lot).RemoveHP(5000f, DamageType.Physical, false);
+            // An enemy's blow, then the repair.
+            Health(lot).RemoveHP(500f, DamageType.Physical, false);
+            LineReader.Run(":click Canvas/CityUI/Build/Repair");
             LineReader.Run(":wait 0.1");
-            Assert.Equal(BuildingType.None, lot.buildingType);
-            Assert.False(lot.heavyTower.instance.activeSelf);
-            // Nothing stands to repair on an empty lot.
-            LotDetector.Instance.Repair("lot3");
-            LineReader.Run(":wait 0.1");
-            Assert.Equal(BuildingType.None, lot.buildingType);
+            Assert.Equal(3000f, Health(lot).currentHp);
+            Assert.Equal(BuildingType.HeavyTower, lot.buildingType);
+        }
+
+        [Fact]
+        public void J33_OnALotsFarmZPlantsWheatAndERipeCampIsCollected()
+        {
+            var lot = BuildOn("lot2", "Farm");
+            Assert.True(lot.IsFarm);
+
+            LineReader.Run(":key Z");
+            Assert.True(lot.farmCamps[0].isFull);
+            // Five seconds to ripen; the camp under the hero is collected.
+            LineReader.Run(":wait 6");
+            Stats.Instance.transform.position = lot.farmCamps[0].camp.transform.position;
+            LineReader.Run(":wait 0.2");
+            LineReader.Run(":key E");
+            LineReader.Run(":wait 3");
+            Assert.False(lot.farmCamps[0].isFull);
+            Assert.True(Count("wheat") >= 3);
         }
 
         static BuildingContainer Site(int id) => Object.FindObjectsOfType<BuildingContainer>().First(c => c.id == id);

@@ -73,5 +73,28 @@ namespace Game.Tests
             Assert.Equal(2, Level.Instance.current);
             Assert.True(Active("lvl2_herbs"));
         }
+    
+        [Fact]
+        public void J34_AKillQuestAndAnEnchantQuestAreCompletedByPlay()
+        {
+            World.Open();
+            for (int i = 0; i < 2; i++) LineReader.Run("AddXP " + Level.Instance.XPToNextLevel);
+            LineReader.Run(":wait 0.1");
+            Assert.True(Active("lvl3_slime") && Active("lvl3_enchant"));
+
+            LineReader.Run("Spawn slime 1 1 1");
+            for (int i = 0; i < 30 && !Quest("lvl3_slime").isDone; i++) { LineReader.Run(":press Attack"); LineReader.Run(":wait 0.4"); }
+            Assert.True(Quest("lvl3_slime").isDone);
+
+            LineReader.Run("AddItem wooden_sword 1 Rare");
+            LineReader.Run("AddItem green-enchant 2");
+            var stacks = Dravirel.UI.Controllers.UIController_Enchantment.Instance.itemStacks;
+            int Index(string id) => stacks.FindIndex(s => !s.item.IsEmpty && s.item.instance.item.ID == id);
+            LineReader.Run(":rclick Canvas/Enchant/Items/Item" + Index("wooden_sword"));
+            LineReader.Run(":rclick Canvas/Enchant/Items/Item" + Index("green-enchant"));
+            LineReader.Run(":click Canvas/Enchant/EnchantButton");
+            LineReader.Run(":wait 2.5");
+            Assert.True(Quest("lvl3_enchant").isDone);
+        }
     }
 }

@@ -5,6 +5,9 @@ using Dravirel.FX;
 using Dravirel.ReactiveUI;
 using Dravirel.Rooms;
 using Dravirel.Time;
+using Dravirel.UI.Controllers;
+using Dravirel.UI.Navigation;
+using Dravirel.UI.Visualizers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,7 +15,8 @@ using UnityEngine.UI;
 /// <summary>The clock and the sky of the world scene. They read the time counter, a networked scene object that wakes
 /// when the host spawns it, so they stand below it and wake with it: the clock (hour, day, sun or moon), the hour label,
 /// the moon's phases (Assets/Data/sky-moons.tsv), the day phases and their lights, the room lights that take each
-/// room's colours (sky-rooms.tsv), the stars, the sun and moon crossing the sky, and the objects shown by day or by night.</summary>
+/// room's colours (sky-rooms.tsv), the stars, the sun and moon crossing the sky, and the objects shown by day or by night;
+/// and the map page.</summary>
 public static class WorldSky
 {
     public static void Build(GameObject prefabs, TimeCounter counter, DayCounter days)
@@ -73,6 +77,29 @@ public static class WorldSky
         // Things seen only by day or only by night.
         WorldScene.Obj("Butterflies", sky).AddComponent<DynamicTimeObject>().period = DynamicTimeObject.Period.Day;
         WorldScene.Obj("Fireflies", sky).AddComponent<DynamicTimeObject>().period = DynamicTimeObject.Period.Night;
+
+        Map();
+        // Travel's end hands the camera back to its follow.
+        Object.FindObjectOfType<RoomManager>().gameObject.AddComponent<RoomTraveler>();
+    }
+
+    /// <summary>The map page (opened by the Map action): a card per room, the hero's mark on the card of the room
+    /// the hero is in.</summary>
+    static void Map()
+    {
+        var page = Object.FindObjectOfType<GameMenusController>().map.UIPrefab;
+        var map = page.AddComponent<UIController_Map>();
+        foreach (var room in Object.FindObjectOfType<RoomManager>().roomList.rooms)
+        {
+            var card = WorldScene.Obj(room.id, page).AddComponent<Visualizer_Map>();
+            card.mapId = room.id;
+            card.eventContainer = WorldScene.Obj("Events", card.gameObject);
+            card.playerContainer = WorldScene.Obj("Player", card.gameObject);
+            Text(card.gameObject, "Name").text = room.name;
+            map.maps.Add(card);
+        }
+        map.player = WorldScene.Obj("Hero", page);
+        map.player.AddComponent<Image>();
     }
 
     static GameObject Body(GameObject parent, string name, Transform camera)

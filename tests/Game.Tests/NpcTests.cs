@@ -122,7 +122,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void J43_TheHeroWalksPastTheNpcsToTheFarLots()
+        public void J43_TheHeroWalksPastTheNpcsToTheLotsAndToTheCityPortal()
         {
             Open();
             LineReader.Run("Travel city");
@@ -131,6 +131,10 @@ namespace Game.Tests
             hero.position = new Vector3(Place("saege") - 3, hero.position.y, 0);
             LineReader.Run(":axis Horizontal 1 2");
             Assert.True(hero.position.x > Place("saege") + 1);
+            // And past the warder towards the city portal.
+            hero.position = new Vector3(Place("warder") + 3, hero.position.y, 0);
+            LineReader.Run(":axis Horizontal -1 2");
+            Assert.True(hero.position.x < Place("warder") - 1);
         }
     }
 }

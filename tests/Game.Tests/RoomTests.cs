@@ -155,5 +155,17 @@ namespace Game.Tests
             LineReader.Run("StartDungeon nowhere 0");
             Assert.Equal("witch", clusters.currentCluster.id);
         }
+    
+        [Fact]
+        public void J35_TheMapOpensWithTheHerosMarkOnTheRoomItIsIn()
+        {
+            World.Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            LineReader.Run(":press Map");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("map", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu?.id);
+            Assert.NotNull(GameObject.Find("UI/Menus/Map/city/Player/Hero"));
+        }
     }
 }

@@ -120,20 +120,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J53_TheGameOverViewShowsItsContextsDaysAndFollowsChanges()
+        public void J47_J53_TheCrystalsDeathOpensTheGameOverViewWithTheDaysSurvived()
         {
             Open();
-            var context = ContextHolder.GetContext<GameOverContext>(typeof(GameOverContext));
-            context.daysPassed.Data = "3";
-            context.GameOverView.SetActive(true);
-            LineReader.Run("");
-            var days = GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>();
-            Assert.Equal("3", days.text);
+            LineReader.Run("SetDayTo 4");
+            LineReader.Run(":wait 8");
+            var crystal = GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>();
+            Assert.False(GameObject.Find("UI/GameOver").transform.Find("View").gameObject.activeSelf);
 
-            context.daysPassed.Data = "4";
-            Assert.Equal("4", days.text);
+            // No typed line reaches a unit's health in this scene: its health running out stands for the invaders' blows.
+            crystal.NetworkcurrentHp = 0;
+            LineReader.Run(":wait 5.5");
+            Assert.Equal("3", GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>().text);
         }
-    
 
         [Fact]
         public void J49_AKeyIsErasedRestoredAndListeningEndsAfterItsTimeout()

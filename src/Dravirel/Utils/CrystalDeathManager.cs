@@ -70,6 +70,7 @@ namespace Dravirel.Utils
             Dravirel.UI.DataBinding.Contexts.GameOverContext context 
                 = ContextHolder.GetContext<Dravirel.UI.DataBinding.Contexts.GameOverContext>(typeof(Dravirel.UI.DataBinding.Contexts.GameOverContext));
             
+            context.daysPassed.Data = AccessUtility.dayCounter.daysPassed.ToString();
             context.GameOverView.SetActive(true);
             PlayerManager.unit.localStun = true;
         }

@@ -42,7 +42,8 @@ public static class WorldCity
         Item Find(string id) => items.First(i => i.ID == id);
         var canvas = GameObject.Find("Canvas") ?? WorldScene.Obj("Canvas");
 
-        // The lots and the manager that finds them by id.
+        // The city's store of where the hero stands, and the lots and the manager that finds them by id.
+        WorldScene.Obj("CityStore").AddComponent<CityStore>();
         var lotManager = Object.FindObjectOfType<LotSpawnerManager>() ?? WorldScene.Obj("LotSpawnerManager").AddComponent<LotSpawnerManager>();
         manager.lotSpawnerManager = lotManager;
         var kinds = WorldData.Table("city-buildings.tsv").ToDictionary(r => r["type"]);
@@ -92,6 +93,8 @@ public static class WorldCity
             point.transform.position = new Vector3(cityX + F(row["x"]), 0f, 0f);
             dispatcher.buildingSpawnPoint.Add(point.transform);
         }
+        // The crystal's death ends the game (the manager's class is internal to the game).
+        WorldScene.Prefab(null, "CrystalDeathManager", typeof(NetworkIdentity), typeof(Unit).Assembly.GetType("Dravirel.Utils.CrystalDeathManager"));
 
         // The construct window (its controller stays awake beside it): the inventory's blueprints, the collect
         // and destruct marks, the hold bar.
@@ -198,6 +201,10 @@ public static class WorldCity
         go.AddComponent<BuildingHealth>();
         var lot = go.AddComponent<Lot>();
         lot.id = id;
+        // The lot's point and its spawner's notice.
+        go.AddComponent<LotPoint>().id = id;
+        var spawner = go.AddComponent<LotSpawner>();
+        (spawner.id, spawner.lot) = (id, go);
         lot.buildingFeedback = go.AddComponent<MMFeedbacks>();
         lot.desctructionFeedback = lot.buildingFeedback;
         // The shapes live on an inactive holder: only their sizes are read.
@@ -279,6 +286,18 @@ public static class WorldCity
             farm.fertilizers.Add(new Fertilizer { id = row["id"], item = find(row["item"]), multiplier = F(row["multiplier"]), duration = F(row["duration"]) });
     }
 
+    /// <summary>The crystal as a unit, tagged for the manager that ends the game when it dies.</summary>
+    static void CrystalUnit(GameObject crystal, float hp)
+    {
+        crystal.tag = "Crystal";
+        var unit = crystal.AddComponent<Unit>();
+        (unit.hp, unit.isCrystal, unit.isNpc, unit.shouldHaveDespawner) = (hp, true, true, false);
+        unit.OnCurrentHPChange = new AttributeChangeEvent();
+        unit.OnCurrentManaChange = new AttributeChangeEvent();
+        unit.Respawned = new UnityEngine.Events.UnityEvent();
+        unit.OnDeadServerOnly = new UnityEngine.Events.UnityEvent();
+    }
+
     /// <summary>The towers' bolt: a weightless body flying at the target, hurting what it meets.</summary>
     static GameObject Bolt(GameObject prefabs)
     {
@@ -309,6 +328,13 @@ public static class WorldCity
         var vision = go.AddComponent<RangeSensor2D>();
         vision.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         var container = go.AddComponent<BuildingContainer>();
+        go.AddComponent<BuildingInspector>();
+        // The floating health bar over the building (over the crystal's top for the crystal).
+        var bar = go.AddComponent<BuildingFloatHealthbar>();
+        bar.pivot = WorldScene.Obj("BarPivot", go).transform;
+        bar.pivot.localPosition = new Vector3(0f, 3f, 0f);
+        bar.crystalPivot = WorldScene.Obj("CrystalBarPivot", go).transform;
+        bar.crystalPivot.localPosition = new Vector3(0f, 5f, 0f);
         container._animator = go.AddComponent<Animator>();
         container.crystalDeath = go.AddComponent<MMFeedbacks>();
         // The crystal's chest after a won invasion, one per corruption level.
@@ -317,7 +343,11 @@ public static class WorldCity
         {
             var child = WorldScene.Obj(row["token"], go);
             Building building;
-            if (row["token"] == "crystal") building = child.AddComponent<Crystal>();
+            if (row["token"] == "crystal")
+            {
+                building = child.AddComponent<Crystal>();
+                CrystalUnit(child, F(row["maxHp"]));
+            }
             else if (row["item"].Length > 0)
             {
                 var extractor = child.AddComponent<Extractor>();

@@ -28,13 +28,17 @@ public static class WorldNpcs
         int city = rooms.roomList.rooms.FindIndex(r => r.id == "city");
         float cityX = rooms.worldContainer.position.x + rooms.physicalDistanceBetweenEachRoom * (city + 1);
         var manager = Object.FindObjectOfType<NPCManager>();
+        manager.gameObject.AddComponent<Dravirel.City.NPCDirector>();
         var places = WorldScene.Obj("NPCPoints");
         foreach (var row in WorldData.Table("npcs.tsv"))
         {
             var point = WorldScene.Obj(row["name"] + "Point", places).transform;
+            point.gameObject.AddComponent<NPCSpawnRevindicator>();
             point.position = new Vector3(cityX + float.Parse(row["x"], System.Globalization.CultureInfo.InvariantCulture), 0f, 0f);
             manager.npcs.Add(new Dravirel.NPCS.NPC { id = row["id"], prefab = Npc(prefabs, row), point = point, isAlive = true });
         }
+
+        Cage(rooms, float.Parse(WorldData.Table("npcs.tsv")[0]["x"], System.Globalization.CultureInfo.InvariantCulture) - 8f);
 
         // The items that act on the NPCs (the phoenix feather brings the dead back).
         var mon = Object.FindObjectOfType<MistsOfNoyah>();
@@ -100,7 +104,24 @@ public static class WorldNpcs
         ((RangeSensor2D)brain.vision).DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         brain.groundCheck = go.transform;
         go.AddComponent<NPCController>();
+        go.AddComponent<Dravirel.NPC.NPCDead>().NpcName = row["id"];
         return go;
+    }
+
+    /// <summary>A trapped NPC's cage in the city: a trigger the hero's load notices, with its cage sprite.</summary>
+    static void Cage(RoomManager rooms, float x)
+    {
+        var content = rooms.roomList.rooms.First(r => r.id == "city").prefab.transform.GetChild(0).gameObject;
+        var go = WorldScene.Obj("NPCCage", content);
+        go.tag = "TrappedNPC";
+        go.transform.localPosition = new Vector3(x, 0f, 0f);
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var cage = go.AddComponent<NPCCage>();
+        cage.id = "caged";
+        cage.cageSprite = WorldScene.Obj("Cage", go).AddComponent<SpriteRenderer>();
+        cage.feedback = go.AddComponent<MoreMountains.Feedbacks.MMFeedbacks>();
     }
 
     /// <summary>A citizen: a trigger tagged for the hero's reach, with the loot it gives when freed.</summary>

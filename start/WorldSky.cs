@@ -16,7 +16,7 @@ using UnityEngine.UI;
 /// when the host spawns it, so they stand below it and wake with it: the clock (hour, day, sun or moon), the hour label,
 /// the moon's phases (Assets/Data/sky-moons.tsv), the day phases and their lights, the room lights that take each
 /// room's colours (sky-rooms.tsv), the stars, the sun and moon crossing the sky, and the objects shown by day or by night;
-/// and the map page.</summary>
+/// the rain's launcher, the corruption window and the map page.</summary>
 public static class WorldSky
 {
     public static void Build(GameObject prefabs, TimeCounter counter, DayCounter days)
@@ -79,8 +79,29 @@ public static class WorldSky
         WorldScene.Obj("Fireflies", sky).AddComponent<DynamicTimeObject>().period = DynamicTimeObject.Period.Night;
 
         Map();
+        Corruption();
+        // The rain's chance each game minute (it reads the time counter, so it wakes with it).
+        WorldScene.Obj("RainLauncher", sky).AddComponent<RainLauncher>();
         // Travel's end hands the camera back to its follow.
         Object.FindObjectOfType<RoomManager>().gameObject.AddComponent<RoomTraveler>();
+    }
+
+    /// <summary>The corruption window: its bar, amount and daily figure, a container per thousand, and the source
+    /// lines of its grid.</summary>
+    static void Corruption()
+    {
+        var window = WorldScene.Obj("Corruption", GameObject.Find("Canvas"));
+        var ui = window.AddComponent<UIController_Corruption>();
+        ui.progressBar = WorldScene.Obj("Bar", window).AddComponent<Image>();
+        ui.corruptionAmount = Text(window, "Amount");
+        ui.corruptionTotal = Text(window, "Daily");
+        ui.corruptionSourcesGrid = WorldScene.Obj("Sources", window);
+        for (int i = 0; i < 3; i++)
+        {
+            var line = WorldScene.Obj("Source" + i, ui.corruptionSourcesGrid).AddComponent<Visualizer_CorruptionSource>();
+            (line.description, line.amount) = (Text(line.gameObject, "Description"), Text(line.gameObject, "Amount"));
+        }
+        ui.corruptionContainers = Enumerable.Range(0, 6).Select(i => WorldScene.Obj("Level" + i, window)).ToList();
     }
 
     /// <summary>The map page (opened by the Map action): a card per room, the hero's mark on the card of the room

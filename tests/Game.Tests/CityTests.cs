@@ -78,6 +78,8 @@ namespace Game.Tests
                 LineReader.Run(":wait 0.1");
                 Assert.Equal(CorruptionManager.Instance.totalCorruptionAmount, CorruptionManager.Instance.currentCorruption);
                 Assert.Equal(5, CorruptionManager.Instance.CurrentLevel);
+                Assert.Equal("5000/5000", GameObject.Find("Canvas/Corruption/Amount").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.True(GameObject.Find("Canvas/Corruption/Level5").activeSelf);
 
                 // The sources: the day's corruption and each hero's.
                 LineReader.Run("ShowCorruptionSources");

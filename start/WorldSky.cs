@@ -8,6 +8,7 @@ using Dravirel.Time;
 using Dravirel.UI.Controllers;
 using Dravirel.UI.Navigation;
 using Dravirel.UI.Visualizers;
+using Mirror;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -84,6 +85,14 @@ public static class WorldSky
         WorldScene.Obj("RainLauncher", sky).AddComponent<RainLauncher>();
         // Travel's end hands the camera back to its follow.
         Object.FindObjectOfType<RoomManager>().gameObject.AddComponent<RoomTraveler>();
+        // The safe portal pair that a hero's portal summons opens (two portals, shown while in use).
+        var door = WorldScene.Prefab(prefabs, "SafePortalDoor", typeof(NetworkIdentity), typeof(BoxCollider2D));
+        WorldScene.Obj("Light", door);
+        var safe = WorldScene.Prefab(null, "SafePortal", typeof(NetworkIdentity));
+        safe.tag = "SafePortal";
+        var portals = safe.AddComponent<Dravirel.Portals.NetworkPortalManager>();
+        (portals.portal, portals.fade) = (door, WorldScene.Obj("Fade", GameObject.Find("Canvas")));
+        portals.fade.SetActive(false);
     }
 
     /// <summary>The corruption window: its bar, amount and daily figure, a container per thousand, and the source

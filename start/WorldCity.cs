@@ -42,7 +42,8 @@ public static class WorldCity
         Item Find(string id) => items.First(i => i.ID == id);
         var canvas = GameObject.Find("Canvas") ?? WorldScene.Obj("Canvas");
 
-        // The lots and the manager that finds them by id.
+        // The city's store of where the hero stands, and the lots and the manager that finds them by id.
+        WorldScene.Obj("CityStore").AddComponent<CityStore>();
         var lotManager = Object.FindObjectOfType<LotSpawnerManager>() ?? WorldScene.Obj("LotSpawnerManager").AddComponent<LotSpawnerManager>();
         manager.lotSpawnerManager = lotManager;
         var kinds = WorldData.Table("city-buildings.tsv").ToDictionary(r => r["type"]);
@@ -63,6 +64,11 @@ public static class WorldCity
             foreach (var cost in row["cost"].Split(','))
                 slot.items.Add(new BuildingItemStack { item = Find(cost.Split(':')[0]), amount = int.Parse(cost.Split(':')[1]) });
         }
+
+        // The window's repair and upgrade buttons call the hero's lot detector for the lot it stands on.
+        WorldScene.Obj("Repair", ui.buildingUI).AddComponent<Button>().onClick.AddListener(() => LotDetector.Instance.Repair(LotDetector.Instance.lot.id));
+        foreach (var tier in new[] { BuildingType.HeavyTower, BuildingType.MagicTower })
+            WorldScene.Obj("Upgrade" + tier, ui.buildingUI).AddComponent<Button>().onClick.AddListener(() => LotDetector.Instance.Upgrade(tier, LotDetector.Instance.lot.id));
 
         // The building sites, their buildings, and the blueprints that build them.
         var tokens = WorldData.Table("city-tokens.tsv");
@@ -87,6 +93,8 @@ public static class WorldCity
             point.transform.position = new Vector3(cityX + F(row["x"]), 0f, 0f);
             dispatcher.buildingSpawnPoint.Add(point.transform);
         }
+        // The crystal's death ends the game (the manager's class is internal to the game).
+        WorldScene.Prefab(null, "CrystalDeathManager", typeof(NetworkIdentity), typeof(Unit).Assembly.GetType("Dravirel.Utils.CrystalDeathManager"));
 
         // The construct window (its controller stays awake beside it): the inventory's blueprints, the collect
         // and destruct marks, the hold bar.
@@ -104,18 +112,22 @@ public static class WorldCity
         menus.interactionMenus.Add(new InteractionMenu { id = "construct", tag = "Construct", UIPrefab = panel });
         panel.SetActive(false);
 
-        BuildFactions(manager.timeCounter);
+        Farm(Find);
+        BuildFactions(manager.timeCounter, prefabs);
     }
 
     /// <summary>The factions: the director that each turn of day and night lets the five factions build (from the
     /// sixth day) and sends the chaos on the seventh evening, each faction's portals, the event manager their attacks
     /// set the event of, and the faction counts in the profile window.</summary>
-    public static void BuildFactions(Dravirel.Time.TimeCounter time)
+    public static void BuildFactions(Dravirel.Time.TimeCounter time, GameObject prefabs)
     {
         var go = WorldScene.Obj("Factions");
         go.AddComponent<NetworkIdentity>();
         var director = go.AddComponent<Dravirel.Factions.FactionsDirector>();
         director.timeManager = time;
+        // The world whose id keys the saved counts. It makes the chunk world's seed when it wakes, so here it is held
+        // as an asset that never wakes (its id stays the default).
+        director.networkWorld = WorldScene.Prefab(prefabs, "NetworkWorld", typeof(NetworkIdentity)).AddComponent<Dravirel.DefinitiveNetwork.NetworkWorld>();
         Dravirel.Factions.FactionManager Faction(string name, FactionKind kind)
         {
             var faction = WorldScene.Obj(name, go).AddComponent<Dravirel.Factions.FactionManager>();
@@ -167,7 +179,11 @@ public static class WorldCity
             sensor.AllowedTags = new string[0];
             interaction.sensor = sensor;
         }
-        sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { SiteTag }).ToArray();
+        sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { SiteTag, WorldGathering.FarmTag }).ToArray();
+
+        // The hero's name and the corruption its items bring: the sources of the world's corruption.
+        if (hero.GetComponent<PlayerName>() == null) hero.AddComponent<PlayerName>();
+        if (hero.GetComponent<Dravirel.Corruption.Corruption>() == null) hero.AddComponent<Dravirel.Corruption.Corruption>();
     }
 
     /// <summary>A lot: a trigger tagged Lot with its health, the look of each building (shown by type), the shapes
@@ -185,6 +201,10 @@ public static class WorldCity
         go.AddComponent<BuildingHealth>();
         var lot = go.AddComponent<Lot>();
         lot.id = id;
+        // The lot's point and its spawner's notice.
+        go.AddComponent<LotPoint>().id = id;
+        var spawner = go.AddComponent<LotSpawner>();
+        (spawner.id, spawner.lot) = (id, go);
         lot.buildingFeedback = go.AddComponent<MMFeedbacks>();
         lot.desctructionFeedback = lot.buildingFeedback;
         // The shapes live on an inactive holder: only their sizes are read.
@@ -209,6 +229,8 @@ public static class WorldCity
         lot.mill = WorldScene.Obj("Mill", go);
         lot.inn = WorldScene.Obj("Inn", go);
         lot.farm = WorldScene.Obj("Farm", go);
+        // The farm's three camps, each with the plants it shows as they grow.
+        for (int i = 0; i < 3; i++) lot.farmCamps.Add(new PlantStatus { camp = Camp(lot.farm, i) });
         Tower Tower(string type)
         {
             var row = kinds[type];
@@ -228,6 +250,52 @@ public static class WorldCity
         lot.vision.SensorRange = lot.minorTower.range;
         lot.vision.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         return lot;
+    }
+
+    /// <summary>A farm camp: a trigger the hero's farm sensor finds, with a wheat, a coffee and a corn plant.</summary>
+    static FarmCamp Camp(GameObject farm, int i)
+    {
+        var go = WorldScene.Obj("Camp" + i, farm);
+        go.tag = "FarmCamp";
+        go.transform.localPosition = new Vector3(i - 1f, 0f, 0f);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var camp = go.AddComponent<FarmCamp>();
+        camp.OnCollectFeedback = go.AddComponent<MMFeedbacks>();
+        FarmPlant Plant(string name)
+        {
+            var plant = WorldScene.Obj(name, go).AddComponent<FarmPlant>();
+            (plant.small, plant.medium, plant.big) = (WorldScene.Obj("Small", plant.gameObject), WorldScene.Obj("Medium", plant.gameObject), WorldScene.Obj("Big", plant.gameObject));
+            return plant;
+        }
+        (camp.Wheat, camp.Coffee, camp.Corn) = (Plant("Wheat"), Plant("Coffee"), Plant("Corn"));
+        return camp;
+    }
+
+    /// <summary>The lots' farming: the seeds a farm takes and the fertilizers (Assets/Data/farm-seeds.tsv: id, item,
+    /// plant, crop, amount, seconds; farm-fertilizers.tsv).</summary>
+    static void Farm(System.Func<string, Item> find)
+    {
+        var farm = WorldScene.Obj("Farm").AddComponent<Farm>();
+        foreach (var row in WorldData.Table("farm-seeds.tsv"))
+            farm.seeds.Add(new Seed
+            {
+                id = row["id"], item = find(row["item"]), spriteType = (PlantSprite)System.Enum.Parse(typeof(PlantSprite), row["plant"]), time = F(row["seconds"]),
+                loot = new List<LootSet> { new LootSet { item = find(row["crop"]), minAmount = int.Parse(row["amount"]), maxAmount = int.Parse(row["amount"]), chance = 100f } },
+            });
+        foreach (var row in WorldData.Table("farm-fertilizers.tsv"))
+            farm.fertilizers.Add(new Fertilizer { id = row["id"], item = find(row["item"]), multiplier = F(row["multiplier"]), duration = F(row["duration"]) });
+    }
+
+    /// <summary>The crystal as a unit, tagged for the manager that ends the game when it dies.</summary>
+    static void CrystalUnit(GameObject crystal, float hp)
+    {
+        crystal.tag = "Crystal";
+        var unit = crystal.AddComponent<Unit>();
+        (unit.hp, unit.isCrystal, unit.isNpc, unit.shouldHaveDespawner) = (hp, true, true, false);
+        unit.OnCurrentHPChange = new AttributeChangeEvent();
+        unit.OnCurrentManaChange = new AttributeChangeEvent();
+        unit.Respawned = new UnityEngine.Events.UnityEvent();
+        unit.OnDeadServerOnly = new UnityEngine.Events.UnityEvent();
     }
 
     /// <summary>The towers' bolt: a weightless body flying at the target, hurting what it meets.</summary>
@@ -260,6 +328,13 @@ public static class WorldCity
         var vision = go.AddComponent<RangeSensor2D>();
         vision.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         var container = go.AddComponent<BuildingContainer>();
+        go.AddComponent<BuildingInspector>();
+        // The floating health bar over the building (over the crystal's top for the crystal).
+        var bar = go.AddComponent<BuildingFloatHealthbar>();
+        bar.pivot = WorldScene.Obj("BarPivot", go).transform;
+        bar.pivot.localPosition = new Vector3(0f, 3f, 0f);
+        bar.crystalPivot = WorldScene.Obj("CrystalBarPivot", go).transform;
+        bar.crystalPivot.localPosition = new Vector3(0f, 5f, 0f);
         container._animator = go.AddComponent<Animator>();
         container.crystalDeath = go.AddComponent<MMFeedbacks>();
         // The crystal's chest after a won invasion, one per corruption level.
@@ -268,7 +343,11 @@ public static class WorldCity
         {
             var child = WorldScene.Obj(row["token"], go);
             Building building;
-            if (row["token"] == "crystal") building = child.AddComponent<Crystal>();
+            if (row["token"] == "crystal")
+            {
+                building = child.AddComponent<Crystal>();
+                CrystalUnit(child, F(row["maxHp"]));
+            }
             else if (row["item"].Length > 0)
             {
                 var extractor = child.AddComponent<Extractor>();

@@ -69,21 +69,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J31_ConsumeWoodAndDropWoodRunButAloneOnTheHostLeaveTheBagAsItIs()
+        public void J31_ConsumeWoodTakesTwentyWoodAndWithLessTakesWhatThereIs()
         {
             World.Open();
-            var lines = new List<string>();
-            System.Action<LogType, string> listen = (type, text) => lines.Add(text);
-            Debug.Logged += listen;
-            try
-            {
-                LineReader.Run("AddItem wood 30");
-                LineReader.Run("ConsumeWood");
-                LineReader.Run("DropWood");
-                Assert.Equal(30, Count("wood"));
-                Assert.DoesNotContain(lines, l => l.Contains("Unknown command") || l.Contains("Exception"));
-            }
-            finally { Debug.Logged -= listen; }
+            LineReader.Run("AddItem wood 30");
+            LineReader.Run("ConsumeWood");
+            Assert.Equal(10, Count("wood"));
+            LineReader.Run("ConsumeWood");
+            Assert.Equal(0, Count("wood"));
         }
 
         /// <summary>Casts, watches the float until a fish bites, and pulls.</summary>
@@ -156,25 +149,30 @@ namespace Game.Tests
         static FarmSlot Plot() => Object.FindObjectOfType<FarmSlot>();
 
         [Fact]
-        public void J33_APlantedSeedGrowsRipensAndIsCollectedAsCrops()
+        public void J33_AtThePlotInteractionOpensTheSeedsARightClickPlantsOneAndTheRipeCropIsCollected()
         {
             World.Open();
+            LineReader.Run("AddItem wheat_seed 2");
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
             var plot = Plot();
-            var seed = FarmSeedDatabase.Instance.seeds.First(s => s.itemId == "wheat_seed");
-            plot.PlantSeed(seed);
-            Assert.False(plot.isEmpty);
+            Stats.Instance.transform.position = plot.transform.position;
+            LineReader.Run(":wait 0.2");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal("farm", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu?.id);
 
-            LineReader.Run(":wait 10");
-            Assert.False(plot.IsReady);
-            plot.Collect();
+            LineReader.Run(":rclick Canvas/Farm/Window/Items/Item0");
             Assert.False(plot.isEmpty);
+            Assert.Equal(1, Count("wheat_seed"));
+            Assert.False(Dravirel.UI.Navigation.GameMenusController.Instance.uiIsOpen);
 
-            LineReader.Run(":wait 10.5");
-            Assert.True(plot.IsReady);
-            plot.Collect();
-            LineReader.Run(":wait 0.5");
+            // The seed ripens in 20 s; Interaction then collects its wheat.
+            LineReader.Run(":wait 20.5");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 3");
             Assert.True(plot.isEmpty);
-            Assert.True(Object.FindObjectsOfType<ItemEntity>().Count(e => e.isSpawned && e.id == "wheat") >= 3);
+            Assert.True(Count("wheat") >= 3);
         }
 
         [Fact]

@@ -120,5 +120,21 @@ namespace Game.Tests
             Assert.Null(Npc("saege"));
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
         }
+    
+        [Fact]
+        public void J43_TheHeroWalksPastTheNpcsToTheLotsAndToTheCityPortal()
+        {
+            Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var hero = Stats.Instance.transform;
+            hero.position = new Vector3(Place("saege") - 3, hero.position.y, 0);
+            LineReader.Run(":axis Horizontal 1 2");
+            Assert.True(hero.position.x > Place("saege") + 1);
+            // And past the warder towards the city portal.
+            hero.position = new Vector3(Place("warder") + 3, hero.position.y, 0);
+            LineReader.Run(":axis Horizontal -1 2");
+            Assert.True(hero.position.x < Place("warder") - 1);
+        }
     }
 }

@@ -49,6 +49,18 @@ public static class LineReader
                 if (button == null) Console.WriteLine("No button at " + parts[1]);
                 else if (button.IsInteractable()) button.onClick.Invoke();
                 break;
+            case ":type" when parts.Length > 1:
+                var field = Find(parts[1]);
+                UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(field);
+                var typed = line.Substring(line.IndexOf(parts[1], parts[0].Length) + parts[1].Length).Trim();
+                if (field?.GetComponent<TMP_InputField>() is TMP_InputField tmp) tmp.text = typed;
+                else if (field?.GetComponent<InputField>() is InputField plain) plain.text = typed;
+                else Console.WriteLine("No field at " + parts[1]);
+                break;
+            case ":submit" when parts.Length > 1:
+                var events = UnityEngine.EventSystems.EventSystem.current;
+                if (events != null && events.currentSelectedGameObject != null && events.currentSelectedGameObject == Find(parts[1])) events.SetSelectedGameObject(null);
+                break;
             case ":show" when parts.Length > 1:
                 var root = Find(line.Substring(parts[0].Length).Trim());
                 if (root == null) { Console.WriteLine("Nothing at " + parts[1]); break; }

@@ -39,8 +39,8 @@ public static class PhotonLobby
         // The buttons' persistent calls, with the arguments the scene gives them.
         var play = MenuUi.Child(canvas.transform, "Play");
         MenuUi.Button(play.transform, "Connect", () => lobby.Connect("sa"));
-        MenuUi.Button(play.transform, "Offline", () => lobby.CreateSinglePlayerRoom("Mists of Noyah"));
-        MenuUi.Button(play.transform, "Host", () => lobby.CreateRoom("Mists of Noyah Game Room", "Mists of Noyah Match"));
+        MenuUi.Button(play.transform, "Offline", () => lobby.CreateSinglePlayerRoom("Game Room"));
+        MenuUi.Button(play.transform, "Host", () => lobby.CreateRoom("Game Room", "Match"));
         MenuUi.Button(play.transform, "Start", () => SceneManager.LoadScene(ChunkScene.Name));
 
         // The saved worlds' slots: Load picks a saved world (its seed), Create is for an empty slot.

@@ -95,20 +95,19 @@ namespace Game.Tests
             LineReader.Run(":press Chat");
             Assert.Equal("chat", Current);
             var field = Menu("ChatInput/Field").GetComponent<TMP_InputField>();
-            EventSystem.current.SetSelectedGameObject(field.gameObject);
-            field.text = "hello <b>all</b>";
-            EventSystem.current.SetSelectedGameObject(null);
-            LineReader.Run("");
-
+            LineReader.Run(":type UI/Menus/ChatInput/Field hello <b>all</b>");
+            LineReader.Run(":submit UI/Menus/ChatInput/Field");
             var line = Assert.Single(GameObject.Find("UI/Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
             Assert.Matches("^<color=#[0-9A-F]{6}>Vylat</color> hello <\u200Bb>all<\u200B/b>$", line.text);
             Assert.Equal("", field.text);
             Assert.Null(Current);
 
-            // An empty line sends nothing.
-            EventSystem.current.SetSelectedGameObject(field.gameObject);
-            EventSystem.current.SetSelectedGameObject(null);
+            // An empty line sends nothing and leaves the chat open.
+            LineReader.Run(":press Chat");
+            LineReader.Run(":type UI/Menus/ChatInput/Field");
+            LineReader.Run(":submit UI/Menus/ChatInput/Field");
             Assert.Single(GameObject.Find("UI/Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
+            Assert.Equal("chat", Current);
         }
 
         [Fact]

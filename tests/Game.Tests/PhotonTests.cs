@@ -41,7 +41,7 @@ namespace Game.Tests
             ChunkTests.OpenLobby();
             LineReader.Run(":click MasterCanvas/Play/Offline");
             Assert.True(PhotonNetwork.OfflineMode);
-            Assert.Equal(("Mists of Noyah", 5), (PhotonNetwork.CurrentRoom.Name, (int)PhotonNetwork.CurrentRoom.MaxPlayers));
+            Assert.Equal(("Game Room", 5), (PhotonNetwork.CurrentRoom.Name, (int)PhotonNetwork.CurrentRoom.MaxPlayers));
 
             // An online room leaves offline mode; with no Photon server reachable, no room is made.
             LineReader.Run(":click MasterCanvas/Play/Host");

@@ -172,6 +172,7 @@ public static class ChunkScene
         var unit = manager.playerPrefab.GetComponent<Unit>();
         unit.hp = 100;
         unit.shouldHaveDespawner = false;
+        ChunkHero.Build(manager.playerPrefab);
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
         manager.autoCreatePlayer = true;
@@ -208,12 +209,14 @@ public static class ChunkScene
         return biome;
     }
 
-    /// <summary>A room: its ground, one chunk wide, and a spot for each kind of chunk entity.</summary>
+    /// <summary>A room: its ground, one chunk wide with its top 1 below the room's corner, and a spot for each kind of chunk entity.</summary>
     static GameObject Room(GameObject prefabs, string name)
     {
         var room = Prefab(prefabs, name);
         var ground = Obj("Ground", room);
         ground.AddComponent<BoxCollider2D>().size = new Vector2(BiomeFactory.CHUNKSIZE, 2);
+        ground.transform.localPosition = new Vector3(BiomeFactory.CHUNKSIZE / 2f, -2, 0);
+        ground.layer = ChunkHero.GroundLayer;
         foreach (var row in entityRows)
         {
             var spot = Obj(row["name"] + "Spot", room);
@@ -284,6 +287,7 @@ public static class ChunkScene
         camera.AddComponent<Camera>();
 
         var hud = Obj("HUD");
+        hud.AddComponent<Dravirel.UI.DataBinding.Contexts.HeroHPBarContext>();
         foreach (var (name, tag, mana) in new[] { ("HPBar", "PlayerHealthBar", false), ("ManaBar", "PlayerManaBar", true) })
         {
             var bar = Obj(name, hud).AddComponent<Dravirel.Combat.UI.HeroHealthBar>();

@@ -29,14 +29,21 @@ public static class LineReader
                 return !EngineHost.QuitRequested;
             case ":press" when parts.Length > 1:
                 player.PressButton(parts[1]);
-                break;
+                Input.SetButton(parts[1], true);
+                EngineHost.Step();
+                Input.SetButton(parts[1], false);
+                return !EngineHost.QuitRequested;
             case ":hold" when parts.Length > 1:
                 player.HoldButton(parts[1], Number(parts, 2, 1f));
+                Input.SetButton(parts[1], true);
                 EngineHost.RunSeconds(Number(parts, 2, 1f));
+                Input.SetButton(parts[1], false);
                 return !EngineHost.QuitRequested;
             case ":axis" when parts.Length > 2:
                 player.HoldButton(parts[1], Number(parts, 3, 1f), Number(parts, 2, 0f));
+                Input.SetAxis(parts[1], Number(parts, 2, 0f));
                 EngineHost.RunSeconds(Number(parts, 3, 1f));
+                Input.SetAxis(parts[1], 0f);
                 return !EngineHost.QuitRequested;
             case ":key" when parts.Length > 1:
                 if (!Enum.TryParse(parts[1], true, out KeyCode key)) { Console.WriteLine("Unknown key: " + parts[1]); break; }

@@ -15,11 +15,12 @@ namespace Game.Tests
     /// <summary>The Photon-era chunk world: the lobby's single-player room, then the scene "World".</summary>
     public class ChunkTests
     {
-        /// <summary>A fresh Photon client (offline, in no room), the lobby open, and no world chosen yet.</summary>
+        /// <summary>A fresh Photon client (offline, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
         internal static void OpenLobby(bool keepSaves = false)
         {
             if (!keepSaves) { Sandbox.NewDataDir(); PersistenceManager.noyah = null; }
             MenuCommunicator.Reset();
+            TordeVel.DataBinding.ContextHolder.map.Clear();
             if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
             Scenes.Open(PhotonLobby.Name);
             LineReader.Run("");
@@ -245,6 +246,59 @@ namespace Game.Tests
             Assert.False(chest.GetComponent<Dravirel.Treasures.Chest>().inUse);
             Assert.True(slot.isEmpty);
             Assert.False(PlayerManager.unit.paralized);
+        }
+
+        [Fact]
+        public void J45_TheHeroWalksJumpsAndAttacks()
+        {
+            OpenWorld();
+            var hero = GameObject.FindGameObjectWithTag("Player");
+            var mover = hero.GetComponent<HeroController>();
+            var combat = hero.GetComponent<HeroCombatController>();
+            Assert.Equal(-0.5f, hero.transform.position.y, 2);
+            Assert.True(mover.grounded);
+
+            // Right: the hero runs; released, it stops and idles on the ground.
+            LineReader.Run(":axis Horizontal 1 0.1");
+            LineReader.Run(":wait 0.2");
+            float x = hero.transform.position.x;
+            Assert.InRange(x, 5, 40);
+            Assert.IsType<Idle>(mover.stateMachine.currentState);
+
+            // Jump, held: it rises, then lands where it stood.
+            LineReader.Run(":hold Jump 0.3");
+            Assert.True(hero.transform.position.y > 2);
+            LineReader.Run(":wait 2");
+            Assert.Equal(-0.5f, hero.transform.position.y, 2);
+            Assert.True(mover.grounded);
+
+            // Fire1 three times in rhythm: the three hits of the combo, then it starts over.
+            LineReader.Run(":press Fire1");
+            Assert.Equal((1, true), (combat.comboCounterManager, hero.GetComponent<Animator>().GetBool("Attack1")));
+            LineReader.Run(":wait 0.26");
+            LineReader.Run(":press Fire1");
+            LineReader.Run(":wait 0.21");
+            LineReader.Run(":press Fire1");
+            Assert.Equal(3, combat.comboCounterManager);
+            Assert.True(combat.isAttacking);
+            LineReader.Run(":wait 0.5");
+            Assert.Equal((0, false, true), (combat.comboCounterManager, combat.isAttacking, combat.canAttack));
+        }
+
+        [Fact]
+        public void J46_TheManaBarFollowsACast()
+        {
+            OpenWorld();
+            static string Bar(string name) => GameObject.Find("HUD/" + name + "/Text").GetComponent<TextMeshProUGUI>().text;
+            var mana = GameObject.Find("HUD/ManaBar/Fill").GetComponent<UnityEngine.UI.Image>();
+            Assert.Equal(("100", "50", 1f), (Bar("HPBar"), Bar("ManaBar"), mana.fillAmount));
+
+            // Skill1 spends 20 of the 50 mana; a second press within the cooldown spends nothing.
+            LineReader.Run(":press Skill1");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(("30", 0.6f), (Bar("ManaBar"), mana.fillAmount));
+            LineReader.Run(":press Skill1");
+            Assert.Equal("30", Bar("ManaBar"));
         }
     }
 }

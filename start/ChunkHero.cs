@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// The chunk world hero's movement and combat of its era, on the hero prefab: HeroController (Unity's input axes,
+/// its states Idle, Run, Turn, Jump, Fall, JumpRun; grounded by a probe at its feet against the rooms' ground layer),
+/// HeroCombatController (the Fire1 combo), HeroInteractionController and HeroControllerNetworkManager. These three read
+/// the hero's flags from a HeroControllerManager on the same object; that older mover (Rewired input) stays disabled in
+/// the inspector, HeroController moving the hero, so it holds only its flags and body.
+/// </summary>
+public static class ChunkHero
+{
+    public const int GroundLayer = 8;
+
+    public static void Build(GameObject hero)
+    {
+        LayerMask.SetLayerName(GroundLayer, "Ground");
+        var sprite = hero.AddComponent<SpriteRenderer>();
+        sprite.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        var animator = hero.AddComponent<Animator>();
+        var body = hero.GetComponent<Rigidbody2D>();
+
+        var feet = WorldScene.Obj("GroundCheck", hero);
+        feet.transform.localPosition = new Vector3(0, -0.6f, 0);
+        var mover = hero.AddComponent<HeroController>();
+        mover.animator = animator;
+        mover.rb2d = body;
+        mover.groundCheck = feet.transform;
+        mover.groundCheckRadius = 0.2f;
+        mover.whatIsGround = 1 << GroundLayer;
+        mover.jumpForce = 3000;
+
+        var flags = hero.AddComponent<HeroControllerManager>();
+        flags.rb2d = body;
+        flags.animator = animator;
+        flags.enabled = false;
+
+        var combat = hero.AddComponent<HeroCombatController>();
+        combat.attack1Force = 0.5f;
+        combat.attack2Force = 1f;
+        combat.attack3Force = 2f;
+        hero.AddComponent<HeroInteractionController>().gatheringLayer = 1 << GroundLayer;
+        hero.AddComponent<HeroControllerNetworkManager>();
+
+        // A spell on Skill1 that spends mana, cast standing or in the air; the hero's mana pool.
+        hero.GetComponent<Unit>().mana = hero.GetComponent<Unit>().currentMana = 50;
+        var spell = hero.AddComponent<Dravirel.DefinitiveCombat.Skill>();
+        spell.shortcut = "Skill1";
+        spell.manaConsume = 20;
+        spell.castTime = 0.3f;
+        spell.baseCooldown = 2;
+        spell.skillParam = "Cast";
+        spell.groundCast = false;
+    }
+}

@@ -40,6 +40,8 @@ public static class ChunkHero
         combat.attack3Force = 2f;
         hero.AddComponent<HeroInteractionController>().gatheringLayer = 1 << GroundLayer;
         hero.AddComponent<HeroControllerNetworkManager>();
+        // The hero the chat names.
+        hero.AddComponent<Dravirel.RPG.Hero>().heroes = Dravirel.RPG.Heroes.Allure;
 
         // A spell on Skill1 that spends mana, cast standing or in the air; the hero's mana pool.
         hero.GetComponent<Unit>().mana = hero.GetComponent<Unit>().currentMana = 50;

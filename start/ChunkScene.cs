@@ -68,6 +68,11 @@ public static class ChunkScene
         chatUi.history = Obj("History", chat);
         chatUi.historyFade = chat.AddComponent<CanvasGroup>();
         chatUi.inputFade = chatUi.inputField.gameObject.AddComponent<CanvasGroup>();
+        // Its lines: up to 20 under the history, each a copy of the line prefab; the menus controller that a sent line closes.
+        chatUi.messageLimit = 20;
+        chatUi.mainParent = chat.AddComponent<RectTransform>();
+        chatUi.textPrefab = Prefab(prefabs, "ChatLine", typeof(TextMeshProUGUI));
+        Obj("Menus").AddComponent<Dravirel.UI.Navigation.GameMenusController>();
 
         // Repositories: every chunk of the world, and the chunks loaded now.
         var all = Obj("WorldChunks");

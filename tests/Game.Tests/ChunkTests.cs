@@ -300,5 +300,16 @@ namespace Game.Tests
             LineReader.Run(":press Skill1");
             Assert.Equal("30", Bar("ManaBar"));
         }
+
+        [Fact]
+        public void J48_AChatLineTypedAndSubmittedReachesTheChat()
+        {
+            OpenWorld();
+            LineReader.Run(":type Chat/Input hello");
+            LineReader.Run(":submit Chat/Input");
+            var line = Assert.Single(GameObject.Find("Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
+            Assert.Matches("^<color=#[0-9A-F]{6}>Allure</color> hello$", line.text);
+            Assert.Equal("", GameObject.Find("Chat/Input").GetComponent<TMP_InputField>().text);
+        }
     }
 }

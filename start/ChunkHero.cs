@@ -38,7 +38,7 @@ public static class ChunkHero
         combat.attack1Force = 0.5f;
         combat.attack2Force = 1f;
         combat.attack3Force = 2f;
-        hero.AddComponent<HeroInteractionController>().gatheringLayer = 1 << GroundLayer;
+        hero.AddComponent<HeroInteractionController>().gatheringLayer = 1 << ChunkGathering.GatheringLayer;
         hero.AddComponent<HeroControllerNetworkManager>();
         // The hero the chat names.
         hero.AddComponent<Dravirel.RPG.Hero>().heroes = Dravirel.RPG.Heroes.Allure;

@@ -189,6 +189,7 @@ public static class ChunkScene
         holder.lanTransporter = Obj("LanTransport", net).AddComponent<TelepathyTransport>();
 
         ChunkGates.Build(mon, manager.playerPrefab, world.GetComponent<NetworkWorld>());
+        ChunkGathering.Build(prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

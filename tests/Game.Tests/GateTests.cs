@@ -33,20 +33,25 @@ namespace Game.Tests
         static GateScript Gate(string tag) => GameObject.FindGameObjectWithTag(tag).GetComponent<GateScript>();
 
         [Fact]
-        public void J44_TheHeroBuildsAWoodenGateFromItsMaterials()
+        public void J44_TheHeroBuildsAWoodenGateFromGatheredWood()
         {
             OpenWorld();
-            Give("wood", 25);
+            // At the tree, E five times fells it; its 20 logs, collectable after 2 s, go into the bag.
+            LineReader.Run(":axis Horizontal 1 0.04");
+            LineReader.Run(":wait 0.5");
+            for (int i = 0; i < 5; i++) { LineReader.Run(":key E"); LineReader.Run(":wait 0.2"); }
+            LineReader.Run(":wait 3");
+            Assert.Equal(20, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
             var gate = Gate("Gate");
             Assert.Equal(GateType.None, gate.type);
 
-            // The right gate's builder: choosing the wooden gate shows its recipe (20 wood, 25 held); Build spends it and the
-            // wooden door stands at full health.
+            // The right gate's builder: choosing the wooden gate shows its recipe (20 wood); Build spends it and the wooden
+            // door stands at full health.
             LineReader.Run(":click GateUI/GateRightBuilder/Gates/Wood");
             Assert.Equal("20", GameObject.Find("GateUI/GateRightBuilder/Slots/Slot0/Required").GetComponent<TextMeshProUGUI>().text);
             LineReader.Run(":click GateUI/GateRightBuilder/Build");
             LineReader.Run("");
-            Assert.Equal(5, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
+            Assert.Equal(0, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
             Assert.Equal(GateType.Wood, gate.type);
             Assert.True(gate.WoodDoor.activeSelf);
             Assert.False(gate.IronDoor.activeSelf || gate.GoldDoor.activeSelf);
@@ -54,9 +59,10 @@ namespace Game.Tests
             Assert.Equal(300, gate.current.currentHp);
             Assert.Equal(GateType.None, Gate("Gate2").type);
 
-            // At the gate the hero pushes up: the gate rises and its door lets units by; up again lowers it.
-            GameObject.FindGameObjectWithTag("Player").transform.position = gate.transform.position;
+            // The hero runs on to the gate and pushes up: the gate rises and its door lets units by; up again lowers it.
+            LineReader.Run(":axis Horizontal 1 0.16");
             LineReader.Run(":wait 0.1");
+            Assert.InRange(GameObject.FindGameObjectWithTag("Player").transform.position.x, 38, 42);
             LineReader.Run(":press Vertical");
             Assert.Equal("TOP", gate.GetComponent<PlayMakerFSM>().ActiveStateName);
             Assert.False(gate.current.isActive);

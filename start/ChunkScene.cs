@@ -33,6 +33,7 @@ public static class ChunkScene
     {
         SceneManager.Register(Name, Build);
         SceneManager.Register(PhotonLobby.Name, PhotonLobby.Build);
+        PhotonNetworkScene.Register();
     }
 
     public static void Build()

@@ -83,5 +83,26 @@ namespace Game.Tests
             Assert.Null(PersistenceManager.GetWorld(Dravirel.Game.World.index, false));
             PersistenceManager.isMultiplayer = false;
         }
+
+        [Fact]
+        public void J52_TheOldNetworkManagersLoginConnectsThroughTheStandInWhichGoesOffline()
+        {
+            ChunkTests.OpenLobby();
+            PhotonNetwork.Disconnect();
+            Scenes.Open(PhotonNetworkScene.Name);
+            LineReader.Run("");
+            Assert.Null(GameObject.Find("NetworkCanvas/Room"));
+
+            // Login: the nickname is set and the room screen follows; the stand-in's settings start offline, so the
+            // connection goes offline and the manager, which plays only online, joins no room.
+            LineReader.Run(":type NetworkCanvas/Login/Name Ana");
+            LineReader.Run(":click NetworkCanvas/Login/Enter");
+            Assert.Equal("Ana", PhotonNetwork.NickName);
+            Assert.Null(GameObject.Find("NetworkCanvas/Login"));
+            LineReader.Run(":type NetworkCanvas/Room/Name Match");
+            LineReader.Run(":click NetworkCanvas/Room/Join");
+            Assert.True(PhotonNetwork.OfflineMode);
+            Assert.False(PhotonNetwork.InRoom);
+        }
     }
 }

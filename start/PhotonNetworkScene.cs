@@ -1,0 +1,57 @@
+using Com.Dravirel.Noyah.Network;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The oldest Photon session, the scene "Network": Com.Dravirel.Noyah.Network.NetworkManager with its login screen (the
+/// nickname field and Login, which connects) and its room screen (the room field and Join, which joins or else creates
+/// that room); once in a room online it loads "JumpTestScene(Al)" additively (a ground), instantiates through Photon the
+/// hero that CharacterSelector hands on (HeroController, HeroCombatController...; registered in Resources by name)
+/// and gives it a virtual camera with its CameraShake. Offline, the manager leaves the room to others.
+/// </summary>
+public static class PhotonNetworkScene
+{
+    public const string Name = "Network", Level = "JumpTestScene(Al)";
+
+    public static void Register()
+    {
+        SceneManager.Register(Name, Build);
+        SceneManager.Register(Level, BuildLevel);
+    }
+
+    public static void Build()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var assets = new GameObject("(NetworkPrefabs)");
+        assets.SetActive(false);
+        var hero = WorldScene.Prefab(assets, "OldHero", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Photon.Pun.PhotonView), typeof(Unit));
+        hero.tag = "Player";
+        hero.GetComponent<Unit>().shouldHaveDespawner = false;
+        ChunkHero.Build(hero);
+        Resources.Register(hero.name, hero);
+        new GameObject("CharacterSelector").AddComponent<CharacterSelector>().heroPrefab = hero;
+
+        var canvas = new GameObject("NetworkCanvas");
+        var manager = canvas.AddComponent<NetworkManager>();
+        manager.cinemachinePrefab = WorldScene.Prefab(assets, "HeroCamera", typeof(Cinemachine.CinemachineVirtualCamera), typeof(CameraShake));
+        manager.loginScreen = MenuUi.Child(canvas.transform, "Login");
+        manager.nameField = MenuUi.Child(manager.loginScreen.transform, "Name").AddComponent<InputField>();
+        MenuUi.Button(manager.loginScreen.transform, "Enter", manager.getName);
+        manager.roomScreen = MenuUi.Child(canvas.transform, "Room");
+        manager.roomField = MenuUi.Child(manager.roomScreen.transform, "Name").AddComponent<InputField>();
+        MenuUi.Button(manager.roomScreen.transform, "Join", manager.getRoom);
+        manager.roomScreen.SetActive(false);
+    }
+
+    /// <summary>The jump test level: one long ground on the ground layer.</summary>
+    static void BuildLevel()
+    {
+        var ground = new GameObject("Ground");
+        ground.layer = ChunkHero.GroundLayer;
+        ground.transform.position = new Vector3(0, -2, 0);
+        ground.AddComponent<BoxCollider2D>().size = new Vector2(400, 2);
+    }
+}

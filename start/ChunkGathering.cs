@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A tree near the chunk world's start that the hero fells with its HeroInteractionController (E inside the tree's
 /// trigger, on the gathering layer): a GatheringResource whose hits shake the main camera and play the chop particle,
-/// and which, felled, throws its wood; each log is a loot magnet (Dravirel.Items.LootMagnet) that, once collectable,
+/// and which, felled, throws its wood; each log is a loot magnet (Dravirel.Items.LootMagnet, with the ItemEntity that names its item, switched off as the
+/// ground item's own mover) that, once collectable,
 /// floating where the throw leaves it, goes to the hero within its reach and into the bag as the item "wood".
 /// </summary>
 public static class ChunkGathering
@@ -27,6 +28,7 @@ public static class ChunkGathering
         var entity = log.AddComponent<Project.Framework.Items.ItemEntity>();
         entity.id = "wood";
         entity.power = 1;
+        entity.enabled = false;
         var magnet = log.AddComponent<Dravirel.Items.LootMagnet>();
         magnet.speed = 10;
         WorldScene.Set(magnet, "_trigger2D", reach);
@@ -49,5 +51,72 @@ public static class ChunkGathering
         resource.forceTimeRange = new GatheringResource.ForceTimeRange { minimum = 0.1f, maximum = 0.2f };
         resource.impulseForceRange = new GatheringResource.ImpulseForceRange { minimum = 100, maximum = 200 };
         resource.xForceSpread = 50;
+        Reactive(prefabs, blank);
+    }
+
+    /// <summary>The reactive gathering of the chunk world: a tree further on (tag Gatherable: its GatherArea of wood and
+    /// its Gatherable of 30 hp) that the hero's GatherController hits for 10 on Interaction while its GatherInteractor's
+    /// check touches it, showing the wood balloon; felled, its LootThrower throws its three logs, each a SimpleLootMagnet
+    /// that puts wood into the inventory through its manipulator. The hit and fall reach the other players through the
+    /// gathering events' views.</summary>
+    static void Reactive(GameObject prefabs, Sprite blank)
+    {
+        var events = WorldScene.Obj("GatheringEvents");
+        events.tag = "GatheringEvents";
+        events.AddComponent<Photon.Pun.PhotonView>();
+        events.AddComponent<Dravirel.ReactiveGathering.Network.GatheringHitEmitter>();
+        events.AddComponent<Dravirel.ReactiveGathering.Network.GatheringDestructionEmmiter>();
+        var balloons = WorldScene.Obj("GatherBallons");
+        balloons.tag = "GatherBallonsProvider";
+        var provider = balloons.AddComponent<Dravirel.ReactiveGathering.GatherBallonsProvider>();
+        provider.wood = Balloon("Wood", balloons);
+        provider.ore = Balloon("Ore", balloons);
+        var index = WorldScene.Obj("ItemIndex");
+        index.tag = "ItemIndex";
+        index.AddComponent<Dravirel.Items.ItemIndex>();
+        var repositories = WorldScene.Obj("ItemRepositories");
+        repositories.tag = "ItemRepositoryProvider";
+        repositories.AddComponent<Project.Framework.Items.ItemRepositoryProvider>();
+        var dispatcher = WorldScene.Obj("LootDispatcher");
+        dispatcher.tag = "LootDispatcher";
+        dispatcher.AddComponent<Dravirel.Loot.LootDispatcher>();
+
+        var wood = ScriptableObject.CreateInstance<Dravirel.Scriptable.Item>();
+        wood.name = "Wood";
+        wood.stackable = true;
+        wood.lootThrowValues.x = new Dravirel.Scriptable.MinMaxRange { min = -20, max = 20 };
+        wood.lootThrowValues.y = new Dravirel.Scriptable.MinMaxRange { min = 20, max = 40 };
+        wood.lootPrefab = WorldScene.Prefab(prefabs, "WoodDrop", typeof(Rigidbody2D), typeof(SpriteRenderer));
+        wood.lootPrefab.GetComponent<SpriteRenderer>().sprite = blank;
+        var body = wood.lootPrefab.GetComponent<Rigidbody2D>();
+        body.gravityScale = 0;
+        body.drag = 5;
+        var reach = wood.lootPrefab.AddComponent<CircleCollider2D>();
+        reach.isTrigger = true;
+        reach.radius = 2.5f;
+        var magnet = wood.lootPrefab.AddComponent<Dravirel.Items.SimpleLootMagnet>();
+        magnet.speed = 10;
+        WorldScene.Set(magnet, "_trigger2D", reach);
+
+        var tree = WorldScene.Obj("ReactiveTree");
+        tree.tag = "Gatherable";
+        tree.transform.position = new Vector3(24, 0, 0);
+        var trunk = tree.AddComponent<BoxCollider2D>();
+        trunk.isTrigger = true;
+        trunk.size = new Vector2(2, 4);
+        tree.AddComponent<Dravirel.World.Entities.ChunkEntityIdentity>();
+        tree.AddComponent<Dravirel.ReactiveGathering.GatherArea>().gatherType = Dravirel.ReactiveGathering.GatherType.wood;
+        tree.AddComponent<Dravirel.ReactiveGathering.Gatherable>().hp = 30;
+        var loot = tree.AddComponent<Dravirel.Loot.Loot>();
+        loot.items.Add(new Dravirel.Items.ItemCollection(3, wood));
+        tree.AddComponent<Dravirel.Loot.LootThrower>().loot = loot;
+    }
+
+    static Dravirel.ReactiveGathering.GatherBallon Balloon(string name, GameObject parent)
+    {
+        var balloon = WorldScene.Obj(name, parent).AddComponent<Dravirel.ReactiveGathering.GatherBallon>();
+        balloon.offset = new Vector3(0, 2, 0);
+        balloon.gameObject.SetActive(false);
+        return balloon;
     }
 }

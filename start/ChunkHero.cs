@@ -40,6 +40,16 @@ public static class ChunkHero
         combat.attack3Force = 2f;
         hero.AddComponent<HeroInteractionController>().gatheringLayer = 1 << ChunkGathering.GatheringLayer;
         hero.AddComponent<HeroControllerNetworkManager>();
+        // The reactive gathering: a check around the hero for gathering areas, the controller that hits them on Interaction;
+        // the player's id that loot magnets read, and the inventory's view for the master.
+        var check = WorldScene.Obj("GatherCheck", hero);
+        var reach = check.AddComponent<BoxCollider2D>();
+        reach.isTrigger = true;
+        reach.size = new Vector2(2, 2);
+        hero.AddComponent<Dravirel.ReactiveGathering.GatherInteractor>().gatherCheck = check;
+        hero.AddComponent<Dravirel.ReactiveGathering.GatherController>();
+        hero.AddComponent<Dravirel.Network.PlayerIdentity>();
+        hero.AddComponent<Dravirel.Inventory.Network.InventorySync>();
         // The hero the chat names.
         hero.AddComponent<Dravirel.RPG.Hero>().heroes = Dravirel.RPG.Heroes.Allure;
 

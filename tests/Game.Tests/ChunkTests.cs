@@ -311,5 +311,24 @@ namespace Game.Tests
             Assert.Matches("^<color=#[0-9A-F]{6}>Allure</color> hello$", line.text);
             Assert.Equal("", GameObject.Find("Chat/Input").GetComponent<TMP_InputField>().text);
         }
+
+        [Fact]
+        public void J52_HitOnInteractionTheReactiveTreeFallsAndItsWoodGoesIntoTheInventory()
+        {
+            OpenWorld();
+            var tree = GameObject.Find("ReactiveTree").GetComponent<Dravirel.ReactiveGathering.Gatherable>();
+            LineReader.Run(":axis Horizontal 1 0.12");
+            LineReader.Run(":wait 0.2");
+            Assert.True(GameObject.Find("GatherBallons/Wood").activeSelf);
+
+            // Three hits of 10 fell its 30 hp. Its thrower starts on the tree, which the fall switches off at once: of its
+            // three logs, the first is thrown, flies to the hero and goes into the bag.
+            for (int i = 0; i < 3; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
+            LineReader.Run(":wait 1");
+            Assert.True(tree.destructed);
+            Assert.False(tree.gameObject.activeSelf);
+            var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
+            Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));
+        }
     }
 }

@@ -63,4 +63,19 @@ public static class ChunkHero
         spell.skillParam = "Cast";
         spell.groundCast = false;
     }
+
+    /// <summary>The HUD's hero name and portrait, which follow the name of the local player's hero (its prefab's).</summary>
+    public static void Portrait(GameObject hud)
+    {
+        var name = WorldScene.Obj("HeroName", hud).AddComponent<Dravirel.Character.UI.HeroName>();
+        name.text = name.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        var portrait = WorldScene.Obj("HeroImage", hud).AddComponent<Dravirel.Character.UI.HeroImage>();
+        portrait.image = portrait.gameObject.AddComponent<UnityEngine.UI.Image>();
+        foreach (var hero in new[] { "Allure", "Ninn", "Lance", "Rhys", "Vylat" })
+        {
+            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = hero;
+            typeof(Dravirel.Character.UI.HeroImage).GetField(hero).SetValue(portrait, sprite);
+        }
+    }
 }

@@ -173,7 +173,7 @@ public static class ChunkScene
         world.AddComponent<NetworkIdentity>();
         // The hero: its PlayerLoad, on the copy the local player owns, lists the players for the chunk director and
         // gives the hero its camera (copies owned by others become kinematic triggers).
-        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
+        manager.playerPrefab = Prefab(prefabs, "Allure", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
         manager.playerPrefab.tag = "Player";
         var unit = manager.playerPrefab.GetComponent<Unit>();
         unit.hp = 100;
@@ -295,6 +295,7 @@ public static class ChunkScene
 
         var hud = Obj("HUD");
         hud.AddComponent<Dravirel.UI.DataBinding.Contexts.HeroHPBarContext>();
+        ChunkHero.Portrait(hud);
         foreach (var (name, tag, mana) in new[] { ("HPBar", "PlayerHealthBar", false), ("ManaBar", "PlayerManaBar", true) })
         {
             var bar = Obj(name, hud).AddComponent<Dravirel.Combat.UI.HeroHealthBar>();

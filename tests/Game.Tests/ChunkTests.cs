@@ -66,6 +66,8 @@ namespace Game.Tests
             // The hero has loaded: its HUD bars show its health, its bag took the radial menu's eight shortcut slots, and
             // 8 s after the load the tutorial chain starts its first quest (day 0) and lists its objective.
             Assert.Equal("100", GameObject.Find("HUD/HPBar/Text").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(("Allure", "Allure"), (GameObject.Find("HUD/HeroName").GetComponent<TextMeshProUGUI>().text,
+                GameObject.Find("HUD/HeroImage").GetComponent<UnityEngine.UI.Image>().sprite.name));
             Assert.Same(AccessUtility.inventory, PlayerManager.inventory);
             Assert.Equal(AccessUtility.radialController.slots, PlayerManager.inventory.shortcuts);
             Assert.Equal(8, PlayerManager.inventory.shortcuts.Count);

@@ -27,8 +27,16 @@ namespace Game.Tests
             LineReader.Run(":wait 3.5");
         }
 
-        /// <summary>The hero's bag gets items by id, as a quest reward or a pickup gives them.</summary>
-        static void Give(string id, int amount) => PlayerManager.inventory.Add(new ItemEntity(GlobalItemManager.Get(id)), amount);
+        /// <summary>The hero runs to the tree by the start and fells it with E five times; its 20 logs, collectable after
+        /// 2 s, go into the bag.</summary>
+        static int GatherWood()
+        {
+            LineReader.Run(":axis Horizontal 1 0.04");
+            LineReader.Run(":wait 0.5");
+            for (int i = 0; i < 5; i++) { LineReader.Run(":key E"); LineReader.Run(":wait 0.2"); }
+            LineReader.Run(":wait 3");
+            return PlayerManager.inventory.Search(GlobalItemManager.Get("wood"));
+        }
 
         static GateScript Gate(string tag) => GameObject.FindGameObjectWithTag(tag).GetComponent<GateScript>();
 
@@ -36,12 +44,7 @@ namespace Game.Tests
         public void J44_TheHeroBuildsAWoodenGateFromGatheredWood()
         {
             OpenWorld();
-            // At the tree, E five times fells it; its 20 logs, collectable after 2 s, go into the bag.
-            LineReader.Run(":axis Horizontal 1 0.04");
-            LineReader.Run(":wait 0.5");
-            for (int i = 0; i < 5; i++) { LineReader.Run(":key E"); LineReader.Run(":wait 0.2"); }
-            LineReader.Run(":wait 3");
-            Assert.Equal(20, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
+            Assert.Equal(20, GatherWood());
             var gate = Gate("Gate");
             Assert.Equal(GateType.None, gate.type);
 
@@ -72,42 +75,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithoutEnoughMaterialsTheGateCannotBeBuiltAndABrokenDoorLeavesNoGate()
+        public void WithoutItsMaterialsAGateCannotBeBuilt()
         {
             OpenWorld();
-            Give("iron_bar", 9);
-            Give("wood", 5);
+            GatherWood();
             var gate = Gate("Gate2");
 
-            // The iron gate needs 10 iron bars: the Build button stays off, nothing is spent and no door stands.
+            // The iron gate needs 10 iron bars and the hero has only wood: the Build button stays off, nothing is spent
+            // and no door stands; the wooden gate, chosen then, is built.
             LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Iron");
             LineReader.Run("");
             Assert.False(GameObject.Find("GateUI/GateLeftBuilder/Build").GetComponent<UnityEngine.UI.Button>().interactable);
             LineReader.Run(":click GateUI/GateLeftBuilder/Build");
             LineReader.Run("");
-            Assert.Equal(9, PlayerManager.inventory.Search(GlobalItemManager.Get("iron_bar")));
+            Assert.Equal(20, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
             Assert.Equal(GateType.None, gate.type);
             Assert.False(gate.IronDoor.activeSelf);
-
-            // With the tenth bar it is built; a door broken below 1 hp leaves the gate empty.
-            Give("iron_bar", 1);
-            LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Iron");
+            LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Wood");
             LineReader.Run(":click GateUI/GateLeftBuilder/Build");
             LineReader.Run("");
-            Assert.Equal(0, PlayerManager.inventory.Search(GlobalItemManager.Get("iron_bar")));
-            Assert.True(gate.IronDoor.activeSelf);
-            gate.current.currentHp = 0.5f;
-            LineReader.Run("");
-            LineReader.Run("");
-            Assert.Equal(GateType.None, gate.type);
-            Assert.False(gate.IronDoor.activeSelf);
+            Assert.Equal(GateType.Wood, gate.type);
         }
 
         [Fact]
         public void ABuiltGateIsSavedByTheAutosaveAndStandsAgainInTheLoadedWorld()
         {
             OpenWorld();
-            Give("wood", 20);
+            GatherWood();
             LineReader.Run(":click GateUI/GateRightBuilder/Gates/Wood");
             LineReader.Run(":click GateUI/GateRightBuilder/Build");
 

@@ -50,6 +50,8 @@ public static class ChunkHero
         hero.AddComponent<Dravirel.ReactiveGathering.GatherController>();
         hero.AddComponent<Dravirel.Network.PlayerIdentity>();
         hero.AddComponent<Dravirel.Inventory.Network.InventorySync>();
+        hero.AddComponent<Dravirel.DefinitiveCombat.NetworkDamageable>();
+        hero.AddComponent<Dravirel.DefinitiveCombat.Knockback>();
         // The hero the chat names.
         hero.AddComponent<Dravirel.RPG.Hero>().heroes = Dravirel.RPG.Heroes.Allure;
 
@@ -77,5 +79,32 @@ public static class ChunkHero
             sprite.name = hero;
             typeof(Dravirel.Character.UI.HeroImage).GetField(hero).SetValue(portrait, sprite);
         }
+    }
+
+    /// <summary>A thorn bush on the way east: a unit whose simple hitter, on the server, hits with the skill "slash" any unit
+    /// of the hero's layer that enters it, through its damager (the hero is knocked back).</summary>
+    public static void Thorns(Dravirel.Game.MistsOfNoyah game, GameObject prefabs)
+    {
+        // The collision fixers a knocked-back unit puts at its sides.
+        game.CollisionFixer = WorldScene.Prefab(prefabs, "CollisionFixer");
+        var thorns = WorldScene.Obj("Thorns");
+        thorns.transform.position = new Vector3(60, 0, 0);
+        var identity = thorns.AddComponent<Mirror.NetworkIdentity>();
+        var unit = thorns.AddComponent<Unit>();
+        unit.isNpc = true;
+        unit.shouldHaveDespawner = false;
+        unit.hp = 1000;
+        unit.physicAttack = 100;
+        var box = thorns.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(2, 2);
+        var damager = thorns.AddComponent<Dravirel.DefinitiveCombat.NetworkDamager>();
+        damager.unit = unit;
+        var hitter = thorns.AddComponent<Dravirel.DefinitiveCombat.NetworkSimpleHitter>();
+        hitter.identity = identity;
+        hitter.isServer = true;
+        hitter.networkDamager = damager;
+        hitter.whatIsEnemy = 1 << 0;
+        hitter.skill = game.skillDatabase.skills.Find(s => s.ID == "slash");
     }
 }

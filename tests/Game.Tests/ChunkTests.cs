@@ -288,7 +288,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J46_TheManaBarFollowsACast()
+        public void J46_TheBarsFollowAHitAndACast()
         {
             OpenWorld();
             static string Bar(string name) => GameObject.Find("HUD/" + name + "/Text").GetComponent<TextMeshProUGUI>().text;
@@ -301,6 +301,11 @@ namespace Game.Tests
             Assert.Equal(("30", 0.6f), (Bar("ManaBar"), mana.fillAmount));
             LineReader.Run(":press Skill1");
             Assert.Equal("30", Bar("ManaBar"));
+
+            // Into the thorns east of the gates: their slash takes its damage off the HP bar.
+            LineReader.Run(":axis Horizontal 1 0.3");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(("90", 0.9f), (Bar("HPBar"), GameObject.Find("HUD/HPBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount));
         }
 
         [Fact]

@@ -33,6 +33,7 @@ public static class ChunkScene
     {
         SceneManager.Register(Name, Build);
         SceneManager.Register(PhotonLobby.Name, PhotonLobby.Build);
+        PhotonNetworkScene.Register();
     }
 
     public static void Build()
@@ -68,6 +69,11 @@ public static class ChunkScene
         chatUi.history = Obj("History", chat);
         chatUi.historyFade = chat.AddComponent<CanvasGroup>();
         chatUi.inputFade = chatUi.inputField.gameObject.AddComponent<CanvasGroup>();
+        // Its lines: up to 20 under the history, each a copy of the line prefab; the menus controller that a sent line closes.
+        chatUi.messageLimit = 20;
+        chatUi.mainParent = chat.AddComponent<RectTransform>();
+        chatUi.textPrefab = Prefab(prefabs, "ChatLine", typeof(TextMeshProUGUI));
+        Obj("Menus").AddComponent<Dravirel.UI.Navigation.GameMenusController>();
 
         // Repositories: every chunk of the world, and the chunks loaded now.
         var all = Obj("WorldChunks");
@@ -167,11 +173,12 @@ public static class ChunkScene
         world.AddComponent<NetworkIdentity>();
         // The hero: its PlayerLoad, on the copy the local player owns, lists the players for the chunk director and
         // gives the hero its camera (copies owned by others become kinematic triggers).
-        manager.playerPrefab = Prefab(prefabs, "Hero", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
+        manager.playerPrefab = Prefab(prefabs, "Allure", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
         manager.playerPrefab.tag = "Player";
         var unit = manager.playerPrefab.GetComponent<Unit>();
         unit.hp = 100;
         unit.shouldHaveDespawner = false;
+        ChunkHero.Build(manager.playerPrefab);
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
         manager.autoCreatePlayer = true;
@@ -183,6 +190,8 @@ public static class ChunkScene
         holder.lanTransporter = Obj("LanTransport", net).AddComponent<TelepathyTransport>();
 
         ChunkGates.Build(mon, manager.playerPrefab, world.GetComponent<NetworkWorld>());
+        ChunkGathering.Build(prefabs);
+        ChunkHero.Thorns(mon, prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);
@@ -208,12 +217,14 @@ public static class ChunkScene
         return biome;
     }
 
-    /// <summary>A room: its ground, one chunk wide, and a spot for each kind of chunk entity.</summary>
+    /// <summary>A room: its ground, one chunk wide with its top 1 below the room's corner, and a spot for each kind of chunk entity.</summary>
     static GameObject Room(GameObject prefabs, string name)
     {
         var room = Prefab(prefabs, name);
         var ground = Obj("Ground", room);
         ground.AddComponent<BoxCollider2D>().size = new Vector2(BiomeFactory.CHUNKSIZE, 2);
+        ground.transform.localPosition = new Vector3(BiomeFactory.CHUNKSIZE / 2f, -2, 0);
+        ground.layer = ChunkHero.GroundLayer;
         foreach (var row in entityRows)
         {
             var spot = Obj(row["name"] + "Spot", room);
@@ -285,6 +296,8 @@ public static class ChunkScene
         camera.AddComponent<Camera>();
 
         var hud = Obj("HUD");
+        hud.AddComponent<Dravirel.UI.DataBinding.Contexts.HeroHPBarContext>();
+        ChunkHero.Portrait(hud);
         foreach (var (name, tag, mana) in new[] { ("HPBar", "PlayerHealthBar", false), ("ManaBar", "PlayerManaBar", true) })
         {
             var bar = Obj(name, hud).AddComponent<Dravirel.Combat.UI.HeroHealthBar>();

@@ -30,14 +30,21 @@ public static class LineReader
                 return !EngineHost.QuitRequested;
             case ":press" when parts.Length > 1:
                 player.PressButton(parts[1]);
-                break;
+                Input.SetButton(parts[1], true);
+                EngineHost.Step();
+                Input.SetButton(parts[1], false);
+                return !EngineHost.QuitRequested;
             case ":hold" when parts.Length > 1:
                 player.HoldButton(parts[1], Number(parts, 2, 1f));
+                Input.SetButton(parts[1], true);
                 EngineHost.RunSeconds(Number(parts, 2, 1f));
+                Input.SetButton(parts[1], false);
                 return !EngineHost.QuitRequested;
             case ":axis" when parts.Length > 2:
                 player.HoldButton(parts[1], Number(parts, 3, 1f), Number(parts, 2, 0f));
+                Input.SetAxis(parts[1], Number(parts, 2, 0f));
                 EngineHost.RunSeconds(Number(parts, 3, 1f));
+                Input.SetAxis(parts[1], 0f);
                 return !EngineHost.QuitRequested;
             case ":key" when parts.Length > 1:
                 if (!Enum.TryParse(parts[1], true, out KeyCode key)) { Console.WriteLine("Unknown key: " + parts[1]); break; }
@@ -79,6 +86,18 @@ public static class LineReader
                 Hover(Find(parts[2]));
                 EngineHost.Step();
                 Input.SetKey(KeyCode.Mouse0, false);
+                break;
+            case ":type" when parts.Length > 1:
+                var field = Find(parts[1]);
+                UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(field);
+                var typed = line.Substring(line.IndexOf(parts[1], parts[0].Length) + parts[1].Length).Trim();
+                if (field?.GetComponent<TMP_InputField>() is TMP_InputField tmp) tmp.text = typed;
+                else if (field?.GetComponent<InputField>() is InputField plain) plain.text = typed;
+                else Console.WriteLine("No field at " + parts[1]);
+                break;
+            case ":submit" when parts.Length > 1:
+                var events = UnityEngine.EventSystems.EventSystem.current;
+                if (events != null && events.currentSelectedGameObject != null && events.currentSelectedGameObject == Find(parts[1])) events.SetSelectedGameObject(null);
                 break;
             case ":show" when parts.Length > 1:
                 var root = Find(line.Substring(parts[0].Length).Trim());

@@ -15,11 +15,12 @@ namespace Game.Tests
     /// <summary>The Photon-era chunk world: the lobby's single-player room, then the scene "World".</summary>
     public class ChunkTests
     {
-        /// <summary>A fresh Photon client (offline, in no room), the lobby open, and no world chosen yet.</summary>
+        /// <summary>A fresh Photon client (offline, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
         internal static void OpenLobby(bool keepSaves = false)
         {
             if (!keepSaves) { Sandbox.NewDataDir(); PersistenceManager.noyah = null; }
             MenuCommunicator.Reset();
+            TordeVel.DataBinding.ContextHolder.map.Clear();
             if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
             Scenes.Open(PhotonLobby.Name);
             LineReader.Run("");
@@ -65,6 +66,8 @@ namespace Game.Tests
             // The hero has loaded: its HUD bars show its health, its bag took the radial menu's eight shortcut slots, and
             // 8 s after the load the tutorial chain starts its first quest (day 0) and lists its objective.
             Assert.Equal("100", GameObject.Find("HUD/HPBar/Text").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(("Allure", "Allure"), (GameObject.Find("HUD/HeroName").GetComponent<TextMeshProUGUI>().text,
+                GameObject.Find("HUD/HeroImage").GetComponent<UnityEngine.UI.Image>().sprite.name));
             Assert.Same(AccessUtility.inventory, PlayerManager.inventory);
             Assert.Equal(AccessUtility.radialController.slots, PlayerManager.inventory.shortcuts);
             Assert.Equal(8, PlayerManager.inventory.shortcuts.Count);
@@ -263,6 +266,94 @@ namespace Game.Tests
             LineReader.Run(":click UI/CraftingWindow/Craft");
             LineReader.Run(":wait 1");
             Assert.All(Object.FindObjectOfType<Project.Framework.Crafting.CraftingQueue>().crafts, c => Assert.True(c.slot.isEmpty));
+        }
+
+        [Fact]
+        public void J45_TheHeroWalksJumpsAndAttacks()
+        {
+            OpenWorld();
+            var hero = GameObject.FindGameObjectWithTag("Player");
+            var mover = hero.GetComponent<HeroController>();
+            var combat = hero.GetComponent<HeroCombatController>();
+            Assert.Equal(-0.5f, hero.transform.position.y, 2);
+            Assert.True(mover.grounded);
+
+            // Right: the hero runs; released, it stops and idles on the ground.
+            LineReader.Run(":axis Horizontal 1 0.1");
+            LineReader.Run(":wait 0.2");
+            float x = hero.transform.position.x;
+            Assert.InRange(x, 5, 40);
+            Assert.IsType<Idle>(mover.stateMachine.currentState);
+
+            // Jump, held: it rises, then lands where it stood.
+            LineReader.Run(":hold Jump 0.3");
+            Assert.True(hero.transform.position.y > 2);
+            LineReader.Run(":wait 2");
+            Assert.Equal(-0.5f, hero.transform.position.y, 2);
+            Assert.True(mover.grounded);
+
+            // Fire1 three times in rhythm: the three hits of the combo, then it starts over.
+            LineReader.Run(":press Fire1");
+            Assert.Equal((1, true), (combat.comboCounterManager, hero.GetComponent<Animator>().GetBool("Attack1")));
+            LineReader.Run(":wait 0.26");
+            LineReader.Run(":press Fire1");
+            LineReader.Run(":wait 0.21");
+            LineReader.Run(":press Fire1");
+            Assert.Equal(3, combat.comboCounterManager);
+            Assert.True(combat.isAttacking);
+            LineReader.Run(":wait 0.5");
+            Assert.Equal((0, false, true), (combat.comboCounterManager, combat.isAttacking, combat.canAttack));
+        }
+
+        [Fact]
+        public void J46_TheBarsFollowAHitAndACast()
+        {
+            OpenWorld();
+            static string Bar(string name) => GameObject.Find("HUD/" + name + "/Text").GetComponent<TextMeshProUGUI>().text;
+            var mana = GameObject.Find("HUD/ManaBar/Fill").GetComponent<UnityEngine.UI.Image>();
+            Assert.Equal(("100", "50", 1f), (Bar("HPBar"), Bar("ManaBar"), mana.fillAmount));
+
+            // Skill1 spends 20 of the 50 mana; a second press within the cooldown spends nothing.
+            LineReader.Run(":press Skill1");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(("30", 0.6f), (Bar("ManaBar"), mana.fillAmount));
+            LineReader.Run(":press Skill1");
+            Assert.Equal("30", Bar("ManaBar"));
+
+            // Into the thorns east of the gates: their slash takes its damage off the HP bar.
+            LineReader.Run(":axis Horizontal 1 0.3");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(("90", 0.9f), (Bar("HPBar"), GameObject.Find("HUD/HPBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount));
+        }
+
+        [Fact]
+        public void J48_AChatLineTypedAndSubmittedReachesTheChat()
+        {
+            OpenWorld();
+            LineReader.Run(":type Chat/Input hello");
+            LineReader.Run(":submit Chat/Input");
+            var line = Assert.Single(GameObject.Find("Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
+            Assert.Matches("^<color=#[0-9A-F]{6}>Allure</color> hello$", line.text);
+            Assert.Equal("", GameObject.Find("Chat/Input").GetComponent<TMP_InputField>().text);
+        }
+
+        [Fact]
+        public void J52_HitOnInteractionTheReactiveTreeFallsAndItsWoodGoesIntoTheInventory()
+        {
+            OpenWorld();
+            var tree = GameObject.Find("ReactiveTree").GetComponent<Dravirel.ReactiveGathering.Gatherable>();
+            LineReader.Run(":axis Horizontal 1 0.12");
+            LineReader.Run(":wait 0.2");
+            Assert.True(GameObject.Find("GatherBallons/Wood").activeSelf);
+
+            // Three hits of 10 fell its 30 hp. Its thrower starts on the tree, which the fall switches off at once: of its
+            // three logs, the first is thrown, flies to the hero and goes into the bag.
+            for (int i = 0; i < 3; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
+            LineReader.Run(":wait 1");
+            Assert.True(tree.destructed);
+            Assert.False(tree.gameObject.activeSelf);
+            var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
+            Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));
         }
     }
 }

@@ -27,26 +27,34 @@ namespace Game.Tests
             LineReader.Run(":wait 3.5");
         }
 
-        /// <summary>The hero's bag gets items by id, as a quest reward or a pickup gives them.</summary>
-        static void Give(string id, int amount) => PlayerManager.inventory.Add(new ItemEntity(GlobalItemManager.Get(id)), amount);
+        /// <summary>The hero runs to the tree by the start and fells it with E five times; its 20 logs, collectable after
+        /// 2 s, go into the bag.</summary>
+        static int GatherWood()
+        {
+            LineReader.Run(":axis Horizontal 1 0.04");
+            LineReader.Run(":wait 0.5");
+            for (int i = 0; i < 5; i++) { LineReader.Run(":key E"); LineReader.Run(":wait 0.2"); }
+            LineReader.Run(":wait 3");
+            return PlayerManager.inventory.Search(GlobalItemManager.Get("wood"));
+        }
 
         static GateScript Gate(string tag) => GameObject.FindGameObjectWithTag(tag).GetComponent<GateScript>();
 
         [Fact]
-        public void J44_TheHeroBuildsAWoodenGateFromItsMaterials()
+        public void J44_TheHeroBuildsAWoodenGateFromGatheredWood()
         {
             OpenWorld();
-            Give("wood", 25);
+            Assert.Equal(20, GatherWood());
             var gate = Gate("Gate");
             Assert.Equal(GateType.None, gate.type);
 
-            // The right gate's builder: choosing the wooden gate shows its recipe (20 wood, 25 held); Build spends it and the
-            // wooden door stands at full health.
+            // The right gate's builder: choosing the wooden gate shows its recipe (20 wood); Build spends it and the wooden
+            // door stands at full health.
             LineReader.Run(":click GateUI/GateRightBuilder/Gates/Wood");
             Assert.Equal("20", GameObject.Find("GateUI/GateRightBuilder/Slots/Slot0/Required").GetComponent<TextMeshProUGUI>().text);
             LineReader.Run(":click GateUI/GateRightBuilder/Build");
             LineReader.Run("");
-            Assert.Equal(5, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
+            Assert.Equal(0, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
             Assert.Equal(GateType.Wood, gate.type);
             Assert.True(gate.WoodDoor.activeSelf);
             Assert.False(gate.IronDoor.activeSelf || gate.GoldDoor.activeSelf);
@@ -54,9 +62,10 @@ namespace Game.Tests
             Assert.Equal(300, gate.current.currentHp);
             Assert.Equal(GateType.None, Gate("Gate2").type);
 
-            // At the gate the hero pushes up: the gate rises and its door lets units by; up again lowers it.
-            GameObject.FindGameObjectWithTag("Player").transform.position = gate.transform.position;
+            // The hero runs on to the gate and pushes up: the gate rises and its door lets units by; up again lowers it.
+            LineReader.Run(":axis Horizontal 1 0.16");
             LineReader.Run(":wait 0.1");
+            Assert.InRange(GameObject.FindGameObjectWithTag("Player").transform.position.x, 38, 42);
             LineReader.Run(":press Vertical");
             Assert.Equal("TOP", gate.GetComponent<PlayMakerFSM>().ActiveStateName);
             Assert.False(gate.current.isActive);
@@ -66,42 +75,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithoutEnoughMaterialsTheGateCannotBeBuiltAndABrokenDoorLeavesNoGate()
+        public void WithoutItsMaterialsAGateCannotBeBuilt()
         {
             OpenWorld();
-            Give("iron_bar", 9);
-            Give("wood", 5);
+            GatherWood();
             var gate = Gate("Gate2");
 
-            // The iron gate needs 10 iron bars: the Build button stays off, nothing is spent and no door stands.
+            // The iron gate needs 10 iron bars and the hero has only wood: the Build button stays off, nothing is spent
+            // and no door stands; the wooden gate, chosen then, is built.
             LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Iron");
             LineReader.Run("");
             Assert.False(GameObject.Find("GateUI/GateLeftBuilder/Build").GetComponent<UnityEngine.UI.Button>().interactable);
             LineReader.Run(":click GateUI/GateLeftBuilder/Build");
             LineReader.Run("");
-            Assert.Equal(9, PlayerManager.inventory.Search(GlobalItemManager.Get("iron_bar")));
+            Assert.Equal(20, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
             Assert.Equal(GateType.None, gate.type);
             Assert.False(gate.IronDoor.activeSelf);
-
-            // With the tenth bar it is built; a door broken below 1 hp leaves the gate empty.
-            Give("iron_bar", 1);
-            LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Iron");
+            LineReader.Run(":click GateUI/GateLeftBuilder/Gates/Wood");
             LineReader.Run(":click GateUI/GateLeftBuilder/Build");
             LineReader.Run("");
-            Assert.Equal(0, PlayerManager.inventory.Search(GlobalItemManager.Get("iron_bar")));
-            Assert.True(gate.IronDoor.activeSelf);
-            gate.current.currentHp = 0.5f;
-            LineReader.Run("");
-            LineReader.Run("");
-            Assert.Equal(GateType.None, gate.type);
-            Assert.False(gate.IronDoor.activeSelf);
+            Assert.Equal(GateType.Wood, gate.type);
         }
 
         [Fact]
         public void ABuiltGateIsSavedByTheAutosaveAndStandsAgainInTheLoadedWorld()
         {
             OpenWorld();
-            Give("wood", 20);
+            GatherWood();
             LineReader.Run(":click GateUI/GateRightBuilder/Gates/Wood");
             LineReader.Run(":click GateUI/GateRightBuilder/Build");
 

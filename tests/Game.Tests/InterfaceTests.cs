@@ -216,5 +216,34 @@ namespace Game.Tests
             Assert.False(Playing("Ambience/birds"));
             Assert.True(Playing("Ambience/crickets"));
         }
+    
+        [Fact]
+        public void J47_InADungeonThePauseMenuLeadsBackToItsEntry()
+        {
+            Open();
+            LineReader.Run(":press Pause");
+            LineReader.Run(":wait 0.1");
+            var entrance = Menu("Pause").transform.Find("DungeonEntrance").gameObject;
+            Assert.False(entrance.activeSelf);
+            LineReader.Run("StartDungeon witch 0");
+            Assert.True(entrance.activeSelf);
+            LineReader.Run(":click UI/Menus/Pause/DungeonEntrance");
+            LineReader.Run(":wait 2");
+            Assert.Null(Current);
+            Assert.Equal("wd1", Dravirel.Rooms.Passport.Instance.whereIam);
+        }
+
+        [Fact]
+        public void J50_VeromusCastlePlaysHisMusicUntilTheHeroLeaves()
+        {
+            Open();
+            var phase1 = GameObject.Find("Music/verommus_1").GetComponent<AudioSource>();
+            LineReader.Run("Travel vr");
+            LineReader.Run(":wait 2");
+            Assert.True(phase1.isPlaying);
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 8");
+            Assert.False(phase1.isPlaying);
+        }
     }
 }

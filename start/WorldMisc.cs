@@ -1,0 +1,75 @@
+using Cinemachine;
+using Dravirel.Managers;
+using Dravirel.MONGeneral.Camera;
+using Dravirel.Plugins.Parallax;
+using Dravirel.Rooms;
+using Dravirel.UI.Navigation;
+using Mirror.FizzySteam;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>The world scene's remaining parts: the main camera (it shakes) and the hero's virtual camera with its
+/// confiner managers, each room's parallax backdrop, the sound volumes, Veromus's playlist, the autosave icon, the
+/// pause menu's host and dungeon parts, and the hero's networked name.</summary>
+public static class WorldMisc
+{
+    public static void Build(GameObject hero)
+    {
+        var camera = WorldScene.Obj("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>().orthographicSize = 5;
+        camera.AddComponent<CameraShake>();
+        var cinemachine = WorldScene.Obj("HeroCinemachine");
+        cinemachine.AddComponent<CinemachineVirtualCamera>();
+        cinemachine.AddComponent<CinemachineConfiner>();
+        cinemachine.AddComponent<ConfinerManager>();
+        cinemachine.AddComponent<CameraConfinerManager>();
+
+        // Each room carries its backdrop: it joins the camera while the hero is in the room.
+        foreach (var room in Object.FindObjectOfType<RoomManager>().roomList.rooms)
+        {
+            var parallax = WorldScene.Obj("Parallax", room.prefab);
+            parallax.AddComponent<DravirelParallaxManager>().roomid = room.id;
+            var layer = WorldScene.Obj("Layer", parallax).AddComponent<DravirelParallax>();
+            layer.parallaxEffectMultiplier = new Vector2(0.5f, 0.2f);
+        }
+
+        WorldScene.Obj("SoundManager").AddComponent<SoundManager>();
+        var music = Object.FindObjectOfType<AmbientSoundManager>();
+        var playlist = music.gameObject.AddComponent<VeromusPlaylist>();
+        playlist.verommusPhase1 = music.verommusPart1;
+        playlist.verommusPhase2 = music.verommusPart2;
+
+        var canvas = GameObject.Find("UI");
+        var icon = WorldScene.Obj("AutoSaveIcon", canvas).AddComponent<Image>();
+        icon.color = new Color(1, 1, 1, 0);
+        icon.gameObject.AddComponent<AutoSaveIconHandler>().icon = icon;
+
+        Pause(Object.FindObjectOfType<GameMenusController>().pause.UIPrefab);
+        hero.AddComponent<PlayerName>();
+    }
+
+    /// <summary>The pause menu: the invite code of a Steam host (label, field, shown text, eye), and the button back to
+    /// the current dungeon's entry; the checker beside the menu clears the code while the menu is shut.</summary>
+    static void Pause(GameObject pause)
+    {
+        var handler = pause.AddComponent<PauseMenuHandler>();
+        handler.label = WorldScene.Obj("InviteLabel", pause);
+        handler.gameObject = WorldScene.Obj("InviteCode", pause);
+        handler.text = WorldScene.Obj("Code", handler.gameObject).AddComponent<TMP_InputField>();
+        handler.fakeText = WorldScene.Obj("Shown", handler.gameObject).AddComponent<TextMeshProUGUI>();
+        handler.eye = WorldScene.Obj("Eye", handler.gameObject);
+        handler.fade = handler.gameObject.AddComponent<CanvasGroup>();
+        handler.steamManager = Object.FindObjectOfType<FizzySteamworks>();
+        handler.dungeonEnter = WorldScene.Obj("DungeonEntrance", pause).AddComponent<Button>();
+        handler.dungeonEnter.gameObject.AddComponent<Image>();
+
+        var checker = WorldScene.Obj("PauseChecker", pause.transform.parent.gameObject).AddComponent<PauseChecker>();
+        checker.pause = pause;
+        checker.CodeButton = WorldScene.Obj("CodeButton", handler.gameObject);
+        checker.Texts = handler.label;
+        checker.input = handler.text;
+        checker.eye = handler.eye;
+    }
+}

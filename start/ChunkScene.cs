@@ -173,6 +173,7 @@ public static class ChunkScene
         unit.hp = 100;
         unit.shouldHaveDespawner = false;
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
+        WorldMisc.ChunkCamera(manager.playerPrefab.GetComponent<PlayerLoad>().cinemachine);
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
         manager.autoCreatePlayer = true;
         WorldScene.Set(manager, "_networkWorld", world.GetComponent<NetworkWorld>());

@@ -24,6 +24,7 @@ public static class Scenes
     public static void BuildBoot()
     {
         new GameObject("SteamDRM").AddComponent<SteamDRM>();
+        WorldMisc.Boot();
     }
 
     /// <summary>Registers the scenes and loads one at once, as the player does at its start; for tests and tries.</summary>

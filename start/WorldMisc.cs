@@ -50,6 +50,24 @@ public static class WorldMisc
         hero.AddComponent<PlayerName>();
     }
 
+    /// <summary>The boot scene's game manager, kept across scenes, with the five hero classes.</summary>
+    public static void Boot()
+    {
+        var manager = new GameObject("GameManager").AddComponent<GameManager>();
+        for (int i = 0; i < manager.heroClasses.Length; i++)
+        {
+            manager.heroClasses[i] = ScriptableObject.CreateInstance<HeroClass>();
+            manager.heroClasses[i].name = ((GameManager.HeroClasses)i).ToString();
+        }
+    }
+
+    /// <summary>The chunk world's hero camera lowers its view while the hero is off the ground.</summary>
+    public static void ChunkCamera(GameObject camera)
+    {
+        camera.AddComponent<CinemachineCameraOffset>();
+        camera.AddComponent<CinemachineOffsetCorrection>().whatIsGround = 1;
+    }
+
     /// <summary>The pause menu: the invite code of a Steam host (label, field, shown text, eye), and the button back to
     /// the current dungeon's entry; the checker beside the menu clears the code while the menu is shut.</summary>
     static void Pause(GameObject pause)

@@ -173,8 +173,8 @@ public static class ChunkScene
         unit.hp = 100;
         unit.shouldHaveDespawner = false;
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
-        WorldMisc.ChunkCamera(manager.playerPrefab.GetComponent<PlayerLoad>().cinemachine);
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
+        WorldMisc.Chunk(manager.playerPrefab.GetComponent<PlayerLoad>().cinemachine);
         manager.autoCreatePlayer = true;
         WorldScene.Set(manager, "_networkWorld", world.GetComponent<NetworkWorld>());
         WorldScene.Set(manager, "_spawnPathFinder", finder);

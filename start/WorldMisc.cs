@@ -36,6 +36,8 @@ public static class WorldMisc
         }
 
         WorldScene.Obj("SoundManager").AddComponent<SoundManager>();
+        // Feedbacks ask for the pad's rumble by message.
+        WorldScene.Obj("Rumble").AddComponent<Dravirel.Utils.Rumble>();
         var music = Object.FindObjectOfType<AmbientSoundManager>();
         var playlist = music.gameObject.AddComponent<VeromusPlaylist>();
         playlist.verommusPhase1 = music.verommusPart1;
@@ -48,6 +50,36 @@ public static class WorldMisc
 
         Pause(Object.FindObjectOfType<GameMenusController>().pause.UIPrefab);
         hero.AddComponent<PlayerName>();
+        Trap(hero);
+    }
+
+    public const int TrapLayer = 13;
+
+    /// <summary>Spike traps, on their own layer, which the hero's hurt box meets: a few steps into the tutorial room, and in the
+    /// witch's dungeon; the cigar (console FumarCigarin, or its buff) halves what traps take.</summary>
+    static void Trap(GameObject hero)
+    {
+        WorldScene.Obj("Cigarin").AddComponent<Cigarin>();
+        LayerMask.SetLayerName(TrapLayer, "Trap");
+        hero.GetComponent<Dravirel.RPG.Hurtbox>().whatIsEnemy |= 1 << TrapLayer;
+        Spikes("tutorial", 4);
+        // The witch's dungeon holds more, which only its "extratrap" affix shows.
+        var extra = Spikes("wd1", 40);
+        extra.AddComponent<SpriteRenderer>();
+        extra.AddComponent<TrapDungeonDisabler>();
+    }
+
+    static GameObject Spikes(string room, float x)
+    {
+        var prefab = Object.FindObjectOfType<RoomManager>().roomList.rooms.Find(r => r.id == room).prefab;
+        var trap = WorldScene.Obj("Spikes", prefab.transform.GetChild(0).gameObject);
+        trap.layer = TrapLayer;
+        trap.transform.localPosition = new Vector3(x, 0, 0);
+        var box = trap.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(4, 3);
+        trap.AddComponent<Dravirel.RPG.Trap>().damageBasedOnHealthPercentage = 10;
+        return trap;
     }
 
     /// <summary>The boot scene's game manager, kept across scenes, with the five hero classes.</summary>
@@ -61,9 +93,12 @@ public static class WorldMisc
         }
     }
 
-    /// <summary>The chunk world's hero camera lowers its view while the hero is off the ground.</summary>
-    public static void ChunkCamera(GameObject camera)
+    /// <summary>The chunk world's hero camera lowers its view while the hero is off the ground; the HUD shows the
+    /// hero's world coordinate.</summary>
+    public static void Chunk(GameObject camera)
     {
+        var coord = WorldScene.Obj("Coord", GameObject.Find("HUD"));
+        coord.AddComponent<Coord>().coord = coord.AddComponent<TextMeshProUGUI>();
         camera.AddComponent<CinemachineCameraOffset>();
         camera.AddComponent<CinemachineOffsetCorrection>().whatIsGround = 1;
     }
@@ -86,6 +121,11 @@ public static class WorldMisc
         var checker = WorldScene.Obj("PauseChecker", pause.transform.parent.gameObject).AddComponent<PauseChecker>();
         checker.pause = pause;
         checker.CodeButton = WorldScene.Obj("CodeButton", handler.gameObject);
+        var copy = checker.CodeButton.AddComponent<CopyText>();
+        copy.InputField = handler.text;
+        checker.CodeButton.AddComponent<Button>().onClick.AddListener(copy.Copy);
+        // Opening the menu selects its first button.
+        pause.AddComponent<SelectObject>().obj = pause.transform.Find("Options").gameObject;
         checker.Texts = handler.label;
         checker.input = handler.text;
         checker.eye = handler.eye;

@@ -29,5 +29,23 @@ namespace Game.Tests
             }
             finally { Debug.Logged -= listen; }
         }
-    }
+    
+        [Fact]
+        public void J5_FumarCigarinHalvesWhatTheTutorialsSpikesTake()
+        {
+            World.Open();
+            var hp = Dravirel.RPG.Health.Instance;
+            LineReader.Run("Travel tutorial");
+            LineReader.Run(":wait 2");
+            // Walking into the spikes takes a tenth of the health.
+            LineReader.Run(":axis Horizontal 1 0.6");
+            Assert.Equal(hp.Max * 0.9f, hp.Current, 0);
+            LineReader.Run("FumarCigarin");
+            LineReader.Run(":wait 0.1");
+            float before = hp.Current;
+            // Five more hits in 4 s (one each 0.8 s), each now a twentieth.
+            LineReader.Run(":wait 4");
+            Assert.InRange(before - hp.Current, hp.Max * 0.2f, hp.Max * 0.3f);
+        }
+}
 }

@@ -48,6 +48,11 @@ public static class WorldMisc
         icon.color = new Color(1, 1, 1, 0);
         icon.gameObject.AddComponent<AutoSaveIconHandler>().icon = icon;
 
+        // The HUD's portrait shows the hero's face among the five.
+        var portrait = WorldScene.Obj("Portrait", canvas).AddComponent<SelectObjectByHero>();
+        foreach (var face in new[] { "Allure", "Lance", "Vylat", "Rhys", "Ninn" })
+            typeof(SelectObjectByHero).GetField(face).SetValue(portrait, WorldScene.Obj(face, portrait.gameObject));
+
         Pause(Object.FindObjectOfType<GameMenusController>().pause.UIPrefab);
         hero.AddComponent<PlayerName>();
         Trap(hero);

@@ -98,10 +98,12 @@ public static class WorldMisc
         }
     }
 
-    /// <summary>The chunk world's hero camera lowers its view while the hero is off the ground; the HUD shows the
-    /// hero's world coordinate.</summary>
+    /// <summary>The chunk world's hero camera lowers its view while the hero is off the ground; the respawn point; the
+    /// HUD shows the hero's world coordinate.</summary>
     public static void Chunk(GameObject camera)
     {
+        // The hero comes back where the network manager spawns it.
+        WorldScene.Obj("RespawnPoint", GameObject.FindWithTag("NetworkManager")).AddComponent<Dravirel.Utils.RespawPoint>();
         var coord = WorldScene.Obj("Coord", GameObject.Find("HUD"));
         coord.AddComponent<Coord>().coord = coord.AddComponent<TextMeshProUGUI>();
         camera.AddComponent<CinemachineCameraOffset>();

@@ -181,6 +181,7 @@ public static class ChunkScene
         ChunkHero.Build(manager.playerPrefab);
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
+        WorldMisc.Chunk(manager.playerPrefab.GetComponent<PlayerLoad>().cinemachine);
         manager.autoCreatePlayer = true;
         WorldScene.Set(manager, "_networkWorld", world.GetComponent<NetworkWorld>());
         WorldScene.Set(manager, "_spawnPathFinder", finder);

@@ -181,8 +181,7 @@ public static class WorldCity
         }
         sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { SiteTag, WorldGathering.FarmTag }).ToArray();
 
-        // The hero's name and the corruption its items bring: the sources of the world's corruption.
-        if (hero.GetComponent<PlayerName>() == null) hero.AddComponent<PlayerName>();
+        // The corruption its items bring: the sources of the world's corruption.
         if (hero.GetComponent<Dravirel.Corruption.Corruption>() == null) hero.AddComponent<Dravirel.Corruption.Corruption>();
     }
 

@@ -41,7 +41,7 @@ public static class WorldItems
         BuildLoot(canvas, prefabs);
         Menu("enchant", "Enchant", BuildEnchant(canvas, data));
         Menu("disenchant", "Disenchant", BuildDisenchant(canvas));
-        Menu("furnace", "Furnace", BuildFurnace(canvas, data, crafting));
+        Menu("furnace", "Smelter", BuildFurnace(canvas, data, crafting));
         WorldStations.Build(data, canvas, crafting);
     }
 
@@ -50,7 +50,7 @@ public static class WorldItems
     static GameObject BuildFurnace(GameObject canvas, WorldData data, GlobalRecipeDatabase all)
     {
         var table = WorldScene.Obj("Furnace");
-        table.tag = "Furnace";
+        table.tag = "Smelter";
         var furnace = table.AddComponent<Dravirel.Tables.Furnace>();
         furnace.recipes = ScriptableObject.CreateInstance<GlobalRecipeDatabase>();
         furnace.recipes.recipes = all.recipes.FindAll(r => r.type == Categories.Furnace);

@@ -54,7 +54,6 @@ public static class WorldMisc
             typeof(SelectObjectByHero).GetField(face).SetValue(portrait, WorldScene.Obj(face, portrait.gameObject));
 
         Pause(Object.FindObjectOfType<GameMenusController>().pause.UIPrefab);
-        hero.AddComponent<PlayerName>();
         Trap(hero);
     }
 

@@ -18,7 +18,7 @@ public static class WorldStations
 {
     /// <summary>The stations' tags and their places in the city (the hero arrives at 0; the reach is 1.5).</summary>
     static readonly (string tag, float x)[] Places =
-        { ("Vendor", 3f), ("Storage", 6f), ("Stash", 9f), ("Anvil", -4f), ("Furnace", -8f), ("Mill", -12f), ("Table", -16f), ("Enchant", 10.5f) };
+        { ("Vendor", 3f), ("Storage", 6f), ("Stash", 9f), ("Anvil", -4f), ("Smelter", -8f), ("Grinder", -12f), ("Table", -16f), ("Enchant", 10.5f) };
 
     static readonly List<Dravirel.Item.ItemType> Gear = new List<Dravirel.Item.ItemType>
         { Dravirel.Item.ItemType.Weapons, Dravirel.Item.ItemType.Armors, Dravirel.Item.ItemType.Helmets, Dravirel.Item.ItemType.Accessories };
@@ -28,7 +28,7 @@ public static class WorldStations
         var rooms = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>();
         float cityX = rooms.worldContainer.position.x + rooms.physicalDistanceBetweenEachRoom * (rooms.roomList.rooms.FindIndex(r => r.id == "city") + 1);
         Item Find(string id) => data.items.items.First(i => i.ID == id);
-        var stations = new Dictionary<string, GameObject> { ["Furnace"] = Object.FindObjectOfType<Dravirel.Tables.Furnace>().gameObject };
+        var stations = new Dictionary<string, GameObject> { ["Smelter"] = Object.FindObjectOfType<Dravirel.Tables.Furnace>().gameObject };
         foreach (var (tag, x) in Places)
         {
             var go = stations.TryGetValue(tag, out var found) ? found : stations[tag] = WorldScene.Obj(tag);
@@ -41,14 +41,14 @@ public static class WorldStations
         vendor.list.items = WorldData.Table("vendor.tsv").Select(r => Find(r["item"])).ToList();
 
         WorldItems.Menu("stash", "Stash", BuildStash(canvas));
-        var mill = stations["Mill"].AddComponent<Dravirel.Tables.Mill>();
+        var mill = stations["Grinder"].AddComponent<Dravirel.Tables.Mill>();
         mill.recipes = ScriptableObject.CreateInstance<GlobalRecipeDatabase>();
         mill.recipes.recipes = recipes.recipes.FindAll(r => r.type == Categories.Mill);
         mill.fuelDuration = 10f;
         mill.tierPrices = new[] { 0, 5000, 10000, 20000, 40000 };
         var millScreen = WorldScene.Obj("MillUI", canvas);
         Screen(millScreen.AddComponent<UIController_Mill>(), "millToggle", new List<Item> { Find("wood") }, mill.recipes);
-        WorldItems.Menu("mill", "Mill", millScreen);
+        WorldItems.Menu("mill", "Grinder", millScreen);
         WorldItems.Menu("table", "Table", BuildTable(canvas, Find("wood"), recipes));
         WorldItems.Menu("reforge", "Reforge", BuildReforge(canvas, data));
         WorldItems.Menu("refine", "Refine", BuildRefine(canvas));

@@ -109,7 +109,7 @@ namespace Game.Tests
             World.Open();
             LineReader.Run("AddItem iron_ore 3");
             LineReader.Run("AddItem wood 2");
-            Stations.Open("Furnace");
+            Stations.Open("Smelter");
             Assert.Equal("furnace", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             var furnace = Dravirel.Tables.Furnace.Instance;
             LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "wood"));
@@ -136,7 +136,7 @@ namespace Game.Tests
             LineReader.Run("AddItem barley 2");
             LineReader.Run("AddItem raw_meat 2");
             LineReader.Run("AddItem wood 2");
-            Stations.Open("Mill");
+            Stations.Open("Grinder");
             Assert.Equal("mill", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             LineReader.Run(":rclick " + Stations.Stack("Canvas/MillUI/Items", "barley"));
             LineReader.Run(":rclick " + Stations.Stack("Canvas/MillUI/Items", "wood"));

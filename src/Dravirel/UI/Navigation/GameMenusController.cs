@@ -100,6 +100,8 @@ namespace Dravirel.UI.Navigation
                             case "Anvil":
                             case "Cooking":
                             case "Alchemy":
+                            case "Furnace":
+                            case "Mill":
                                 Enable("crafting");
                                 break;
                             case "Dungeon":

@@ -42,7 +42,7 @@ public static class WorldBossCuca
         // The first room's way on, past its gate.
         var wd1 = rooms.roomList.rooms.First(r => r.id == "wd1").prefab.GetComponent<RoomData>();
         var exit = WorldScene.Obj("BossPortal", wd1.transform.GetChild(0).gameObject);
-        exit.transform.localPosition = new Vector3(330f, 0f, 0f);
+        exit.transform.localPosition = new Vector3(40f, 0f, 0f);
         exit.AddComponent<BoxCollider2D>().isTrigger = true;
         var portal = exit.AddComponent<Portal>();
         portal.whereItGoes = "wd2";
@@ -63,13 +63,14 @@ public static class WorldBossCuca
         var go = WorldScene.Prefab(prefabs, "Cuca", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D));
         // She floats: her teleport hides her 200 units below the arena.
         go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        go.AddComponent<NoyahID>();
+        go.GetComponent<BoxCollider2D>().size = new Vector2(2f, 7f);
         var stats = go.AddComponent<EnemyStats>();
         stats.balanceBase = MobBalanceType.Mage;
         stats.patent = MobPatent.Legendary;
         go.AddComponent<StatsModifier>();
         go.AddComponent<EnemyHealth>().isBoss = true;
         go.AddComponent<EnemyReward>();
+        WorldRooms.Target(go, "Cuca");
         go.AddComponent<PXFeedbackPlayer>();
         var cuca = go.AddComponent<CucaScript>();
         cuca.feedbackPlayer = go.GetComponent<PXFeedbackPlayer>();

@@ -28,12 +28,12 @@ public static class WorldBossHell
         var content = prefab.transform.GetChild(0).gameObject;
 
         // The places his code finds by name.
-        Place(content, "HB Spawn Position", 0f, 8f);
+        Place(content, "HB Spawn Position", 0f, 2f);
         Place(content, "BlockArea Up", 0f, 12f);
         Place(content, "BlockArea Down", 0f, 0f);
         Place(content, "BlockArea Vertical", 0f, 2f);
 
-        WorldRooms.BossSpawner(prefab, "hell", Boss(prefabs), new Vector3(0f, 8f, 0f));
+        WorldRooms.BossSpawner(prefab, "hell", Boss(prefabs), new Vector3(0f, 2f, 0f));
 
         god.spawnerItems.Add(new GodSpawnerItem { name = "hbarm_right", prefab = Arm(prefabs, "HellBossArmRight") });
         god.spawnerItems.Add(new GodSpawnerItem { name = "hbarm_left", prefab = Arm(prefabs, "HellBossArmLeft") });
@@ -84,10 +84,10 @@ public static class WorldBossHell
         var go = WorldScene.Prefab(prefabs, name, typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
         go.AddComponent<BoxCollider2D>().size = size;
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        go.AddComponent<NoyahID>();
         go.AddComponent<EnemyStats>().balanceBase = MobBalanceType.BossFighter;
         go.AddComponent<StatsModifier>();
         go.AddComponent<EnemyHealth>();
+        WorldRooms.Target(go, name);
         go.AddComponent<EnemyReward>();
         go.AddComponent<PXFeedbackPlayer>();
         return go;

@@ -46,9 +46,8 @@ public static class WorldBossIce
     static GameObject Boss(GameObject prefabs)
     {
         var go = WorldScene.Prefab(prefabs, "IceBoss", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
-        go.layer = EnemyLayer;
         go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 8f);
         var stats = go.AddComponent<EnemyStats>();
         stats.balanceBase = MobBalanceType.BossFighter;
         stats.patent = MobPatent.Legendary;
@@ -56,7 +55,7 @@ public static class WorldBossIce
         go.AddComponent<EnemyHealth>().isBoss = true;
         go.AddComponent<EnemyReward>();
         go.AddComponent<PXFeedbackPlayer>();
-        go.AddComponent<Dravirel.MONNetwork.Core.NoyahID>();
+        WorldRooms.Target(go, "Ice Boss");
 
         var boss = go.AddComponent<IceBossScript>();
         boss.player = Range(go, "PlayerSensor", 60f, ~(1 << EnemyLayer), "Player");

@@ -48,7 +48,7 @@ public static class WorldBossKraken
     static GameObject Tentacle(GameObject prefabs)
     {
         var go = Body(prefabs, "KrakenTentacle", 80);
-        go.AddComponent<NoyahID>();
+        WorldRooms.Target(go, "Kraken Tentacle");
         go.AddComponent<BoxCollider2D>().size = new Vector2(2f, 6f);
         go.AddComponent<KrakenTentacle>();
         return go;

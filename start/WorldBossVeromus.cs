@@ -59,15 +59,16 @@ public static class WorldBossVeromus
     static GameObject Boss(GameObject prefabs)
     {
         var go = WorldScene.Prefab(prefabs, "Veromus", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator), typeof(PXFeedbackPlayer), typeof(NoyahID));
-        go.layer = WorldEnemies.EnemyLayer;
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 4f);
+        // A tall body: blows from the floor reach him at his anchors' height.
+        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 7f);
         var stats = go.AddComponent<EnemyStats>();
         stats.balanceBase = MobBalanceType.BossFighter;
         stats.patent = MobPatent.Legendary;
         go.AddComponent<StatsModifier>();
         go.AddComponent<EnemyHealth>().isBoss = true;
         go.AddComponent<EnemyReward>();
+        WorldRooms.Target(go, "Veromus");
         go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
 
         var v = go.AddComponent<Veromus>();
@@ -139,7 +140,7 @@ public static class WorldBossVeromus
         box.isTrigger = true;
         box.size = new Vector2(0.5f, 0.5f);
         go.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
-        go.AddComponent<Dravirel.Misc.ProjectileController>();
+        go.AddComponent<Dravirel.Misc.ProjectileController>().HITFx = WorldScene.Prefab(prefabs, name + "Hit", typeof(ParticleSystem), typeof(AudioSource));
         return go;
     }
 }

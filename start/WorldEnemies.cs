@@ -100,10 +100,10 @@ public static class WorldEnemies
         }
         difficulty.GetDifficulty(difficulty.difficulty);
 
-        // The boss fight: the forest boss and the point it appears at.
+        // The boss fight: the forest boss and the point it appears at, in the forest.
         var bosses = WorldScene.Obj("BossManager").AddComponent<BossManager>();
         Object.FindObjectOfType<Dravirel.General.NonNetworkReferenceHolder>().bossManager = bosses;
-        var city = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms.First(r => r.id == "tutorial").prefab;
+        var city = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms.First(r => r.id == "forest").prefab;
         var point = WorldScene.Obj("JungleBossSpawnPoint", city);
         point.tag = "JungleBossSpawnPoint";
         point.transform.localPosition = new Vector3(12, 1, 0);

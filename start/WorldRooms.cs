@@ -60,12 +60,28 @@ public static class WorldRooms
         Shower(weather, "RainShower", false);
         Shower(weather, "SnowShower", true);
 
-        // The invasion: waves of mobs from both sides of the city.
+        // The invasion: waves of mobs from both sides of the city (scene points beside the city's place), its bar.
         invasion.saver = Object.FindObjectOfType<Saver>();
-        invasion.spawnPointLeft = WorldScene.Obj("InvasionLeft", city.gameObject);
-        invasion.spawnPointLeft.transform.localPosition = new Vector3(-300f, 0f, 0f);
-        invasion.spawnPointRight = WorldScene.Obj("InvasionRight", city.gameObject);
-        invasion.spawnPointRight.transform.localPosition = new Vector3(300f, 0f, 0f);
+        float cityX = rooms.worldContainer.position.x + rooms.physicalDistanceBetweenEachRoom * (rooms.roomList.rooms.FindIndex(r => r.id == "city") + 1);
+        invasion.spawnPointLeft = WorldScene.Obj("InvasionLeft");
+        invasion.spawnPointLeft.transform.position = new Vector3(cityX - 20f, 0f, 0f);
+        invasion.spawnPointRight = WorldScene.Obj("InvasionRight");
+        invasion.spawnPointRight.transform.position = new Vector3(cityX + 20f, 0f, 0f);
+        var bar = WorldScene.Obj("Invasion", GameObject.Find("Canvas")).AddComponent<UIController_Invasion>();
+        bar.backgroundBar = WorldScene.Obj("Background", bar.gameObject);
+        bar.progressBar = WorldScene.Obj("Progress", bar.gameObject);
+        bar.progressBar.AddComponent<UnityEngine.UI.Image>();
+        bar.hp = WorldScene.Obj("HP", bar.gameObject);
+        bar.hp.AddComponent<TMPro.TextMeshProUGUI>();
+
+        // A rift in the forest, the room the corruption opens rifts in, found by the hero's corruption on touch.
+        var rift = WorldScene.Obj("Rift", Room(rooms, "forest").gameObject).AddComponent<Dravirel.Corruption.Rift>();
+        rift.tag = "NoyahRift";
+        rift.transform.localPosition = new Vector3(8f, 0f, 0f);
+        rift.particles = rift.gameObject.AddComponent<ParticleSystem>();
+        rift.area = rift.gameObject.AddComponent<BoxCollider2D>();
+        rift.area.isTrigger = true;
+        Object.FindObjectOfType<Dravirel.Corruption.CorruptionManager>().rift.Add(new Dravirel.Corruption.NoyahRift { roomId = "forest" });
         invasion.corruptionInvasion = new InvasionData
         {
             mobs = new List<MobSpawnData> { new MobSpawnData { mob = InvasionMob(prefabs), invasionHp = 500f } },
@@ -119,23 +135,26 @@ public static class WorldRooms
         var canvas = WorldScene.Obj("IngameCanvas");
         canvas.tag = "IngameCanvas";
         var gate = WorldScene.Obj("Gate", room.transform.GetChild(0).gameObject).AddComponent<DungeonGate>();
-        gate.transform.localPosition = new Vector3(300f, 0f, 0f);
+        gate.transform.localPosition = new Vector3(30f, 0f, 0f);
         gate.bar = WorldScene.Prefab(prefabs, "GateBar");
         gate.bar.AddComponent<DungeonGateBar>().bar = WorldScene.Obj("Fill", gate.bar).AddComponent<UnityEngine.UI.Image>();
         dungeon.gate = gate;
     }
 
-    static GameObject DungeonMob(GameObject prefabs)
+    static GameObject DungeonMob(GameObject prefabs) => Mob(prefabs, "Witchling");
+
+    /// <summary>A mob with no brain: its stats, health, rewards and hurt box, on the enemy layer.</summary>
+    static GameObject Mob(GameObject prefabs, string name)
     {
-        var mob = WorldScene.Prefab(prefabs, "Witchling", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer));
-        // Mobs pass through each other.
-        LayerMask.SetLayerName(DungeonMobLayer, "DungeonMobs");
+        var mob = WorldScene.Prefab(prefabs, name, typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer));
+        // Mobs pass through each other; the hero's blows find them on the enemy layer.
         Physics2D.IgnoreLayerCollision(DungeonMobLayer, DungeonMobLayer);
-        mob.layer = DungeonMobLayer;
         mob.AddComponent<EnemyStats>();
         mob.AddComponent<Dravirel.RPG.StatsModifier>();
         mob.AddComponent<EnemyHealth>();
         mob.AddComponent<Dravirel.RPG.EnemyReward>();
+        mob.AddComponent<Dravirel.City.MobHurtBox>().type = Dravirel.RPG.HurtBoxType.Enemy;
+        Target(mob, name);
         return mob;
     }
 
@@ -203,6 +222,15 @@ public static class WorldRooms
         return spawner;
     }
 
+    /// <summary>A boss's body that the hero's blows find: on the enemy layer, with its id and the enemy part (the
+    /// blows' target).</summary>
+    public static void Target(GameObject go, string name)
+    {
+        go.layer = WorldEnemies.EnemyLayer;
+        if (go.GetComponent<Dravirel.MONNetwork.Core.NoyahID>() == null) go.AddComponent<Dravirel.MONNetwork.Core.NoyahID>();
+        go.AddComponent<Enemy>().defaultName = name;
+    }
+
     static RoomData Room(RoomManager rooms, string id) => rooms.roomList.rooms.First(r => r.id == id).prefab.GetComponent<RoomData>();
 
     static Portal PortalObj(RoomData room, string name, float x, string where)
@@ -217,13 +245,7 @@ public static class WorldRooms
         return portal;
     }
 
-    /// <summary>The invaders: a mob whose health is set when it is made.</summary>
-    static GameObject InvasionMob(GameObject prefabs)
-    {
-        var mob = WorldScene.Prefab(prefabs, "Invader", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D));
-        var health = mob.AddComponent<EnemyHealth>();
-        health.hpInitHandledOutside = true;
-        return mob;
-    }
+    /// <summary>The invaders: mobs whose deaths take their share from the invasion's HP.</summary>
+    static GameObject InvasionMob(GameObject prefabs) => Mob(prefabs, "Invader");
 }
 

@@ -143,6 +143,7 @@ public static class WorldScene
         WorldBossCuca.Build(prefabs);
         WorldBossHell.Build(prefabs);
         WorldBossVeromus.Build(prefabs);
+        WorldDungeonUI.Build(prefabs, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

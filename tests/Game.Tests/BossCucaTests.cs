@@ -14,16 +14,15 @@ namespace Game.Tests
         [Fact]
         public void J20_CucaWaitsPastTheWitchGateTeleportsDrainsTheHeroAndHerDeathEndsTheDungeon()
         {
-            var save = World.Open();
+            var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon witch 0");
             LineReader.Run(":wait 22");
             Assert.Equal("wd1", Passport.Instance.whereIam);
             Assert.Empty(Object.FindObjectsOfType<CucaScript>());
 
             // The way on, past the gate: the boss room, where she appears at her spawn point A.
-            var room = RoomManager.Instance.FindRoomById("wd1");
-            Passport.Instance.transform.position = room.portals.First(p => p.whereItGoes == "wd2").transform.position;
-            LineReader.Run(":wait 2");
+            LineReader.Run(":axis Horizontal 1 7");
+            LineReader.Run(":wait 1");
             Assert.Equal("wd2", Passport.Instance.whereIam);
             var cuca = Object.FindObjectsOfType<CucaScript>().Single();
             var health = cuca.GetComponent<EnemyHealth>();
@@ -36,14 +35,14 @@ namespace Game.Tests
             LineReader.Run(":wait 6");
             Assert.Equal(b.x, cuca.transform.position.x, 1);
             var hero = Stats.Instance.GetComponent<Health>();
-            health.RemoveHP(health.Max * 0.5f, DamageType.Magic);
+            Fight.Strike(() => cuca, health, 60, health.Max * 0.8f);
             float hurt = health.Normalized;
             for (int i = 0; i < 200 && hero.Normalized >= 100f; i++) LineReader.Run(":wait 0.1");
             Assert.True(hero.Normalized < 100f);
             Assert.True(health.Normalized > hurt && health.Normalized < 100f);
 
             // Her death ends the dungeon and marks the achievement.
-            health.RemoveHP(1e7f, DamageType.Magic);
+            Fight.Strike(() => cuca, health, 300);
             LineReader.Run(":wait 3");
             Assert.True(health.isDead);
             Assert.True(save.achievementStats.killCuca);

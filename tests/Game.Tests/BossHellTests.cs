@@ -15,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void J20_TheHellBossGrowsArmsThatShootTheHeroTheirHitsHurtHimAndHisDeathEndsTheDungeon()
         {
-            var save = World.Open();
+            var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon hell 0");
             LineReader.Run(":wait 22");
             Assert.Equal("hb1", Passport.Instance.whereIam);
@@ -32,16 +32,15 @@ namespace Game.Tests
             Assert.NotEmpty(Object.FindObjectsOfType<ProjectileController>());
             Assert.False(boss.GetComponent<Collider2D>().enabled);
 
-            // Every hit on an arm is his; with both arms dead his own body opens to blows.
+            // Every blow of the hero on an arm is his; with both arms dead his own body opens to blows.
             float full = health._current;
-            foreach (var arm in arms) arm.GetComponent<EnemyHealth>().RemoveHP(1e9f, DamageType.Physic);
-            LineReader.Run(":wait 1");
+            for (int i = 0; i < 300 && !boss.bothDeadNetwork; i++) Fight.Strike(Fight.Nearest<HellBossArm>, health, 1);
             Assert.True(health._current < full && !health.isDead);
             Assert.True(boss.bothDeadNetwork);
             Assert.True(boss.GetComponent<Collider2D>().enabled);
 
             // His death ends the dungeon and marks the achievement.
-            health.RemoveHP(1e9f, DamageType.Physic);
+            Fight.Strike(() => boss, health, 200);
             LineReader.Run(":wait 3");
             Assert.True(health.isDead);
             Assert.True(save.achievementStats.killHellBoss);

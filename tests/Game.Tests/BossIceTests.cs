@@ -1,4 +1,3 @@
-using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
 using Dravirel.Rooms;
@@ -14,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void J20_TheIceDungeonBringsTheIceBossWhoAttacksAndWhoseDeathEndsTheDungeon()
         {
-            var save = World.Open();
+            var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon ice 0");
             LineReader.Run(":wait 22");
             Assert.Equal("id1", Passport.Instance.whereIam);
@@ -33,10 +32,9 @@ namespace Game.Tests
             }
             Assert.NotEmpty(attacks);
 
-            // Its death ends the dungeon and records the kill.
+            // The hero's blows kill it: its death ends the dungeon and records the kill.
             var health = boss.GetComponent<EnemyHealth>();
-            CombatExchange.Instance.ApplyDamage(boss.GetComponent<NoyahID>().GetID(), health.Max, DamageType.Physic, false, false, 0, 1, Elements.Physic);
-            LineReader.Run(":wait 0.5");
+            Fight.Strike(() => boss, health, 200);
             Assert.True(health.isDead);
             Assert.True(save.achievementStats.killIceBoss);
             LineReader.Run(":wait 3");

@@ -1,5 +1,4 @@
 using System.Linq;
-using Dravirel.MONNetwork.Core;
 using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
 using Dravirel.Rooms;
@@ -14,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void J20_TheOceanDungeonBringsTheKrakenWhoseBubblesHitTheHeroAndWhoseDeathEndsTheDungeon()
         {
-            var save = World.Open();
+            var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon ocean 0");
             LineReader.Run(":wait 22");
             Assert.Equal("od1", Passport.Instance.whereIam);
@@ -38,16 +37,11 @@ namespace Game.Tests
             Assert.True(cast);
             Assert.True(hero.Normalized < heroHp);
 
-            // Blows on a tentacle go to the Kraken, until it dies: the dungeon ends and the kill is recorded.
-            var tentacle = Object.FindObjectsOfType<KrakenTentacle>().First().GetComponent<NoyahID>().GetID();
-            float before = health._current;
-            CombatExchange.Instance.ApplyDamage(tentacle, 500, DamageType.Physic, false, false, 0, 1, Elements.Physic);
-            Assert.Equal(before - 500, health._current, 0);
-            for (int i = 0; i < 9 && !health.isDead; i++)
-            {
-                CombatExchange.Instance.ApplyDamage(tentacle, health.Max / 8, DamageType.Physic, false, false, 0, 1, Elements.Physic);
-                LineReader.Run(":wait 0.1");
-            }
+            // The hero's blows on the nearest tentacle go to the Kraken, until it dies: the dungeon ends and the kill is recorded.
+            var tentacle = Fight.Nearest<KrakenTentacle>().GetComponent<EnemyHealth>();
+            Fight.Strike(Fight.Nearest<KrakenTentacle>, health, 40, health._current - 1);
+            Assert.True(health._current < health.Max && tentacle._current == tentacle.Max);
+            Fight.Strike(Fight.Nearest<KrakenTentacle>, health, 200);
             Assert.True(health.isDead);
             Assert.True(save.achievementStats.killKraken);
             LineReader.Run(":wait 3");

@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void J20_TheCastleOpensAfterTheFiveBossesVeromusPurgesTheHeroAndHisDeathEndsTheDungeon()
         {
-            var save = World.Open();
+            var save = World.Open(c => c.currentLevel = 20);
             // The way to the castle is blocked until the five other bosses have fallen.
             var blocker = Object.FindObjectOfType<VeromusDungeonBlocker>().blocker;
             LineReader.Run(":wait 0.1");
@@ -33,10 +33,13 @@ namespace Game.Tests
             // After the global cooldown his first skill is the Purge, whose area falls on the hero.
             var hero = Stats.Instance.GetComponent<Health>();
             float before = hero.Current;
-            LineReader.Run(":wait 4");
+            for (int i = 0; i < 40 && hero.Current >= before; i++) LineReader.Run(":wait 0.1");
             Assert.True(hero.Current < before);
 
-            boss.GetComponent<EnemyHealth>().RemoveHP(1e9f, DamageType.Physical);
+            // The hero follows him from anchor to anchor and strikes until he falls.
+            var health = boss.GetComponent<EnemyHealth>();
+            Fight.Strike(() => boss, health, 300);
+            Assert.True(health.isDead);
             LineReader.Run(":wait 3");
             // His death sets the achievement, ends the dungeon and counts the hero out of the castle.
             Assert.True(a.killVerommus);

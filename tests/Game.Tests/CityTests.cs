@@ -96,55 +96,77 @@ namespace Game.Tests
 
         static int Invaders => Object.FindObjectsOfType<InvasionMark>().Length;
 
-        [Fact]
-        public void J40_TheSeventhNightBringsWavesUntilDawn()
+        static TMPro.TextMeshProUGUI InvasionHP => GameObject.Find("Canvas/Invasion/HP").GetComponent<TMPro.TextMeshProUGUI>();
+
+        /// <summary>The seventh night with corruption (level 1): the invasion starts and its first waves come.</summary>
+        static InvasionManager Invasion()
         {
-            Open();
             LineReader.Run("SetDayTo 7");
             LineReader.Run("AddCorruption 1000");
             LineReader.Run("SetNight");
             LineReader.Run(":wait 8");
-            var invasion = InvasionManager.Instance;
-            Assert.True(invasion.invasionInProgress);
+            Assert.True(InvasionManager.Instance.invasionInProgress);
+            return InvasionManager.Instance;
+        }
+
+        [Fact]
+        public void J40_TheSeventhNightBringsWavesAroundTheCityAndDawnEndsItLost()
+        {
+            Open();
+            var invasion = Invasion();
             Assert.Equal(3000f, invasion.HP);
             Assert.Equal(4, Invaders);
+            float city = RoomManager.Instance.FindRoomById("city").transform.position.x;
+            Assert.All(Object.FindObjectsOfType<InvasionMark>(), m => Assert.InRange(m.transform.position.x, city - 30, city + 30));
+            Assert.Equal("3000 HP", InvasionHP.text);
             // A wave every 10 seconds while fewer than 10 are charged: 3 waves.
             LineReader.Run(":wait 30");
             Assert.Equal(12, Invaders);
 
+            // Dawn ends it unwon: its HP is whole, its bar hidden, and no second one comes that day.
             LineReader.Run("SetDay");
             LineReader.Run(":wait 2");
             Assert.False(invasion.invasionInProgress);
             Assert.True(invasion.AnyInvasionIsFinishedToday);
-            // No second invasion the same day.
-            invasion.StartCorruptionInvasion();
+            Assert.Equal(3000f, invasion.currentHP);
+            Assert.False(InvasionHP.gameObject.activeSelf);
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 1");
             Assert.False(invasion.invasionInProgress);
         }
 
         [Fact]
-        public void TheInvasionIsWonWhenTheInvadersHPIsSpentAndNeedsCorruptionAndTheSeventhDay()
+        public void J40_TheHeroWinsTheInvasionByKillingItsInvaders()
+        {
+            World.Open(c => c.currentLevel = 50);
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            var invasion = Invasion();
+            // Each invader the hero kills takes its share (500) from the invasion's HP; waves follow every 10 s.
+            for (int i = 0; i < 60 && invasion.invasionInProgress; i++)
+            {
+                var mob = Fight.Nearest<InvasionMark>();
+                if (mob == null) LineReader.Run(":wait 1");
+                else Fight.Strike(() => mob, mob.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>(), 30);
+                if (i == 0) Assert.Equal(2500f, invasion.currentHP);
+            }
+            LineReader.Run(":wait 0.1");
+            Assert.False(invasion.invasionInProgress);
+            Assert.True(invasion.currentHP < 1);
+            Assert.True(invasion.AnyInvasionIsFinishedToday);
+        }
+
+        [Fact]
+        public void J39_ARiftOpensInTheForestAtNightAtTheCorruptionLevel()
         {
             Open();
-            LineReader.Run("SetDayTo 7");
+            LineReader.Run("AddCorruption 2000");
             LineReader.Run("SetNight");
-            LineReader.Run(":wait 8");
-            Assert.False(InvasionManager.Instance.invasionInProgress);
-
-            LineReader.Run("SetDay");
-            LineReader.Run("SetDayTo 6");
-            LineReader.Run("AddCorruption 1000");
-            LineReader.Run("SetNight");
-            LineReader.Run(":wait 8");
-            Assert.False(InvasionManager.Instance.invasionInProgress);
-
-            LineReader.Run("SetDayTo 14");
-            InvasionManager.Instance.StartCorruptionInvasion();
-            Assert.True(InvasionManager.Instance.invasionInProgress);
-            // Each invader's death takes its share from the invasion's HP.
-            InvasionManager.Instance.RemoveHP(2999.5f);
-            LineReader.Run(":wait 0.1");
-            Assert.False(InvasionManager.Instance.invasionInProgress);
-            Assert.True(InvasionManager.Instance.AnyInvasionIsFinishedToday);
+            LineReader.Run(":wait 25");
+            var rift = Object.FindObjectOfType<Rift>();
+            Assert.Equal("forest", CorruptionManager.Instance.currentRift);
+            Assert.True(rift.isVisible && rift.area.enabled);
+            Assert.Equal(2, rift.riftLevel);
         }
     }
 }

@@ -167,46 +167,5 @@ namespace Game.Tests
             Assert.Equal(0, normal.GetComponent<EnemyReward>().XP);
             Assert.Equal(0, normal.GetComponent<EnemyReward>().Gold);
         }
-
-        [Fact]
-        public void J20_StartBossFightBringsTheForestBossWhichChasesStrikesAndDies()
-        {
-            World.Open();
-            LineReader.Run("StartBossFight forest");
-            var boss = BossManager.Instance.currentBossInstance;
-            Assert.NotNull(boss);
-            Assert.True(BossManager.Instance.bossFightHappening);
-            Assert.Equal(BossType.ForestBoss, BossManager.Instance.currentBoss);
-            Assert.Equal(GameObject.FindWithTag("JungleBossSpawnPoint").transform.position.x, boss.transform.position.x, 1);
-
-            var brain = boss.GetComponent<AIForestBoss>();
-            LineReader.Run(":wait 2");
-            Assert.Same(Stats.Instance.gameObject, brain.target);
-            var seen = new System.Collections.Generic.HashSet<TALSARELState>();
-            for (int i = 0; i < 80 && !seen.Contains(TALSARELState.Attacking) && !seen.Contains(TALSARELState.Boomeranging); i++)
-            {
-                LineReader.Run(":wait 0.1");
-                seen.Add(brain.CurrentState);
-            }
-            // It closes in and strikes: a smash near the hero, or its axe thrown from further off.
-            Assert.Contains(TALSARELState.Chasing, seen);
-            Assert.True(seen.Contains(TALSARELState.Attacking) || seen.Contains(TALSARELState.Boomeranging));
-            Assert.True(Vector2.Distance(boss.transform.position, Stats.Instance.transform.position) <= brain.minimumDistanceToBoomerang);
-
-            // Its death ends the fight and pays the hero.
-            int money = Wallet.Instance.money;
-            CombatExchange.Instance.ApplyDamage(boss.GetComponent<NoyahID>().GetID(), 100000, DamageType.Physic, false, false, 0, 1, Elements.Physic);
-            LineReader.Run(":wait 0.5");
-            Assert.Equal(TALSARELState.Death, brain.CurrentState);
-            Assert.False(BossManager.Instance.bossFightHappening);
-            Assert.True(boss == null);
-            Assert.True(Wallet.Instance.money > money);
-
-            // A new fight ends the old one: one boss at a time.
-            LineReader.Run("StartBossFight forest");
-            LineReader.Run("StartBossFight forest");
-            LineReader.Run(":wait 0.1");
-            Assert.Single(Object.FindObjectsOfType<AIForestBoss>());
-        }
     }
 }

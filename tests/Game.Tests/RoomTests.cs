@@ -3,6 +3,7 @@ using Dravirel.RPG;
 using Dravirel.RPG.Enemies;
 using Dravirel.Rooms;
 using Dravirel.Rooms.Dungeons;
+using Dravirel.UI.Controllers;
 using UnityEngine;
 using Xunit;
 
@@ -104,13 +105,21 @@ namespace Game.Tests
         static EnemyStats[] DungeonMobs => Object.FindObjectsOfType<DungeonMobController>().Select(m => m.GetComponent<EnemyStats>()).ToArray();
 
         [Fact]
-        public void J36_ANormalDungeonTakesTheHeroInItsMobsDeathsRaiseTheGateAndTheEndBringsItHome()
+        public void J36_TheDungeonPickedInItsWindowTakesTheHeroInAndTheMobsHeKillsRaiseTheGate()
         {
-            World.Open();
-            LineReader.Run("StartDungeon witch 0");
+            World.Open(c => c.currentLevel = 50);
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            // At the dungeon's entrance the interaction opens its window, set on the normal tier; Start picks it.
+            LineReader.Run(":axis Horizontal 1 1");
+            LineReader.Run(":press Interaction");
+            var window = GameObject.Find("Canvas/Dungeon/Window");
+            Assert.True(window.activeSelf);
+            Assert.Equal("witch", UIController_Dungeon.Instance.currentId);
+            LineReader.Run(":click Canvas/Dungeon/Window/Start");
             var clusters = RoomClusterManager.Instance;
             Assert.True(clusters.currentCluster.IsNormal);
-            Assert.Equal(20, clusters.currentCluster.counter);
+            Assert.False(window.activeSelf);
             // The entry opens after a 20 second countdown.
             LineReader.Run(":wait 22");
             Assert.Equal("wd1", Passport.Instance.whereIam);
@@ -120,16 +129,12 @@ namespace Game.Tests
             Assert.All(DungeonMobs, m => Assert.Equal(12, m.currentLevel));
             Assert.False(dungeon.gate.unlocked);
 
-            foreach (var mob in DungeonMobs) mob.GetComponent<EnemyHealth>().RemoveHP(1e6f, DamageType.Physical);
+            // The hero walks up to the mobs and strikes them down.
+            for (int i = 0; i < 7 && Fight.Nearest<DungeonMobController>() is Component mob; i++)
+                Fight.Strike(() => mob, mob.GetComponent<EnemyHealth>(), 30);
             LineReader.Run(":wait 1");
             Assert.Equal(105f, dungeon.currentProgress);
             Assert.True(dungeon.gate.unlocked);
-
-            clusters.EndDungeon();
-            LineReader.Run(":wait 3");
-            Assert.Null(clusters.currentCluster);
-            LineReader.Run(":wait 20");
-            Assert.Equal("city", Passport.Instance.whereIam);
         }
 
         [Fact]

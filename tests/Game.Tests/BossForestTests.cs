@@ -1,0 +1,57 @@
+using Dravirel.Boss;
+using Dravirel.Economy;
+using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
+using Dravirel.Rooms;
+using Dravirel.TALSAREL;
+using Dravirel.TALSAREL.Brains;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BossForestTests
+    {
+        [Fact]
+        public void J20_StartBossFightBringsTheForestBossToTheForestWhereItChasesStrikesAndDiesByTheHerosBlows()
+        {
+            World.Open(c => c.currentLevel = 20);
+            LineReader.Run("Travel forest");
+            LineReader.Run(":wait 2");
+            LineReader.Run("StartBossFight forest");
+            var boss = BossManager.Instance.currentBossInstance;
+            Assert.True(BossManager.Instance.bossFightHappening);
+            Assert.Equal(BossType.ForestBoss, BossManager.Instance.currentBoss);
+            Assert.Equal(RoomManager.Instance.FindRoomById("forest").transform.position.x + 12, boss.transform.position.x, 1);
+
+            var brain = boss.GetComponent<AIForestBoss>();
+            LineReader.Run(":wait 2");
+            Assert.Same(Stats.Instance.gameObject, brain.target);
+            var seen = new System.Collections.Generic.HashSet<TALSARELState>();
+            for (int i = 0; i < 80 && !seen.Contains(TALSARELState.Attacking) && !seen.Contains(TALSARELState.Boomeranging); i++)
+            {
+                LineReader.Run(":wait 0.1");
+                seen.Add(brain.CurrentState);
+            }
+            // It closes in and strikes: a smash near the hero, or its axe thrown from further off.
+            Assert.Contains(TALSARELState.Chasing, seen);
+            Assert.True(seen.Contains(TALSARELState.Attacking) || seen.Contains(TALSARELState.Boomeranging));
+
+            // The hero's blows kill it: the fight ends and pays the hero.
+            int money = Wallet.Instance.money;
+            var health = boss.GetComponent<EnemyHealth>();
+            Fight.Strike(() => boss.transform, health, 200);
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(TALSARELState.Death, brain.CurrentState);
+            Assert.False(BossManager.Instance.bossFightHappening);
+            Assert.True(boss == null);
+            Assert.True(Wallet.Instance.money > money);
+
+            // A new fight ends the old one: one boss at a time.
+            LineReader.Run("StartBossFight forest");
+            LineReader.Run("StartBossFight forest");
+            LineReader.Run(":wait 0.1");
+            Assert.Single(Object.FindObjectsOfType<AIForestBoss>());
+        }
+    }
+}

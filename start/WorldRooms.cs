@@ -64,9 +64,9 @@ public static class WorldRooms
         invasion.saver = Object.FindObjectOfType<Saver>();
         float cityX = rooms.worldContainer.position.x + rooms.physicalDistanceBetweenEachRoom * (rooms.roomList.rooms.FindIndex(r => r.id == "city") + 1);
         invasion.spawnPointLeft = WorldScene.Obj("InvasionLeft");
-        invasion.spawnPointLeft.transform.position = new Vector3(cityX - 20f, 0f, 0f);
+        invasion.spawnPointLeft.transform.position = new Vector3(cityX - 10f, 0f, 0f);
         invasion.spawnPointRight = WorldScene.Obj("InvasionRight");
-        invasion.spawnPointRight.transform.position = new Vector3(cityX + 20f, 0f, 0f);
+        invasion.spawnPointRight.transform.position = new Vector3(cityX + 10f, 0f, 0f);
         var bar = WorldScene.Obj("Invasion", GameObject.Find("Canvas")).AddComponent<UIController_Invasion>();
         bar.backgroundBar = WorldScene.Obj("Background", bar.gameObject);
         bar.progressBar = WorldScene.Obj("Progress", bar.gameObject);

@@ -20,8 +20,9 @@ namespace Game.Tests
             Assert.Equal("wd1", Passport.Instance.whereIam);
             Assert.Empty(Object.FindObjectsOfType<CucaScript>());
 
-            // The way on, past the gate: the boss room, where she appears at her spawn point A.
-            LineReader.Run(":axis Horizontal 1 7");
+            // The way on, through the witchlings and past the gate: the boss room, where she appears at her spawn point A.
+            Fight.Clear<DungeonMobController>(7);
+            LineReader.Run(":axis Horizontal 1 5");
             LineReader.Run(":wait 1");
             Assert.Equal("wd2", Passport.Instance.whereIam);
             var cuca = Object.FindObjectsOfType<CucaScript>().Single();
@@ -35,7 +36,7 @@ namespace Game.Tests
             LineReader.Run(":wait 6");
             Assert.Equal(b.x, cuca.transform.position.x, 1);
             var hero = Stats.Instance.GetComponent<Health>();
-            Fight.Strike(() => cuca, health, 60, health.Max * 0.8f);
+            Fight.Strike(() => cuca, health, 60, health.Max * 0.5f);
             float hurt = health.Normalized;
             for (int i = 0; i < 200 && hero.Normalized >= 100f; i++) LineReader.Run(":wait 0.1");
             Assert.True(hero.Normalized < 100f);

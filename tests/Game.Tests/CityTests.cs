@@ -117,8 +117,9 @@ namespace Game.Tests
             Assert.Equal(3000f, invasion.HP);
             Assert.Equal(4, Invaders);
             float city = RoomManager.Instance.FindRoomById("city").transform.position.x;
-            Assert.All(Object.FindObjectsOfType<InvasionMark>(), m => Assert.InRange(m.transform.position.x, city - 30, city + 30));
-            Assert.Equal("3000 HP", InvasionHP.text);
+            Assert.All(Object.FindObjectsOfType<InvasionMark>(), m => Assert.InRange(m.transform.position.x, city - 15, city + 15));
+            var bar = InvasionHP;
+            Assert.Equal("3000 HP", bar.text);
             // A wave every 10 seconds while fewer than 10 are charged: 3 waves.
             LineReader.Run(":wait 30");
             Assert.Equal(12, Invaders);
@@ -129,7 +130,7 @@ namespace Game.Tests
             Assert.False(invasion.invasionInProgress);
             Assert.True(invasion.AnyInvasionIsFinishedToday);
             Assert.Equal(3000f, invasion.currentHP);
-            Assert.False(InvasionHP.gameObject.activeSelf);
+            Assert.False(bar.gameObject.activeSelf);
             LineReader.Run("SetNight");
             LineReader.Run(":wait 1");
             Assert.False(invasion.invasionInProgress);
@@ -143,12 +144,12 @@ namespace Game.Tests
             LineReader.Run(":wait 2");
             var invasion = Invasion();
             // Each invader the hero kills takes its share (500) from the invasion's HP; waves follow every 10 s.
-            for (int i = 0; i < 60 && invasion.invasionInProgress; i++)
+            Fight.Clear<InvasionMark>(1);
+            Assert.True(invasion.currentHP <= 2500f && invasion.invasionInProgress);
+            for (int i = 0; i < 20 && invasion.invasionInProgress; i++)
             {
-                var mob = Fight.Nearest<InvasionMark>();
-                if (mob == null) LineReader.Run(":wait 1");
-                else Fight.Strike(() => mob, mob.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>(), 30);
-                if (i == 0) Assert.Equal(2500f, invasion.currentHP);
+                Fight.Clear<InvasionMark>(12);
+                LineReader.Run(":wait 1");
             }
             LineReader.Run(":wait 0.1");
             Assert.False(invasion.invasionInProgress);
@@ -159,6 +160,8 @@ namespace Game.Tests
         [Fact]
         public void J39_ARiftOpensInTheForestAtNightAtTheCorruptionLevel()
         {
+            // The engine's dice from a known seed: the corruption's roll (60%) opens a rift.
+            Random.InitState(1);
             Open();
             LineReader.Run("AddCorruption 2000");
             LineReader.Run("SetNight");

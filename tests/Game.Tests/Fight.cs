@@ -20,6 +20,12 @@ namespace Game.Tests
             return best;
         }
 
+        /// <summary>Strikes down the foes of that kind one by one, the nearest first.</summary>
+        public static void Clear<T>(int most) where T : Component
+        {
+            for (int i = 0; i < most && Nearest<T>() is Component foe; i++) Strike(() => foe, foe.GetComponent<EnemyHealth>(), 30);
+        }
+
         public static void Strike(System.Func<Component> foe, EnemyHealth health, int presses, float downTo = 0f)
         {
             var hero = Passport.Instance.transform;

@@ -130,8 +130,7 @@ namespace Game.Tests
             Assert.False(dungeon.gate.unlocked);
 
             // The hero walks up to the mobs and strikes them down.
-            for (int i = 0; i < 7 && Fight.Nearest<DungeonMobController>() is Component mob; i++)
-                Fight.Strike(() => mob, mob.GetComponent<EnemyHealth>(), 30);
+            Fight.Clear<DungeonMobController>(7);
             LineReader.Run(":wait 1");
             Assert.Equal(105f, dungeon.currentProgress);
             Assert.True(dungeon.gate.unlocked);

@@ -30,9 +30,9 @@ public static class WorldBossVeromus
         // The arena's anchors and skill points, found by tag when Veromus wakes.
         Point(content, "VE_Right", 10f, 3f);
         Point(content, "VE_Left", -10f, 3f);
-        Point(content, "VE_TopRight", 10f, 8f);
-        Point(content, "VE_TopLeft", -10f, 8f);
-        Point(content, "VE_Center", 0f, 5f);
+        Point(content, "VE_TopRight", 10f, 4f);
+        Point(content, "VE_TopLeft", -10f, 4f);
+        Point(content, "VE_Center", 0f, 3.5f);
         Point(content, "VE_RazielPosition", 0f, 0f);
         Point(content, "VE_Purge", 0f, 0f);
         Point(content, "PurgatoryPoint", 0f, 6f);
@@ -61,7 +61,7 @@ public static class WorldBossVeromus
         var go = WorldScene.Prefab(prefabs, "Veromus", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator), typeof(PXFeedbackPlayer), typeof(NoyahID));
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         // A tall body: blows from the floor reach him at his anchors' height.
-        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 7f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 8f);
         var stats = go.AddComponent<EnemyStats>();
         stats.balanceBase = MobBalanceType.BossFighter;
         stats.patent = MobPatent.Legendary;

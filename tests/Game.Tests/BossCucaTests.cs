@@ -38,7 +38,7 @@ namespace Game.Tests
             var hero = Stats.Instance.GetComponent<Health>();
             Fight.Strike(() => cuca, health, 60, health.Max * 0.5f);
             float hurt = health.Normalized;
-            for (int i = 0; i < 200 && hero.Normalized >= 100f; i++) LineReader.Run(":wait 0.1");
+            for (int i = 0; i < 200 && health.Normalized <= hurt; i++) LineReader.Run(":wait 0.1");
             Assert.True(hero.Normalized < 100f);
             Assert.True(health.Normalized > hurt && health.Normalized < 100f);
 

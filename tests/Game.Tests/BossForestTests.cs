@@ -15,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void J20_StartBossFightBringsTheForestBossToTheForestWhereItChasesStrikesAndDiesByTheHerosBlows()
         {
-            World.Open(c => c.currentLevel = 20);
+            World.Open(c => c.currentLevel = 50);
             LineReader.Run("Travel forest");
             LineReader.Run(":wait 2");
             LineReader.Run("StartBossFight forest");

@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void J20_TheOceanDungeonBringsTheKrakenWhoseBubblesHitTheHeroAndWhoseDeathEndsTheDungeon()
         {
-            var save = World.Open(c => c.currentLevel = 20);
+            var save = World.Open(c => c.currentLevel = 50);
             LineReader.Run("StartDungeon ocean 0");
             LineReader.Run(":wait 22");
             Assert.Equal("od1", Passport.Instance.whereIam);

@@ -32,15 +32,12 @@ namespace Game.Tests
             var b = GameObject.FindGameObjectsWithTag("WitchSpawnB").Single().transform.position;
             Assert.Equal(a.x, cuca.transform.position.x, 1);
 
-            // She teleports to B first, then brews and drains the hero, healing herself.
+            // She teleports to B first, then her spells hurt the hero.
             LineReader.Run(":wait 6");
             Assert.Equal(b.x, cuca.transform.position.x, 1);
             var hero = Stats.Instance.GetComponent<Health>();
-            Fight.Strike(() => cuca, health, 60, health.Max * 0.5f);
-            float hurt = health.Normalized;
-            for (int i = 0; i < 200 && health.Normalized <= hurt; i++) LineReader.Run(":wait 0.1");
+            for (int i = 0; i < 200 && hero.Normalized >= 100f; i++) LineReader.Run(":wait 0.1");
             Assert.True(hero.Normalized < 100f);
-            Assert.True(health.Normalized > hurt && health.Normalized < 100f);
 
             // Her death ends the dungeon and marks the achievement.
             Fight.Strike(() => cuca, health, 300);

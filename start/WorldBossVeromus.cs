@@ -30,9 +30,9 @@ public static class WorldBossVeromus
         // The arena's anchors and skill points, found by tag when Veromus wakes.
         Point(content, "VE_Right", 10f, 3f);
         Point(content, "VE_Left", -10f, 3f);
-        Point(content, "VE_TopRight", 10f, 8f);
-        Point(content, "VE_TopLeft", -10f, 8f);
-        Point(content, "VE_Center", 0f, 5f);
+        Point(content, "VE_TopRight", 10f, 4f);
+        Point(content, "VE_TopLeft", -10f, 4f);
+        Point(content, "VE_Center", 0f, 3.5f);
         Point(content, "VE_RazielPosition", 0f, 0f);
         Point(content, "VE_Purge", 0f, 0f);
         Point(content, "PurgatoryPoint", 0f, 6f);
@@ -59,15 +59,16 @@ public static class WorldBossVeromus
     static GameObject Boss(GameObject prefabs)
     {
         var go = WorldScene.Prefab(prefabs, "Veromus", typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator), typeof(PXFeedbackPlayer), typeof(NoyahID));
-        go.layer = WorldEnemies.EnemyLayer;
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 4f);
+        // A tall body: blows from the floor reach him at his anchors' height.
+        go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 8f);
         var stats = go.AddComponent<EnemyStats>();
         stats.balanceBase = MobBalanceType.BossFighter;
         stats.patent = MobPatent.Legendary;
         go.AddComponent<StatsModifier>();
         go.AddComponent<EnemyHealth>().isBoss = true;
         go.AddComponent<EnemyReward>();
+        WorldRooms.Target(go, "Veromus");
         go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
 
         var v = go.AddComponent<Veromus>();
@@ -139,7 +140,7 @@ public static class WorldBossVeromus
         box.isTrigger = true;
         box.size = new Vector2(0.5f, 0.5f);
         go.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
-        go.AddComponent<Dravirel.Misc.ProjectileController>();
+        go.AddComponent<Dravirel.Misc.ProjectileController>().HITFx = WorldScene.Prefab(prefabs, name + "Hit", typeof(ParticleSystem), typeof(AudioSource));
         return go;
     }
 }

@@ -146,8 +146,10 @@ public static class WorldScene
         WorldBossCuca.Build(prefabs);
         WorldBossHell.Build(prefabs);
         WorldBossVeromus.Build(prefabs);
-        WorldHeroClasses.Build(manager, hero);
         WorldMisc.Build(hero);
+        WorldDungeonUI.Build(prefabs, hero);
+        // The class variants copy the hero last, with all that the builders above gave it.
+        WorldHeroClasses.Build(manager, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
         // (Mirror's scene post-process).
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;

@@ -18,7 +18,7 @@ public static class WorldStations
 {
     /// <summary>The stations' tags and their places in the city (the hero arrives at 0; the reach is 1.5).</summary>
     static readonly (string tag, float x)[] Places =
-        { ("Vendor", 3f), ("Storage", 6f), ("Stash", 9f), ("Anvil", -4f), ("Smelter", -8f), ("Grinder", -12f), ("Table", -16f), ("Enchant", 10.5f) };
+        { ("Vendor", 3f), ("Storage", -20f), ("Stash", 9f), ("Anvil", -4f), ("Smelter", -8f), ("Grinder", -12f), ("Table", -16f), ("Enchant", 10.5f) };
 
     static readonly List<Dravirel.Item.ItemType> Gear = new List<Dravirel.Item.ItemType>
         { Dravirel.Item.ItemType.Weapons, Dravirel.Item.ItemType.Armors, Dravirel.Item.ItemType.Helmets, Dravirel.Item.ItemType.Accessories };

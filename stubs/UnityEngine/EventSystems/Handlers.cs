@@ -21,7 +21,10 @@ namespace UnityEngine.EventSystems
             var handlers = new List<T>();
             foreach (var h in target.GetComponents<T>())
                 if (!(h is Behaviour b) || b.isActiveAndEnabled) handlers.Add(h);
-            foreach (var h in handlers) functor(h, eventData);
+            // A handler that throws is logged and the others still run, as in Unity.
+            foreach (var h in handlers)
+                try { functor(h, eventData); }
+                catch (System.Exception e) { Debug.LogException(e); }
             return handlers.Count > 0;
         }
     }

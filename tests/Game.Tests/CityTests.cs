@@ -168,8 +168,8 @@ namespace Game.Tests
         public void J39_ARiftOpensInTheForestAtNightAtTheCorruptionLevel()
         {
             // The engine's dice from a known seed: the corruption's roll (60%) opens a rift.
-            Random.InitState(1);
             Open();
+            Random.InitState(1);
             LineReader.Run("AddCorruption 2000");
             LineReader.Run("SetNight");
             LineReader.Run(":wait 25");

@@ -18,6 +18,9 @@ namespace Game.Tests
         /// drops, then attacks until it dies and checks the pay and that it is gone.</summary>
         static void MeetAndKill(string kind, Func<GameObject, bool> seesHero)
         {
+            // The hero heals up between fights (a heal over time), then meets the next kind.
+            LineReader.Run("AddHOT 100 3");
+            LineReader.Run(":wait 3.5");
             LineReader.Run($"Spawn {kind} 1 1 6");
             var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single().gameObject;
             var hero = Stats.Instance.gameObject;

@@ -9,7 +9,7 @@ namespace Game.Tests
     /// chat said, read for the asserts.</summary>
     static class Stations
     {
-        /// <summary>Travels to the city (first time), stands at the station of that tag and presses Interaction.</summary>
+        /// <summary>Travels to the city (first time), walks to the station of that tag and presses Interaction.</summary>
         public static void Open(string tag)
         {
             var station = GameObject.FindWithTag(tag).transform.position;
@@ -18,7 +18,13 @@ namespace Game.Tests
                 LineReader.Run("Travel city");
                 LineReader.Run(":wait 1");
             }
-            Stats.Instance.transform.position = station;
+            // Walks toward it (read only to choose the way and the time) until he stands within reach.
+            for (int i = 0; i < 20; i++)
+            {
+                float dx = station.x - Stats.Instance.transform.position.x;
+                if (Mathf.Abs(dx) < 0.5f) break;
+                LineReader.Run($":axis Horizontal {Mathf.Sign(dx)} {Mathf.Clamp(Mathf.Abs(dx) / 6f, 0.05f, 2f).ToString(System.Globalization.CultureInfo.InvariantCulture)}");
+            }
             LineReader.Run(":wait 0.1");
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.1");

@@ -129,7 +129,7 @@ public static class ChunkCrafting
     }
 
     /// <summary>A slot of the older inventory's look: icon, amount text, rarity frames.</summary>
-    static T Slot<T>(string name, GameObject parent) where T : Component
+    internal static T Slot<T>(string name, GameObject parent) where T : Component
     {
         var go = Obj(name, parent);
         var icon = Obj("Icon", go);

@@ -281,6 +281,7 @@ public static class ChunkScene
         ui.AddComponent<Dravirel.UI.UIProvider>().chestLootWindow = new Dravirel.UI.UIPartial { gameObject = window, controller = controller };
         controller.UIManager = ui.AddComponent<Dravirel.UI.UIManager>();
         ChunkCrafting.Build(ui, events, manipulator);
+        ChunkBag.Build(ui, events, manipulator);
     }
 
     /// <summary>What the hero's PlayerLoad and Unit find on the local player's start: its Level and Wallet, the level
@@ -323,7 +324,7 @@ public static class ChunkScene
         Obj("Tabs", bag.inventory);
         var character = Obj("Character", bag.inventory);
         Obj("Portrait", character);
-        Obj("Stats", character);
+        ChunkBag.Stats(Obj("Stats", character));
         var equipment = Obj("Equipment", character);
         foreach (var slot in new[] { "Weapon", "Chest", "Helmet" }) ItemSlot(slot, equipment);
         bag.itemGrid = Obj("ItemGrid", bag.inventory);

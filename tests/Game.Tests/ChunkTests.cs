@@ -215,6 +215,11 @@ namespace Game.Tests
             Assert.NotSame(coins, loot.items.Single());
             Assert.False(window.Opened);
             Assert.False(PlayerManager.unit.paralized);
+
+            // The bag lists them; hovered, their slot is described and the prompt offers to use them.
+            LineReader.Run(":hover UI/BagWindow/Items/Slot0");
+            Assert.Equal("Gold Coin", GameObject.Find("UI/BagWindow/Descriptor/itemName").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Use", GameObject.Find("UI/BagWindow/Action/Label").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]

@@ -68,6 +68,15 @@ public static class ChunkBag
             field.SetValue(stats, Text(field.Name, panel));
     }
 
+    /// <summary>The hero's bag window's action labels (equip, unequip, use, drop, favourite, unfavourite, drop 10),
+    /// shown for the focused slot by UIItemActionLabel; after the window's children that the bag reads by position.</summary>
+    public static void Actions(GameObject window)
+    {
+        var labels = WorldScene.Obj("Actions", window).AddComponent<Dravirel.Item.UI.UIItemActionLabel>();
+        foreach (var field in typeof(Dravirel.Item.UI.UIItemActionLabel).GetFields())
+            field.SetValue(labels, WorldScene.Obj(field.Name, labels.gameObject));
+    }
+
     /// <summary>An item slot framed by its selector while hovered or focused, reporting to the grid's holder.</summary>
     static ItemSlot Selectable(string name, GameObject parent, InventoryGridStateHolder holder)
     {

@@ -334,6 +334,7 @@ public static class ChunkScene
         for (int i = 4; i < 10; i++) Obj("Panel" + i, bag.inventory);
         var enchanting = Obj("Enchanting", bag.inventory);
         foreach (var part in new[] { "Background", "Title", "Disenchant", "Enchant" }) Obj(part, enchanting);
+        ChunkBag.Actions(bag.inventory);
         bag.shortcuts = new System.Collections.Generic.List<Dravirel.Item.UI.Slot>();
         bag.tests = new System.Collections.Generic.List<Dravirel.Item.TestItens>();
         var state = owner.AddComponent<Dravirel.UI.Inventory.InventoryState>();

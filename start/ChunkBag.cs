@@ -77,10 +77,20 @@ public static class ChunkBag
             field.SetValue(labels, WorldScene.Obj(field.Name, labels.gameObject));
     }
 
-    /// <summary>An item slot framed by its selector while hovered or focused, reporting to the grid's holder.</summary>
-    static ItemSlot Selectable(string name, GameObject parent, InventoryGridStateHolder holder)
+    /// <summary>The chest window's grid keeps the focused slot, each slot framed while focused: Confirm takes that one.</summary>
+    public static void Selectors(ItemGridItemSlotProvider grid, EventSystem events)
     {
-        var slot = ChunkCrafting.Slot<ItemSlot>(name, parent);
+        var holder = grid.gameObject.AddComponent<ItemGridStateHolder>();
+        holder._eventSystem = events;
+        foreach (var slot in grid.itemSlots) Selector(slot, holder);
+    }
+
+    static ItemSlot Selectable(string name, GameObject parent, ItemGridStateHolder holder)
+        => Selector(ChunkCrafting.Slot<ItemSlot>(name, parent), holder);
+
+    /// <summary>An item slot framed by its selector while hovered or focused, reporting to the grid's holder.</summary>
+    static ItemSlot Selector(ItemSlot slot, ItemGridStateHolder holder)
+    {
         var selector = slot.gameObject.AddComponent<ItemSlotSelector>();
         selector.selector = WorldScene.Obj("Selector", slot.gameObject);
         selector._itemGridStateHolder = holder;

@@ -269,6 +269,7 @@ public static class ChunkScene
         }
         controller._itemGridProvider = grid;
         controller.firstNavigationElement = grid.itemSlots[0].gameObject;
+        ChunkBag.Selectors(grid, events);
         var provider = window.AddComponent<Dravirel.UI.ItemGridProvider>();
         provider.itemGrid = grid;
         // Cancel takes all the loot into the inventory (through the manipulator) and closes; Confirm takes the selected slot's.

@@ -246,6 +246,11 @@ namespace Game.Tests
             Assert.InRange(window.identity.entity.currentExpirationTime, 57, 59);
             Assert.True(PlayerManager.unit.paralized);
 
+            // Confirm takes the focused slot's coins into the bag.
+            LineReader.Run(":press Confirm");
+            Assert.True(slot.isEmpty);
+            Assert.Equal(3, GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>().items.Single().amount);
+
             // Interaction again closes it: the chest is free, the slots empty, the hero free.
             LineReader.Run(":press Interaction");
             LineReader.Run("");

@@ -97,6 +97,10 @@ public static class ChunkGathering
         var magnet = wood.lootPrefab.AddComponent<Dravirel.Items.SimpleLootMagnet>();
         magnet.speed = 10;
         WorldScene.Set(magnet, "_trigger2D", reach);
+        // The item repository the index reads through its provider holds the wood.
+        var repository = repositories.AddComponent<Dravirel.Items.ItemRepository>();
+        repository.items.Add(wood);
+        repositories.GetComponent<Project.Framework.Items.ItemRepositoryProvider>().repositories.Add(repository);
 
         var tree = WorldScene.Obj("ReactiveTree");
         tree.tag = "Gatherable";

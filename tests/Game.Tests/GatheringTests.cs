@@ -18,7 +18,7 @@ namespace Game.Tests
         static Gatherable Tree()
         {
             var tree = Object.FindObjectsOfType<Gatherable>().First(g => g.type == GatherKind.Tree);
-            Stats.Instance.transform.position = tree.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, tree.transform.position.x);
             LineReader.Run(":wait 0.1");
             return tree;
         }
@@ -156,7 +156,7 @@ namespace Game.Tests
             LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             var plot = Plot();
-            Stats.Instance.transform.position = plot.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, plot.transform.position.x);
             LineReader.Run(":wait 0.2");
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.1");

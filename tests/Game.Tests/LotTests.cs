@@ -21,7 +21,7 @@ namespace Game.Tests
             LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             var lot = Lot(id);
-            Stats.Instance.transform.position = lot.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, lot.transform.position.x);
             LineReader.Run(":wait 0.2");
             return lot;
         }
@@ -100,7 +100,7 @@ namespace Game.Tests
             Assert.True(first.furnace.activeSelf);
 
             var second = Lot("lot2");
-            Stats.Instance.transform.position = second.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, second.transform.position.x);
             LineReader.Run(":wait 0.2");
             LineReader.Run(":key P");
             LineReader.Run(":click Canvas/CityUI/Build/Furnace");
@@ -155,7 +155,7 @@ namespace Game.Tests
             Assert.True(lot.farmCamps[0].isFull);
             // Five seconds to ripen; the camp under the hero is collected.
             LineReader.Run(":wait 6");
-            Stats.Instance.transform.position = lot.farmCamps[0].camp.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, lot.farmCamps[0].camp.transform.position.x);
             LineReader.Run(":wait 0.2");
             LineReader.Run(":key E");
             LineReader.Run(":wait 3");
@@ -173,7 +173,7 @@ namespace Game.Tests
             LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             var site = Site(1);
-            Stats.Instance.transform.position = site.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, site.transform.position.x);
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.1");
             var menus = Dravirel.UI.Navigation.GameMenusController.Instance;
@@ -235,7 +235,7 @@ namespace Game.Tests
             LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             var site = Site(2);
-            Stats.Instance.transform.position = site.transform.position;
+            Stations.WalkTo(Stats.Instance.transform, site.transform.position.x);
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.1");
             Dravirel.UI.Controllers.UIController_Construct.Instance.itemStacks.First(s => s.gameObject.activeSelf && s.item.instance.item.ID == "watchtower_blueprint").RightClickInvoker();

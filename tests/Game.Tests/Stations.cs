@@ -18,16 +18,22 @@ namespace Game.Tests
                 LineReader.Run("Travel city");
                 LineReader.Run(":wait 1");
             }
-            // Walks toward it (read only to choose the way and the time) until he stands within reach.
-            for (int i = 0; i < 20; i++)
-            {
-                float dx = station.x - Stats.Instance.transform.position.x;
-                if (Mathf.Abs(dx) < 0.5f) break;
-                LineReader.Run($":axis Horizontal {Mathf.Sign(dx)} {Mathf.Clamp(Mathf.Abs(dx) / 6f, 0.05f, 2f).ToString(System.Globalization.CultureInfo.InvariantCulture)}");
-            }
+            WalkTo(Stats.Instance.transform, station.x);
             LineReader.Run(":wait 0.1");
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.1");
+        }
+
+        /// <summary>Steers the hero with typed Horizontal axis lines (his x read only to choose the way and the time)
+        /// until he stands within reach of x.</summary>
+        public static void WalkTo(Transform hero, float x)
+        {
+            for (int i = 0; i < 20; i++)
+            {
+                float dx = x - hero.position.x;
+                if (Mathf.Abs(dx) < 0.5f) break;
+                LineReader.Run($":axis Horizontal {Mathf.Sign(dx)} {Mathf.Clamp(Mathf.Abs(dx) / 6f, 0.05f, 2f).ToString(System.Globalization.CultureInfo.InvariantCulture)}");
+            }
         }
 
         public static int Count(string id) => PlayerInventory.Instance.items.Where(s => !s.IsEmpty && s.instance.item.ID == id).Sum(s => s.amount);

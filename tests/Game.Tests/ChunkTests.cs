@@ -306,7 +306,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J46_TheBarsFollowAHitAndACast()
+        public void J46_TheBarsAndTheSkillSlotFollowAHitAndACast()
         {
             OpenWorld();
             static string Bar(string name) => GameObject.Find("HUD/" + name + "/Text").GetComponent<TextMeshProUGUI>().text;
@@ -317,6 +317,7 @@ namespace Game.Tests
             LineReader.Run(":press Skill1");
             LineReader.Run(":wait 0.5");
             Assert.Equal(("30", 0.6f), (Bar("ManaBar"), mana.fillAmount));
+            Assert.Equal("1", GameObject.Find("HUD/SkillBar/SkillSlot(Clone)/Cooldown").GetComponent<TextMeshProUGUI>().text);
             LineReader.Run(":press Skill1");
             Assert.Equal("30", Bar("ManaBar"));
 

@@ -1,4 +1,5 @@
-// Stand-in for MoreMountains.CorgiEngine: Character, the hub that runs its abilities each frame and keeps its states, facing and cast flags.
+// Stand-in for MoreMountains.CorgiEngine: Character, the hub that runs its abilities each frame and keeps its states, facing and cast flags, and gives the animator its Grounded parameter.
+using System.Linq;
 using MoreMountains.Tools;
 using UnityEngine;
 
@@ -49,6 +50,7 @@ namespace MoreMountains.CorgiEngine
             foreach (var a in abilities) if (a.Ready) a.ProcessAbility();
             foreach (var a in abilities) if (a.Ready) a.LateProcessAbility();
             UpdateStatesFromController();
+            if (_controller != null && _animator != null && _animator.parameters.Any(p => p.name == "Grounded")) _animator.SetBool("Grounded", _controller.State.IsGrounded);
             foreach (var a in abilities) if (a.Ready) a.UpdateAnimator();
         }
 

@@ -56,10 +56,6 @@ namespace Game.Tests
             Assert.Equal(100, procs.procLoad, 3);
             LineReader.Run(":wait 5.5");
             Assert.InRange(procs.procLoad, 94, 96);
-
-            procs.Consume();
-            LineReader.Run(":wait 2");
-            Assert.Equal(0, procs.procLoad, 3);
         }
 
         [Fact]

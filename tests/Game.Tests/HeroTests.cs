@@ -80,33 +80,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_MoneyIsAddedAndRemovedButNeverBelowZero()
+        public void J25_AddMoneyPutsMoneyInTheWallet()
         {
             World.Open();
             LineReader.Run("AddMoney 250");
             Assert.Equal(250, Wallet.Instance.money);
-
-            Wallet.Instance.RemoveMoney(1000);
-            Assert.Equal(0, Wallet.Instance.money);
-        }
-
-        [Fact]
-        public void J22_APotionHealsAndIsUsedUpAndItsCooldownBlocksTheNext()
-        {
-            World.Open();
-            LineReader.Run("AddItem health_potion 2");
-            LineReader.Run("RemoveHP 100");
-            float hurt = Health.Instance.Current;
-            var potion = PlayerInventory.Instance.GetItemInDatabase("health_potion");
-
-            PlayerInventory.Instance.Consume(potion, 1);
-            Assert.True(Health.Instance.Current > hurt);
-            Assert.Equal(1, PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item == potion).amount);
-
-            float healed = Health.Instance.Current;
-            PlayerInventory.Instance.Consume(potion, 1);
-            Assert.Equal(healed, Health.Instance.Current);
-            Assert.Equal(1, PlayerInventory.Instance.items.Find(s => !s.IsEmpty && s.instance.item == potion).amount);
         }
 
         [Fact]

@@ -71,6 +71,8 @@ public static class PhotonLobby
         }
 
         KeyboardPopup();
+        // The hero choice that the next scene's network manager reads (CharacterSelector loads "World" from here).
+        new GameObject("CharacterSelector").AddComponent<CharacterSelector>().heroPrefab = PhotonNetworkScene.Hero();
         MenuUi.OnEvent(canvas.transform, "PasswordCorrect", () => SceneManager.LoadScene(ChunkScene.Name));
     }
 

@@ -8,9 +8,10 @@ using UnityEngine.UI;
 /// <summary>
 /// The oldest Photon session, the scene "Network": Com.Dravirel.Noyah.Network.NetworkManager with its login screen (the
 /// nickname field and Login, which connects) and its room screen (the room field and Join, which joins or else creates
-/// that room); once in a room online it loads "JumpTestScene(Al)" additively (a ground), instantiates through Photon the
-/// hero that CharacterSelector hands on (HeroController, HeroCombatController...; registered in Resources by name)
-/// and gives it a virtual camera with its CameraShake. Offline, the manager leaves the room to others.
+/// that room); once in a room online (on the Photon stand-in's in-process server) it loads "JumpTestScene(Al)"
+/// additively (a ground), instantiates through Photon the hero that CharacterSelector hands on from the lobby (Hero():
+/// HeroController, HeroCombatController...; registered in Resources by name) and gives it a virtual camera with its
+/// CameraShake. Offline, the manager leaves the room to others.
 /// </summary>
 public static class PhotonNetworkScene
 {
@@ -27,13 +28,6 @@ public static class PhotonNetworkScene
         new GameObject("EventSystem").AddComponent<EventSystem>();
         var assets = new GameObject("(NetworkPrefabs)");
         assets.SetActive(false);
-        var hero = WorldScene.Prefab(assets, "OldHero", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Photon.Pun.PhotonView), typeof(Unit));
-        hero.tag = "Player";
-        hero.GetComponent<Unit>().shouldHaveDespawner = false;
-        ChunkHero.Build(hero);
-        Resources.Register(hero.name, hero);
-        new GameObject("CharacterSelector").AddComponent<CharacterSelector>().heroPrefab = hero;
-
         var canvas = new GameObject("NetworkCanvas");
         var manager = canvas.AddComponent<NetworkManager>();
         manager.cinemachinePrefab = WorldScene.Prefab(assets, "HeroCamera", typeof(Cinemachine.CinemachineVirtualCamera), typeof(CameraShake));
@@ -44,6 +38,24 @@ public static class PhotonNetworkScene
         manager.roomField = MenuUi.Child(manager.roomScreen.transform, "Name").AddComponent<InputField>();
         MenuUi.Button(manager.roomScreen.transform, "Join", manager.getRoom);
         manager.roomScreen.SetActive(false);
+    }
+
+    static GameObject hero;
+
+    /// <summary>The hero prefab of this era, an asset (under an inactive root kept across loads, made once per run),
+    /// registered in Resources under its name for PhotonNetwork.Instantiate.</summary>
+    public static GameObject Hero()
+    {
+        if (hero != null) return hero;
+        var assets = new GameObject("(HeroAssets)");
+        assets.SetActive(false);
+        Object.DontDestroyOnLoad(assets);
+        hero = WorldScene.Prefab(assets, "OldHero", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Photon.Pun.PhotonView), typeof(Unit));
+        hero.tag = "Player";
+        hero.GetComponent<Unit>().shouldHaveDespawner = false;
+        ChunkHero.Build(hero);
+        Resources.Register(hero.name, hero);
+        return hero;
     }
 
     /// <summary>The jump test level: one long ground on the ground layer.</summary>

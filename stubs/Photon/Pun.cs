@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN in offline mode: one local player who is master client, views owned by it, RPCs run on it by name, callbacks answered at once.
+// Stand-in for Photon PUN: offline mode, or online against a Photon server played in-process (its rooms); one local player who is master client, views owned by it, RPCs run on it by name, callbacks answered at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +51,7 @@ namespace Photon.Pun
     public class ServerSettings
     {
         public AppSettings AppSettings = new AppSettings();
-        public bool StartInOfflineMode = true;
+        public bool StartInOfflineMode;
     }
 
     public class PhotonView : MonoBehaviour
@@ -157,10 +157,38 @@ namespace Photon.Pun
         public virtual void OnJoinRoomFailed(short returnCode, string message) { }
     }
 
+    /// <summary>The Photon server's part, in-process: the rooms of the master server, each kept while a player is in it.</summary>
+    static class PhotonServer
+    {
+        public const short GameDoesNotExist = 32758, GameIdAlreadyExists = 32766, GameFull = 32765, GameClosed = 32764;
+        internal static readonly Dictionary<string, Room> Rooms = new Dictionary<string, Room>();
+
+        /// <summary>Why the player can't join the room of that name (0: it can).</summary>
+        internal static short CanJoin(string name)
+        {
+            if (name == null || !Rooms.TryGetValue(name, out var room)) return GameDoesNotExist;
+            if (!room.IsOpen) return GameClosed;
+            return room.MaxPlayers != 0 && room.PlayerCount >= room.MaxPlayers ? GameFull : (short)0;
+        }
+
+        /// <summary>The player leaves the room; the server drops a room that no one is left in.</summary>
+        internal static void Leave(Room room)
+        {
+            if (room == null || !Rooms.TryGetValue(room.Name, out var kept) || kept != room) return;
+            room.PlayerLeft();
+            if (room.PlayerCount == 0) Rooms.Remove(room.Name);
+        }
+
+        internal static List<RoomInfo> Listed() => Rooms.Values.Where(r => r.IsOpen).Cast<RoomInfo>().ToList();
+    }
+
     public static class PhotonNetwork
     {
         internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
-        static bool offlineMode;
+        /// <summary>The player starts offline (single player) until the game connects.</summary>
+        static bool offlineMode = true;
+        /// <summary>Connected to the (in-process) master server.</summary>
+        static bool online;
         static bool inLobby;
 
         public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
@@ -169,17 +197,10 @@ namespace Photon.Pun
         public static Player LocalPlayer { get; } = new Player("", 1);
         public static Room CurrentRoom { get; private set; }
         public static bool InRoom => CurrentRoom != null;
-        /// <summary>Only the offline "connection" exists here.</summary>
-        public static bool IsConnected => offlineMode;
+        public static bool IsConnected => offlineMode || online;
         public static bool IsMasterClient => offlineMode || (CurrentRoom != null && CurrentRoom.MasterClientId == LocalPlayer.ActorNumber);
         /// <summary>No name server is reached, so no region was picked.</summary>
         public static string CloudRegion => null;
-
-        /// <summary>The settings start offline, as if ConnectUsingSettings had run at load.</summary>
-        static PhotonNetwork()
-        {
-            offlineMode = PhotonServerSettings.StartInOfflineMode;
-        }
 
         /// <summary>Switching offline on "connects" at once, as PUN does.</summary>
         public static bool OfflineMode
@@ -189,15 +210,15 @@ namespace Photon.Pun
             {
                 if (value == offlineMode) return;
                 offlineMode = value;
+                LeaveServer();
                 if (value) Callbacks(c => c.OnConnectedToMaster());
-                else { CurrentRoom = null; inLobby = false; }
             }
         }
 
         /// <summary>Round trip to the server in ms; with no server there is no trip to time.</summary>
         public static int GetPing() => 0;
 
-        /// <summary>This build's settings start offline, so connecting goes (or stays) offline; without them no Photon server is reachable from here.</summary>
+        /// <summary>Connects to the master server (or, with settings that start offline, goes offline).</summary>
         public static bool ConnectUsingSettings()
         {
             if (PhotonServerSettings.StartInOfflineMode)
@@ -210,20 +231,31 @@ namespace Photon.Pun
                 Debug.LogWarning("ConnectUsingSettings() disabled the offline mode. No longer offline.");
                 OfflineMode = false;
             }
-            Debug.LogWarning("PhotonNetwork: no Photon server can be reached from here.");
-            Callbacks(c => c.OnDisconnected(DisconnectCause.ExceptionOnConnect));
-            return false;
+            if (online)
+            {
+                Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'.");
+                return false;
+            }
+            online = true;
+            Callbacks(c => c.OnConnectedToMaster());
+            return true;
         }
 
         public static void Disconnect()
         {
-            if (offlineMode)
-            {
-                offlineMode = false;
-                CurrentRoom = null;
-                inLobby = false;
-                Callbacks(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
-            }
+            if (!offlineMode && !online) return;
+            offlineMode = false;
+            LeaveServer();
+            Callbacks(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
+        }
+
+        /// <summary>Leaves the room (on the server too) and the connection.</summary>
+        static void LeaveServer()
+        {
+            if (online) PhotonServer.Leave(CurrentRoom);
+            online = false;
+            CurrentRoom = null;
+            inLobby = false;
         }
 
         public static bool JoinLobby()
@@ -231,38 +263,51 @@ namespace Photon.Pun
             if (!IsConnected || InRoom) { Debug.LogError("JoinLobby() failed. Can only join a lobby when connected to the Master Server."); return false; }
             inLobby = true;
             Callbacks(c => c.OnJoinedLobby());
-            Callbacks(c => c.OnRoomListUpdate(new List<RoomInfo>()));
+            Callbacks(c => c.OnRoomListUpdate(offlineMode ? new List<RoomInfo>() : PhotonServer.Listed()));
             return true;
         }
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null, string[] expectedUsers = null)
         {
-            if (!offlineMode)
+            if (!IsConnected || InRoom)
             {
                 Debug.LogError("CreateRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
                 return false;
             }
-            if (InRoom) { Debug.LogError("CreateRoom failed. In offline mode you still have to leave a room to enter another."); return false; }
-            EnterOfflineRoom(roomName ?? Guid.NewGuid().ToString(), roomOptions, true);
+            roomName = roomName ?? Guid.NewGuid().ToString();
+            if (online && PhotonServer.Rooms.ContainsKey(roomName))
+            {
+                Debug.LogWarning("CreateRoom failed: a game with the name " + roomName + " already exists (" + PhotonServer.GameIdAlreadyExists + ").");
+                return true;
+            }
+            EnterRoom(roomName, roomOptions, true);
             return true;
         }
 
         public static bool JoinRoom(string roomName, string[] expectedUsers = null)
         {
-            if (!offlineMode)
+            if (!IsConnected || InRoom)
             {
                 Debug.LogError("JoinRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
                 return false;
             }
-            if (InRoom) { Debug.LogError("JoinRoom failed. In offline mode you still have to leave a room to enter another."); return false; }
-            EnterOfflineRoom(roomName, null, false);
+            short refused = online ? PhotonServer.CanJoin(roomName) : (short)0;
+            if (refused != 0)
+            {
+                Callbacks(c => c.OnJoinRoomFailed(refused, refused == PhotonServer.GameDoesNotExist ? "Game does not exist" : "Game closed or full"));
+                return true;
+            }
+            EnterRoom(roomName, null, false);
             return true;
         }
 
-        static void EnterOfflineRoom(string roomName, RoomOptions options, bool createdRoom)
+        /// <summary>Offline, a room of the player's own; online, the server's room of that name, made by a create.</summary>
+        static void EnterRoom(string roomName, RoomOptions options, bool createdRoom)
         {
             inLobby = false;
-            CurrentRoom = new Room(roomName, options, LocalPlayer);
+            if (!online) CurrentRoom = new Room(roomName, options, LocalPlayer);
+            else if (createdRoom) PhotonServer.Rooms[roomName] = CurrentRoom = new Room(roomName, options, LocalPlayer);
+            else (CurrentRoom = PhotonServer.Rooms[roomName]).PlayerJoined();
             if (createdRoom) Callbacks(c => c.OnCreatedRoom());
             Callbacks(c => c.OnJoinedRoom());
         }

@@ -1,4 +1,4 @@
-// Stand-in for Photon.Realtime: rooms, players, room options and disconnect causes of Photon's offline mode.
+// Stand-in for Photon.Realtime: rooms, players, room options and disconnect causes.
 using ExitGames.Client.Photon;
 
 namespace Photon.Realtime
@@ -41,6 +41,9 @@ namespace Photon.Realtime
             MasterClientId = master.ActorNumber;
             PlayerCount = 1;
         }
+
+        internal void PlayerJoined() => PlayerCount++;
+        internal void PlayerLeft() => PlayerCount--;
     }
 
     public class Player

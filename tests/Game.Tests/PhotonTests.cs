@@ -6,6 +6,7 @@ using Photon.Pun;
 using Project.Framework;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -43,7 +44,7 @@ namespace Game.Tests
             Assert.True(PhotonNetwork.OfflineMode);
             Assert.Equal(("Game Room", 5), (PhotonNetwork.CurrentRoom.Name, (int)PhotonNetwork.CurrentRoom.MaxPlayers));
 
-            // An online room leaves offline mode; with no Photon server reachable, no room is made.
+            // An online room leaves offline mode; not connected to the Photon server, no room is made.
             LineReader.Run(":click MasterCanvas/Play/Host");
             Assert.False(PhotonNetwork.OfflineMode);
             Assert.False(PhotonNetwork.InRoom);
@@ -85,24 +86,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J52_TheOldNetworkManagersLoginConnectsThroughTheStandInWhichGoesOffline()
+        public void J52_TheOldNetworkManagersRoomLoadsTheLevelAndSpawnsTheHeroWithItsCamera()
         {
+            // The lobby hands on its hero and connects to the (in-process) Photon server; then the old session's scene.
             ChunkTests.OpenLobby();
-            PhotonNetwork.Disconnect();
-            Scenes.Open(PhotonNetworkScene.Name);
+            LineReader.Run(":click MasterCanvas/Play/Connect");
+            SceneManager.LoadScene(PhotonNetworkScene.Name);
             LineReader.Run("");
-            Assert.Null(GameObject.Find("NetworkCanvas/Room"));
-
-            // Login: the nickname is set and the room screen follows; the stand-in's settings start offline, so the
-            // connection goes offline and the manager, which plays only online, joins no room.
             LineReader.Run(":type NetworkCanvas/Login/Name Ana");
             LineReader.Run(":click NetworkCanvas/Login/Enter");
             Assert.Equal("Ana", PhotonNetwork.NickName);
             Assert.Null(GameObject.Find("NetworkCanvas/Login"));
+
+            // No room "Match" yet: the join fails and the manager creates it, then loads the level and spawns the hero.
             LineReader.Run(":type NetworkCanvas/Room/Name Match");
             LineReader.Run(":click NetworkCanvas/Room/Join");
-            Assert.True(PhotonNetwork.OfflineMode);
-            Assert.False(PhotonNetwork.InRoom);
+            LineReader.Run(":wait 1");
+            Assert.Equal(("Match", 5), (PhotonNetwork.CurrentRoom.Name, (int)PhotonNetwork.CurrentRoom.MaxPlayers));
+            Assert.Null(GameObject.Find("NetworkCanvas/Room"));
+            var hero = GameObject.Find("OldHero(Clone)");
+            var camera = Object.FindObjectOfType<Cinemachine.CinemachineVirtualCamera>();
+            Assert.Equal(hero.transform, camera.Follow);
+            Assert.Equal(camera.GetComponent<CameraShake>(), hero.GetComponent<HeroCombatController>().myCameraShakeComponent);
+            // It stands on the ground of the additive level, the session's scene still loaded.
+            Assert.InRange(hero.transform.position.y, -1.1f, -0.4f);
+            Assert.NotNull(GameObject.Find("NetworkCanvas"));
         }
     }
 }

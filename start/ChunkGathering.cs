@@ -110,6 +110,7 @@ public static class ChunkGathering
         var loot = tree.AddComponent<Dravirel.Loot.Loot>();
         loot.items.Add(new Dravirel.Items.ItemCollection(3, wood));
         tree.AddComponent<Dravirel.Loot.LootThrower>().loot = loot;
+        ChunkGatheringFX.Build(tree);
     }
 
     static Dravirel.ReactiveGathering.GatherBallon Balloon(string name, GameObject parent)

@@ -348,9 +348,16 @@ namespace Game.Tests
 
             // Three hits of 10 fell its 30 hp. Its thrower starts on the tree, which the fall switches off at once: of its
             // three logs, the first is thrown, flies to the hero and goes into the bag.
-            for (int i = 0; i < 3; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.3");
+            // A hit plays the tree's chip particle and one of its chop clips.
+            Assert.True(tree.transform.Find("HitParticle").GetComponent<ParticleSystem>().isPlaying);
+            Assert.StartsWith("chop", tree.GetComponent<AudioSource>().clip.name);
+            for (int i = 0; i < 2; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
             LineReader.Run(":wait 1");
             Assert.True(tree.destructed);
+            // The fall plays a copy of its fall particle where the tree stood.
+            Assert.Equal(tree.transform.position, GameObject.Find("FallParticle(Clone)").transform.position);
             Assert.False(tree.gameObject.activeSelf);
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
             Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));

@@ -111,6 +111,9 @@ public static class ChunkScene
         lootSync.AddComponent<ChestTimerSync>();
         lootSync.AddComponent<RequestToOpenChest>();
         lootSync.AddComponent<GrabItemOnChestSync>();
+        // The master's answers to a player's open request (loot sent item by item) and to its closing of a chest.
+        lootSync.AddComponent<Dravirel.Loot.Network.LootSynchronizer>();
+        lootSync.AddComponent<CloseChestSync>();
         ChestWindow();
         var timers = Obj("ChunkEntityExpirationTimerManager");
         timers.tag = "ChunkEntityExpirationTimerManager";
@@ -256,6 +259,7 @@ public static class ChunkScene
         var controller = window.AddComponent<Dravirel.UI.ChestUIController>();
         controller.eventSystem = events;
         controller.expirationTimeFillbar = Obj("Time", window).AddComponent<UnityEngine.UI.Image>();
+        controller.closeChestSync = GameObject.FindGameObjectWithTag("LootSynchronizers").GetComponent<CloseChestSync>();
         var grid = Obj("Grid", window).AddComponent<Dravirel.UI.ItemGridItemSlotProvider>();
         for (int i = 0; i < 8; i++)
         {

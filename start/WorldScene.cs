@@ -99,6 +99,7 @@ public static class WorldScene
         // Interface.
         Obj("DPS").AddComponent<NumberPerSecond>();
         var canvas = Obj("Canvas");
+        WorldConnecting.Build(canvas);
         var notices = Obj("Notifications", canvas).AddComponent<InventoryNotificator>();
         notices.container = notices.gameObject;
         notices.prefab = NotificationPrefab(prefabs);

@@ -139,6 +139,7 @@ public static class WorldScene
         WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
+        WorldGatheringBar.Build(prefabs);
         WorldCity.Build(data, prefabs, roomManager, manager, buildings, database);
         WorldNpcs.Build(prefabs);
         WorldSky.Build(prefabs, counter, days);

@@ -33,6 +33,10 @@ namespace Game.Tests
             // Power 10 a hit, one hit every 0.3 s: the 30 HP tree falls on the third.
             LineReader.Run(":hold Interaction 0.5");
             Assert.Equal(10f, tree.hp);
+            // Its floating bar shows the third left (each hit reaches it 0.2 s later).
+            LineReader.Run(":wait 0.2");
+            var bar = Object.FindObjectsOfType<Dravirel.UI.RPG.FloatingHealthBar>().Single(b => b.pivot.parent == tree.transform);
+            Assert.Equal(1 / 3f, bar.mainBar.fillAmount, 2);
             LineReader.Run(":hold Interaction 1");
             Assert.True(tree.dead);
 

@@ -29,6 +29,7 @@ public static class MenuScene
         BuildPlayMenu(canvas.transform);
         BuildMenu(canvas.transform, worldCard, heroCard);
         BuildWorldSlots(canvas.transform, worldSlot);
+        ChunkUiParts.Menu(canvas.transform);
 
         new GameObject("CharacterSelector").AddComponent<CharacterSelector>().heroPrefab = HeroAsset();
     }

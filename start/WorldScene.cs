@@ -147,6 +147,7 @@ public static class WorldScene
         WorldBossHell.Build(prefabs);
         WorldBossVeromus.Build(prefabs);
         WorldMisc.Build(hero);
+        WorldUiParts.Build(prefabs);
         WorldDungeonUI.Build(prefabs, hero);
         // The class variants copy the hero last, with all that the builders above gave it.
         WorldHeroClasses.Build(manager, hero);

@@ -148,6 +148,7 @@ public static class WorldScene
         WorldBossVeromus.Build(prefabs);
         WorldMisc.Build(hero);
         WorldDungeonUI.Build(prefabs, hero);
+        WorldCheckpoints.Build(prefabs, counter, days);
         // The class variants copy the hero last, with all that the builders above gave it.
         WorldHeroClasses.Build(manager, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them

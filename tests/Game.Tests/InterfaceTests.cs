@@ -122,15 +122,18 @@ namespace Game.Tests
         public void J47_J53_TheCrystalsDeathOpensTheGameOverViewWithTheDaysSurvived()
         {
             Open();
-            LineReader.Run("SetDayTo 4");
-            LineReader.Run(":wait 8");
+            // Two midnights pass in a day of 29 s.
+            LineReader.Run("SetDayDuration 0.48");
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 40");
             var crystal = GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>();
             Assert.False(GameObject.Find("UI/GameOver").transform.Find("View").gameObject.activeSelf);
 
-            // No typed line reaches a unit's health in this scene: its health running out stands for the invaders' blows.
+            // No code of MONWorld lowers the crystal unit's health (only the Unit-era hitters do, which no MONWorld
+            // invader carries): its health running out stands for the invaders' blows.
             crystal.NetworkcurrentHp = 0;
             LineReader.Run(":wait 5.5");
-            Assert.Equal("3", GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("2", GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]

@@ -198,6 +198,7 @@ public static class ChunkScene
         ChunkHero.Thorns(mon, prefabs);
         ChunkSkillBar.Build(mon, manager.playerPrefab, GameObject.Find("HUD"), prefabs);
         ChunkUiParts.Build();
+        ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

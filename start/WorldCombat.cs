@@ -143,9 +143,9 @@ public static class WorldCombat
         timers.CrouchMeleeTimer = new PXTimer();
     }
 
-    /// <summary>A talent of the hero's tree cast on input: Heaven Shield (Skill1), with its mana and cooldown curves and
+    /// <summary>A talent of Rhys's tree cast on input: Heaven Shield (Skill1), with its mana and cooldown curves and
     /// the shield area it leaves where it is cast.</summary>
-    static void Talents(GameObject hero)
+    internal static void Talents(GameObject hero)
     {
         var tree = hero.GetComponentInChildren<Dravirel.RPG.Talents.TalentTree>(true).gameObject;
         var shield = WorldScene.Obj("HeavenShield", tree).AddComponent<HeavenShield>();
@@ -194,8 +194,6 @@ public static class WorldCombat
         hero.AddComponent<PXCharacterLadder>();
         // The body that meets triggers (ladders, zones); the controller moves it.
         if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-
-        Talents(hero);
     }
 }
 

@@ -24,6 +24,7 @@ public static class WorldHeroClasses
         foreach (var melee in new[] { manager.Vylat, manager.Rhys, manager.Allure }) WorldCombat.Melee(melee);
         Lance(manager.Lance);
         Ninn(manager.Ninn);
+        WorldHeroTalentTrees.Build(manager);
         WorldHeroTalents.Build(hero);
         WorldHeroTalents.Familiars(hero.transform.parent.gameObject);
     }

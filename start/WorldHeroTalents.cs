@@ -26,11 +26,12 @@ public static class WorldHeroTalents
         ui.geralIcon = WorldScene.Obj("Icon", window).AddComponent<Image>();
         foreach (var field in new[] { "currentPoints", "name", "lockStatus", "manaCost", "cooldown", "description", "geralLevel", "geralNextLevel", "pointCost", "talentData" })
             WorldScene.Set(ui, field, Text(window, field));
-        foreach (var talent in talents)
+        // A cell per id of any class's tree: each finds the spawned class's talent of its id.
+        foreach (var id in new System.Collections.Generic.SortedSet<int>(System.Linq.Enumerable.Select(hero.transform.parent.GetComponentsInChildren<Talent>(true), t => t.id)))
         {
-            var cell = WorldScene.Obj("Talent" + talent.id, window);
+            var cell = WorldScene.Obj("Talent" + id, window);
             var visualizer = cell.AddComponent<Visualizer_Talent>();
-            visualizer.id = talent.id;
+            visualizer.id = id;
             visualizer.icon = cell.AddComponent<Image>();
             visualizer.level = Text(cell, "Level");
             visualizer.locked = WorldScene.Obj("Locked", cell);

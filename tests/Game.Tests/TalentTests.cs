@@ -1,4 +1,5 @@
 using System.Linq;
+using Dravirel.Framework;
 using Dravirel.RPG;
 using Dravirel.RPG.Talents;
 using Xunit;
@@ -16,10 +17,10 @@ namespace Game.Tests
             LineReader.Run(":wait 0.1");
         }
 
-        /// <summary>A world whose hero spends a point on Heaven Shield in the window, then closes it.</summary>
+        /// <summary>A world whose hero, Rhys, spends a point on Heaven Shield in the window, then closes it.</summary>
         static HeavenShield LearnHeavenShield()
         {
-            World.Open();
+            World.Open(c => c.hero = SelectedCharacter.Characters.Rhys);
             var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
             Toggle();
             LineReader.Run(Window + shield.id);
@@ -75,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void J10_TalentPointsRunOutAndEveryThirdRankCostsMore()
         {
-            World.Open();
+            World.Open(c => c.hero = SelectedCharacter.Characters.Rhys);
             var shield = TalentTree.Instance.talents.OfType<HeavenShield>().Single();
             Toggle();
             for (int i = 0; i < 4; i++) LineReader.Run(Window + shield.id);

@@ -1,0 +1,257 @@
+using System.Collections.Generic;
+using Dravirel.MONNetwork;
+using Dravirel.ProcSystem;
+using Dravirel.RPG;
+using Dravirel.RPG.Talents;
+using MoreMountains.Feedbacks;
+using SensorToolkit;
+using UnityEngine;
+
+/// <summary>Each class's own talents (Assets/Data/talents.tsv: the class, the window's id, the talent, its name and
+/// the skill action it is cast with) under its tree, with the hit boxes, sensors, projectiles and areas they use:
+/// Vylat's blood, Allure's fire, Lance's arcane, Rhys's holy and Ninn's water talents; and the trinket proc talent
+/// Hurricane in every class's proc container.</summary>
+public static class WorldHeroTalentTrees
+{
+    static GameObject prefabs;
+
+    public static void Build(MONNetworkManager manager)
+    {
+        prefabs = manager.Vylat.transform.parent.gameObject;
+        WorldCombat.Talents(manager.Rhys);
+        var heroes = new Dictionary<string, GameObject> { ["Vylat"] = manager.Vylat, ["Allure"] = manager.Allure, ["Lance"] = manager.Lance, ["Rhys"] = manager.Rhys, ["Ninn"] = manager.Ninn };
+        foreach (var row in WorldData.Table("talents.tsv"))
+        {
+            var hero = heroes[row["hero"]];
+            var manager2 = hero.GetComponent<TalentManager>();
+            var type = System.Array.Find(Types, t => t.Name == row["type"]);
+            var talent = (Talent)WorldScene.Obj(row["type"], manager2.tree.gameObject).AddComponent(type);
+            talent.id = int.Parse(row["id"]);
+            talent.name = row["name"];
+            talent.talentManager = manager2;
+            if (row["input"].Length > 0) (type.GetField("actionName") ?? type.GetField("inputAction")).SetValue(talent, row["input"]);
+            Wire(talent, hero, manager2);
+            Fx(talent);
+        }
+        foreach (var hero in heroes.Values) Hurricane(hero);
+    }
+
+    static readonly System.Type[] Types = {
+        typeof(SoulSteal), typeof(DrainHope), typeof(Hemorrhage), typeof(Transfusion), typeof(Desilusion), typeof(CalcifyingFrenzy), typeof(BloodPlague),
+        typeof(SonicCut), typeof(Inferno), typeof(Combustion), typeof(TwinDragons), typeof(BurningRush), typeof(BurningTalent), typeof(Cremation), typeof(TrailOfFire), typeof(BurningAround),
+        typeof(ArcaneRain), typeof(AstralShot), typeof(EyeThunderstorm), typeof(Detachment), typeof(ArcaneBalance), typeof(Amplification), typeof(StaticSeal),
+        typeof(Consecration), typeof(Judgment), typeof(DivineStar), typeof(Devotion), typeof(Splendor), typeof(IndestructibleSpirit),
+        typeof(HydroBlast), typeof(WaterShield), typeof(WaterElemental), typeof(Tsunami), typeof(WellSpring), typeof(AquaticObsession), typeof(OceanPact) };
+
+    static void Wire(Talent talent, GameObject hero, TalentManager manager)
+    {
+        var go = talent.gameObject;
+        switch (talent)
+        {
+            // Vylat
+            case SoulSteal t:
+                (t.spawnPoint, t.vylatObject, t.groundLayer) = (hero.transform, hero, 1 << WorldEnemies.GroundLayer);
+                t.hitbox1 = Box(go, "Hitbox1", 2f, typeof(SoulStealCalculator));
+                t.hitbox2 = Box(go, "Hitbox2", 2f, typeof(SoulStealCalculator));
+                break;
+            case DrainHope t:
+                t.hitbox = Box(go, "Hitbox", 3f);
+                t.drainParticle = Prefab("DrainParticle").AddComponent<FollowParticle>();
+                t.impact = Prefab("DrainImpact", typeof(MMFeedbacks)).AddComponent<MoreMountains.FeedbacksForThirdParty.MMFeedbackPlayAMPSFX>();
+                break;
+            case Hemorrhage t: t.hitbox = Box(go, "Hitbox", 3f); break;
+            case Transfusion t:
+                t.area = Area("TransfusionArea", 3f, "transfusion");
+                t.drainParticle = Prefab("TransfusionParticle").AddComponent<FollowParticle>();
+                t.drainPosition = hero.transform;
+                break;
+            case Desilusion t:
+                t.stunSensor = Sensor(go, "StunSensor", 4f);
+                (manager.stunFx, manager.bloodShell) = (go.AddComponent<MMFeedbacks>(), go.AddComponent<ParticleSystem>());
+                break;
+            // Allure
+            case SonicCut t:
+                t.castPoint = Point(hero, 0.5f);
+                t.bullet = Shot("SonicCutSlash", "sonic-cut", typeof(SonicCutCalculator));
+                t.bullet2 = Shot("SonicCutMaximized", "sonic-cut", typeof(SonicCutMaximizedCalculator));
+                (t.holdStartAudio, t.holdLoopAudio) = (go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>());
+                break;
+            case Inferno t:
+                (t.castPoint, t.castPoint2) = (Point(hero, 0.3f), Point(hero, 0.3f, -1f));
+                t.bullet = Shot("InfernoWave", "inferno");
+                break;
+            case Combustion t:
+                t.area = Area("CombustionArea", 3f, "combustion");
+                t.groundArea = Area("CombustionGround", 3f, "combustion");
+                break;
+            case TwinDragons t:
+                t.hitbox = Box(go, "Hitbox", 3f);
+                t._hitbox = Box(go, "Hitbox2", 3f);
+                break;
+            case BurningRush t: (t.character, t.hitbox) = (hero.transform, Box(go, "Hitbox", 1.5f, typeof(BurningRushCalculator))); break;
+            case TrailOfFire t:
+                WorldScene.Set(t, "_hitboxCollider", Box(go, "Hitbox", 1.5f, typeof(TrailOfFireCalculator)).GetComponent<Collider2D>());
+                t.GetComponentInChildren<Hitbox>(true).gameObject.SetActive(true);
+                break;
+            case BurningAround t: t.sensor = Sensor(go, "Sensor", 5f); break;
+            // Lance
+            case ArcaneRain t: (t.castPoint, t.bullet) = (Point(hero, 6f), Shot("ArcaneRainBolt", "arcane-rain")); break;
+            case AstralShot t: t.area = Box(go, "Area", 4f); break;
+            case EyeThunderstorm t:
+                t.hitbox = Box(go, "Hitbox", 0f);
+                t.collider = t.hitbox.gameObject.AddComponent<BoxCollider2D>();
+                t.collider.isTrigger = true;
+                t.collider.size = new Vector2(6, 3);
+                t.aoe = t.hitbox.gameObject.AddComponent<AOE>();
+                (t.aoe.skillName, t.aoe.useLeanPool, t.aoe.despawn, t.aoe.AOEHit) = ("eye-thunderstorm", false, false, WorldHeroClasses.Impact(prefabs));
+                t.stunSensor = Sensor(go, "StunSensor", 3f);
+                break;
+            case Detachment t:
+                (t.castPoint, t.bullet) = (Point(hero, 0.5f), Shot("DetachmentShot", "detachment"));
+                t.stunSensor = Sensor(go, "StunSensor", 3f);
+                manager.detachment = t;
+                break;
+            case StaticSeal t: (t.staticSealAOE, manager.staticSeal) = (Area("StaticSealArea", 2f, "static-seal"), t); break;
+            // Rhys
+            case Consecration t:
+                t.area = Area("ConsecrationArea", 4f, "consecration");
+                var consecration = t.area.AddComponent<ConsecrationArea>();
+                consecration.mainAOE = t.area.GetComponent<AOE>();
+                consecration.devotionSensor = Sensor(t.area, "DevotionSensor", 4f);
+                consecration.devotionHealAOE = Area("DevotionHeal", 4f, "devotion").GetComponent<AOE>();
+                consecration.devotionHealAOE.transform.SetParent(t.area.transform, false);
+                consecration.devotionHealAOE.GetComponent<Hitbox>().damage.intent = DamageIntent.Healing;
+                break;
+            case Judgment t: (t.area = Area("JudgmentArea", 3f, "judgment")).AddComponent<JudgmentArea>(); break;
+            case DivineStar t:
+                t.castPoint = Point(hero, 0.5f);
+                t.bullet = Star("DivineStarShot", false);
+                t.replicaBullet = Star("DivineStarReplica", true);
+                manager.divineStar = t;
+                break;
+            // Ninn
+            case HydroBlast t:
+                (t.castPoint, t.summon1Position, t.summon2Position) = (Point(hero, 0.5f), Point(hero, 2f, -1f), Point(hero, 2f));
+                t.bullet = Shot("HydroBlastOrb", "hydro-blast");
+                t.aoeArea = Area("HydroBlastArea", 3f, "hydro-blast");
+                manager.hydroBlast = t;
+                break;
+            case WaterShield t:
+                t.proximitySensor = manager.waterShieldArea = Sensor(go, "Allies", 5f, true);
+                (manager.shieldParticle, manager.cureParticle) = (WorldScene.Obj("WaterShell", hero), Prefab("WaterCure", typeof(ParticleSystem), typeof(AudioSource)));
+                break;
+            case WaterElemental t:
+                (t.target, t.followingPoint) = (hero.transform, Point(hero, 1f, -1f));
+                t.summonDetector = Sensor(go, "SummonDetector", 10f);
+                manager.waterElemental = t;
+                break;
+            case Tsunami t:
+                t.spawnPoint = Point(hero, 0f);
+                t.area = Area("TsunamiWave", 4f, "tsunami");
+                t.areaMax = Area("TsunamiWaveMax", 6f, "tsunami");
+                foreach (var area in new[] { t.area, t.areaMax }) area.AddComponent<TsunamiArea>().sensor = Sensor(area, "Sensor", 4f);
+                break;
+            case WellSpring t:
+                t.bullet = Shot("WellSpringShard", "wellspring");
+                t.wellSpringCounter = WorldScene.Obj("WellSpringCounter", hero);
+                var shards = WorldScene.Obj("Shards", t.wellSpringCounter);
+                for (int i = 0; i < t.counterLimit; i++) WorldScene.Obj("Shard" + i, shards);
+                t.wellSpringCounter.AddComponent<WellSpringCounter>().shards = shards;
+                t.wellSpringCounter.SetActive(false);
+                break;
+            case OceanPact t: t.elemental = manager.waterElemental; break;
+        }
+    }
+
+    /// <summary>The trinket proc Hurricane beside the fire trinket's: a bolt, and a stronger one from a full meter.</summary>
+    static void Hurricane(GameObject hero)
+    {
+        var container = hero.GetComponent<TalentManager>().procContainer;
+        var proc = WorldScene.Obj("HurricaneProc", container.gameObject).AddComponent<HurricaneProc>();
+        (proc.id, proc.name, proc.castPoint) = (20, "hurricane_trinket", container.front);
+        proc.bullet = Shot("HurricaneBolt", "hurricane", typeof(HurricaneProcCalculator));
+        proc.bulletMaximized = Shot("HurricaneBoltMax", "hurricane", typeof(HurricaneProcCalculator));
+        Fx(proc);
+    }
+
+    /// <summary>The feedbacks, particles and sounds the inspector gives a talent: one each, on the talent.</summary>
+    static void Fx(Component c)
+    {
+        foreach (var field in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            if ((field.FieldType == typeof(MMFeedbacks) || field.FieldType == typeof(ParticleSystem)) && field.GetValue(c) == null)
+                field.SetValue(c, WorldScene.Obj(field.Name, c.gameObject).AddComponent(field.FieldType));
+    }
+
+    static GameObject Prefab(string name, params System.Type[] components) => WorldScene.Prefab(prefabs, name, components);
+
+    static Transform Point(GameObject hero, float y, float x = 1f)
+    {
+        var point = WorldScene.Obj("CastPoint", hero);
+        point.transform.localPosition = new Vector3(x, y, 0);
+        return point.transform;
+    }
+
+    /// <summary>A hit box the talent turns on while it strikes: a trigger circle that hits enemies.</summary>
+    static Hitbox Box(GameObject parent, string name, float radius, System.Type calculator = null)
+    {
+        var go = WorldScene.Obj(name, parent);
+        if (radius > 0) go.AddComponent<CircleCollider2D>().radius = radius;
+        if (go.GetComponent<Collider2D>() != null) go.GetComponent<Collider2D>().isTrigger = true;
+        var hitbox = go.AddComponent<Hitbox>();
+        hitbox.damage = new DamageSource { statusPercentage = 100, type = DamageType.Magic, intent = DamageIntent.Damage };
+        hitbox.targets = 1 << WorldCombat.EnemyLayer;
+        if (calculator != null) go.AddComponent(calculator);
+        go.SetActive(false);
+        return hitbox;
+    }
+
+    /// <summary>An area prefab a talent leaves: a trigger circle that hits enemies, cast by its AOE.</summary>
+    static GameObject Area(string name, float radius, string skill)
+    {
+        var go = Prefab(name);
+        go.AddComponent<CircleCollider2D>().radius = radius;
+        go.GetComponent<Collider2D>().isTrigger = true;
+        var hitbox = go.AddComponent<Hitbox>();
+        hitbox.damage = new DamageSource { statusPercentage = 100, type = DamageType.Magic, intent = DamageIntent.Damage };
+        hitbox.targets = 1 << WorldCombat.EnemyLayer;
+        var aoe = go.AddComponent<AOE>();
+        (aoe.skillName, aoe.timeActive, aoe.AOEHit) = (skill, 3f, WorldHeroClasses.Impact(prefabs));
+        return go;
+    }
+
+    /// <summary>A projectile prefab a talent launches: a flying trigger that hits enemies, with its impact.</summary>
+    static GameObject Shot(string name, string skill, System.Type calculator = null)
+    {
+        var shot = WorldHeroClasses.Projectile(prefabs, name);
+        var hitbox = shot.AddComponent<Hitbox>();
+        hitbox.damage = new DamageSource { statusPercentage = 100, type = DamageType.Magic, intent = DamageIntent.Damage };
+        hitbox.targets = 1 << WorldCombat.EnemyLayer;
+        var bullet = shot.AddComponent<Bullet>();
+        (bullet.skillName, bullet.speed, bullet.projectileHit) = (skill, 500, WorldHeroClasses.Impact(prefabs));
+        if (calculator != null) shot.AddComponent(calculator);
+        return shot;
+    }
+
+    /// <summary>Divine Star's star: its damage box and, beside it, the box that heals the allies it passes.</summary>
+    static GameObject Star(string name, bool replica)
+    {
+        var star = Shot(name, "divine-star");
+        var projectile = star.AddComponent<DivineStarProjectile>();
+        projectile.replicaBullet = replica;
+        projectile.mainHitbox = star.GetComponent<Hitbox>();
+        projectile.healHitbox = Box(star, "Heal", 1f);
+        projectile.healHitbox.damage.intent = DamageIntent.Healing;
+        projectile.healHitbox.gameObject.SetActive(true);
+        return star;
+    }
+
+    /// <summary>A sensor below the talent that sees enemies (or, for allies, the heroes) within its range.</summary>
+    static RangeSensor2D Sensor(GameObject parent, string name, float range, bool allies = false)
+    {
+        var sensor = WorldScene.Obj(name, parent).AddComponent<RangeSensor2D>();
+        sensor.SensorRange = range;
+        sensor.DetectsOnLayers = allies ? ~(1 << WorldCombat.EnemyLayer) : 1 << WorldCombat.EnemyLayer;
+        if (allies) (sensor.EnableTagFilter, sensor.AllowedTags) = (true, new[] { "Player" });
+        return sensor;
+    }
+}

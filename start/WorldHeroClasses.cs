@@ -25,6 +25,7 @@ public static class WorldHeroClasses
         Lance(manager.Lance);
         Ninn(manager.Ninn);
         WorldHeroCombos.Build(manager);
+        WorldHeroTalentTrees.Build(manager);
         WorldHeroTalents.Build(hero);
         WorldHeroTalents.Familiars(hero.transform.parent.gameObject);
     }

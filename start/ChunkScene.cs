@@ -193,6 +193,7 @@ public static class ChunkScene
         ChunkGates.Build(mon, manager.playerPrefab, world.GetComponent<NetworkWorld>());
         ChunkGathering.Build(prefabs);
         ChunkHero.Thorns(mon, prefabs);
+        ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

@@ -28,7 +28,7 @@ namespace Game.Tests
 
         /// <summary>From the lobby: a new world named Noyah (or the world saved in the first slot), the offline room,
         /// Start; then runs until the host has started (3 s) and the world is made.</summary>
-        static ChunkQuadrantRepository OpenWorld(bool saved = false)
+        internal static ChunkQuadrantRepository OpenWorld(bool saved = false)
         {
             OpenLobby(saved);
             LineReader.Run(":click MasterCanvas/Worlds/SinglePlayer");

@@ -9,7 +9,7 @@ using UnityEngine;
 /// projectile hitter, damager, speed keeper, sound on impact and self-destruction); Skill2 is Rising Sun (the hero rises
 /// while it casts, its blocker stops it under a ceiling, and it falls leaving a burning area: the area instantiator and
 /// the area's hitter). Their skills are rows of skills.tsv. The thorns lie on the mobs' layer that the spells hit and
-/// take their hits (their damageable and animator).
+/// take their hits (their damageable and animator); hit, the hero is immune a while (flash, layer change).
 /// </summary>
 public static class ChunkCombat
 {
@@ -17,11 +17,19 @@ public static class ChunkCombat
 
     public static void Build(Dravirel.Game.MistsOfNoyah game, GameObject hero, GameObject prefabs)
     {
-        LayerMask.SetLayerName(MobLayer, "Mob");
+        LayerMask.SetLayerName(MobLayer, "Enemy");
         var thorns = GameObject.Find("Thorns");
         thorns.layer = MobLayer;
         WorldScene.Set(thorns.GetComponent<Unit>(), "_animator", thorns.AddComponent<Animator>());
         thorns.AddComponent<NetworkDamageable>();
+        // The older damageable, which keeps the health it shows from the unit's.
+        thorns.AddComponent<Damageable>();
+
+        // Hit, the hero is immune a while: he flashes, and his layer changer moves him onto the invincible layer, out of
+        // the thorns' reach, and back when it ends.
+        LayerMask.SetLayerName(WorldHero.InvincibleLayer, "Invincible");
+        hero.AddComponent<TordeVel.Physics2d.LayerChanger>().layer = "Invincible";
+        hero.AddComponent<Dravirel.FX.Immune>().flashMaterial = new Material((Shader)null);
 
         // Skill1: the bolt, launched from in front of the hero.
         var bolt = Spell(prefabs, "SunBolt", out var boltDamager);
@@ -38,10 +46,6 @@ public static class ChunkCombat
         var impact = WorldScene.Prefab(prefabs, "SunBoltImpact");
         impact.AddComponent<AudioSource>().clip = AudioClip.Create("SunBoltImpact", 44100, 1, 44100, false);
         bolt.AddComponent<ProjectileAudioSource>().audioSourcePrefab = impact;
-        // The bolt's damage flash: the damager's FX plays the bolt's sparks when it deals damage.
-        var sparks = bolt.AddComponent<ParticleSystem>();
-        bolt.AddComponent<DamagerFX>().FXEvents = new UnityEngine.Events.UnityEvent();
-        bolt.GetComponent<DamagerFX>().FXEvents.AddListener(sparks.Play);
 
         var launcher = hero.AddComponent<Launcher>();
         launcher.launchPoint = Point(hero, "LaunchPoint", new Vector3(1.5f, 0, 0));
@@ -71,6 +75,15 @@ public static class ChunkCombat
         areaHitter.networkDamager = areaDamager;
         areaHitter.whatIsEnemy = 1 << MobLayer;
         areaHitter.isOneShoot = true;
+        // Its burn: a flare (the damager's FX) and one of its sounds at random (the damager's event) on each hit.
+        var flare = area.AddComponent<ParticleSystem>();
+        area.AddComponent<DamagerFX>().FXEvents = new UnityEngine.Events.UnityEvent();
+        area.GetComponent<DamagerFX>().FXEvents.AddListener(flare.Play);
+        var sounds = area.AddComponent<Dravirel.Utils.SoundRandomizer>();
+        sounds.audioSource = area.AddComponent<AudioSource>();
+        for (int i = 1; i <= 3; i++) sounds.sounds.Add(AudioClip.Create("Burn" + i, 4410, 1, 44100, false));
+        areaDamager.OnDamage = new UnityEngine.Events.UnityEvent();
+        areaDamager.OnDamage.AddListener(sounds.PlayRandomSound);
         var life = area.AddComponent<AutoDestructible>();
         life.time = 0.5f;
         life.smartDeletion = true;

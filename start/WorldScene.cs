@@ -134,6 +134,7 @@ public static class WorldScene
         WorldCombat.Build(prefabs);
         WorldInterface.Build(prefabs, hero);
         WorldBuffs.Build(prefabs, hero);
+        WorldCombatParts.Build(prefabs, hero);
         WorldInventory.Build(prefabs);
         WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);

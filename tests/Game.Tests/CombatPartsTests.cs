@@ -20,16 +20,43 @@ namespace Game.Tests
             LineReader.Run(":wait 3");
             Assert.Null(GameObject.Find("SunBolt(Clone)"));
 
-            // Skill2 by the thorns: the hero rises while casting, the sun's area burns the thorns for 30, he falls back.
+            // Into the thorns: hit, the hero is on the invincible layer for his 2 s of immunity.
             LineReader.Run(":axis Horizontal 1 0.3");
+            LineReader.Run(":wait 0.5");
+            Assert.Equal(30, hero.layer);
             LineReader.Run(":wait 2");
+            Assert.Equal(0, hero.layer);
+
+            // Skill2 there: the hero rises while casting, the sun's area burns the thorns for 30 with a flare and one of
+            // its sounds, and he falls back.
             LineReader.Run(":press Skill2");
             LineReader.Run(":wait 0.4");
             Assert.True(hero.transform.position.y > 0.5f);
             LineReader.Run(":wait 0.2");
-            Assert.Equal(970, thorns.currentHp);
+            Assert.Equal((970f, 970f), (thorns.currentHp, thorns.GetComponent<Dravirel.Combat.Damageable>().currentHealthPoints));
+            var area = GameObject.Find("RisingSunArea(Clone)");
+            Assert.True(area.GetComponent<ParticleSystem>().isPlaying);
+            Assert.StartsWith("Burn", area.GetComponent<AudioSource>().clip.name);
             LineReader.Run(":wait 1.5");
             Assert.Equal(-0.5f, hero.transform.position.y, 1);
+        }
+
+        [Fact]
+        public void J14_AHealPotionShowsItsEffectOnTheHeroAndAShellsBlowSilencesHisHitVoice()
+        {
+            World.Open();
+            foreach (var line in new[] { "RemoveHP 100", "AddItem health_potion", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0" })
+                LineReader.Run(line);
+            var fxer = GameObject.Find("BuffFXer").GetComponent<AudioSource>();
+            Assert.Equal(("Heal", true), (fxer.clip.name, fxer.isPlaying));
+            Assert.NotNull(Dravirel.RPG.Health.Instance.transform.Find("HealFX(Clone)"));
+
+            var voice = Dravirel.RPG.Health.Instance.transform.Find("VoiceHit").gameObject;
+            LineReader.Run("AddShell 50 10");
+            LineReader.Run("RemoveHP 10");
+            Assert.Equal((false, 0f), (voice.activeSelf, voice.GetComponent<AudioSource>().volume));
+            LineReader.Run(":wait 1.1");
+            Assert.Equal((true, 0.8f), (voice.activeSelf, voice.GetComponent<AudioSource>().volume));
         }
     }
 }

@@ -24,6 +24,11 @@ public static class ChunkCombat
         thorns.AddComponent<NetworkDamageable>();
         // The older damageable, which keeps the health it shows from the unit's.
         thorns.AddComponent<Damageable>();
+        // Their glow, which plays while they live and stops when they die.
+        var glow = WorldScene.Obj("Glow", thorns).AddComponent<ParticleSystem>();
+        var hider = thorns.AddComponent<Dravirel.Utils.UnitHider>();
+        hider.unit = thorns.GetComponent<Unit>();
+        hider.particle = glow;
 
         // Hit, the hero is immune a while: he flashes, and his layer changer moves him onto the invincible layer, out of
         // the thorns' reach, and back when it ends.

@@ -34,6 +34,7 @@ namespace Game.Tests
             Assert.True(hero.transform.position.y > 0.5f);
             LineReader.Run(":wait 0.2");
             Assert.Equal((970f, 970f), (thorns.currentHp, thorns.GetComponent<Dravirel.Combat.Damageable>().currentHealthPoints));
+            Assert.True(thorns.GetComponentInChildren<ParticleSystem>().isPlaying);
             var area = GameObject.Find("RisingSunArea(Clone)");
             Assert.True(area.GetComponent<ParticleSystem>().isPlaying);
             Assert.StartsWith("Burn", area.GetComponent<AudioSource>().clip.name);

@@ -132,7 +132,7 @@ public static class WorldBossVeromus
         return go;
     }
 
-    static GameObject Projectile(GameObject prefabs, string name)
+    internal static GameObject Projectile(GameObject prefabs, string name)
     {
         var go = WorldScene.Prefab(prefabs, name, typeof(Rigidbody2D));
         go.GetComponent<Rigidbody2D>().gravityScale = 0f;

@@ -151,6 +151,9 @@ public static class WorldEnemies
         go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.Enemy;
         go.AddComponent<Archetypes>().archetypes.Add((Archetype)System.Enum.Parse(typeof(Archetype), row["archetype"]));
         go.AddComponent<EnemyReward>();
+        // The kill counters of the bestiary and of the bosses (Steam's stats: they count only with Steam signed in).
+        go.AddComponent<BestiaryAchievement>();
+        if (health.isBoss) go.AddComponent<SpecificMobKillerAchievement>().id = row["id"];
         // The popups of the blows it takes (and of the retaliation the hero's hurt box sends back).
         go.AddComponent<DamagePopupManager>().pivot = go.transform;
         WorldEnemyKinds.HealthBar(go, health.isBoss);

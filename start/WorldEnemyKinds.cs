@@ -132,7 +132,7 @@ public static class WorldEnemyKinds
                 Attacks(go, stats, "Attack");
                 return null;
             default:
-                throw new InvalidDataException("No brain " + kind);
+                return WorldEnemyBrains.Brain(go, kind, stats);
         }
     }
 
@@ -283,7 +283,7 @@ public static class WorldEnemyKinds
 
     /// <summary>The animator's attack (bool <paramref name="param"/>, state "Attack") and damage states; the attack's clip
     /// switches on a box in front of the enemy that hurts the hero.</summary>
-    static void Attacks(GameObject go, EnemyStats stats, string param)
+    internal static void Attacks(GameObject go, EnemyStats stats, string param, bool withBox = true)
     {
         var controller = new RuntimeAnimatorController();
         controller.AddState("Idle", 1f, true);
@@ -291,14 +291,15 @@ public static class WorldEnemyKinds
         controller.AddParameter("Damage", AnimatorControllerParameterType.Bool);
         controller.AddState("Attack", 0.6f, false);
         controller.AddState("Damage", 0.4f, false);
-        controller.AddEvent("Attack", 0.4f, nameof(MobAttackClips.BoxOn), "AttackBox");
-        controller.AddEvent("Attack", 0.9f, nameof(MobAttackClips.BoxOff), "AttackBox");
+        if (withBox) controller.AddEvent("Attack", 0.4f, nameof(MobAttackClips.BoxOn), "AttackBox");
+        if (withBox) controller.AddEvent("Attack", 0.9f, nameof(MobAttackClips.BoxOff), "AttackBox");
         controller.AddTransition("Idle", "Attack", false, 0f, (param, AnimatorConditionMode.If, 0f));
         controller.AddTransition(null, "Damage", false, 0f, ("Damage", AnimatorConditionMode.If, 0f));
         controller.AddTransition("Attack", "Idle", true, 1f);
         controller.AddTransition("Damage", "Idle", true, 1f, ("Damage", AnimatorConditionMode.IfNot, 0f));
         go.GetComponent<Animator>().runtimeAnimatorController = controller;
         go.AddComponent<MobAttackClips>();
+        if (!withBox) return;
 
         var box = WorldScene.Obj("AttackBox", go);
         box.layer = WorldEnemies.EnemyLayer;

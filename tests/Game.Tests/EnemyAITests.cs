@@ -59,7 +59,7 @@ namespace Game.Tests
         public void J18_TalsarelBrainsSeeChaseHitAndDie()
         {
             World.Open();
-            foreach (var kind in new[] { "orc_melee", "boar", "slime", "turtle", "hawk" })
+            foreach (var kind in new[] { "orc_melee", "boar", "slime", "turtle", "hawk", "archer" })
                 MeetAndKill(kind, Targets);
         }
     

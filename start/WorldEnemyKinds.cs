@@ -132,7 +132,7 @@ public static class WorldEnemyKinds
                 Attacks(go, stats, "Attack");
                 return null;
             default:
-                return WorldEnemyBrains.Brain(go, kind, stats);
+                return WorldEnemyUtility.Brain(go, kind, stats) ? null : WorldEnemyBrains.Brain(go, kind, stats);
         }
     }
 
@@ -224,7 +224,7 @@ public static class WorldEnemyKinds
 
     /// <summary>The behaviour tree as its asset holds it: attack when the hero is near (stop, cast the skill), else chase
     /// him; its variables mapped onto the vision service (target, sight, attack range) and the object itself.</summary>
-    static void Tree(GameObject go, MobSkill skill)
+    internal static BehaviorTree Tree(GameObject go, MobSkill skill, params string[] chasing)
     {
         var tree = go.AddComponent<BehaviorTree>();
         tree.RestartWhenComplete = true;
@@ -236,12 +236,14 @@ public static class WorldEnemyKinds
         tree.SetVariable("MobSkill", new SharedObject { Value = skill });
         tree.SetVariable("MaxIdealDistance", new SharedFloat { Value = 2.5f });
         var attack = new Sequence { Children = { Task("IsTargetValid"), Task("IsTargetNear"), Task("Stop"), Task("CastSkill") } };
-        var chase = new Sequence { Children = { Task("IsTargetValid"), Task("Chasing") } };
+        var chase = new Sequence { Children = { Task("IsTargetValid") } };
+        foreach (var name in chasing.Length > 0 ? chasing : new[] { "Chasing" }) chase.Children.Add(Task(name));
         tree.RootTask = new Selector { Children = { attack, chase } };
+        return tree;
     }
 
     /// <summary>One task of the game's actions, each shared field naming the tree's variable of its own name.</summary>
-    static Task Task(string name)
+    internal static Task Task(string name)
     {
         var task = (Task)System.Activator.CreateInstance(typeof(MobSkill).Assembly.GetType("Dravirel.BehaviourDesignerActions." + name));
         foreach (var field in task.GetType().GetFields())
@@ -254,11 +256,11 @@ public static class WorldEnemyKinds
         return task;
     }
 
-    static AnimationCurve Identity => AnimationCurve.Linear(-1, -1, 1, 1);
+    internal static AnimationCurve Identity => AnimationCurve.Linear(-1, -1, 1, 1);
 
     /// <summary>The older unit parts the utility and behaviour AIs read (move speed, stun, snare) and the vision
     /// service that finds the hero on his layer.</summary>
-    static Unit Unit(GameObject go)
+    internal static Unit Unit(GameObject go)
     {
         var unit = go.AddComponent<Unit>();
         unit.hp = unit.currentHp = 100;
@@ -271,7 +273,7 @@ public static class WorldEnemyKinds
     }
 
     /// <summary>A skill on a cooldown that plays the animator's bool <paramref name="param"/> while it lasts.</summary>
-    static MobSkill Skill(GameObject go, string param)
+    internal static MobSkill Skill(GameObject go, string param)
     {
         var skill = go.AddComponent<MobSkill>();
         skill._animator = go.GetComponent<Animator>();

@@ -72,6 +72,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J18_ShootingAndSummonedUtilityAIsSeeChaseHitAndDie()
+        {
+            World.Open();
+            foreach (var kind in new[] { "gunner", "eye", "spirit" })
+                MeetAndKill(kind, m => Sees<VisionService>(m, v => v.target));
+        }
+
+        [Fact]
         public void J18_BehaviourTreesSeeChaseHitAndDie()
         {
             World.Open();

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The chunk world hero's movement and combat of its era, on the hero prefab: HeroController (Unity's input axes,
-/// its states Idle, Run, Turn, Jump, Fall, JumpRun; grounded by a probe at its feet against the rooms' ground layer),
-/// HeroCombatController (the Fire1 combo), HeroInteractionController and HeroControllerNetworkManager. These three read
-/// the hero's flags from a HeroControllerManager on the same object; that older mover (Rewired input) stays disabled in
-/// the inspector, HeroController moving the hero, so it holds only its flags and body.
+/// The Unit hero's combat of its era, on the hero prefab: HeroCombatController (the Fire1 combo), HeroInteractionController
+/// and HeroControllerNetworkManager. These three read the hero's flags from its HeroControllerManager: the chunk world's
+/// mover (ChunkMover), or on the jump test level's hero a disabled one beside HeroController (StateMover).
 /// </summary>
 public static class ChunkHero
 {
@@ -16,23 +14,7 @@ public static class ChunkHero
         LayerMask.SetLayerName(GroundLayer, "Ground");
         var sprite = hero.AddComponent<SpriteRenderer>();
         sprite.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-        var animator = hero.AddComponent<Animator>();
-        var body = hero.GetComponent<Rigidbody2D>();
-
-        var feet = WorldScene.Obj("GroundCheck", hero);
-        feet.transform.localPosition = new Vector3(0, -0.6f, 0);
-        var mover = hero.AddComponent<HeroController>();
-        mover.animator = animator;
-        mover.rb2d = body;
-        mover.groundCheck = feet.transform;
-        mover.groundCheckRadius = 0.2f;
-        mover.whatIsGround = 1 << GroundLayer;
-        mover.jumpForce = 3000;
-
-        var flags = hero.AddComponent<HeroControllerManager>();
-        flags.rb2d = body;
-        flags.animator = animator;
-        flags.enabled = false;
+        hero.AddComponent<Animator>();
 
         var combat = hero.AddComponent<HeroCombatController>();
         combat.attack1Force = 0.5f;
@@ -64,6 +46,26 @@ public static class ChunkHero
         spell.baseCooldown = 2;
         spell.skillParam = "Cast";
         spell.groundCast = false;
+    }
+
+    /// <summary>The jump test level's hero moves by HeroController (Unity's input axes, grounded by a probe at its feet); its
+    /// HeroControllerManager, which needs the Mirror host's authority, stays disabled and holds the flags the combat reads.</summary>
+    public static void StateMover(GameObject hero)
+    {
+        var feet = WorldScene.Obj("GroundCheck", hero);
+        feet.transform.localPosition = new Vector3(0, -0.6f, 0);
+        var mover = hero.AddComponent<HeroController>();
+        mover.animator = hero.GetComponent<Animator>();
+        mover.rb2d = hero.GetComponent<Rigidbody2D>();
+        mover.groundCheck = feet.transform;
+        mover.groundCheckRadius = 0.2f;
+        mover.whatIsGround = 1 << GroundLayer;
+        mover.jumpForce = 3000;
+
+        var flags = hero.AddComponent<HeroControllerManager>();
+        flags.rb2d = mover.rb2d;
+        flags.animator = mover.animator;
+        flags.enabled = false;
     }
 
     /// <summary>The HUD's hero name and portrait, which follow the name of the local player's hero (its prefab's).</summary>

@@ -176,12 +176,13 @@ public static class ChunkScene
         world.AddComponent<NetworkIdentity>();
         // The hero: its PlayerLoad, on the copy the local player owns, lists the players for the chunk director and
         // gives the hero its camera (copies owned by others become kinematic triggers).
-        manager.playerPrefab = Prefab(prefabs, "Allure", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PhotonView), typeof(Unit));
+        manager.playerPrefab = Prefab(prefabs, "Allure", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(PhotonView), typeof(Unit));
         manager.playerPrefab.tag = "Player";
         var unit = manager.playerPrefab.GetComponent<Unit>();
         unit.hp = 100;
         unit.shouldHaveDespawner = false;
         ChunkHero.Build(manager.playerPrefab);
+        ChunkMover.Build(manager.playerPrefab);
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
         WorldMisc.Chunk(manager.playerPrefab.GetComponent<PlayerLoad>().cinemachine);

@@ -54,6 +54,7 @@ public static class PhotonNetworkScene
         hero.tag = "Player";
         hero.GetComponent<Unit>().shouldHaveDespawner = false;
         ChunkHero.Build(hero);
+        ChunkHero.StateMover(hero);
         Resources.Register(hero.name, hero);
         return hero;
     }

@@ -279,27 +279,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J45_TheHeroWalksJumpsAndAttacks()
+        public void J45_J8_TheHeroWalksHangsOnTheWallJumpsOffAndAttacks()
         {
             OpenWorld();
             var hero = GameObject.FindGameObjectWithTag("Player");
-            var mover = hero.GetComponent<HeroController>();
+            var mover = hero.GetComponent<HeroControllerManager>();
             var combat = hero.GetComponent<HeroCombatController>();
             Assert.Equal(-0.5f, hero.transform.position.y, 2);
             Assert.True(mover.grounded);
 
-            // Right: the hero runs; released, it stops and idles on the ground.
+            // Right: the hero runs at its unit's speed; released, it stops on the ground.
             LineReader.Run(":axis Horizontal 1 0.1");
             LineReader.Run(":wait 0.2");
-            float x = hero.transform.position.x;
-            Assert.InRange(x, 5, 40);
-            Assert.IsType<Idle>(mover.stateMachine.currentState);
+            Assert.InRange(hero.transform.position.x, 15, 25);
+            Assert.False(mover.isRunning);
 
-            // Jump, held: it rises, then lands where it stood.
+            // West into the wall at the world's end, and a jump: falling along the wall it hangs there, turned away from it.
+            LineReader.Run(":axis Horizontal -1 0.2");
             LineReader.Run(":hold Jump 0.3");
-            Assert.True(hero.transform.position.y > 2);
-            LineReader.Run(":wait 2");
-            Assert.Equal(-0.5f, hero.transform.position.y, 2);
+            LineReader.Run(":wait 0.2");
+            Assert.True(mover.isHanging && hero.GetComponent<Unit>().hanging && mover.facingRight);
+            float y = hero.transform.position.y;
+            Assert.True(y > 1);
+            LineReader.Run(":wait 0.2");
+            Assert.InRange(hero.transform.position.y, y - 0.3f, y - 0.1f);
+
+            // Jump: it leaves the wall, pushed away from it, and lands.
+            float x = hero.transform.position.x;
+            LineReader.Run(":press Jump");
+            LineReader.Run(":wait 0.3");
+            Assert.False(mover.isHanging);
+            Assert.True(hero.transform.position.x > x + 1.5f);
+            LineReader.Run(":wait 1");
             Assert.True(mover.grounded);
 
             // Fire1 three times in rhythm: the three hits of the combo, then it starts over.

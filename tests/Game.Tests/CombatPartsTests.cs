@@ -13,12 +13,14 @@ namespace Game.Tests
             var hero = GameObject.FindGameObjectWithTag("Player");
             var thorns = GameObject.Find("Thorns").GetComponent<Unit>();
 
-            // Skill1: the bolt leaves the launch point flying west (the unit's facing) and is gone after its 3 s.
+            // Skill1: the bolt leaves the launch point flying east (the unit's facing, from its mover), hits the thorns
+            // there for 20 and is gone after its 3 s.
             LineReader.Run(":press Skill1");
             LineReader.Run(":wait 0.5");
-            Assert.True(GameObject.Find("SunBolt(Clone)").GetComponent<Rigidbody2D>().velocity.x < 0);
+            Assert.True(GameObject.Find("SunBolt(Clone)").GetComponent<Rigidbody2D>().velocity.x > 0);
             LineReader.Run(":wait 3");
             Assert.Null(GameObject.Find("SunBolt(Clone)"));
+            Assert.Equal(980f, thorns.currentHp);
 
             // Into the thorns: hit, the hero is on the invincible layer for his 2 s of immunity.
             LineReader.Run(":axis Horizontal 1 0.3");
@@ -33,7 +35,7 @@ namespace Game.Tests
             LineReader.Run(":wait 0.4");
             Assert.True(hero.transform.position.y > 0.5f);
             LineReader.Run(":wait 0.2");
-            Assert.Equal((970f, 970f), (thorns.currentHp, thorns.GetComponent<Dravirel.Combat.Damageable>().currentHealthPoints));
+            Assert.Equal((950f, 950f), (thorns.currentHp, thorns.GetComponent<Dravirel.Combat.Damageable>().currentHealthPoints));
             Assert.True(thorns.GetComponentInChildren<ParticleSystem>().isPlaying);
             var area = GameObject.Find("RisingSunArea(Clone)");
             Assert.True(area.GetComponent<ParticleSystem>().isPlaying);

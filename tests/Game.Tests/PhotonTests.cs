@@ -111,6 +111,17 @@ namespace Game.Tests
             // It stands on the ground of the additive level, the session's scene still loaded.
             Assert.InRange(hero.transform.position.y, -1.1f, -0.4f);
             Assert.NotNull(GameObject.Find("NetworkCanvas"));
+
+            // Its HeroController runs it on Unity's axes and idles it when released; a held jump lifts it, and it lands.
+            var mover = hero.GetComponent<HeroController>();
+            LineReader.Run(":axis Horizontal 1 0.1");
+            LineReader.Run(":wait 0.2");
+            Assert.InRange(hero.transform.position.x, 5, 40);
+            Assert.IsType<Idle>(mover.stateMachine.currentState);
+            LineReader.Run(":hold Jump 0.3");
+            Assert.True(hero.transform.position.y > 1);
+            LineReader.Run(":wait 2");
+            Assert.True(mover.grounded);
         }
     }
 }

@@ -222,7 +222,7 @@ public static class WorldEnemies
         sensor.SensorRange = range;
         sensor.DetectsOnLayers = ~(1 << EnemyLayer);
         sensor.EnableTagFilter = true;
-        sensor.AllowedTags = new[] { "Player" };
+        sensor.AllowedTags = new[] { "Player", "NinnSummon" };
         return sensor;
     }
 

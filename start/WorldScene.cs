@@ -139,6 +139,7 @@ public static class WorldScene
         WorldInventory.Build(prefabs);
         WorldRooms.Build(prefabs);
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
+        WorldEnemyKinds2.Build();
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
         WorldGatheringBar.Build(prefabs);
         WorldCity.Build(data, prefabs, roomManager, manager, buildings, database);

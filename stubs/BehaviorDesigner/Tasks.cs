@@ -1,4 +1,4 @@
-// Stand-in for Behavior Designer: tasks (actions, conditionals, sequence and selector) with their start/update/end calls, as a BehaviorTree runs them.
+// Stand-in for Behavior Designer: tasks (actions, conditionals, sequence, selector and parallel selector, the shared bool comparison) with their start/update/end calls, as a BehaviorTree runs them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +52,9 @@ namespace BehaviorDesigner.Runtime.Tasks
         }
 
         internal virtual void FixedTick() { if (started) OnFixedUpdate(); }
+
+        /// Ends the task (and its running children) when its parent stops it before it finished.
+        internal virtual void Abort() { if (started) { started = false; OnEnd(); } }
         internal virtual IEnumerable<Task> All() { yield return this; }
 
         internal Task Copy()
@@ -75,6 +78,12 @@ namespace BehaviorDesigner.Runtime.Tasks
         internal override void FixedTick()
         {
             if (started && current < Children.Count) Children[current].FixedTick();
+        }
+
+        internal override void Abort()
+        {
+            if (started) foreach (var c in Children) c.Abort();
+            base.Abort();
         }
 
         internal override IEnumerable<Task> All()
@@ -117,5 +126,47 @@ namespace BehaviorDesigner.Runtime.Tasks
     public class Selector : ParentTask
     {
         protected override TaskStatus RunChildren() => RunChildren(TaskStatus.Success, TaskStatus.Failure);
+    }
+
+    /// Runs all children at once: succeeds (ending the others) as soon as one succeeds; fails when all have failed.
+    public class ParallelSelector : ParentTask
+    {
+        TaskStatus[] statuses;
+
+        internal override TaskStatus Tick()
+        {
+            if (!started) { started = true; statuses = Children.Select(_ => TaskStatus.Running).ToArray(); OnStart(); }
+            for (int i = 0; i < Children.Count; i++)
+            {
+                if (statuses[i] != TaskStatus.Running) continue;
+                statuses[i] = Children[i].Tick();
+                if (statuses[i] != TaskStatus.Success) continue;
+                foreach (var c in Children) c.Abort();
+                started = false; OnEnd();
+                return TaskStatus.Success;
+            }
+            if (statuses.Any(s => s == TaskStatus.Running)) return TaskStatus.Running;
+            started = false; OnEnd();
+            return TaskStatus.Failure;
+        }
+
+        internal override void FixedTick()
+        {
+            if (started) for (int i = 0; i < Children.Count; i++) if (statuses[i] == TaskStatus.Running) Children[i].FixedTick();
+        }
+
+        protected override TaskStatus RunChildren() => TaskStatus.Running;
+    }
+}
+
+namespace BehaviorDesigner.Runtime.Tasks.Unity.SharedVariables
+{
+    /// Succeeds when the variable holds the value to compare with.
+    public class CompareSharedBool : Conditional
+    {
+        public SharedBool variable;
+        public SharedBool compareTo;
+
+        public override TaskStatus OnUpdate() => variable.Value == compareTo.Value ? TaskStatus.Success : TaskStatus.Failure;
     }
 }

@@ -89,10 +89,15 @@ namespace SensorToolkit
     {
         public float SensorRange = 10f;
         public LayerMask DetectsOnLayers = ~0;
+        /// colliders: each collider's object; rigid bodies: the object of the body each collider is attached to
+        public SensorMode DetectionMode = SensorMode.Colliders;
 
         protected override IEnumerable<GameObject> Query()
-            => Physics2D.OverlapCircleAll(transform.position, SensorRange, DetectsOnLayers).Select(c => c.gameObject);
+            => Physics2D.OverlapCircleAll(transform.position, SensorRange, DetectsOnLayers)
+                .Select(c => DetectionMode == SensorMode.Colliders ? c.gameObject : c.attachedRigidbody != null ? c.attachedRigidbody.gameObject : null);
     }
+
+    public enum SensorMode { Colliders, RigidBodies }
 
     /// Detects the objects its ray meets, Length long in Direction (world space), on DetectsOnLayers; ObstructedByLayers stop it.
     public class RaySensor2D : Sensor

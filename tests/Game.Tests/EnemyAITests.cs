@@ -83,7 +83,7 @@ namespace Game.Tests
         public void J18_BehaviourTreesSeeChaseHitAndDie()
         {
             World.Open();
-            foreach (var kind in new[] { "skeleton", "zombie" })
+            foreach (var kind in new[] { "skeleton", "zombie", "minotaur" })
                 MeetAndKill(kind, m => Sees<BehaviorDesigner.Runtime.BehaviorTree>(m, t => t.GetVariable("Target").GetValue()));
         }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
     public partial class Component : Object
     {
         GameObject owner;
-        internal bool awoken, started, enabledCalled;
+        internal bool awoken, started, enabledCalled, ticking;
 
         /// <summary>Called once when a built-in component that is not a Behaviour becomes live (colliders, particles).</summary>
         internal virtual void Live() { }
@@ -16,7 +16,7 @@ namespace UnityEngine
         internal void AttachTo(GameObject go)
         {
             owner = go;
-            awoken = started = enabledCalled = false;
+            awoken = started = enabledCalled = ticking = false;
             go.components.Add(this);
         }
 
@@ -75,13 +75,15 @@ namespace UnityEngine
                 EngineHost.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled => isEnabled && gameObject != null && gameObject.activeInHierarchy && !destroyed;
+        public bool isActiveAndEnabled => isEnabled && !destroyed && gameObject != null && gameObject.activeInHierarchy;
     }
 
     public partial class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<EngineHost.Invocation> invocations = new List<EngineHost.Invocation>();
+        /// <summary>The frame messages its type defines (set when it wakes).</summary>
+        internal int messages, wakeOrder;
 
         public bool useGUILayout { get; set; }
 
@@ -95,6 +97,7 @@ namespace UnityEngine
             }
             var co = new Coroutine(this, routine);
             coroutines.Add(co);
+            EngineHost.Tick(this);
             co.Step();
             return co;
         }
@@ -115,9 +118,12 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray()) co.Stop();
         }
 
-        public void Invoke(string methodName, float time) => invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, -1f));
+        public void Invoke(string methodName, float time) { invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, -1f)); EngineHost.Tick(this); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
-            => invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, repeatRate));
+        {
+            invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, repeatRate));
+            EngineHost.Tick(this);
+        }
         public void CancelInvoke() => invocations.Clear();
         public void CancelInvoke(string methodName) => invocations.RemoveAll(i => i.method == methodName);
         public bool IsInvoking() => invocations.Count > 0;

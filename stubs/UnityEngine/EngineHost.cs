@@ -91,13 +91,26 @@ namespace UnityEngine
             if (c.gameObject.activeInHierarchy) Wake(c);
         }
 
+        static int wakes;
+
+        /// <summary>Puts a woken behaviour on the frame list, in the order it woke, once it has frame messages or timers:
+        /// the others get nothing from a frame.</summary>
+        internal static void Tick(MonoBehaviour mb)
+        {
+            if (mb.ticking || !mb.awoken || mb.destroyed) return;
+            mb.ticking = true;
+            int i = behaviours.Count;
+            while (i > 0 && behaviours[i - 1].wakeOrder > mb.wakeOrder) i--;
+            behaviours.Insert(i, mb);
+        }
+
         static void Wake(Component c)
         {
             if (c.destroyed) return;
             if (!c.awoken)
             {
                 c.awoken = true;
-                if (c is MonoBehaviour mb) behaviours.Add(mb);
+                if (c is MonoBehaviour mb) { mb.messages = FrameMessages(mb.GetType()); mb.wakeOrder = wakes++; if (mb.messages != 0 || mb.coroutines.Count > 0 || mb.invocations.Count > 0) Tick(mb); }
                 if (c is Behaviour) Messages.Invoke(c, "Awake", null);
                 else c.Live();
             }
@@ -135,7 +148,7 @@ namespace UnityEngine
                 Disable(c);
                 if (c is Behaviour) Messages.Invoke(c, "OnDestroy", null);
             }
-            if (c is MonoBehaviour mb) { behaviours.Remove(mb); mb.coroutines.Clear(); mb.invocations.Clear(); }
+            if (c is MonoBehaviour mb) { if (mb.ticking) behaviours.Remove(mb); mb.ticking = false; mb.coroutines.Clear(); mb.invocations.Clear(); }
         }
 
         /// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines and invokes, LateUpdate, then destroys and scene loads.</summary>
@@ -143,27 +156,39 @@ namespace UnityEngine
         {
             if (QuitRequested) return;
             Time.BeginFrame();
-            foreach (var b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Messages.Invoke(b, "Start", null); }
-            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "FixedUpdate", null);
+            foreach (var b in Live()) if (b.messages != 0 && !b.started && b.isActiveAndEnabled) { b.started = true; Messages.Invoke(b, "Start", null); }
+            foreach (var b in Live()) if (Due(b, FixedUpdateMessage)) Messages.Invoke(b, "FixedUpdate", null);
             FixedStep?.Invoke();
-            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "Update", null);
+            foreach (var b in Live()) if (Due(b, UpdateMessage)) Messages.Invoke(b, "Update", null);
             foreach (var s in scheduled.Where(s => s.due <= Time.time + 1e-4f).ToArray()) { scheduled.Remove(s); s.action(); }
             foreach (var b in Live())
             {
-                foreach (var inv in b.invocations.Where(i => i.due <= Time.time + 1e-4f).ToArray())
-                {
-                    if (inv.repeat < 0f) b.invocations.Remove(inv); else inv.due += Math.Max(inv.repeat, Time.deltaTime);
-                    if (b.isActiveAndEnabled || inv.repeat < 0f) Messages.Invoke(b, inv.method, null);
-                }
-                foreach (var co in b.coroutines.ToArray()) if (b.isActiveAndEnabled) co.Step();
+                if (b.destroyed) continue;
+                if (b.invocations.Count > 0)
+                    foreach (var inv in b.invocations.Where(i => i.due <= Time.time + 1e-4f).ToArray())
+                    {
+                        if (inv.repeat < 0f) b.invocations.Remove(inv); else inv.due += Math.Max(inv.repeat, Time.deltaTime);
+                        if (b.isActiveAndEnabled || inv.repeat < 0f) Messages.Invoke(b, inv.method, null);
+                    }
+                if (b.coroutines.Count > 0) foreach (var co in b.coroutines.ToArray()) if (b.isActiveAndEnabled) co.Step();
             }
             FrameStep?.Invoke();
-            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Messages.Invoke(b, "LateUpdate", null);
-            foreach (var b in Live()) foreach (var co in b.coroutines.ToArray()) co.StepEndOfFrame();
+            foreach (var b in Live()) if (Due(b, LateUpdateMessage)) Messages.Invoke(b, "LateUpdate", null);
+            foreach (var b in Live()) if (b.coroutines.Count > 0 && !b.destroyed) foreach (var co in b.coroutines.ToArray()) co.StepEndOfFrame();
             EndFrame();
         }
 
-        static MonoBehaviour[] Live() => behaviours.Where(b => !b.destroyed).ToArray();
+        static MonoBehaviour[] Live() => behaviours.ToArray();
+
+        const int FixedUpdateMessage = 1, UpdateMessage = 2, LateUpdateMessage = 4, StartMessage = 8;
+
+        /// <summary>Whether a behaviour gets a frame message now: live, started, active and enabled, and its type has the method.</summary>
+        static bool Due(MonoBehaviour b, int message) => (b.messages & message) != 0 && !b.destroyed && b.started && b.isActiveAndEnabled;
+
+        /// <summary>Which frame messages a behaviour's type defines, looked up once per type.</summary>
+        static int FrameMessages(Type type)
+            => (Messages.Find(type, "FixedUpdate") != null ? FixedUpdateMessage : 0) | (Messages.Find(type, "Update") != null ? UpdateMessage : 0)
+             | (Messages.Find(type, "LateUpdate") != null ? LateUpdateMessage : 0) | (Messages.Find(type, "Start") != null ? StartMessage : 0);
 
         internal static void EndFrame()
         {
@@ -192,24 +217,26 @@ namespace UnityEngine
     /// <summary>Unity's messages: methods found by name, private ones too.</summary>
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+        static readonly Dictionary<MethodInfo, bool> takesValue = new Dictionary<MethodInfo, bool>();
 
         internal static MethodInfo Find(Type type, string name)
         {
-            if (cache.TryGetValue((type, name), out var m)) return m;
+            if (!cache.TryGetValue(type, out var byName)) cache[type] = byName = new Dictionary<string, MethodInfo>();
+            if (byName.TryGetValue(name, out var m)) return m;
             for (var t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                      .Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
                      .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-            return cache[(type, name)] = m;
+            if (m != null) takesValue[m] = m.GetParameters().Length == 1;
+            return byName[name] = m;
         }
 
         internal static object Call(object target, string name, object value)
         {
             var m = Find(target.GetType(), name);
             if (m == null) return null;
-            var ps = m.GetParameters();
-            try { return m.Invoke(target, ps.Length == 0 ? null : new[] { value }); }
+            try { return m.Invoke(target, takesValue[m] ? new[] { value } : null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
 

@@ -31,10 +31,39 @@ namespace UnityEngine
 
         public Transform transform => ownTransform;
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
+        string ownTag = "Untagged";
+        /// <summary>The objects of each tag, so that lookups by tag don't walk the whole scene.</summary>
+        static readonly Dictionary<string, List<GameObject>> tagged = new Dictionary<string, List<GameObject>>();
+        public string tag
+        {
+            get => ownTag;
+            set
+            {
+                if (tagged.TryGetValue(ownTag, out var old)) old.Remove(this);
+                ownTag = value;
+                if (value == "Untagged" || value == null) return;
+                if (!tagged.TryGetValue(value, out var list)) tagged[value] = list = new List<GameObject>();
+                list.Add(this);
+            }
+        }
+        static IEnumerable<GameObject> Tagged(string tag)
+            => tag == "Untagged" || tag == null ? all.Where(g => g.tag == tag && !g.destroyed && g.activeInHierarchy)
+             : tagged.TryGetValue(tag, out var list) ? list.Where(g => !g.destroyed && g.activeInHierarchy).OrderBy(g => g.order) : Enumerable.Empty<GameObject>();
+        static long made;
+        readonly long order = made++;
         public int layer { get; set; }
         public bool activeSelf => selfActive;
-        public bool activeInHierarchy => !destroyed && selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (var g = this; ; g = g.ownTransform.parent.gameObject)
+                {
+                    if (g.destroyed || !g.selfActive) return false;
+                    if (g.ownTransform.parent == null) return true;
+                }
+            }
+        }
         public bool isStatic { get; set; }
         public Scene scene => SceneManager.GetActiveScene();
 
@@ -148,11 +177,11 @@ namespace UnityEngine
                 var found = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
                 return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
             }
-            return all.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
+            return all.FirstOrDefault(g => g.name == name && !g.destroyed && g.activeInHierarchy);
         }
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
+        public static GameObject FindGameObjectWithTag(string tag) => Tagged(tag).FirstOrDefault();
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Tagged(tag).ToArray();
 
         internal override void DestroyNow()
         {
@@ -163,6 +192,7 @@ namespace UnityEngine
             transform.destroyed = true;
             destroyed = true;
             all.Remove(this);
+            if (tagged.TryGetValue(ownTag, out var list)) list.Remove(this);
         }
     }
 

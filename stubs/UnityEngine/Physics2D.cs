@@ -165,7 +165,7 @@ namespace UnityEngine
         }
         internal static int Fill<T>(IEnumerable<T> found, List<T> results) { results.Clear(); results.AddRange(found); return results.Count; }
 
-        static IEnumerable<Collider2D> Live(ContactFilter2D filter) => colliders.ToArray().Where(c => c && c.Live && filter.Accepts(c));
+        static IEnumerable<Collider2D> Live(ContactFilter2D filter) => colliders.ToArray().Where(c => c && filter.Accepts(c) && c.Live);
 
         // ---- overlap queries ----
         internal static IEnumerable<Collider2D> Overlapping(Shape2D[] probe, ContactFilter2D filter, Collider2D self)
@@ -197,11 +197,13 @@ namespace UnityEngine
             var dir = direction.normalized;
             if (dir == Vector2.zero) yield break;
             var hits = new List<RaycastHit2D>();
+            var end = origin + dir * (float.IsInfinity(distance) ? 1e9f : distance);
+            Vector2 lo = Vector2.Min(origin, end), hi = Vector2.Max(origin, end);
             foreach (var c in Live(filter))
             {
                 float best = float.MaxValue; Vector2 normal = Vector2.zero;
                 foreach (var s in c.WorldShapes())
-                    if (s.Raycast(origin, dir, distance, out var t, out var n) && t < best) { best = t; normal = n; }
+                    if (s.min.x <= hi.x && s.max.x >= lo.x && s.min.y <= hi.y && s.max.y >= lo.y && s.Raycast(origin, dir, distance, out var t, out var n) && t < best) { best = t; normal = n; }
                 if (best == float.MaxValue || (best == 0f && !queriesStartInColliders)) continue;
                 var p = origin + dir * best;
                 if (filter.IsFilteringNormalAngle(normal)) continue;

@@ -295,6 +295,7 @@ public static class WorldCity
         unit.OnCurrentManaChange = new AttributeChangeEvent();
         unit.Respawned = new UnityEngine.Events.UnityEvent();
         unit.OnDeadServerOnly = new UnityEngine.Events.UnityEvent();
+        WorldInvaders.Crystal(crystal);
     }
 
     /// <summary>The towers' bolt: a weightless body flying at the target, hurting what it meets.</summary>

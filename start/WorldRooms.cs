@@ -246,6 +246,6 @@ public static class WorldRooms
     }
 
     /// <summary>The invaders: mobs whose deaths take their share from the invasion's HP.</summary>
-    static GameObject InvasionMob(GameObject prefabs) => Mob(prefabs, "Invader");
+    static GameObject InvasionMob(GameObject prefabs) => WorldInvaders.Invader(Mob(prefabs, "Invader"));
 }
 

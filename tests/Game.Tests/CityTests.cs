@@ -124,7 +124,8 @@ namespace Game.Tests
             Assert.Equal(3000f, invasion.HP);
             Assert.Equal(4, Invaders);
             float city = RoomManager.Instance.FindRoomById("city").transform.position.x;
-            Assert.All(Object.FindObjectsOfType<InvasionMark>(), m => Assert.InRange(m.transform.position.x, city - 15, city + 15));
+            // They come from both sides, towards the crystal (20 west of the city's middle).
+            Assert.All(Object.FindObjectsOfType<InvasionMark>(), m => Assert.InRange(m.transform.position.x, city - 21, city + 15));
             var bar = InvasionHP;
             Assert.Equal("3000 HP", bar.text);
             // A wave every 10 seconds while fewer than 10 are charged: 3 waves.

@@ -122,18 +122,21 @@ namespace Game.Tests
         public void J47_J53_TheCrystalsDeathOpensTheGameOverViewWithTheDaysSurvived()
         {
             Open();
-            // Two midnights pass in a day of 29 s.
-            LineReader.Run("SetDayDuration 0.48");
+            // The seventh night with corruption: the invaders come for the crystal and strike it down.
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            LineReader.Run("SetDayTo 7");
+            LineReader.Run("AddCorruption 1000");
             LineReader.Run("SetNight");
-            LineReader.Run(":wait 40");
-            var crystal = GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>();
-            Assert.False(GameObject.Find("UI/GameOver").transform.Find("View").gameObject.activeSelf);
+            LineReader.Run(":wait 12");
+            var view = GameObject.Find("UI/GameOver").transform.Find("View").gameObject;
+            Assert.False(view.activeSelf);
+            Assert.InRange(GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>().currentHp, 1f, 45000f);
 
-            // No code of MONWorld lowers the crystal unit's health (only the Unit-era hitters do, which no MONWorld
-            // invader carries): its health running out stands for the invaders' blows.
-            crystal.NetworkcurrentHp = 0;
-            LineReader.Run(":wait 5.5");
-            Assert.Equal("2", GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>().text);
+            // Five seconds after its death the view opens with the six days passed.
+            LineReader.Run(":wait 15");
+            Assert.True(view.activeSelf);
+            Assert.Equal("6", GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]

@@ -1,0 +1,39 @@
+using Dravirel.AI;
+using Dravirel.DefinitiveCombat;
+using UnityEngine;
+
+/// <summary>The invasion's invaders and the crystal they come for. An invader is a ground melee unit of the utility AI
+/// (as the bandit kind) whose vision looks on the crystal's layer; its attack box holds, beside the blow that hurts
+/// heroes, the mob hitter of the unit combat and its damager, which strike a unit on the crystal's layer with the skill
+/// "invader-strike" (skills.tsv). The crystal's unit stands on that layer with the damageable that the damager looks
+/// for and the animator that its hits play.</summary>
+public static class WorldInvaders
+{
+    public const int CrystalLayer = 14;
+
+    public static GameObject Invader(GameObject go)
+    {
+        go.AddComponent<Animator>();
+        WorldEnemyKinds.Brain(go, "GroundMeleeUtility", go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>());
+        var vision = go.GetComponent<VisionService>();
+        vision.whatIsTarget = vision.whatIsCrystal = 1 << CrystalLayer;
+        vision.radius = 40f;
+        var box = go.transform.Find("AttackBox").gameObject;
+        var damager = box.AddComponent<NetworkDamager>();
+        damager.unit = go.GetComponent<Unit>();
+        var hitter = box.AddComponent<NetworkMobHitter>();
+        hitter.identity = go.GetComponent<Mirror.NetworkIdentity>();
+        hitter.networkDamager = damager;
+        hitter.whatIsEnemy = 1 << CrystalLayer;
+        hitter.skill = Object.FindObjectOfType<Dravirel.Game.MistsOfNoyah>().skillDatabase.skills.Find(s => s.ID == "invader-strike");
+        return go;
+    }
+
+    public static void Crystal(GameObject crystal)
+    {
+        LayerMask.SetLayerName(CrystalLayer, "Crystal");
+        crystal.layer = CrystalLayer;
+        crystal.AddComponent<NetworkDamageable>();
+        crystal.AddComponent<Animator>();
+    }
+}

@@ -197,6 +197,7 @@ public static class ChunkScene
         ChunkGathering.Build(prefabs);
         ChunkHero.Thorns(mon, prefabs);
         ChunkSkillBar.Build(mon, manager.playerPrefab, GameObject.Find("HUD"), prefabs);
+        ChunkBuffBar.Build(GameObject.Find("HUD"), prefabs);
         ChunkUiParts.Build();
         ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);

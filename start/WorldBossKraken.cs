@@ -41,6 +41,7 @@ public static class WorldBossKraken
         kraken.tentacle = Tentacle(prefabs);
         kraken.AOEPrefab = Ink(prefabs);
         kraken.bubbles = new List<BubbleRecord> { new BubbleRecord { chance = 100f, prefab = Bubble(prefabs) } };
+        WorldBossKrakenStun.Build(kraken, prefabs);
         return go;
     }
 

@@ -295,7 +295,6 @@ public static class WorldCity
         unit.OnCurrentManaChange = new AttributeChangeEvent();
         unit.Respawned = new UnityEngine.Events.UnityEvent();
         unit.OnDeadServerOnly = new UnityEngine.Events.UnityEvent();
-        WorldInvaders.Crystal(crystal);
     }
 
     /// <summary>The towers' bolt: a weightless body flying at the target, hurting what it meets.</summary>
@@ -347,6 +346,7 @@ public static class WorldCity
             {
                 building = child.AddComponent<Crystal>();
                 CrystalUnit(child, F(row["maxHp"]));
+                WorldInvaders.Crystal(child, prefabs);
             }
             else if (row["item"].Length > 0)
             {

@@ -29,11 +29,25 @@ public static class WorldInvaders
         return go;
     }
 
-    public static void Crystal(GameObject crystal)
+    public static void Crystal(GameObject crystal, GameObject prefabs)
     {
         LayerMask.SetLayerName(CrystalLayer, "Crystal");
         crystal.layer = CrystalLayer;
         crystal.AddComponent<NetworkDamageable>();
         crystal.AddComponent<Animator>();
+        // The ally's health bar over the crystal, made on the in-game canvas from the game's ally bar prefab.
+        var game = Object.FindObjectOfType<Dravirel.Game.MistsOfNoyah>();
+        game.IngameCanvas ??= GameObject.FindGameObjectWithTag("IngameCanvas");
+        if (game.HPAlly == null)
+        {
+            game.HPAlly = WorldScene.Prefab(prefabs, "HPAlly", typeof(RectTransform));
+            var bar = game.HPAlly.AddComponent<Dravirel.Combat.UI.HealthBar>();
+            bar.bar = WorldScene.Obj("Bar", game.HPAlly).AddComponent<UnityEngine.UI.Image>();
+            bar.delayedBar = WorldScene.Obj("DelayedBar", game.HPAlly).AddComponent<UnityEngine.UI.Image>();
+            bar.delayedBarTime = 0.1f;
+        }
+        var handler = crystal.AddComponent<Dravirel.DefinitiveCombat.UI.HealthBarHandler>();
+        handler.point = WorldScene.Obj("HPBarPoint", crystal).transform;
+        handler.point.localPosition = new Vector3(0f, 4f, 0f);
     }
 }

@@ -132,6 +132,8 @@ namespace Game.Tests
             var view = GameObject.Find("UI/GameOver").transform.Find("View").gameObject;
             Assert.False(view.activeSelf);
             Assert.InRange(GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>().currentHp, 1f, 45000f);
+            // Its bar shows the blows.
+            Assert.InRange(GameObject.FindGameObjectWithTag("IngameCanvas").transform.Find("HPAlly(Clone)/Bar").GetComponent<Image>().fillAmount, 0.01f, 0.9f);
 
             // Five seconds after its death the view opens with the six days passed.
             LineReader.Run(":wait 15");

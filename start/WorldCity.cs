@@ -346,6 +346,7 @@ public static class WorldCity
             {
                 building = child.AddComponent<Crystal>();
                 CrystalUnit(child, F(row["maxHp"]));
+                WorldInvaders.Crystal(child, prefabs);
             }
             else if (row["item"].Length > 0)
             {

@@ -315,7 +315,7 @@ namespace Game.Tests
 
             // Fire1 three times in rhythm: the three hits of the combo, then it starts over.
             LineReader.Run(":press Fire1");
-            Assert.Equal((1, true), (combat.comboCounterManager, hero.GetComponent<Animator>().GetBool("Attack1")));
+            Assert.Equal((1, true), (combat.comboCounterManager, hero.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("atk_1")));
             LineReader.Run(":wait 0.26");
             LineReader.Run(":press Fire1");
             LineReader.Run(":wait 0.21");
@@ -346,6 +346,20 @@ namespace Game.Tests
             LineReader.Run(":axis Horizontal 1 0.3");
             LineReader.Run(":wait 0.5");
             Assert.Equal(("90", 0.9f), (Bar("HPBar"), GameObject.Find("HUD/HPBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount));
+            // In the thorns, Attack: HeroMelee's first strike; its sword's hit arms the proc (once the proc's first 6 s are
+            // past), whose sign shows over the hero. Up, forward and Attack strike it: the HUD's counter shows its first step.
+            var hero = GameObject.FindGameObjectWithTag("Player");
+            var proc = hero.GetComponent<Dravirel.Combat.Hero.Proc>();
+            LineReader.Run(":wait 1");
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.3");
+            Assert.True(proc.canProc && hero.transform.Find("ProcUI").gameObject.activeSelf);
+            LineReader.Run(":axis Vertical 1 0.04");
+            LineReader.Run(":axis Horizontal 1 0.02");
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.1");
+            Assert.True(hero.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("procAtk") && !proc.canProc);
+            Assert.True(GameObject.Find("HUD/ProcCounter").transform.Find("Proc1").gameObject.activeSelf);
         }
 
         [Fact]

@@ -52,6 +52,14 @@ namespace Game.Tests
             Assert.Null(Menu("Profile"));
             Assert.False(Swift.Instance.isUsingUI);
 
+            // The bestiary lists a mob per biome room; reopened, its first entry is focused with its details.
+            foreach (var line in new[] { ":press Bestiary", "", ":press Bestiary", "", ":press Bestiary", "" }) LineReader.Run(line);
+            Assert.Equal(21, Menu("Bestiary/Mobs").transform.childCount);
+            Assert.Equal("Slime", Menu("Bestiary/Details/Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("wooden_sword", Menu("Bestiary/Details/Loot/Loot0").GetComponent<Dravirel.UI.Visualizers.Visualizer_ItemScriptable>().item.ID);
+            Assert.Null(Menu("Bestiary/Details/Killed"));
+            LineReader.Run(":press Cancel");
+
             // A hotkey switches between game menus only: the pause menu stays.
             LineReader.Run(":press Pause");
             LineReader.Run(":press Inventory");

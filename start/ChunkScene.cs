@@ -198,6 +198,7 @@ public static class ChunkScene
         ChunkHero.Thorns(mon, prefabs);
         ChunkSkillBar.Build(mon, manager.playerPrefab, GameObject.Find("HUD"), prefabs);
         ChunkUiParts.Build();
+        ChunkOldCrafting.Build(GameObject.Find("HUD"), UnityEngine.Object.FindObjectOfType<Dravirel.Navigation.TabController>());
         ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
@@ -408,7 +409,7 @@ public static class ChunkScene
 
     /// <summary>An inventory slot: a button with its icon, placeholder, selection frame (child 2), favourite mark, amount
     /// and level texts and four rarity frames.</summary>
-    static Dravirel.Item.UI.Slot ItemSlot(string name, GameObject parent)
+    internal static Dravirel.Item.UI.Slot ItemSlot(string name, GameObject parent)
     {
         var go = Obj(name, parent);
         go.AddComponent<UnityEngine.UI.Button>();

@@ -67,6 +67,9 @@ public static class LineReader
             case ":hover":
                 Hover(parts.Length > 1 ? Find(line.Substring(parts[0].Length).Trim()) : null);
                 break;
+            case ":select" when parts.Length > 1:
+                EventSystem.current?.SetSelectedGameObject(Find(line.Substring(parts[0].Length).Trim()));
+                break;
             case ":toggle" when parts.Length > 1:
                 var toggle = Find(line.Substring(parts[0].Length).Trim())?.GetComponent<Toggle>();
                 if (toggle == null) Console.WriteLine("No toggle at " + parts[1]);

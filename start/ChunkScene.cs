@@ -201,6 +201,7 @@ public static class ChunkScene
         ChunkOldCrafting.Build(GameObject.Find("HUD"), UnityEngine.Object.FindObjectOfType<Dravirel.Navigation.TabController>());
         ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
+        ChunkUtilities.Build(prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

@@ -154,6 +154,7 @@ public static class WorldScene
         WorldDungeonUI.Build(prefabs, hero);
         WorldCheckpoints.Build(prefabs, counter, days);
         WorldBestiary.Build(prefabs);
+        WorldUtilities.Build(prefabs);
         // The class variants copy the hero last, with all that the builders above gave it.
         WorldHeroClasses.Build(manager, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them

@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>Small parts of MONWorld's HUD and rooms: the HP bar's low-health pulse (the bar's fill crossing a quarter
 /// plays or stops it), the city's clouds bobbing with the clock, the jungle's foliage drawn in random order, and the
-/// forest's moving platform, whose later copy removes itself where an older one stands.</summary>
+/// forest's moving platform, whose later copy removes itself where an older one stands; the map's path line.</summary>
 public static class WorldUtilities
 {
     public static void Build(GameObject prefabs)
@@ -38,6 +38,17 @@ public static class WorldUtilities
             leaf.AddComponent<SpriteRenderer>();
             leaf.AddComponent<LayerSorter>();
         }
+
+        // The map's path from the tutorial's card to the city's (the tutorial's exit leads to the city): the cards laid
+        // out in the map's order, the line drawn between them through the main camera on the map's canvas.
+        var map = Object.FindObjectOfType<Dravirel.UI.Navigation.GameMenusController>().map.UIPrefab.transform;
+        var cards = map.GetComponentsInChildren<Dravirel.UI.Visualizers.Visualizer_Map>(true);
+        for (int i = 0; i < cards.Length; i++) cards[i].transform.localPosition = new Vector3(120f * i, 0f, 0f);
+        var path = WorldScene.Obj("TutorialPath", map.gameObject);
+        path.AddComponent<RectTransform>();
+        var line = path.AddComponent<CanvasLineRenderer>();
+        (line.startReference, line.endReference) = (map.Find("tutorial").gameObject, map.Find("city").gameObject);
+        (line.canvasRect, line.width) = (new Vector2(1920f, 1080f), 4f);
 
         var platform = prefabs.transform.Find("MovingPlatform").gameObject;
         var twin = platform.AddComponent<AntiDuplicate>();

@@ -200,9 +200,11 @@ public static class ChunkScene
         ChunkSkillBar.Build(mon, manager.playerPrefab, GameObject.Find("HUD"), prefabs);
         ChunkBuffBar.Build(GameObject.Find("HUD"), prefabs);
         ChunkUiParts.Build();
+        ChunkOldCrafting.Build(GameObject.Find("HUD"), UnityEngine.Object.FindObjectOfType<Dravirel.Navigation.TabController>());
         ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
         ChunkHeroCombat.Build(mon, manager.playerPrefab, prefabs);
+        ChunkUtilities.Build(prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);
@@ -411,7 +413,7 @@ public static class ChunkScene
 
     /// <summary>An inventory slot: a button with its icon, placeholder, selection frame (child 2), favourite mark, amount
     /// and level texts and four rarity frames.</summary>
-    static Dravirel.Item.UI.Slot ItemSlot(string name, GameObject parent)
+    internal static Dravirel.Item.UI.Slot ItemSlot(string name, GameObject parent)
     {
         var go = Obj(name, parent);
         go.AddComponent<UnityEngine.UI.Button>();

@@ -200,6 +200,8 @@ public static class ChunkScene
         ChunkUiParts.Build();
         ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
+        ChunkEntities.Build(prefabs, mon, manager.playerPrefab);
+        ChunkSync.Build();
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

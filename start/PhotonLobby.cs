@@ -42,6 +42,7 @@ public static class PhotonLobby
         MenuUi.Button(play.transform, "Offline", () => lobby.CreateSinglePlayerRoom("Game Room"));
         MenuUi.Button(play.transform, "Host", () => lobby.CreateRoom("Game Room", "Match"));
         MenuUi.Button(play.transform, "Start", () => SceneManager.LoadScene(ChunkScene.Name));
+        PhotonLobbySession.Build(play.transform);
 
         // The saved worlds' slots: Load picks a saved world (its seed), Create is for an empty slot.
         var slots = MenuUi.Child(canvas.transform, "Slots");

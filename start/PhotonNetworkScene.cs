@@ -65,5 +65,6 @@ public static class PhotonNetworkScene
         ground.layer = ChunkHero.GroundLayer;
         ground.transform.position = new Vector3(0, -2, 0);
         ground.AddComponent<BoxCollider2D>().size = new Vector2(400, 2);
+        PhotonOldWorld.Build();
     }
 }

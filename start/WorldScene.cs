@@ -138,6 +138,7 @@ public static class WorldScene
         WorldCombatParts.Build(prefabs, hero);
         WorldInventory.Build(prefabs);
         WorldRooms.Build(prefabs);
+        WorldDungeonParts.Build();
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
         WorldGatheringBar.Build(prefabs);
@@ -153,6 +154,7 @@ public static class WorldScene
         WorldUiParts.Build(prefabs);
         WorldDungeonUI.Build(prefabs, hero);
         WorldCheckpoints.Build(prefabs, counter, days);
+        WorldInputParts.Build(hero);
         // The class variants copy the hero last, with all that the builders above gave it.
         WorldHeroClasses.Build(manager, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them

@@ -39,6 +39,7 @@ namespace HutongGames.PlayMaker
         public GameObject Owner => Fsm?.GameObject;
         public bool Finished { get; private set; }
 
+        /// The editor calls it when the action is added (its defaults); a running FSM keeps the fields it was given.
         public virtual void Reset() { }
         public virtual void OnEnter() { }
         public virtual void OnUpdate() { }
@@ -75,7 +76,7 @@ namespace HutongGames.PlayMaker
 
         public void Start()
         {
-            foreach (var s in States) foreach (var a in s.Actions) { a.Fsm = this; a.State = s; a.Reset(); }
+            foreach (var s in States) foreach (var a in s.Actions) { a.Fsm = this; a.State = s; }
             var first = GetState(StartState) ?? (States.Count > 0 ? States[0] : null);
             if (first != null) SetState(first);
         }

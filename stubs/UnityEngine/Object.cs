@@ -81,21 +81,18 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Instantiate(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var copy = (T)Instantiate((Object)original, parent, false);
-            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
+            => (T)Make(original, parent, position, rotation);
         public static Object Instantiate(Object original) => Instantiate(original, null, false);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
             => Instantiate<Object>(original, position, rotation, null);
 
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Make(original, parent, null, default);
+        /// <summary>The copy is parented and placed before its Awake/OnEnable, as in Unity.</summary>
+        static Object Make(Object original, Transform parent, Vector3? position, Quaternion rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return Cloner.Clone(go, parent);
-            if (original is Component c) return Cloner.Clone(c.gameObject, parent).GetComponent(c.GetType());
+            if (original is GameObject go) return Cloner.Clone(go, parent, position, rotation);
+            if (original is Component c) return Cloner.Clone(c.gameObject, parent, position, rotation).GetComponent(c.GetType());
             return Cloner.CloneAsset(original);
         }
 
@@ -103,10 +100,11 @@ namespace UnityEngine
         /// hierarchy are pointed at the copies.</summary>
         static class Cloner
         {
-            public static GameObject Clone(GameObject original, Transform parent)
+            public static GameObject Clone(GameObject original, Transform parent, Vector3? position, Quaternion rotation)
             {
                 var map = new Dictionary<object, object>();
                 var copy = CopyTree(original, parent, map);
+                if (position != null) { copy.transform.position = position.Value; copy.transform.rotation = rotation; }
                 foreach (var pair in map.ToArray())
                     if (pair.Value is Component comp) Remap(comp, map);
                 copy.name = original.name + "(Clone)";

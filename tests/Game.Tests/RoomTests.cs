@@ -134,6 +134,9 @@ namespace Game.Tests
             LineReader.Run(":wait 1");
             Assert.Equal(105f, dungeon.currentProgress);
             Assert.True(dungeon.gate.unlocked);
+            // On the way the checkpoint moved the room's entry from where the placed room began to the checkpoint.
+            Assert.Equal(dungeon.transform.position.x, dungeon.defaultPosition.x);
+            Assert.Equal(dungeon.transform.Find("Content/Checkpoint").position.x, dungeon.entryPoint.position.x);
         }
 
         [Fact]

@@ -205,6 +205,8 @@ public static class ChunkScene
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
         ChunkHeroCombat.Build(mon, manager.playerPrefab, prefabs);
         ChunkUtilities.Build(prefabs);
+        ChunkEntities.Build(prefabs, mon, manager.playerPrefab);
+        ChunkSync.Build();
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

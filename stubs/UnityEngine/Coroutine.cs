@@ -56,7 +56,7 @@ namespace UnityEngine
                 if (y is WaitForSeconds w) { waitUntil = Time.time + w.seconds; realtime = false; }
                 else if (y is WaitForSecondsRealtime r) { waitUntil = Time.realtimeSinceStartup + r.waitTime; realtime = true; }
                 if (!Ready()) return;
-                if (y == null || y is WaitForEndOfFrame || y is WaitForFixedUpdate || y is WaitForSeconds || y is WaitForSecondsRealtime) return;
+                if (!(y is Coroutine) && !(y is CustomYieldInstruction && !(y is WaitForSecondsRealtime))) return; // anything else waits a frame, as in Unity
             }
             Stop();
         }

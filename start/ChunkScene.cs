@@ -202,6 +202,8 @@ public static class ChunkScene
         ChunkUiParts.Build();
         ChunkParts.Build(prefabs, manager.playerPrefab, transforms);
         ChunkCombat.Build(mon, manager.playerPrefab, prefabs);
+        ChunkAcidBee.Build(prefabs);
+        ChunkBoar.Build(prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

@@ -65,6 +65,7 @@ public static class WorldEnemies
 
         // The rooms' populations: a spawn table (the biome's mobs) and the spawn cards the mobs appear on.
         if (Object.FindObjectOfType<Dravirel.Spawn.SpawnManager>() == null) WorldScene.Obj("SpawnManager").AddComponent<Dravirel.Spawn.SpawnManager>();
+        Object.FindObjectOfType<Dravirel.Spawn.SpawnManager>().tag = "SpawnManager";
         WorldScene.Obj("SpawnParticleManager").AddComponent<Dravirel.SpawnSystem.SpawnParticleManager>().prefab =
             WorldScene.Prefab(prefabs, "SpawnParticle", typeof(ParticleSystem));
         var roomList = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms;

@@ -34,6 +34,7 @@ public static class WorldHeroTalentTrees
             Fx(talent);
         }
         foreach (var hero in heroes.Values) Hurricane(hero);
+        foreach (var hero in heroes.Values) WorldBurningSouls.Build(hero, prefabs);
     }
 
     static readonly System.Type[] Types = {

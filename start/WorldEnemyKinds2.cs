@@ -56,7 +56,7 @@ public static class WorldEnemyKinds2
                 brain = Summon(go, stats);
                 return true;
             default:
-                return false;
+                return WorldGroundBrute.Brain(go, kind, stats);
         }
     }
 
@@ -122,7 +122,7 @@ public static class WorldEnemyKinds2
         return alternator;
     }
 
-    static Targeter Targeter(GameObject go)
+    internal static Targeter Targeter(GameObject go)
     {
         var targeter = go.AddComponent<Targeter>();
         (targeter.radius, targeter.autoSetOrigin, targeter.whatIsTarget) = (12f, true, 1 << WorldEnemies.PlayerLayer);

@@ -103,6 +103,7 @@ namespace Game.Tests
             // The ground melee machine's states are internal to the game: its chase is read by name.
             MeetAndKill("goblin", m => m.GetComponents<TordeVel.AI.StateMachine.State>()
                 .Any(s => s.GetType().Name == "Chasing" && (Transform)s.GetType().GetField("target").GetValue(s) == Stats.Instance.transform));
+            MeetAndKill("brute", m => Sees<TordeVel.AI.Behaviours.GroundMelee>(m, g => g.target));
         }
 
         [Fact]

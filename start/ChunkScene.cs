@@ -207,6 +207,8 @@ public static class ChunkScene
         ChunkUtilities.Build(prefabs);
         ChunkEntities.Build(prefabs, mon, manager.playerPrefab);
         ChunkSync.Build();
+        ChunkAcidBee.Build(prefabs);
+        ChunkBoar.Build(prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

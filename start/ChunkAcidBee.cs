@@ -60,9 +60,7 @@ public static class ChunkAcidBee
         hit.particle = WorldScene.Obj("Sting", bee).AddComponent<ParticleSystem>();
         sting.onDamageGUI.AddListener(hit.Play);
 
-        // The thorns' bar, on the in-game canvas of the HUD.
-        var canvas = WorldScene.Obj("IngameCanvas", GameObject.Find("HUD"));
-        canvas.tag = "IngameCanvas";
+        // The thorns' bar, on the in-game canvas (ChunkHeroCombat.cs).
         var thorns = GameObject.Find("Thorns");
         var bars = thorns.AddComponent<MobHealthBarManager>();
         bars.pos = WorldScene.Obj("BarPoint", thorns).transform;

@@ -55,6 +55,11 @@ public static class ChunkHeroCombat
         hitter.whatIsEnemy = 1 << ChunkCombat.MobLayer;
         hitter.skill = game.skillDatabase.skills.Find(s => s.ID == "slash");
         hero.AddComponent<HeroMelee>().damagers.Add(damager);
+        // The sword's hit sounds: the owner's sorter plays its first clip on each hit of its damagers.
+        var hitSounds = sword.AddComponent<MultiDamagerNetworkSoundSorter>();
+        hitSounds.damagers.Add(damager);
+        for (int i = 1; i <= 3; i++) hitSounds.sounds.Add(AudioClip.Create("SwordHit" + i, 4410, 1, 44100, false));
+        hitSounds.source = sword.AddComponent<AudioSource>();
 
         // The proc: armed by a sword hit (its chance is in percent: each hit arms it, at most once in its own 6 s), with
         // its flash over the hero.

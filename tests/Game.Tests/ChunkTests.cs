@@ -354,6 +354,7 @@ namespace Game.Tests
             LineReader.Run(":press Attack");
             LineReader.Run(":wait 0.3");
             Assert.True(proc.canProc && hero.transform.Find("ProcUI").gameObject.activeSelf);
+            Assert.Equal("SwordHit1", hero.transform.Find("Sword").GetComponent<AudioSource>().clip.name);
             LineReader.Run(":axis Vertical 1 0.04");
             LineReader.Run(":axis Horizontal 1 0.02");
             LineReader.Run(":press Attack");

@@ -12,7 +12,7 @@ namespace Game.Tests
             ChunkTests.OpenWorld();
             var hero = GameObject.FindGameObjectWithTag("Player");
             var thorns = GameObject.Find("Thorns").GetComponent<Unit>();
-            Assert.NotNull(GameObject.Find("HUD/IngameCanvas/MobHealthBar(Clone)"));
+            Assert.NotNull(GameObject.Find("IngameCanvas/MobHealthBar(Clone)"));
 
             // Skill1: the bolt leaves the launch point flying east (the unit's facing, from its mover), hits the thorns
             // there for 20 and is gone after its 3 s.

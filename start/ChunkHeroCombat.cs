@@ -56,7 +56,7 @@ public static class ChunkHeroCombat
         hitter.skill = game.skillDatabase.skills.Find(s => s.ID == "slash");
         hero.AddComponent<HeroMelee>().damagers.Add(damager);
         // The sword's hit sounds: the owner's sorter plays its first clip on each hit of its damagers.
-        var hitSounds = sword.AddComponent<MultiDamagerNetworkSoundSorter>();
+        var hitSounds = hero.AddComponent<MultiDamagerNetworkSoundSorter>();
         hitSounds.damagers.Add(damager);
         for (int i = 1; i <= 3; i++) hitSounds.sounds.Add(AudioClip.Create("SwordHit" + i, 4410, 1, 44100, false));
         hitSounds.source = sword.AddComponent<AudioSource>();

@@ -128,9 +128,9 @@ namespace Game.Tests
             Assert.All(Object.FindObjectsOfType<InvasionMark>(), m => Assert.InRange(m.transform.position.x, city - 21, city + 15));
             var bar = InvasionHP;
             Assert.Equal("3000 HP", bar.text);
-            // A wave every 10 seconds while fewer than 10 are charged: 3 waves.
-            LineReader.Run(":wait 30");
-            Assert.Equal(12, Invaders);
+            // A wave every 10 seconds while fewer than 10 are charged (by 15 s the second, before the invaders break the crystal).
+            LineReader.Run(":wait 15");
+            Assert.Equal(8, Invaders);
 
             // Dawn ends it unwon: its HP is whole, its bar hidden, and no second one comes that day.
             LineReader.Run("SetDay");

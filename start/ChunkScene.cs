@@ -206,6 +206,7 @@ public static class ChunkScene
         ChunkHeroCombat.Build(mon, manager.playerPrefab, prefabs);
         ChunkUtilities.Build(prefabs);
         ChunkEntities.Build(prefabs, mon, manager.playerPrefab);
+        ChunkFactions.Build(prefabs);
         ChunkSync.Build();
         ChunkAcidBee.Build(prefabs);
         ChunkBoar.Build(prefabs);

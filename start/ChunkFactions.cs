@@ -1,0 +1,53 @@
+using Dravirel.DefinitiveEntitySystem;
+using Dravirel.Factions;
+using Dravirel.World;
+using Mirror;
+using UnityEngine;
+
+/// <summary>The chunk world's factions: the director of the five factions and the chaos, keyed by this world's
+/// NetworkWorld (a networked scene object, waiting for the server); in every room a faction point, which on the server
+/// asks its biome's faction for a building slot and, when one is free, places the biome's faction building: a Unit that,
+/// struck down, marks its point gathered and gives the faction's building up.</summary>
+public static class ChunkFactions
+{
+    public static void Build(GameObject prefabs)
+    {
+        var go = WorldScene.Obj("Factions");
+        go.SetActive(false);
+        go.AddComponent<NetworkIdentity>();
+        var director = go.AddComponent<FactionsDirector>();
+        director.timeManager = Object.FindObjectOfType<Dravirel.Time.TimeCounter>();
+        director.networkWorld = Object.FindObjectOfType<Dravirel.DefinitiveNetwork.NetworkWorld>();
+        foreach (var name in new[] { "Orcs", "Nomads", "IceTrolls", "Tikis", "Locust", "Chaos" })
+        {
+            var manager = WorldScene.Obj(name, go).AddComponent<FactionManager>();
+            manager.type = name == "Chaos" ? FactionKind.Locust : (FactionKind)System.Enum.Parse(typeof(FactionKind), name);
+            manager.director = director;
+            manager.eventKey = name.ToLowerInvariant();
+            manager.InvasionObject = WorldScene.Obj("Portals", manager.gameObject);
+            typeof(FactionsDirector).GetField(name).SetValue(director, manager);
+        }
+
+        // The building stands 4 below its point (its FactionWorldEntity's yOffset), on the room's ground.
+        var building = WorldScene.Prefab(prefabs, "FactionCamp", typeof(NetworkIdentity));
+        building.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        building.AddComponent<BoxCollider2D>().isTrigger = true;
+        var unit = building.AddComponent<Unit>();
+        (unit.hp, unit.isNpc, unit.shouldHaveDespawner) = (60, true, false);
+        building.AddComponent<Dravirel.Utils.FactionWorldEntity>();
+        foreach (var biome in Object.FindObjectOfType<WorldMaker>().biomes)
+        {
+            if (biome == null) continue;
+            biome.FactionBuilding = building;
+            foreach (var room in biome.SurfacePassage) Point(room.roomPrefab);
+            foreach (var room in biome.Passage) Point(room.roomPrefab);
+        }
+    }
+
+    static void Point(GameObject room)
+    {
+        var point = WorldScene.Obj("FactionPoint", room);
+        point.transform.localPosition = new Vector3(40f, 5f, 0f);
+        point.AddComponent<WorldEntity>().type = WorldEntityType.Faction;
+    }
+}

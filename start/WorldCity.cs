@@ -50,6 +50,7 @@ public static class WorldCity
         var bolt = Bolt(prefabs);
         foreach (var row in WorldData.Table("city-lots.tsv"))
             lotManager.instances.Add(Lot(row["id"], new Vector3(cityX + F(row["x"]), 0f, 0f), kinds, bolt));
+        WorldLotHurt.Build(lotManager.instances, bolt);
 
         // The building window: one button per building, with the items it asks for (P opens it on a lot).
         var ui = WorldScene.Obj("CityUI", canvas).AddComponent<CityActionsUI>();

@@ -137,8 +137,10 @@ namespace Game.Tests
             // The lot's shape follows the building.
             Assert.Equal(lot.heavyTower.collider.size, lot.GetComponent<BoxCollider2D>().size);
 
-            // An enemy's blow, then the repair.
-            Health(lot).RemoveHP(500f, DamageType.Physical, false);
+            // An orc comes at the hero standing by the tower: its blows hurt the building too. Then the repair.
+            LineReader.Run("Spawn orc_melee 1 1 3");
+            LineReader.Run(":wait 3");
+            Assert.True(Health(lot).currentHp < 3000f);
             LineReader.Run(":click Canvas/CityUI/Build/Repair");
             LineReader.Run(":wait 0.1");
             Assert.Equal(3000f, Health(lot).currentHp);

@@ -157,7 +157,7 @@ public static class ChunkScene
             maker.biomes[int.Parse(row["order"]), int.Parse(row["vOrder"])] = Biome(row, prefabs);
 
         // The session: the network manager of this era with its transports, the client transform list and the
-        // (stopped) mob spawner; the hero joins as the manager's player prefab.
+        // (stopped) mob spawner; the hero joins as picked on the character selection screen (ChunkHeroKits.cs).
         var net = Obj("NetworkManager");
         net.tag = "NetworkManager";
         var transforms = net.AddComponent<ClientTransformSync>();
@@ -186,7 +186,7 @@ public static class ChunkScene
         manager.playerPrefab.AddComponent<PlayerLoad>().cinemachine = Prefab(prefabs, "PlayerCamera", typeof(Cinemachine.CinemachineVirtualCamera));
         HeroLoad(game, manager.playerPrefab, world.AddComponent<NetworkWorld>(), prefabs);
         WorldMisc.Chunk(manager.playerPrefab.GetComponent<PlayerLoad>().cinemachine);
-        manager.autoCreatePlayer = true;
+        manager.autoCreatePlayer = false;
         WorldScene.Set(manager, "_networkWorld", world.GetComponent<NetworkWorld>());
         WorldScene.Set(manager, "_spawnPathFinder", finder);
         var holder = Obj("NonNetworkReferenceHolder").AddComponent<NonNetworkReferenceHolder>();
@@ -209,6 +209,7 @@ public static class ChunkScene
         ChunkSync.Build();
         ChunkAcidBee.Build(prefabs);
         ChunkBoar.Build(prefabs);
+        ChunkHeroKits.Build(manager, mon, prefabs);
         // Prefabs are assets; networked scene objects wait inactive until the server spawns them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         world.SetActive(false);

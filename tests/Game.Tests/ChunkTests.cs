@@ -27,8 +27,8 @@ namespace Game.Tests
         }
 
         /// <summary>From the lobby: a new world named Noyah (or the world saved in the first slot), the offline room,
-        /// Start; then runs until the host has started (3 s) and the world is made.</summary>
-        internal static ChunkQuadrantRepository OpenWorld(bool saved = false)
+        /// Start; then runs until the host has started (3 s) and the world is made, and picks the hero.</summary>
+        internal static ChunkQuadrantRepository OpenWorld(bool saved = false, string hero = "Allure")
         {
             OpenLobby(saved);
             LineReader.Run(":click MasterCanvas/Worlds/SinglePlayer");
@@ -40,7 +40,7 @@ namespace Game.Tests
             }
             LineReader.Run(":click MasterCanvas/Play/Offline");
             LineReader.Run(":click MasterCanvas/Play/Start");
-            LineReader.Run(":wait 3.5");
+            foreach (var line in new[] { ":wait 3", ":click CharacterSelection/" + hero, ":wait 0.5" }) LineReader.Run(line);
             return GameObject.FindGameObjectWithTag("WorldChunksRepository").GetComponent<ChunkQuadrantRepository>();
         }
 
@@ -398,6 +398,25 @@ namespace Game.Tests
             Assert.False(tree.gameObject.activeSelf);
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
             Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));
+        }
+
+        [Fact]
+        public void NinnPickedOnTheSelectionScreenShootsHerComboBoltsAtTheThorns()
+        {
+            OpenWorld(hero: "Ninn");
+            var hero = Dravirel.Framework.SelectedCharacter.conn.identity;
+            Assert.Equal(Dravirel.RPG.Heroes.Ninn, hero.GetComponent<Dravirel.RPG.Hero>().heroes);
+            Assert.Equal("Ninn", GameObject.Find("HUD/HeroName").GetComponent<TextMeshProUGUI>().text);
+            var thorns = GameObject.Find("Thorns").GetComponent<Dravirel.Combat.Damageable>();
+            float hp = thorns.currentHealthPoints;
+
+            // Her first combo step's clip launches her bolt east, which flies to the thorns and hurts them.
+            LineReader.Run(":press Attack");
+            LineReader.Run(":wait 0.3");
+            Assert.True(GameObject.Find("NinnBolt1(Clone)").transform.position.x > hero.transform.position.x);
+            LineReader.Run(":wait 2.5");
+            Assert.Null(GameObject.Find("NinnBolt1(Clone)"));
+            Assert.True(thorns.currentHealthPoints < hp);
         }
     }
 }

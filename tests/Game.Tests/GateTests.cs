@@ -11,21 +11,7 @@ namespace Game.Tests
     /// <summary>The gates of the chunk world: the gate NPC's builder, the gate and its doors, their save.</summary>
     public class GateTests
     {
-        /// <summary>The lobby, a new world (or the one saved in the first slot), offline, Start; runs until the hero has loaded.</summary>
-        static void OpenWorld(bool saved = false)
-        {
-            ChunkTests.OpenLobby(saved);
-            LineReader.Run(":click MasterCanvas/Worlds/SinglePlayer");
-            if (saved) LineReader.Run(":click MasterCanvas/Slots/Slot0/Load");
-            else
-            {
-                GameObject.Find("MasterCanvas/Worlds/Name").GetComponent<TMP_InputField>().text = "Noyah";
-                LineReader.Run(":click MasterCanvas/Worlds/Create");
-            }
-            LineReader.Run(":click MasterCanvas/Play/Offline");
-            LineReader.Run(":click MasterCanvas/Play/Start");
-            LineReader.Run(":wait 3.5");
-        }
+        static void OpenWorld(bool saved = false) => ChunkTests.OpenWorld(saved);
 
         /// <summary>The hero runs to the tree by the start and fells it with E five times; its 20 logs, collectable after
         /// 2 s, go into the bag.</summary>

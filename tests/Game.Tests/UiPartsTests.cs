@@ -26,7 +26,7 @@ namespace Game.Tests
         public void J47_TheChunkWorldsInventoryActionOpensAndClosesTheBag()
         {
             ChunkTests.OpenLobby();
-            foreach (var line in new[] { ":click MasterCanvas/Worlds/SinglePlayer", ":type MasterCanvas/Worlds/Name Noyah", ":click MasterCanvas/Worlds/Create", ":click MasterCanvas/Play/Offline", ":click MasterCanvas/Play/Start", ":wait 3.5", ":press Inventory" })
+            foreach (var line in new[] { ":click MasterCanvas/Worlds/SinglePlayer", ":type MasterCanvas/Worlds/Name Noyah", ":click MasterCanvas/Worlds/Create", ":click MasterCanvas/Play/Offline", ":click MasterCanvas/Play/Start", ":wait 3", ":click CharacterSelection/Allure", ":wait 0.5", ":press Inventory" })
                 LineReader.Run(line);
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Item.Inventory>().inventory;
             Assert.True(bag.activeSelf);

@@ -68,6 +68,7 @@ namespace Dravirel.DefinitiveNetwork
         {
             base.OnStartServer();
             NetworkInfo.isServer = true;
+            NetworkServer.RegisterHandler<CreateCharacterMessage>(OnCreateCharacter, false);
             PlayerManager.LoadChunkTime = UnityEngine.Time.time;
             _chunkChargeDirector.LoadNeededComponents(gameObject.transform, true);
             _spawnPathFinder.StartSpawnProcess();
@@ -156,6 +157,7 @@ namespace Dravirel.DefinitiveNetwork
         public void CreateChar()
         {
             charSelectionScreen.SetActive(false);
+            SelectedCharacter.conn.Send(new CreateCharacterMessage { ch = SelectedCharacter.selectedCharacter.ToString() });
         }
 
         public override void OnServerDisconnect(NetworkConnection conn)

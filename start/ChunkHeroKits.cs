@@ -125,7 +125,7 @@ public static class ChunkHeroKits
             damager.isProjectile = true;
             var hitter = shot.AddComponent<NetworkProjectileHitter>();
             hitter.networkDamager = damager;
-            hitter.skill = game.skillDatabase.skills.Find(s => s.ID == "slash");
+            hitter.skill = game.skillDatabase.skills.Find(s => s.ID == "arrow");
             hitter.whatIsEnemy = 1 << ChunkCombat.MobLayer;
             shot.AddComponent<AutoDestructible>().time = 3;
             var launcher = hero.AddComponent<Launcher>();

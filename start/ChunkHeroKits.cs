@@ -48,7 +48,8 @@ public static class ChunkHeroKits
         return copy;
     }
 
-    /// <summary>Ninn: HeroMeleeMix's three steps (the atk clips), each clip launching its bolt east or west.</summary>
+    /// <summary>Ninn: HeroMeleeMix's three steps (the atk clips), each clip launching its bolt east or west (the heroes share
+    /// the attack clips' controller; only Ninn's NinnCombatMix receives these events).</summary>
     static void Ninn(GameObject hero, GameObject prefabs)
     {
         hero.AddComponent<HeroMeleeMix>();

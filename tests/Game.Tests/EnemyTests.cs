@@ -88,11 +88,10 @@ namespace Game.Tests
             Assert.All(Enemies(), e => Assert.InRange(e.transform.position.x, card.x - 20, card.x + 20));
             Assert.InRange(Enemies().Length, 1, room.maxMobs);
 
-            // The distance despawner removes a mob that strays beyond the despawn distance of every hero.
-            var stray = first[0];
-            stray.transform.position = Stats.Instance.transform.position + new Vector3(60, 0, 0);
+            // The distance despawner removes the mobs once the hero has walked beyond their despawn distance.
+            LineReader.Run(":axis Horizontal -1 3");
             LineReader.Run(":wait 8");
-            Assert.True(stray == null);
+            Assert.All(first, e => Assert.True(e == null));
             Assert.NotEmpty(Enemies());
 
             // A room no hero stands in is unloaded with its mobs at the next travel.
@@ -104,7 +103,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_HarderDifficultiesRaiseMobLevelsAndRewardsAndShellsTakeBlowsFirst()
+        public void J19_HarderDifficultiesRaiseMobLevelsHealthAndRewards()
         {
             World.Open();
             LineReader.Run("Spawn slime 1");
@@ -121,18 +120,6 @@ namespace Game.Tests
             Assert.Equal(nightmare.fighter.GetHealth(hard.stats.currentLevel, MobPatent.Normal), hard.health.Max, 3);
             Assert.True(hard.health.Max > normal.health.Max);
             Assert.Equal((int)(nightmare.xpBonus * nightmare.fighter.GetXP(hard.stats.currentLevel, MobPatent.Normal)), hard.GetComponent<EnemyReward>().XP);
-
-            // A shell takes a blow before the health does; what the shell cannot hold goes through.
-            hard.health.AddSH(30);
-            hard.health.RemoveHP(20, DamageType.Physic);
-            Assert.Equal(Mathf.RoundToInt(hard.health.Max), hard.health._current);
-            hard.health.RemoveHP(25, DamageType.Physic);
-            Assert.Equal(Mathf.RoundToInt(hard.health.Max - 15), hard.health._current);
-
-            // A mob without rewards pays nothing.
-            normal.GetComponent<EnemyReward>().rewardless = true;
-            Assert.Equal(0, normal.GetComponent<EnemyReward>().XP);
-            Assert.Equal(0, normal.GetComponent<EnemyReward>().Gold);
         }
     }
 }

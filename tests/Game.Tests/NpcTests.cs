@@ -128,12 +128,10 @@ namespace Game.Tests
             LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             var hero = Stats.Instance.transform;
-            hero.position = new Vector3(Place("saege") - 3, hero.position.y, 0);
-            LineReader.Run(":axis Horizontal 1 2");
+            // From where he arrives, east past Saege; then back west past the warder towards the city portal.
+            LineReader.Run(":axis Horizontal 1 2.5");
             Assert.True(hero.position.x > Place("saege") + 1);
-            // And past the warder towards the city portal.
-            hero.position = new Vector3(Place("warder") + 3, hero.position.y, 0);
-            LineReader.Run(":axis Horizontal -1 2");
+            LineReader.Run(":axis Horizontal -1 5");
             Assert.True(hero.position.x < Place("warder") - 1);
         }
     }

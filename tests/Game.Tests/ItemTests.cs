@@ -121,9 +121,10 @@ namespace Game.Tests
             Assert.Equal(4, Stations.Count("iron_ore"));
             Assert.True(UIController_Stash.Instance.stashTier[0].stashStacks[0].item.IsEmpty);
 
-            // Saved with the hero (saves wait 30 s after the start) and loaded back on the next start.
+            // Saved with the hero at the end of a travel (saves wait 30 s after the start) and loaded back on the next start.
             LineReader.Run(":wait 30");
-            Object.FindObjectOfType<Saver>().Save();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
             MenuCommunicator.Reset();
             Scenes.Open(Scenes.World);
             var again = new GameObject("NoyahSave").AddComponent<NoyahSave>();

@@ -178,8 +178,10 @@ namespace Game.Tests
             float max = Health.Instance.Max;
             var relic = GameObject.Find("RelicLoot");
 
-            relic.transform.position = Health.Instance.transform.position;
-            LineReader.Run(":wait 0.1");
+            // It lies at the city's west end: the hero walks onto it.
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            LineReader.Run(":axis Horizontal -1 4.5");
             Assert.True(relic.GetComponent<RelicLoot>().picked);
             Assert.Equal(1, Relics.Instance.relics.Single().Amount);
             Assert.Equal(max + 25, Health.Instance.Max);

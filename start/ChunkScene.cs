@@ -442,13 +442,14 @@ public static class ChunkScene
 
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
-    /// <summary>A dynamic chunk entity from one row: its prefab (a chest: a blank sprite, a trigger, the loot its provider
-    /// rolls from the row's item) and how many of it may be out at once.</summary>
+    /// <summary>A dynamic chunk entity from one row: its prefab (a chest: a blank sprite, a trigger 4 by 4 that reaches down
+    /// to the hero standing at it, the loot its provider rolls from the row's item) and how many of it may be out at once.</summary>
     static Dravirel.Scriptable.DynamicChunkEntity Entity(System.Collections.Generic.Dictionary<string, string> row, GameObject prefabs)
     {
         var prefab = Prefab(prefabs, row["name"]);
         prefab.AddComponent<SpriteRenderer>().sprite = Blank;
-        prefab.AddComponent<BoxCollider2D>().isTrigger = true;
+        var reach = prefab.AddComponent<BoxCollider2D>();
+        (reach.isTrigger, reach.size) = (true, new Vector2(4, 4));
         prefab.AddComponent<Dravirel.Loot.Loot>();
         prefab.AddComponent<Dravirel.Treasures.Chest>();
         var item = ScriptableObject.CreateInstance<Dravirel.Scriptable.Item>();

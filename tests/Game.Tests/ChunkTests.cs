@@ -198,11 +198,11 @@ namespace Game.Tests
         {
             OpenWorld();
             LineReader.Run(":wait 1");
-            var chest = Spots().First(s => s.spot.type == ChunkEntityType.Chest).spot.concreteInstance;
+            // The hero runs east to the chest on his level (past the thorns).
+            var chest = Spots().Where(s => s.spot.type == ChunkEntityType.Chest).Select(s => s.spot.concreteInstance).First(c => c.transform.position.y > -5);
             var loot = chest.GetComponent<Dravirel.Loot.Loot>();
             var coins = loot.items.Single();
-            GameObject.FindGameObjectWithTag("Player").transform.position = chest.transform.position;
-            LineReader.Run(":wait 0.1");
+            ChunkWalk.To(chest.transform.position.x);
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 1.5");
             var window = GameObject.Find("UI/ChestWindow").GetComponent<Dravirel.UI.ChestUIController>();
@@ -227,13 +227,12 @@ namespace Game.Tests
         {
             OpenWorld();
             LineReader.Run(":wait 1");
-            var chest = Spots().First(s => s.spot.type == ChunkEntityType.Chest).spot.concreteInstance;
+            var chest = Spots().Where(s => s.spot.type == ChunkEntityType.Chest).Select(s => s.spot.concreteInstance).First(c => c.transform.position.y > -5);
             var loot = chest.GetComponent<Dravirel.Loot.Loot>().items.Single();
 
-            // The hero at the chest presses Interaction: the chest window opens with the chest's loot, the chest is in use,
-            // its expiry runs and the hero is held still.
-            GameObject.FindGameObjectWithTag("Player").transform.position = chest.transform.position;
-            LineReader.Run(":wait 0.1");
+            // The hero runs to the chest on his level and presses Interaction: the chest window opens with the chest's loot,
+            // the chest is in use, its expiry runs and the hero is held still.
+            ChunkWalk.To(chest.transform.position.x);
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 1.5");
             var window = GameObject.Find("UI/ChestWindow").GetComponent<Dravirel.UI.ChestUIController>();

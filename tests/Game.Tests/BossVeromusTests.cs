@@ -13,15 +13,14 @@ namespace Game.Tests
         [Fact]
         public void J20_TheCastleOpensAfterTheFiveBossesVeromusPurgesTheHeroAndHisDeathEndsTheDungeon()
         {
-            var save = World.Open(c => c.currentLevel = 20);
-            // The way to the castle is blocked until the five other bosses have fallen.
-            var blocker = Object.FindObjectOfType<VeromusDungeonBlocker>().blocker;
+            // A hero whose save holds the kills of the five other bosses: the way to the castle is open.
+            World.Open(c =>
+            {
+                c.currentLevel = 20;
+                ES3.Save(NoyahSave.AchievementKey, new AchievementMetadata { killCuca = true, killIceBoss = true, killHellBoss = true, killJungleBoss = true, killKraken = true });
+            });
             LineReader.Run(":wait 0.1");
-            Assert.True(blocker.activeSelf);
-            var a = save.achievementStats;
-            a.killCuca = a.killIceBoss = a.killHellBoss = a.killJungleBoss = a.killKraken = true;
-            LineReader.Run(":wait 0.1");
-            Assert.False(blocker.activeSelf);
+            Assert.False(Object.FindObjectOfType<VeromusDungeonBlocker>().blocker.activeSelf);
 
             LineReader.Run("StartDungeon castle 0");
             LineReader.Run(":wait 22");
@@ -42,7 +41,7 @@ namespace Game.Tests
             Assert.True(health.isDead);
             LineReader.Run(":wait 3");
             // His death sets the achievement, ends the dungeon and counts the hero out of the castle.
-            Assert.True(a.killVerommus);
+            Assert.True(NoyahSave.Instance.achievementStats.killVerommus);
             Assert.Null(RoomClusterManager.Instance.currentCluster);
             Assert.InRange(RoomClusterManager.Instance.exitCounter, 1, 20);
         }

@@ -37,6 +37,8 @@ public static class ChunkHeroKits
         Lance(manager.Lance, game, prefabs);
         Melee(manager.Rhys, ProjectileLauncher(manager.Rhys, "AreaPoint", Shot(prefabs, "RhysArea", 3f, 15), new Vector2(1, 0), 0), typeof(HeroAreaSkill));
         Melee(manager.Vylat, ProjectileLauncher(manager.Vylat, "SkillPoint", Shot(prefabs, "VylatBolt", 0.3f, 15), new Vector2(1, 0), 1500), typeof(HeroProjectileSkill));
+        // Their older combat holds the shared clips' "Attack" bool: while it is held the first strike's clip plays, sword out.
+        hero.GetComponent<Animator>().runtimeAnimatorController.AddTransition("idle", "atk_1", false, 0f, ("Attack", AnimatorConditionMode.If, 0f));
     }
 
     static GameObject Variant(GameObject hero, Heroes heroes)
@@ -145,7 +147,6 @@ public static class ChunkHeroKits
         WorldScene.Set(melee, "_identity", hero.GetComponent<Mirror.NetworkIdentity>());
         WorldScene.Set(melee, "_damagers", new[] { hero.transform.Find("Sword").GetComponent<NetworkDamager>() });
         melee.slashParticle = WorldScene.Obj("Slash", hero).AddComponent<ParticleSystem>();
-        melee.combos = 3;
         var skill = hero.AddComponent(skillType);
         WorldScene.Set(skill, "actionButton", "Skill3");
         WorldScene.Set(skill, "animationName", "Skill3");

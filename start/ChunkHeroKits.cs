@@ -101,8 +101,8 @@ public static class ChunkHeroKits
         return shot;
     }
 
-    /// <summary>Lance's bow: a press shoots an arrow and starts the charge (0.35 s to the first level); released after
-    /// it, a charged arrow, after 1.45 s a full one; each arrow a projectile of the networked chain.</summary>
+    /// <summary>Lance's bow: a press shoots an arrow and starts the charge (0.35 s to the first level, 1.45 s to the
+    /// second); a release once charged shoots the full arrow; each arrow a projectile of the networked chain.</summary>
     static void Lance(GameObject hero, Dravirel.Game.MistsOfNoyah game, GameObject prefabs)
     {
         var bow = hero.AddComponent<HeroRangeCombat>();

@@ -163,6 +163,8 @@ namespace Game.Tests
             Assert.False(invasion.invasionInProgress);
             Assert.True(invasion.currentHP < 1);
             Assert.True(invasion.AnyInvasionIsFinishedToday);
+            // The standing crystal gives the chest of the corruption's level.
+            Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.parent == null && t.name.StartsWith("CrystalChest1"));
         }
 
         [Fact]

@@ -142,7 +142,6 @@ namespace Game.Tests
             LineReader.Run(":wait 3");
             Assert.True(Health(lot).currentHp < 3000f);
             LineReader.Run(":click Canvas/CityUI/Build/Repair");
-            LineReader.Run(":wait 0.1");
             Assert.Equal(3000f, Health(lot).currentHp);
             Assert.Equal(BuildingType.HeavyTower, lot.buildingType);
         }
@@ -165,6 +164,9 @@ namespace Game.Tests
             Assert.True(Count("wheat") >= 3);
         }
 
+        /// <summary>The construct window's first stack: the first blueprint the hero carries.</summary>
+        const string Blueprint = "Canvas/Construct/Window/Items/Item0";
+
         static BuildingContainer Site(int id) => Object.FindObjectsOfType<BuildingContainer>().First(c => c.id == id);
 
         [Fact]
@@ -181,9 +183,8 @@ namespace Game.Tests
             var menus = Dravirel.UI.Navigation.GameMenusController.Instance;
             Assert.Equal("construct", menus.currentMenu?.id);
 
-            var window = Dravirel.UI.Controllers.UIController_Construct.Instance;
-            Assert.Same(site, window.current);
-            window.itemStacks.First(s => s.gameObject.activeSelf && s.item.instance.item.ID == "extractor_blueprint").RightClickInvoker();
+            Assert.Same(site, Dravirel.UI.Controllers.UIController_Construct.Instance.current);
+            LineReader.Run(":rclick " + Blueprint);
             LineReader.Run(":wait 0.1");
             Assert.Equal("extractor", site.token);
             Assert.Equal(1000f, site.CurrentHP);
@@ -211,9 +212,14 @@ namespace Game.Tests
         public void ASitesBuildingAndHealthAreKeptInTheWorldAndLoadedOnTheNextStart()
         {
             var save = World.Open();
+            LineReader.Run("AddItem watchtower_blueprint");
+            LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             var site = Site(3);
-            site.Build("watchtower");
+            Stations.WalkTo(Stats.Instance.transform, site.transform.position.x);
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":wait 0.1");
+            LineReader.Run(":rclick " + Blueprint);
             LineReader.Run(":wait 13");
             site.GetComponent<BuildingHealth>().RemoveHP(300f, DamageType.Physical, false);
             LineReader.Run(":wait 1.1");
@@ -240,7 +246,7 @@ namespace Game.Tests
             Stations.WalkTo(Stats.Instance.transform, site.transform.position.x);
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.1");
-            Dravirel.UI.Controllers.UIController_Construct.Instance.itemStacks.First(s => s.gameObject.activeSelf && s.item.instance.item.ID == "watchtower_blueprint").RightClickInvoker();
+            LineReader.Run(":rclick " + Blueprint);
             LineReader.Run(":wait 1");
             Assert.Equal("watchtower", site.token);
             Assert.Empty(Bolts());
@@ -277,7 +283,8 @@ namespace Game.Tests
             var invasion = Dravirel.Invasion.InvasionManager.Instance;
             LineReader.Run("SetDayTo 14");
             LineReader.Run("AddCorruption 1000");
-            invasion.StartCorruptionInvasion();
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 6");
             Assert.True(invasion.invasionInProgress);
 
             crystal.GetComponent<BuildingHealth>().RemoveHP(50000f, DamageType.Physical, false);
@@ -291,7 +298,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStandingCrystalHealsOutsideInvasionsAndGivesAChestWhenTheInvasionIsWon()
+        public void AStandingCrystalHealsOutsideInvasionsOnly()
         {
             var crystal = Crystal();
             crystal.GetComponent<BuildingHealth>().RemoveHP(100f, DamageType.Physical, false);
@@ -301,15 +308,13 @@ namespace Game.Tests
             LineReader.Run("SetDayTo 14");
             LineReader.Run("AddCorruption 1000");
             var invasion = Dravirel.Invasion.InvasionManager.Instance;
-            invasion.StartCorruptionInvasion();
+            LineReader.Run("SetNight");
+            LineReader.Run(":wait 6");
+            Assert.True(invasion.invasionInProgress);
             crystal.GetComponent<BuildingHealth>().RemoveHP(100f, DamageType.Physical, false);
             LineReader.Run(":wait 16");
             // No healing while the invasion lasts.
             Assert.Equal(49900f, crystal.CurrentHP);
-            invasion.RemoveHP(invasion.HP);
-            LineReader.Run(":wait 0.1");
-            Assert.False(invasion.invasionInProgress);
-            Assert.True(ChestShown());
         }
     }
 }

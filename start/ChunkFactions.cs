@@ -31,9 +31,14 @@ public static class ChunkFactions
         // The building stands 4 below its point (its FactionWorldEntity's yOffset), on the room's ground.
         var building = WorldScene.Prefab(prefabs, "FactionCamp", typeof(NetworkIdentity));
         building.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-        building.AddComponent<BoxCollider2D>().isTrigger = true;
+        // A camp stands 4 high on the enemies' layer, so the hero's sword strikes it (the unit takes hits through its damageable).
+        building.layer = ChunkCombat.MobLayer;
+        var box = building.AddComponent<BoxCollider2D>();
+        (box.isTrigger, box.size) = (true, new Vector2(4f, 4f));
         var unit = building.AddComponent<Unit>();
-        (unit.hp, unit.isNpc, unit.shouldHaveDespawner) = (60, true, false);
+        (unit.hp, unit.isNpc, unit.shouldHaveDespawner, unit.KnockbackResistance) = (20, true, false, 1000);
+        WorldScene.Set(unit, "_animator", building.AddComponent<Animator>());
+        building.AddComponent<Dravirel.DefinitiveCombat.NetworkDamageable>();
         building.AddComponent<Dravirel.Utils.FactionWorldEntity>();
         foreach (var biome in Object.FindObjectOfType<WorldMaker>().biomes)
         {

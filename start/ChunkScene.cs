@@ -180,6 +180,7 @@ public static class ChunkScene
         manager.playerPrefab.tag = "Player";
         var unit = manager.playerPrefab.GetComponent<Unit>();
         unit.hp = 100;
+        unit.physicAttack = 100;
         unit.shouldHaveDespawner = false;
         ChunkHero.Build(manager.playerPrefab);
         ChunkMover.Build(manager.playerPrefab);

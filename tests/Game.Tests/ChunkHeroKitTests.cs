@@ -40,7 +40,7 @@ namespace Game.Tests
             var thorns = GameObject.Find("Thorns").GetComponent<Damageable>();
 
             // In the thorns, Attack: the combo's first swing (its counter moves to the second); its clip takes the sword out,
-            // whose hit on the thorns freezes the swing (the hero, with no weapon, has no physical attack to hurt them by).
+            // whose hit on the thorns freezes the swing.
             LineReader.Run(":axis Horizontal 1 0.3");
             LineReader.Run(":wait 1");
             LineReader.Run(":press Attack");

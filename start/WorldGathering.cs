@@ -139,14 +139,12 @@ public static class WorldGathering
     /// <summary>The farm window that Interaction opens on an empty plot: the inventory's seeds, a right click plants one.</summary>
     static void FarmWindow()
     {
-        var farm = WorldScene.Obj("Farm", GameObject.Find("Canvas"));
-        var ui = farm.AddComponent<UIController_Farm>();
-        var panel = WorldScene.Obj("Window", farm);
-        var list = WorldScene.Obj("Items", panel);
+        var canvas = GameObject.Find("Canvas");
+        var farm = WorldScene.Obj("Farm", canvas);
+        var ui = WorldItems.Controller<UIController_Farm>(canvas);
+        var list = WorldScene.Obj("Items", WorldScene.Obj("Window", farm));
         for (int i = 0; i < PlayerInventory.inventorySize; i++) ui.itemStacks.Add(WorldItems.Stack("Item" + i, list));
-        Object.FindObjectOfType<Dravirel.UI.Navigation.GameMenusController>().interactionMenus
-            .Add(new Dravirel.UI.Navigation.InteractionMenu { id = "farm", tag = FarmTag, UIPrefab = panel });
-        panel.SetActive(false);
+        WorldItems.Menu("farm", FarmTag, farm);
     }
 
     /// <summary>The gathering items (Assets/Data/gathering.tsv) join the item catalogue; seeds get their farm seed.</summary>

@@ -34,9 +34,9 @@ public static class WorldItems
 
         BuildTooltip(canvas);
         Menu("storage", "Storage", BuildStorage(canvas));
-        Menu("vendor", "Vendor", BuildVendor(canvas)).SetActive(false);
+        Menu("vendor", "Vendor", BuildVendor(canvas));
         var craftingScreen = BuildCrafting(canvas, data);
-        var crafting = craftingScreen.GetComponent<UIController_Crafting>().database;
+        var crafting = Object.FindObjectOfType<UIController_Crafting>().database;
         Menu("crafting", "Anvil", craftingScreen);
         BuildLoot(canvas, prefabs);
         Menu("enchant", "Enchant", BuildEnchant(canvas, data));
@@ -58,7 +58,7 @@ public static class WorldItems
         furnace.tierPrices = new[] { 0, 5000, 10000, 20000, 40000 };
 
         var root = WorldScene.Obj("FurnaceUI", canvas);
-        WorldStations.Screen(root.AddComponent<UIController_Furnace>(), "furnaceToggle", data.items.items.FindAll(i => i.ID == "wood"), furnace.recipes);
+        WorldStations.Screen(root, Controller<UIController_Furnace>(canvas), "furnaceToggle", data.items.items.FindAll(i => i.ID == "wood"), furnace.recipes);
         return root;
     }
 
@@ -70,7 +70,7 @@ public static class WorldItems
     static GameObject BuildEnchant(GameObject canvas, WorldData data)
     {
         var root = WorldScene.Obj("Enchant", canvas);
-        var enchant = root.AddComponent<UIController_Enchantment>();
+        var enchant = Controller<UIController_Enchantment>(canvas);
         var list = WorldScene.Obj("Items", root);
         for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) enchant.itemStacks.Add(Stack("Item" + i, list));
         enchant.stone = Stack("Stone", root);
@@ -95,7 +95,7 @@ public static class WorldItems
     static GameObject BuildDisenchant(GameObject canvas)
     {
         var root = WorldScene.Obj("Disenchant", canvas);
-        var disenchant = root.AddComponent<UIController_Disenchantment>();
+        var disenchant = Controller<UIController_Disenchantment>(canvas);
         disenchant.itemGrid = WorldScene.Obj("Items", root);
         for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) disenchant.itemStacks.Add(Stack("Item" + i, disenchant.itemGrid));
         disenchant.inputGrid = WorldScene.Obj("Inputs", root);
@@ -183,14 +183,20 @@ public static class WorldItems
         return go;
     }
 
-    /// <summary>Registers a screen with the menus controller as an interaction menu of that id.</summary>
+    /// <summary>Registers a screen with the menus controller as an interaction menu of that id; it starts hidden.</summary>
     internal static GameObject Menu(string id, string tag, GameObject screen)
     {
         var menus = Object.FindObjectOfType<GameMenusController>();
         if (menus.interactionMenus == null) menus.interactionMenus = new List<InteractionMenu>();
         menus.interactionMenus.Add(new InteractionMenu { id = id, tag = tag, UIPrefab = screen });
+        screen.SetActive(false);
         return screen;
     }
+
+    /// <summary>A station screen's controller, on the canvas's Controllers object that stays active: it wakes with the
+    /// scene (the storage counts for crafting, the quests hook enchanting) while its screen starts hidden.</summary>
+    internal static T Controller<T>(GameObject canvas) where T : Component
+        => (canvas.transform.Find("Controllers")?.gameObject ?? WorldScene.Obj("Controllers", canvas)).AddComponent<T>();
 
     /// <summary>Scene objects the screens need and that other parts may already have made. (The menus controller's
     /// frame also reads ConsoleStun, which is left out: it ends every stun of the hero each frame.)</summary>
@@ -234,7 +240,7 @@ public static class WorldItems
     static GameObject BuildStorage(GameObject canvas)
     {
         var root = WorldScene.Obj("Storage", canvas);
-        var storage = root.AddComponent<UIController_Storage>();
+        var storage = Controller<UIController_Storage>(canvas);
         storage.change = storage.buy = Blank;
         var items = WorldScene.Obj("Items", root);
         for (int i = 0; i < Dravirel.Inventory.PlayerInventory.inventorySize; i++) storage.itemStacks.Add(Stack("Item" + i, items));
@@ -280,7 +286,7 @@ public static class WorldItems
     static GameObject BuildCrafting(GameObject canvas, WorldData data)
     {
         var root = WorldScene.Obj("Crafting", canvas);
-        var crafting = root.AddComponent<UIController_Crafting>();
+        var crafting = Controller<UIController_Crafting>(canvas);
         var categories = WorldScene.Obj("Categories", root);
         foreach (var field in typeof(UIController_Crafting).GetFields().Where(f => f.FieldType == typeof(Button) && f.Name != "craft"))
             field.SetValue(crafting, WorldScene.Obj(field.Name, categories).AddComponent<Button>());

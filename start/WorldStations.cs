@@ -47,7 +47,7 @@ public static class WorldStations
         mill.fuelDuration = 10f;
         mill.tierPrices = new[] { 0, 5000, 10000, 20000, 40000 };
         var millScreen = WorldScene.Obj("MillUI", canvas);
-        Screen(millScreen.AddComponent<UIController_Mill>(), "millToggle", new List<Item> { Find("wood") }, mill.recipes);
+        Screen(millScreen, WorldItems.Controller<UIController_Mill>(canvas), "millToggle", new List<Item> { Find("wood") }, mill.recipes);
         WorldItems.Menu("mill", "Grinder", millScreen);
         WorldItems.Menu("table", "Table", BuildTable(canvas, Find("wood"), recipes));
         WorldItems.Menu("reforge", "Reforge", BuildReforge(canvas, data));
@@ -55,7 +55,7 @@ public static class WorldStations
         // The anvil's window picks the station's category as it opens (a persistent listener of the menu).
         var menus = Object.FindObjectOfType<GameMenusController>();
         var crafting = menus.interactionMenus.First(m => m.id == "crafting");
-        crafting.OnEnable.AddListener(crafting.UIPrefab.GetComponent<UIController_Crafting>().CheckTable);
+        crafting.OnEnable.AddListener(Object.FindObjectOfType<UIController_Crafting>().CheckTable);
     }
 
     /// <summary>The hero's reach also finds the stations.</summary>
@@ -66,10 +66,10 @@ public static class WorldStations
     }
 
     /// <summary>A furnace-like screen (furnace, mill): fuel slot and bar, on/off toggle, the inventory's fuels and
-    /// reagents, five tiers of five reagent slots (the first open), seven outputs.</summary>
-    internal static void Screen(MonoBehaviour ui, string toggle, List<Item> fuels, GlobalRecipeDatabase recipes)
+    /// reagents, five tiers of five reagent slots (the first open, the others behind their locked buttons that buy
+    /// the tier), seven outputs.</summary>
+    internal static void Screen(GameObject root, MonoBehaviour ui, string toggle, List<Item> fuels, GlobalRecipeDatabase recipes)
     {
-        var root = ui.gameObject;
         void Set(string field, object value) => WorldScene.Set(ui, field, value);
         Set("fuel", WorldItems.Stack("Fuel", root));
         Set("fuelBar", WorldScene.Obj("FuelBar", root).AddComponent<Image>());
@@ -87,7 +87,12 @@ public static class WorldStations
             for (int i = 0; i < 5; i++) WorldItems.Stack("Reagent" + i, group);
             group.SetActive(t == 0);
             unlocked.Add(group);
-            if (t > 0) locked.Add(WorldScene.Obj("Locked" + t, root));
+            if (t == 0) continue;
+            int tier = t;
+            var buy = WorldScene.Obj("Locked" + t, root).AddComponent<Button>();
+            // The inspector's listener: the screen's BuyTier (furnace or mill) with that tier.
+            buy.onClick.AddListener(() => ui.GetType().GetMethod("BuyTier").Invoke(ui, new object[] { tier }));
+            locked.Add(buy.gameObject);
         }
         Set("unlockedTierGrid", unlocked);
         Set("lockedTierGrid", locked);
@@ -102,7 +107,7 @@ public static class WorldStations
     static GameObject BuildStash(GameObject canvas)
     {
         var root = WorldScene.Obj("Stash", canvas);
-        var stash = root.AddComponent<UIController_Stash>();
+        var stash = WorldItems.Controller<UIController_Stash>(canvas);
         stash.change = stash.buy = WorldItems.Blank;
         stash.itemStacks = Stacks("Item", WorldScene.Obj("Items", root), Dravirel.Inventory.PlayerInventory.inventorySize);
         for (int t = 0; t < 3; t++)
@@ -121,7 +126,7 @@ public static class WorldStations
     static GameObject BuildTable(GameObject canvas, Item fuel, GlobalRecipeDatabase all)
     {
         var root = WorldScene.Obj("TableUI", canvas);
-        var table = root.AddComponent<UIController_Table>();
+        var table = WorldItems.Controller<UIController_Table>(canvas);
         table.name = "Table";
         table.itemStacks = Stacks("Item", WorldScene.Obj("Items", root), Dravirel.Inventory.PlayerInventory.inventorySize);
         table.inputStacks = Stacks("Input", WorldScene.Obj("Inputs", root), 5);
@@ -147,7 +152,7 @@ public static class WorldStations
     static GameObject BuildReforge(GameObject canvas, WorldData data)
     {
         var root = WorldScene.Obj("Reforge", canvas);
-        var reforge = root.AddComponent<UIController_Reforge>();
+        var reforge = WorldItems.Controller<UIController_Reforge>(canvas);
         reforge.itemGrid = WorldScene.Obj("Items", root);
         reforge.itemStacks = Stacks("Item", reforge.itemGrid, Dravirel.Inventory.PlayerInventory.inventorySize);
         reforge.stone = WorldItems.Stack("Stone", root);
@@ -168,7 +173,7 @@ public static class WorldStations
     static GameObject BuildRefine(GameObject canvas)
     {
         var root = WorldScene.Obj("Refine", canvas);
-        var refine = root.AddComponent<UIController_Refine>();
+        var refine = WorldItems.Controller<UIController_Refine>(canvas);
         refine.itemStacks = Stacks("Item", WorldScene.Obj("Items", root), Dravirel.Inventory.PlayerInventory.inventorySize);
         refine.outputStack = WorldItems.Stack("Output", root);
         refine.inputStacks = Stacks("Input", WorldScene.Obj("Inputs", root), 5);

@@ -109,6 +109,7 @@ namespace Game.Tests
             World.Open();
             LineReader.Run("AddItem iron_ore 3");
             LineReader.Run("AddItem wood 2");
+            Assert.Null(GameObject.Find("Canvas/FurnaceUI"));
             Stations.Open("Smelter");
             Assert.Equal("furnace", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             var furnace = Dravirel.Tables.Furnace.Instance;
@@ -127,6 +128,16 @@ namespace Game.Tests
             Assert.Equal(3, furnace.output[0].amount);
             LineReader.Run(":rclick Canvas/FurnaceUI/Outputs/Output0");
             Assert.Equal(3, Count("iron_bar"));
+
+            // The second tier's button buys its five slots for more than 5000: refused with 100, bought with 5100.
+            LineReader.Run("AddMoney 100");
+            LineReader.Run(":click Canvas/FurnaceUI/Locked1");
+            Assert.True(furnace.reagents[5].locked);
+            LineReader.Run("AddMoney 5000");
+            LineReader.Run(":click Canvas/FurnaceUI/Locked1");
+            Assert.False(furnace.reagents[5].locked);
+            Assert.Equal(100, Dravirel.Economy.Wallet.Instance.money);
+            Assert.NotNull(GameObject.Find("Canvas/FurnaceUI/Tier1"));
         }
 
         [Fact]
@@ -144,6 +155,9 @@ namespace Game.Tests
             LineReader.Run(":wait 4.5");
             LineReader.Run(":rclick Canvas/MillUI/Outputs/Output0");
             Assert.Equal(2, Count("flour"));
+            LineReader.Run("AddMoney 5001");
+            LineReader.Run(":click Canvas/MillUI/Locked1");
+            Assert.False(Object.FindObjectOfType<Dravirel.Tables.Mill>().reagents[5].locked);
 
             // The table: its button lights it only with fuel; one meat after the other cooks in the recipe's 3 s.
             LineReader.Run(":press Cancel");

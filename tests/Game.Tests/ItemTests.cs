@@ -94,14 +94,22 @@ namespace Game.Tests
             LineReader.Run("AddItem wood 10");
             LineReader.Run("AddItem iron_ore 4");
             var storage = UIController_Storage.Instance;
+            // Away from its station the storage's screen is hidden: a right-click on it reaches nothing.
+            Assert.Null(GameObject.Find("Canvas/Storage"));
+            LineReader.Run(":rclick Canvas/Storage/Items/Item0");
+            Assert.Equal(10, Stations.Count("wood"));
             Stations.Open("Storage");
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Storage/Items", "wood"));
             Assert.Null(Slot("wood"));
             Assert.Equal(10, storage.storageTier[0].storageStacks[0].item.amount);
             Assert.Equal(10, PlayerInventory.Instance.GeneralHas(PlayerInventory.Instance.GetItemInDatabase("wood")));
 
-            // Tiers are bought in order: 10000 for the first button, 30000 for the second; a bought one switches.
-            LineReader.Run("AddMoney 40000");
+            // Tiers are bought in order at their price: 10000 for the first button (refused with 5000), 30000 for the
+            // second; a bought one switches.
+            LineReader.Run("AddMoney 5000");
+            LineReader.Run(":click Canvas/Storage/TierButton0");
+            Assert.Equal((0, 5000), (storage.tier, Wallet.Instance.money));
+            LineReader.Run("AddMoney 35000");
             LineReader.Run(":click Canvas/Storage/TierButton1");
             Assert.Equal(0, storage.tier);
             LineReader.Run(":click Canvas/Storage/TierButton0");
@@ -111,9 +119,12 @@ namespace Game.Tests
             LineReader.Run(":click Canvas/Storage/TierButton1");
             Assert.Same(storage.storageTier[1], storage.currentTier);
 
-            // The stash (Cancel, then its station) takes the ore and gives it back.
+            // The stash (Cancel, then its station) takes the ore and gives it back; its next tier (30000) is refused with 29999.
             LineReader.Run(":press Cancel");
             Stations.Open("Stash");
+            LineReader.Run("AddMoney 29999");
+            LineReader.Run(":click Canvas/Stash/TierButton1");
+            Assert.Equal((1, 29999), (UIController_Stash.Instance.tier, Wallet.Instance.money));
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Stash/Items", "iron_ore"));
             Assert.Equal(0, Stations.Count("iron_ore"));
             Assert.Equal(4, UIController_Stash.Instance.stashTier[0].stashStacks[0].item.amount);

@@ -88,6 +88,7 @@ namespace Game.Tests
 
             LineReader.Run("AddItem wooden_sword 1 Rare");
             LineReader.Run("AddItem green-enchant 2");
+            Stations.Open("Enchant");
             var stacks = Dravirel.UI.Controllers.UIController_Enchantment.Instance.itemStacks;
             int Index(string id) => stacks.FindIndex(s => !s.item.IsEmpty && s.item.instance.item.ID == id);
             LineReader.Run(":rclick Canvas/Enchant/Items/Item" + Index("wooden_sword"));

@@ -428,9 +428,10 @@ namespace Dravirel.UI.Controllers
       {
         // Button positions are 1-based here. Only the next tier in sequence can be bought.
         int index = buttons.IndexOf(button) + 1;
-        if ((tier + 1) == index && Wallet.Instance.money >= 10000 + ((index - 2) * 20000))
+        if ((tier + 1) == index && Wallet.Instance.money >= 10000 + ((index - 1) * 20000))
         {
-          // The charge is 10000 + (index - 1) * 20000, so the second button costs 30000.
+          // The price asked and charged is 10000 + (index - 1) * 20000, so the second button costs
+          // 30000.
           Wallet.Instance.RemoveMoney(10000 + ((index - 1) * 20000));
           SetButtonChange(button);
           tier++;

@@ -54,7 +54,7 @@ public static class ChunkGathering
         Reactive(prefabs, blank);
     }
 
-    /// <summary>The reactive gathering of the chunk world: a tree further on (tag Gatherable: its GatherArea of wood and
+    /// <summary>The reactive gathering of the chunk world: two trees further on, each (tag Gatherable: its GatherArea of wood and
     /// its Gatherable of 30 hp) that the hero's GatherController hits for 10 on Interaction while its GatherInteractor's
     /// check touches it, showing the wood balloon; felled, its LootThrower throws its three logs, each a SimpleLootMagnet
     /// that puts wood into the inventory through its manipulator. The hit and fall reach the other players through the
@@ -83,6 +83,7 @@ public static class ChunkGathering
 
         var wood = ScriptableObject.CreateInstance<Dravirel.Scriptable.Item>();
         wood.name = "Wood";
+        wood.type = Dravirel.Item.ItemType.Reagents;
         wood.stackable = true;
         wood.lootThrowValues.x = new Dravirel.Scriptable.MinMaxRange { min = -20, max = 20 };
         wood.lootThrowValues.y = new Dravirel.Scriptable.MinMaxRange { min = 20, max = 40 };
@@ -115,6 +116,8 @@ public static class ChunkGathering
         loot.items.Add(new Dravirel.Items.ItemCollection(3, wood));
         tree.AddComponent<Dravirel.Loot.LootThrower>().loot = loot;
         ChunkGatheringFX.Build(tree);
+        // A second tree a little further on.
+        Object.Instantiate(tree, new Vector3(28, 0, 0), Quaternion.identity).name = "ReactiveTree2";
     }
 
     static Dravirel.ReactiveGathering.GatherBallon Balloon(string name, GameObject parent)

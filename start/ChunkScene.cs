@@ -446,7 +446,7 @@ public static class ChunkScene
     static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
     /// <summary>A dynamic chunk entity from one row: its prefab (a chest: a blank sprite, a trigger 4 by 4 that reaches down
-    /// to the hero standing at it, the loot its provider rolls from the row's item) and how many of it may be out at once.</summary>
+    /// to the hero standing at it, the loot its provider rolls from the row's item, of the row's type) and how many of it may be out at once.</summary>
     static Dravirel.Scriptable.DynamicChunkEntity Entity(System.Collections.Generic.Dictionary<string, string> row, GameObject prefabs)
     {
         var prefab = Prefab(prefabs, row["name"]);
@@ -457,6 +457,7 @@ public static class ChunkScene
         prefab.AddComponent<Dravirel.Treasures.Chest>();
         var item = ScriptableObject.CreateInstance<Dravirel.Scriptable.Item>();
         item.name = row["loot"];
+        item.type = (Dravirel.Item.ItemType)Enum.Parse(typeof(Dravirel.Item.ItemType), row["lootType"]);
         item.stackable = true;
         prefab.AddComponent<Dravirel.Loot.LootProvider>().loots.Add(new Dravirel.Loot.LootInfo
         {

@@ -219,6 +219,7 @@ namespace Game.Tests
             // The bag lists them; hovered, their slot is described and the prompt offers to use them.
             LineReader.Run(":hover UI/BagWindow/Items/Slot0");
             Assert.Equal("Gold Coin", GameObject.Find("UI/BagWindow/Descriptor/itemName").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Other", GameObject.Find("UI/BagWindow/Descriptor/itemType").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("Use", GameObject.Find("UI/BagWindow/Action/Label").GetComponent<TextMeshProUGUI>().text);
         }
 
@@ -260,9 +261,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_TheChunkWorldsCraftingWindowShowsACategorysRecipesAndItsAgentRefusesOneWithInputs()
+        public void J28_TheChunkWorldsCraftingWindowShowsACategorysRecipesAndItsAgentQueuesOnlyWhatTheBagHoldsTheInputsOf()
         {
             OpenWorld();
+            // Two trees felled (three hits each) give the bag a wood each.
+            foreach (var x in new[] { 24f, 28f })
+            {
+                ChunkWalk.To(x);
+                for (int i = 0; i < 3; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
+                LineReader.Run(":wait 1");
+            }
             LineReader.Run(":click UI/CraftingWindow/Categories/Weapon");
             LineReader.Run(":pclick UI/CraftingWindow/Recipes/Recipe0");
             LineReader.Run(":click UI/CraftingWindow/Counter/Plus");
@@ -271,10 +279,22 @@ namespace Game.Tests
             Assert.Equal("5", GameObject.Find("UI/CraftingWindow/Ingredients/Ingredient0/Amount").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("4s", GameObject.Find("UI/CraftingWindow/Counter/Time").GetComponent<TextMeshProUGUI>().text);
 
-            // The agent queues only recipes whose inputs are all zero: the sword's five wood keep the queue empty.
+            // The agent queues a recipe only if the bag holds its inputs: the sword's five wood keep the queue empty.
             LineReader.Run(":click UI/CraftingWindow/Craft");
             LineReader.Run(":wait 1");
-            Assert.All(Object.FindObjectOfType<Project.Framework.Crafting.CraftingQueue>().crafts, c => Assert.True(c.slot.isEmpty));
+            var queue = Object.FindObjectOfType<Project.Framework.Crafting.CraftingQueue>();
+            Assert.All(queue.crafts, c => Assert.True(c.slot.isEmpty));
+
+            // The potion (the next recipe, the sword's unpicked first) asks two wood, which the bag holds: two potions (the
+            // counter's 2) are queued in one slot, made in 1 s each.
+            LineReader.Run(":pclick UI/CraftingWindow/Recipes/Recipe0");
+            LineReader.Run(":pclick UI/CraftingWindow/Recipes/Recipe1");
+            LineReader.Run(":click UI/CraftingWindow/Craft");
+            LineReader.Run(":wait 0.6");
+            Assert.Equal(("health_potion", 2), (queue.crafts[0].info.recipe.output.item.ID, queue.crafts[0].info.amount));
+            Assert.False(queue.crafts[0].slot.isEmpty);
+            LineReader.Run(":wait 2");
+            Assert.True(queue.crafts[0].slot.isEmpty);
         }
 
         [Fact]
@@ -397,6 +417,8 @@ namespace Game.Tests
             Assert.False(tree.gameObject.activeSelf);
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
             Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));
+            LineReader.Run(":hover UI/BagWindow/Items/Slot0");
+            Assert.Equal("Reagents", GameObject.Find("UI/BagWindow/Descriptor/itemType").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]

@@ -42,9 +42,10 @@ namespace Dravirel.Crafting
             bool canCraft = true;
             for (int i = 0; i < recipe.input.Count; i++)
             {
-                // Any input with a positive amount blocks crafting, so only recipes whose inputs
-                // are all zero or below pass this check.
-                if(0 < recipe.input[i].amount)
+                // An input blocks crafting when the bag holds less than its amount: the bag's count
+                // of its item named as the input's title (the bag holds the chunk world's items).
+                var held = inventory.items.Find(c => c.item != null && c.item.name == recipe.input[i].item.defaultTitle);
+                if(held == null || _itemCounter.Count(held.item, inventory.items) < recipe.input[i].amount)
                 {
                     canCraft = false;
                 }

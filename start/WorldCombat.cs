@@ -156,6 +156,7 @@ public static class WorldCombat
         shield.duration = 3;
         shield.manaConsumed = AnimationCurve.Linear(1, 20, 15, 48);
         shield.cooldownCurve = AnimationCurve.Linear(1, 12, 15, 5);
+        (shield.heal, shield.spellPowerPercentage) = (150, 50);
 
         // The area: a trigger zone (the heal's hit box when maximized) and a sensor that finds the allies inside.
         var area = WorldScene.Obj("HeavenShieldArea", Prefabs(hero));

@@ -78,5 +78,5 @@ public static class WorldHero
         }
     }
 
-    static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+    internal static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 }

@@ -30,6 +30,7 @@ public static class WorldHeroTalentTrees
             talent.name = row["name"];
             talent.talentManager = manager2;
             if (row["input"].Length > 0) (type.GetField("actionName") ?? type.GetField("inputAction")).SetValue(talent, row["input"]);
+            Values(talent, row["values"]);
             Wire(talent, hero, manager2);
             Fx(talent);
         }
@@ -54,6 +55,8 @@ public static class WorldHeroTalentTrees
                 (t.spawnPoint, t.vylatObject, t.groundLayer) = (hero.transform, hero, 1 << WorldEnemies.GroundLayer);
                 t.hitbox1 = Box(go, "Hitbox1", 2f, typeof(SoulStealCalculator));
                 t.hitbox2 = Box(go, "Hitbox2", 2f, typeof(SoulStealCalculator));
+                Clip(hero, "Skill8", t.hitbox1);
+                Clip(hero, "Skill9", t.hitbox2);
                 break;
             case DrainHope t:
                 t.hitbox = Box(go, "Hitbox", 3f);
@@ -164,6 +167,34 @@ public static class WorldHeroTalentTrees
         }
     }
 
+    /// <summary>The values the talent's prefab holds (the table's last column): `field=number`, or for a curve
+    /// `field=level:value,level:value`.</summary>
+    static void Values(Talent talent, string values)
+    {
+        foreach (var pair in values.Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            var (field, value) = (talent.GetType().GetField(pair.Split('=')[0]), pair.Split('=')[1]);
+            field.SetValue(talent, field.FieldType == typeof(AnimationCurve)
+                ? new AnimationCurve(System.Array.ConvertAll(value.Split(','), k => new Keyframe(WorldHero.Number(k.Split(':')[0]), WorldHero.Number(k.Split(':')[1]))))
+                : System.Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+        }
+    }
+
+    /// <summary>The clip of a talent's animator bool (a state entered from any state while it is on): Unity animates the
+    /// box's active flag, here the clip's events show the box for the middle of its half second.</summary>
+    static void Clip(GameObject hero, string parameter, Hitbox box)
+    {
+        var controller = hero.GetComponent<Animator>().runtimeAnimatorController;
+        controller.AddParameter(parameter, AnimatorControllerParameterType.Bool);
+        controller.AddState(parameter, 0.5f, false);
+        controller.AddTransition(null, parameter, false, 0f, (parameter, AnimatorConditionMode.If, 0f));
+        controller.AddTransition(parameter, "idle", false, 0f, (parameter, AnimatorConditionMode.IfNot, 0f));
+        var path = box.transform.parent.name + "/" + box.gameObject.name;
+        controller.AddEvent(parameter, 0.1f, nameof(TalentClips.Show), path);
+        controller.AddEvent(parameter, 0.9f, nameof(TalentClips.Hide), path);
+        if (hero.GetComponent<TalentClips>() == null) hero.AddComponent<TalentClips>();
+    }
+
     /// <summary>The trinket proc Hurricane beside the fire trinket's: a bolt, and a stronger one from a full meter.</summary>
     static void Hurricane(GameObject hero)
     {
@@ -192,16 +223,19 @@ public static class WorldHeroTalentTrees
         return point.transform;
     }
 
-    /// <summary>A hit box the talent turns on while it strikes: a trigger circle that hits enemies.</summary>
+    /// <summary>A hit box the talent turns on while it strikes: a trigger circle that hits enemies, in the list of the
+    /// hero's hit boxes (one with no radius is an AOE's, which adds it at each cast).</summary>
     static Hitbox Box(GameObject parent, string name, float radius, System.Type calculator = null)
     {
         var go = WorldScene.Obj(name, parent);
+        var boxes = parent.GetComponentInParent<HitboxManager>(true);
         if (radius > 0) go.AddComponent<CircleCollider2D>().radius = radius;
         if (go.GetComponent<Collider2D>() != null) go.GetComponent<Collider2D>().isTrigger = true;
         var hitbox = go.AddComponent<Hitbox>();
         hitbox.damage = new DamageSource { statusPercentage = 100, type = DamageType.Magic, intent = DamageIntent.Damage };
         hitbox.targets = 1 << WorldCombat.EnemyLayer;
         if (calculator != null) go.AddComponent(calculator);
+        if (boxes != null && radius > 0) boxes.hitboxes.Add(new HitboxData { name = parent.name + name, internalName = parent.name + name, hitbox = hitbox });
         go.SetActive(false);
         return hitbox;
     }
@@ -255,4 +289,12 @@ public static class WorldHeroTalentTrees
         if (allies) (sensor.EnableTagFilter, sensor.AllowedTags) = (true, new[] { "Player" });
         return sensor;
     }
+}
+
+/// <summary>The talent clips' curves on the hero: a box below the talent tree shown and hidden by its clip's events.</summary>
+public class TalentClips : MonoBehaviour
+{
+    public void Show(string box) => GetComponentInChildren<TalentTree>(true).transform.Find(box).gameObject.SetActive(true);
+
+    public void Hide(string box) => GetComponentInChildren<TalentTree>(true).transform.Find(box).gameObject.SetActive(false);
 }

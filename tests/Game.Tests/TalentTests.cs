@@ -1,6 +1,7 @@
 using System.Linq;
 using Dravirel.Framework;
 using Dravirel.RPG;
+using Dravirel.RPG.Enemies;
 using Dravirel.RPG.Talents;
 using Xunit;
 
@@ -71,6 +72,33 @@ namespace Game.Tests
             LineReader.Run("reset-talents");
             Assert.Equal(0, shield.currentLevel);
             Assert.Equal(Level.Instance.current * 3, TalentManager.Instance.currentPoints);
+        }
+
+        [Fact]
+        public void J10_VylatsSoulStealAndDrainHopeHurtTheDummyCostManaAndRefuseASecondCastWhileCooling()
+        {
+            World.Open();
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = UnityEngine.Object.FindObjectOfType<EnemyHealth>();
+            var steal = TalentTree.Instance.talents.OfType<SoulSteal>().Single();
+            var drain = TalentTree.Instance.talents.OfType<DrainHope>().Single();
+            Toggle();
+            LineReader.Run(Window + steal.id);
+            LineReader.Run(Window + drain.id);
+            Toggle();
+
+            foreach (var (input, cost) in new[] { ("Skill1", steal.manaCost), ("Skill2", drain.manaCost) })
+            {
+                float mana = Mana.Instance.Current, hp = dummy._current;
+                LineReader.Run(":press " + input);
+                Assert.Equal(mana - cost, Mana.Instance.Current, 3);
+                LineReader.Run(":wait 1");
+                Assert.True(dummy._current < hp);
+                mana = Mana.Instance.Current;
+                LineReader.Run(":press " + input);
+                Assert.Equal(mana, Mana.Instance.Current, 3);
+            }
+            Assert.True(steal.GetCooldown() > 0 && drain.GetCooldown() > 0);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ using Mirror;
 using SensorToolkit;
 using UnityEngine;
 
-/// <summary>Cuca, the witch: the witch dungeon's boss room ("wd2", reached by a portal past the first room's gate),
+/// <summary>Cuca, the witch: the witch dungeon's boss room ("w2", reached by a portal past the first room's gate),
 /// its tagged spawn points A and B and cauldron points, and the boss spawner that brings her when the room is
 /// joined, with her summons, cauldron area and drain.</summary>
 public static class WorldBossCuca
@@ -25,11 +25,11 @@ public static class WorldBossCuca
         var cluster = clusters.clusters.First(c => c.id == "witch");
 
         // The boss room, after the world's other rooms, as the room list lays them out.
-        var prefab = WorldRooms.ArenaRoom(prefabs, "wd2", "Witch's Lair");
+        var prefab = WorldRooms.ArenaRoom(prefabs, "w2", "Witch's Lair");
         var content = prefab.transform.GetChild(0).gameObject;
         var spawn = prefab.GetComponent<RoomData>().spawnPoints[0];
         spawn.transform.localPosition = new Vector3(-15f, 0f, 0f);
-        cluster.roomList.Add("wd2");
+        cluster.roomList.Add("w2");
 
         // Her places: A on the right (she faces left), B on the left, two cauldron spots between them.
         Point(content, "WitchSpawnA", 25f, 3f);
@@ -40,14 +40,14 @@ public static class WorldBossCuca
         WorldRooms.BossSpawner(prefab, "witch", Cuca(prefabs), new Vector3(25f, 3f, 0f));
 
         // The first room's way on, past its gate.
-        var wd1 = rooms.roomList.rooms.First(r => r.id == "wd1").prefab.GetComponent<RoomData>();
-        var exit = WorldScene.Obj("BossPortal", wd1.transform.GetChild(0).gameObject);
+        var w1 = rooms.roomList.rooms.First(r => r.id == "w1").prefab.GetComponent<RoomData>();
+        var exit = WorldScene.Obj("BossPortal", w1.transform.GetChild(0).gameObject);
         exit.transform.localPosition = new Vector3(40f, 0f, 0f);
         exit.AddComponent<BoxCollider2D>().isTrigger = true;
         var portal = exit.AddComponent<Portal>();
-        portal.whereItGoes = "wd2";
-        portal.from = "wd1";
-        wd1.portals.Add(portal);
+        portal.whereItGoes = "w2";
+        portal.from = "w1";
+        w1.portals.Add(portal);
     }
 
     static void Point(GameObject content, string tag, float x, float y)

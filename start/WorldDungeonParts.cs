@@ -9,7 +9,7 @@ public static class WorldDungeonParts
 {
     public static void Build()
     {
-        var room = Object.FindObjectOfType<RoomManager>().roomList.rooms.First(r => r.id == "wd1").prefab;
+        var room = Object.FindObjectOfType<RoomManager>().roomList.rooms.First(r => r.id == "w1").prefab;
         var dungeon = room.GetComponent<Dungeon>();
         dungeon.entryPoint = room.GetComponent<RoomData>().spawnPoints[0].transform;
         var checkpoint = WorldScene.Obj("Checkpoint", room.transform.GetChild(0).gameObject);

@@ -59,16 +59,16 @@ public static class WorldMisc
 
     public const int TrapLayer = 13;
 
-    /// <summary>Spike traps, on their own layer, which the hero's hurt box meets: a few steps into the tutorial room, and in the
-    /// witch's dungeon; the cigar (console FumarCigarin, or its buff) halves what traps take.</summary>
+    /// <summary>Spike traps, on their own layer, which the hero's hurt box meets: a few steps into the tutorial room (past
+    /// its ladder), and in the witch's dungeon; the cigar (console FumarCigarin, or its buff) halves what traps take.</summary>
     static void Trap(GameObject hero)
     {
         WorldScene.Obj("Cigarin").AddComponent<Cigarin>();
         LayerMask.SetLayerName(TrapLayer, "Trap");
         hero.GetComponent<Dravirel.RPG.Hurtbox>().whatIsEnemy |= 1 << TrapLayer;
-        Spikes("tutorial", 4);
+        Spikes("tutorial", 8);
         // The witch's dungeon holds more, which only its "extratrap" affix shows.
-        var extra = Spikes("wd1", 40);
+        var extra = Spikes("w1", 40);
         extra.AddComponent<SpriteRenderer>();
         extra.AddComponent<TrapDungeonDisabler>();
     }

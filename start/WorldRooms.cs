@@ -112,15 +112,15 @@ public static class WorldRooms
         go.AddComponent<DungeonManager>();
         var cluster = WorldScene.Obj("Witch", go).AddComponent<RoomCluster>();
         cluster.id = "witch";
-        cluster.entryPoint = "wd1";
-        cluster.roomList.Add("wd1");
+        cluster.entryPoint = "w1";
+        cluster.roomList.Add("w1");
         cluster.timeToPlus1 = 2f;
         cluster.timeToPlus2 = 4f;
         go.GetComponent<RoomClusterManager>().clusters.Add(cluster);
 
         // Mobs need the seal particle their stats attach.
         if (god.staticSealParticle == null) god.staticSealParticle = WorldScene.Prefab(prefabs, "StaticSeal", typeof(ParticleSystem));
-        var room = Room(rooms, "wd1");
+        var room = Room(rooms, "w1");
         var dungeon = room.gameObject.AddComponent<Dungeon>();
         dungeon.clusterId = "witch";
         dungeon.progressable = true;

@@ -17,14 +17,14 @@ namespace Game.Tests
             var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon witch 0");
             LineReader.Run(":wait 22");
-            Assert.Equal("wd1", Passport.Instance.whereIam);
+            Assert.Equal("w1", Passport.Instance.whereIam);
             Assert.Empty(Object.FindObjectsOfType<CucaScript>());
 
             // The way on, through the witchlings and past the gate: the boss room, where she appears at her spawn point A.
             Fight.Clear<DungeonMobController>(7);
             LineReader.Run(":axis Horizontal 1 5");
             LineReader.Run(":wait 1");
-            Assert.Equal("wd2", Passport.Instance.whereIam);
+            Assert.Equal("w2", Passport.Instance.whereIam);
             var cuca = Object.FindObjectsOfType<CucaScript>().Single();
             var health = cuca.GetComponent<EnemyHealth>();
             Assert.Equal(20, cuca.GetComponent<EnemyStats>().currentLevel);

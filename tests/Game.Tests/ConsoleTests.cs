@@ -38,7 +38,7 @@ namespace Game.Tests
             LineReader.Run("Travel tutorial");
             LineReader.Run(":wait 2");
             // Walking into the spikes takes a tenth of the health.
-            LineReader.Run(":axis Horizontal 1 0.6");
+            LineReader.Run(":axis Horizontal 1 1.2");
             Assert.Equal(hp.Max * 0.9f, hp.Current, 0);
             LineReader.Run("FumarCigarin");
             LineReader.Run(":wait 0.1");

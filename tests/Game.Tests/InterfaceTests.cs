@@ -267,7 +267,7 @@ namespace Game.Tests
             LineReader.Run(":click UI/Menus/Pause/DungeonEntrance");
             LineReader.Run(":wait 2");
             Assert.Null(Current);
-            Assert.Equal("wd1", Dravirel.Rooms.Passport.Instance.whereIam);
+            Assert.Equal("w1", Dravirel.Rooms.Passport.Instance.whereIam);
         }
 
         [Fact]

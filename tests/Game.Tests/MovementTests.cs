@@ -51,11 +51,14 @@ namespace Game.Tests
             World.Open();
             var hero = Character.Instance;
             var start = hero.transform.position;
+            float hp = Dravirel.RPG.Health.Instance.Current;
             LineReader.Run(":axis Horizontal 1 0.6");
             LineReader.Run(":axis Vertical 1 1");
             Assert.Equal(CharacterStates.MovementStates.LadderClimbing, hero.MovementState.CurrentState);
             Assert.Equal(start.x + 4, hero.transform.position.x, 3);
             Assert.True(hero.transform.position.y > start.y + 1.5f);
+            // The tutorial's ladder stands clear of its spikes.
+            Assert.Equal(hp, Dravirel.RPG.Health.Instance.Current);
 
             // Climbing down ends on the floor (where holding down crouches).
             LineReader.Run(":axis Vertical -1 2");

@@ -122,8 +122,8 @@ namespace Game.Tests
             Assert.False(window.activeSelf);
             // The entry opens after a 20 second countdown.
             LineReader.Run(":wait 22");
-            Assert.Equal("wd1", Passport.Instance.whereIam);
-            var dungeon = DungeonManager.Instance.dungeons.Single(d => d.RoomID == "wd1");
+            Assert.Equal("w1", Passport.Instance.whereIam);
+            var dungeon = DungeonManager.Instance.dungeons.Single(d => d.RoomID == "w1");
             Assert.True(dungeon.roomData.dungeonInProgress);
             Assert.Equal(7, DungeonMobs.Length);
             Assert.All(DungeonMobs, m => Assert.Equal(12, m.currentLevel));

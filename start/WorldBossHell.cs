@@ -12,7 +12,7 @@ using Mirror;
 using SensorToolkit;
 using UnityEngine;
 
-/// <summary>The hell boss (Zamak): a dungeon cluster "hell" of one room, "hb1", whose boss spawner brings him when
+/// <summary>The hell boss (Zamak): a dungeon cluster "hell" of one room, "hd1", whose boss spawner brings him when
 /// the room is joined; the room holds his spawn position and the block areas his skills find by name; the god
 /// spawner makes his two arms and his worms.</summary>
 public static class WorldBossHell
@@ -21,10 +21,10 @@ public static class WorldBossHell
     {
         var god = Object.FindObjectOfType<GodSpawner>();
 
-        WorldRooms.BossCluster("Hell", "hell", "hb1");
+        WorldRooms.BossCluster("Hell", "hell", "hd1");
 
         // The arena, after the world's other rooms, as the room list lays them out.
-        var prefab = WorldRooms.ArenaRoom(prefabs, "hb1", "Zamak's Pit");
+        var prefab = WorldRooms.ArenaRoom(prefabs, "hd1", "Zamak's Pit");
         var content = prefab.transform.GetChild(0).gameObject;
 
         // The places his code finds by name.

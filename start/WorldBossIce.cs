@@ -20,7 +20,7 @@ public static class WorldBossIce
     public static void Build(GameObject prefabs)
     {
         // The room, made as the room list's others are (content first, then its spawn point), with its trigger and floor.
-        var prefab = WorldRooms.ArenaRoom(prefabs, "id1", "Frozen Halls");
+        var prefab = WorldRooms.ArenaRoom(prefabs, "di1", "Frozen Halls");
         var content = prefab.transform.GetChild(0).gameObject;
         // The arena's walls and ceiling, which the dash bounces between.
         Wall(content, "WallLeft", new Vector3(-20f, 8f, 0f), new Vector2(1f, 20f));
@@ -30,7 +30,7 @@ public static class WorldBossIce
         point.tag = "IceBossSpawnPoint";
         point.transform.localPosition = new Vector3(8f, 4f, 0f);
 
-        WorldRooms.BossCluster("Ice", "ice", "id1");
+        WorldRooms.BossCluster("Ice", "ice", "di1");
 
         WorldRooms.BossSpawner(prefab, "ice", Boss(prefabs), new Vector3(8f, 4f, 0f));
     }

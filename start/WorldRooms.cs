@@ -116,6 +116,7 @@ public static class WorldRooms
         cluster.roomList.Add("w1");
         cluster.timeToPlus1 = 2f;
         cluster.timeToPlus2 = 4f;
+        cluster.affixes = Affixes();
         go.GetComponent<RoomClusterManager>().clusters.Add(cluster);
 
         // Mobs need the seal particle their stats attach.
@@ -206,7 +207,24 @@ public static class WorldRooms
         cluster.roomList.Add(room);
         cluster.timeToPlus1 = 2f;
         cluster.timeToPlus2 = 4f;
+        cluster.affixes = Affixes();
         clusters.clusters.Add(cluster);
+    }
+
+    /// <summary>A cluster's affixes by level (Assets/Data/dungeon-affixes.tsv): each affix from its first level up to the
+    /// top mythic one (key 15, level 16); normal and heroic have none.</summary>
+    static List<DungeonAffixContainer> Affixes()
+    {
+        var affixes = WorldData.Table("dungeon-affixes.tsv").Select(row =>
+        {
+            var affix = (DungeonAffix)ScriptableObject.CreateInstance(typeof(DungeonAffix).Assembly.GetType(row["type"]));
+            affix.name = row["id"];
+            foreach (var pair in row)
+                if (affix.GetType().GetField(pair.Key) is { } field && pair.Value.Length > 0)
+                    field.SetValue(affix, System.Convert.ChangeType(pair.Value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            return (affix, from: int.Parse(row["from"]));
+        }).ToList();
+        return Enumerable.Range(0, 17).Select(level => new DungeonAffixContainer { affixes = affixes.Where(a => a.from <= level).Select(a => a.affix).ToList() }).ToList();
     }
 
     /// <summary>The room's dungeon and its boss spawner, which brings the boss when the room is joined.</summary>

@@ -18,7 +18,7 @@ namespace Game.Tests
             var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon hell 0");
             LineReader.Run(":wait 22");
-            Assert.Equal("hb1", Passport.Instance.whereIam);
+            Assert.Equal("hd1", Passport.Instance.whereIam);
             var boss = Object.FindObjectsOfType<HellBossScript>().Single();
             var health = boss.GetComponent<EnemyHealth>();
             Assert.Equal(20, boss.GetComponent<EnemyStats>().currentLevel);

@@ -16,7 +16,7 @@ namespace Game.Tests
             var save = World.Open(c => c.currentLevel = 20);
             LineReader.Run("StartDungeon ice 0");
             LineReader.Run(":wait 22");
-            Assert.Equal("id1", Passport.Instance.whereIam);
+            Assert.Equal("di1", Passport.Instance.whereIam);
             var boss = Object.FindObjectOfType<IceBossScript>();
             Assert.NotNull(boss);
             Assert.Equal(GameObject.FindWithTag("IceBossSpawnPoint").transform.position, boss.transform.position);

@@ -140,25 +140,42 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMythicDungeonSpendsAKeyRunsTheClockAndRaisesItsMobs()
+        public void J36_AMythicRunPickedInTheWindowSpendsAKeyRunsTheClockAndItsAffixesRaiseTheMobs()
         {
-            World.Open();
+            // A world whose witch key is at rank 3.
+            World.Open(c => c.currentLevel = 50, w => w.witchDungeonKey = 3);
             var clusters = RoomClusterManager.Instance;
-            clusters.SetKey("witch", 3);
-            LineReader.Run("StartDungeon witch 1");
-            Assert.True(clusters.currentCluster.IsHeroic);
-            Assert.Equal(3, clusters.GetKey("witch"));
 
-            LineReader.Run("StartDungeon witch 3");
+            // Key 3 picks mythic level 4 in the window, which shows that level's two affixes.
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 2");
+            LineReader.Run(":axis Horizontal 1 1");
+            LineReader.Run(":press Interaction");
+            LineReader.Run(":toggle Canvas/Dungeon/Window/Mythic");
+            var picker = UIController_Dungeon.Instance;
+            Assert.Equal(4, picker.currentLevel);
+            Assert.Equal(new[] { "fortified", "tyrannical" }, picker.affixes.Take(2).Select(a => a.affix.id));
+            LineReader.Run(":click Canvas/Dungeon/Window/Start");
             Assert.True(clusters.currentCluster.IsMythic);
             Assert.Equal(2, clusters.GetKey("witch"));
             LineReader.Run(":wait 22");
+            Assert.Equal("w1", Passport.Instance.whereIam);
             Assert.True(clusters.n_isRunningMythic);
-            // 8 minutes on the clock; more than 4 left is worth two keys.
+            // 8 minutes on the clock, shown in the room and running; more than 4 left is worth two keys.
+            var clock = Object.FindObjectOfType<UIController_Mythic>();
+            string time = clock.timer.text;
+            LineReader.Run(":wait 1.5");
+            Assert.Equal(1f, clock.fade.alpha);
+            Assert.NotEqual(time, clock.timer.text);
             Assert.Equal(2, clusters.ShouldIncreaseKeyTimes());
-            Assert.All(DungeonMobs, m => Assert.Equal(12 + 3 * 2, m.currentLevel));
+            // The mobs come at the mythic level, with the affixes' health and attack.
+            Assert.All(DungeonMobs, m => Assert.Equal(12 + 4 * 2, m.currentLevel));
+            Assert.All(DungeonMobs, m => Assert.Equal(20f, m.GetComponent<Dravirel.RPG.StatsModifier>().attackTotalModifier));
 
-            // An unknown dungeon starts nothing.
+            // A heroic run spends no key; an unknown dungeon starts nothing.
+            LineReader.Run("StartDungeon witch 1");
+            Assert.True(clusters.currentCluster.IsHeroic);
+            Assert.Equal(2, clusters.GetKey("witch"));
             LineReader.Run("StartDungeon nowhere 0");
             Assert.Equal("witch", clusters.currentCluster.id);
         }

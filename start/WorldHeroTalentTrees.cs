@@ -55,8 +55,8 @@ public static class WorldHeroTalentTrees
                 (t.spawnPoint, t.vylatObject, t.groundLayer) = (hero.transform, hero, 1 << WorldEnemies.GroundLayer);
                 t.hitbox1 = Box(go, "Hitbox1", 2f, typeof(SoulStealCalculator));
                 t.hitbox2 = Box(go, "Hitbox2", 2f, typeof(SoulStealCalculator));
-                Clip(hero, "Skill8", t.hitbox1);
-                Clip(hero, "Skill9", t.hitbox2);
+                Clip(hero, "Skill8", 0.5f, t.hitbox1);
+                Clip(hero, "Skill9", 0.5f, t.hitbox2);
                 break;
             case DrainHope t:
                 t.hitbox = Box(go, "Hitbox", 3f);
@@ -89,8 +89,8 @@ public static class WorldHeroTalentTrees
                 t.groundArea = Area("CombustionGround", 3f, "combustion");
                 break;
             case TwinDragons t:
-                t.hitbox = Box(go, "Hitbox", 3f);
-                t._hitbox = Box(go, "Hitbox2", 3f);
+                t.hitbox = t._hitbox = Box(go, "Hitbox", 3f);
+                Clip(hero, "SkillUlt", 2f, t.hitbox);
                 break;
             case BurningRush t: (t.character, t.hitbox) = (hero.transform, Box(go, "Hitbox", 1.5f, typeof(BurningRushCalculator))); break;
             case TrailOfFire t:
@@ -181,12 +181,12 @@ public static class WorldHeroTalentTrees
     }
 
     /// <summary>The clip of a talent's animator bool (a state entered from any state while it is on): Unity animates the
-    /// box's active flag, here the clip's events show the box for the middle of its half second.</summary>
-    static void Clip(GameObject hero, string parameter, Hitbox box)
+    /// box's active flag, here the clip's events show the box for the middle of its length.</summary>
+    static void Clip(GameObject hero, string parameter, float length, Hitbox box)
     {
         var controller = hero.GetComponent<Animator>().runtimeAnimatorController;
         controller.AddParameter(parameter, AnimatorControllerParameterType.Bool);
-        controller.AddState(parameter, 0.5f, false);
+        controller.AddState(parameter, length, false);
         controller.AddTransition(null, parameter, false, 0f, (parameter, AnimatorConditionMode.If, 0f));
         controller.AddTransition(parameter, "idle", false, 0f, (parameter, AnimatorConditionMode.IfNot, 0f));
         var path = box.transform.parent.name + "/" + box.gameObject.name;

@@ -27,6 +27,15 @@ namespace Game.Tests
             LineReader.Run(":wait 2");
             Assert.True(TimeCounter.Instance.IsDay);
             Assert.True(TimeCounter.Instance.isDay);
+
+            // StopTimer freezes the clock; StartTimer lets it run on.
+            LineReader.Run("StopTimer");
+            float stopped = TimeCounter.Instance.TimeInFloat;
+            LineReader.Run(":wait 2");
+            Assert.Equal(stopped, TimeCounter.Instance.TimeInFloat);
+            LineReader.Run("StartTimer");
+            LineReader.Run(":wait 1");
+            Assert.True(TimeCounter.Instance.TimeInFloat > stopped);
         }
     
         [Fact]

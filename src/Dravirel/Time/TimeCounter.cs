@@ -88,6 +88,7 @@ namespace Dravirel.Time
         public void StopTicker()
         {
             started = false;
+            timerIsReady = false;
         }
 
         public void SetDayDuration(float minutesInADay)

@@ -242,6 +242,10 @@ namespace Game.Tests
             Assert.True(Playing("Music/city_day"));
             Assert.True(Playing("Ambience/birds"));
             Assert.False(Playing("Music/city_night"));
+            // Running on the city's floor plays its footsteps.
+            var steps = MoreMountains.CorgiEngine.Character.Instance.GetComponent<Dravirel.Character.Movement.Footsteps>().source;
+            LineReader.Run(":axis Horizontal 1 1");
+            Assert.Equal("GrassStep", steps.clip?.name);
 
             // Night falls 6 minutes (6 s) after SetNight; the day tracks fade out over 5 s and the night ones start after 6 s.
             LineReader.Run("SetNight");

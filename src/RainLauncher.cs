@@ -43,13 +43,13 @@ public class RainLauncher : NetworkBehaviour
 	public void TryRain(TimeData time)
 	{
 		// start rain
-		if (Probability.GiveMe(1f / (averageHoursToRain * 60f)))
+		if (Probability.GiveMe(100f / (averageHoursToRain * 60f)))
 		{
 			RpcStartRain();
 		}
 
 		// end rain
-		else if (eventManager.actualEventKey.Equals(rainKey) && Probability.GiveMe(1f / (averageHoursDuration * 60f)))
+		else if (eventManager.actualEventKey.Equals(rainKey) && Probability.GiveMe(100f / (averageHoursDuration * 60f)))
 		{
 			RpcEndRain();
 		}

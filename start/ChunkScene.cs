@@ -209,6 +209,7 @@ public static class ChunkScene
         ChunkEntities.Build(prefabs, mon, manager.playerPrefab);
         ChunkFactions.Build(prefabs);
         ChunkSync.Build();
+        ChunkEvents.Build(mon, manager.playerPrefab, prefabs);
         ChunkAcidBee.Build(prefabs);
         ChunkBoar.Build(prefabs);
         ChunkHeroKits.Build(manager, mon, prefabs);

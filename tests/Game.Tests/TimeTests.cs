@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Dravirel.DayCycle;
+using Dravirel.Singletons;
 using Dravirel.Time;
 using TMPro;
 using UnityEngine;
@@ -66,6 +68,38 @@ namespace Game.Tests
             Assert.False(Moon("Full"));
             Assert.True(Moon("LastQuarter"));
             Assert.Equal(lights.currentRoom.character.day.ToString(), lights.player.color.ToString());
+        }
+    
+        [Fact]
+        public void J38_TheChunkWorldsBiomeEventsFollowTheDayAndTheRainLaunchersRollBringsRain()
+        {
+            var errors = new List<string>();
+            System.Action<LogType, string> listen = (type, text) => { if (text.Contains("BiomeAmbient")) errors.Add(text); };
+            Debug.Logged += listen;
+            try
+            {
+                ChunkTests.OpenWorld();
+                var events = AccessUtility.eventManager;
+                var lights = AccessUtility.MistsOfNoyah.lights;
+                var music = AccessUtility.MistsOfNoyah.GetComponent<BiomeAmbient>().musicSource;
+
+                // The night falls on the hero's biome: its "none" event's night lights, and its night music after the fade.
+                LineReader.Run("SetNight");
+                LineReader.Run(":wait 20");
+                Assert.Equal("none", events.actualEvent.eventKey);
+                Assert.Equal(events.actualEvent.night.lights[0].color.ToString(), lights[0].color.ToString());
+                Assert.Equal("woods_night", music.clip.name);
+
+                // Days of 24 s: the launcher's roll each game minute (rain every 72 h on average) brings the biome's rain,
+                // its particles on the camera. The seed makes the draws repeat (rain after some 1340 frames; at most 10 min).
+                Random.InitState(2);
+                LineReader.Run("SetDayDuration 0.4");
+                for (int frame = 0; frame < 30000 && events.actualEventKey != "rain"; frame++) LineReader.Run("");
+                Assert.Equal("rain", events.actualEvent.eventKey);
+                Assert.NotNull(events.camera.transform.Find("Rain(Clone)"));
+            }
+            finally { Debug.Logged -= listen; }
+            Assert.Empty(errors);
         }
     }
 }

@@ -71,6 +71,7 @@ public static class ChunkScene
         chatUi.inputFade = chatUi.inputField.gameObject.AddComponent<CanvasGroup>();
         // Its lines: up to 20 under the history, each a copy of the line prefab; the menus controller that a sent line closes.
         chatUi.messageLimit = 20;
+        WorldInterface.HeroColors(chatUi);
         chatUi.mainParent = chat.AddComponent<RectTransform>();
         chatUi.textPrefab = Prefab(prefabs, "ChatLine", typeof(TextMeshProUGUI));
         Obj("Menus").AddComponent<Dravirel.UI.Navigation.GameMenusController>();

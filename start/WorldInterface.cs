@@ -299,8 +299,7 @@ public static class WorldInterface
         chat.messageLimit = 20;
         chat.historyFadeOutTime = chat.inputFadeOutTime = 5f;
         chat.delayAfterNewMessage = 3f;
-        chat.vylatColor = new Color(0.5f, 0.8f, 1f);
-        chat.consoleColor = Color.yellow;
+        HeroColors(chat);
         chat.mainParent = (RectTransform)box.transform;
         chat.history = WorldScene.Obj("History", box);
         chat.historyFade = chat.history.AddComponent<CanvasGroup>();
@@ -309,6 +308,17 @@ public static class WorldInterface
         var line = WorldScene.Prefab(prefabs, "ChatLine");
         line.AddComponent<TextMeshProUGUI>();
         chat.textPrefab = line;
+    }
+
+    /// <summary>The colour of each hero's name in the chat, and of the system's.</summary>
+    internal static void HeroColors(Chat chat)
+    {
+        chat.allureColor = new Color(1f, 0.55f, 0.75f);
+        chat.ninnColor = new Color(0.45f, 0.9f, 0.6f);
+        chat.rhysColor = new Color(1f, 0.45f, 0.35f);
+        chat.vylatColor = new Color(0.5f, 0.8f, 1f);
+        chat.lanceColor = new Color(1f, 0.8f, 0.35f);
+        chat.consoleColor = Color.yellow;
     }
 
     static void TooltipItem(GameObject canvas)

@@ -369,7 +369,8 @@ namespace Game.Tests
             LineReader.Run(":type Chat/Input hello");
             LineReader.Run(":submit Chat/Input");
             var line = Assert.Single(GameObject.Find("Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
-            Assert.Matches("^<color=#[0-9A-F]{6}>Allure</color> hello$", line.text);
+            // The name in the hero's own colour, not black.
+            Assert.Equal("<color=#FF8CBF>Allure</color> hello", line.text);
             Assert.Equal("", GameObject.Find("Chat/Input").GetComponent<TMP_InputField>().text);
         }
 

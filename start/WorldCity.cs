@@ -114,21 +114,23 @@ public static class WorldCity
         panel.SetActive(false);
 
         Farm(Find);
-        BuildFactions(manager.timeCounter, prefabs);
+        BuildFactions(manager, prefabs);
     }
 
     /// <summary>The factions: the director that each turn of day and night lets the five factions build (from the
     /// sixth day) and sends the chaos on the seventh evening, each faction's portals, the event manager their attacks
     /// set the event of, and the faction counts in the profile window.</summary>
-    public static void BuildFactions(Dravirel.Time.TimeCounter time, GameObject prefabs)
+    public static void BuildFactions(MONNetworkManager manager, GameObject prefabs)
     {
+        // A networked scene object: it waits, inactive, for the server, which has given the world its id by then.
         var go = WorldScene.Obj("Factions");
+        go.SetActive(false);
         go.AddComponent<NetworkIdentity>();
         var director = go.AddComponent<Dravirel.Factions.FactionsDirector>();
-        director.timeManager = time;
+        director.timeManager = manager.timeCounter;
         // The world whose id keys the saved counts. It makes the chunk world's seed when it wakes, so here it is held
-        // as an asset that never wakes (its id stays the default).
-        director.networkWorld = WorldScene.Prefab(prefabs, "NetworkWorld", typeof(NetworkIdentity)).AddComponent<Dravirel.DefinitiveNetwork.NetworkWorld>();
+        // as an asset that never wakes; the network manager gives it the id of the world the menu started.
+        director.networkWorld = manager.networkWorld = WorldScene.Prefab(prefabs, "NetworkWorld", typeof(NetworkIdentity)).AddComponent<Dravirel.DefinitiveNetwork.NetworkWorld>();
         Dravirel.Factions.FactionManager Faction(string name, FactionKind kind)
         {
             var faction = WorldScene.Obj(name, go).AddComponent<Dravirel.Factions.FactionManager>();

@@ -42,7 +42,10 @@ namespace Game.Tests
             Assert.Equal(Director.Orcs.currentBuildings.ToString(), counts.orcBuildings.text);
             Assert.Equal(Director.Locust.currentBuildings.ToString(), counts.locustBuildings.text);
 
+            // A brand-new world beside it starts with no camps; the first world, opened again, has its own.
             var before = Builders.Select(f => f.currentBuildings).ToArray();
+            World.Open(restart: true, pick: 1);
+            Assert.Equal(0, Buildings);
             World.Open(restart: true);
             Assert.Equal(before, Builders.Select(f => f.currentBuildings).ToArray());
         }

@@ -47,6 +47,11 @@ namespace Dravirel.MONNetwork {
         public SelectedCharacter.Characters currentCharacter;
 
         public GameObject dcScreen;
+
+        /// <summary>
+        /// Its id keys what each world keeps on its own (the faction counts).
+        /// </summary>
+        public NetworkWorld networkWorld;
         public void MessageRegister() {
             NetworkClient.RegisterHandler<ClusterStatus>(OnClusterStatus);
             NetworkClient.RegisterHandler<StartCluster>(OnClusterStart);
@@ -104,6 +109,11 @@ namespace Dravirel.MONNetwork {
 
         
             saver.shouldSaveWorld = true;
+
+            // The world the menu started gives its persistent name as the id.
+            if (NoyahSave.Instance.currentWorld != null) {
+                networkWorld.id = NoyahSave.Instance.currentWorld.persistentName;
+            }
 
             NetworkServer.RegisterHandler<CreateCharacterMessage>(OnCreateCharacter, false);
 

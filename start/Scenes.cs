@@ -16,6 +16,8 @@ public static class Scenes
     {
         SceneManager.Register(Boot, BuildBoot);
         SceneManager.Register(Menu, MenuScene.Build);
+        // The game-over view's Exit loads the menu under this name.
+        SceneManager.Register("DoozyUI", MenuScene.Build);
         SceneManager.Register(World, WorldScene.Build);
         ChunkScene.Register();
     }

@@ -349,6 +349,8 @@ public static class WorldCity
             {
                 building = child.AddComponent<Crystal>();
                 CrystalUnit(child, F(row["maxHp"]));
+                // The crystal's fall takes the site's health with it, which ends the invasion.
+                UnityEditor.Events.UnityEventTools.AddFloatPersistentListener(child.GetComponent<Unit>().OnDeadServerOnly, go.GetComponent<BuildingHealth>().AddHP, -F(row["maxHp"]));
                 WorldInvaders.Crystal(child, prefabs);
             }
             else if (row["item"].Length > 0)

@@ -95,6 +95,7 @@ public static class WorldInterface
         var over = WorldScene.Obj("GameOver", canvas);
         var context = over.AddComponent<GameOverContext>();
         context.GameOverView = Panel(over, "View");
+        context.networkManager = Object.FindObjectOfType<Dravirel.MONNetwork.MONNetworkManager>();
         var days = WorldScene.Obj("Days", context.GameOverView);
         days.AddComponent<TextMeshProUGUI>();
         var binder = days.AddComponent<TextBinder>();

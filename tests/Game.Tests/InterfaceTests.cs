@@ -127,7 +127,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J47_J53_TheCrystalsDeathOpensTheGameOverViewWithTheDaysSurvived()
+        public void J47_J53_TheCrystalsDeathEndsTheInvasionAndTheSessionAndTheGameOverViewLeadsBackToTheMenu()
         {
             Open();
             // The seventh night with corruption: the invaders come for the crystal and strike it down.
@@ -143,10 +143,24 @@ namespace Game.Tests
             // Its bar shows the blows.
             Assert.InRange(GameObject.FindGameObjectWithTag("IngameCanvas").transform.Find("HPAlly(Clone)/Bar").GetComponent<Image>().fillAmount, 0.01f, 0.9f);
 
-            // Five seconds after its death the view opens with the six days passed.
-            LineReader.Run(":wait 15");
+            // Its fall takes its site's health with it, which ends the invasion lost.
+            var site = Object.FindObjectsOfType<Dravirel.Buildings.BuildingContainer>().First(c => c.isCrystal);
+            LineReader.Run(":wait 9");
+            Assert.Equal(0f, site.CurrentHP);
+            Assert.False(Dravirel.Invasion.InvasionManager.Instance.invasionInProgress);
+
+            // Five seconds after its death the view opens with the six days passed, over the stunned hero; three seconds
+            // later the session's objects are gone, and Exit leads back to the menu.
+            LineReader.Run(":wait 6");
             Assert.True(view.activeSelf);
             Assert.Equal("6", GameObject.Find("UI/GameOver/View/Days").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(Swift.Instance.isStunned);
+            LineReader.Run(":wait 3");
+            Assert.Empty(Mirror.NetworkIdentity.spawned);
+            LineReader.Run(":click UI/GameOver/View/Exit");
+            LineReader.Run(":wait 0.1");
+            Assert.NotNull(Object.FindObjectOfType<Dravirel.UI.Controllers.UIController_Menu>());
+            Assert.False(Mirror.NetworkServer.active);
         }
 
         [Fact]

@@ -314,8 +314,8 @@ namespace Game.Tests
             LineReader.Run(":wait 6");
             Assert.True(invasion.invasionInProgress);
             crystal.GetComponent<BuildingHealth>().RemoveHP(100f, DamageType.Physical, false);
-            LineReader.Run(":wait 16");
-            // No healing while the invasion lasts.
+            LineReader.Run(":wait 9");
+            // No healing while the invasion lasts (the invaders break the crystal some 17 s after nightfall).
             Assert.Equal(49900f, crystal.CurrentHP);
         }
     }

@@ -72,7 +72,8 @@ namespace Dravirel.Utils
             
             context.daysPassed.Data = AccessUtility.dayCounter.daysPassed.ToString();
             context.GameOverView.SetActive(true);
-            PlayerManager.unit.localStun = true;
+            // The local hero is stunned until the session ends (MONWorld's hero, the one that stands by a crystal).
+            Dravirel.RPG.Swift.Instance.AddStun(Mathf.Infinity);
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityEvent with 0-3 arguments; listeners really run, in the order added.
+// Stand-in for Unity's UnityEngine.Events: UnityEvent with 0-3 arguments; listeners really run, in the order added,
+// after the persistent calls that the inspector set (a method called with a fixed argument).
 using System;
 using System.Collections.Generic;
 
@@ -13,17 +14,21 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         List<Delegate> listeners = new List<Delegate>();
+        List<(Delegate call, object argument)> persistent = new List<(Delegate, object)>();
+
+        internal void AddPersistent(Delegate call, object argument) => persistent.Add((call, argument));
 
         /// <summary>The event of a copy made by Instantiate: the same listeners, those on objects of the copied hierarchy pointed at their copies.</summary>
         internal UnityEventBase CopyWith(Func<object, object> remap)
         {
             var copy = (UnityEventBase)MemberwiseClone();
-            copy.listeners = new List<Delegate>();
-            foreach (var d in listeners)
+            Delegate Remapped(Delegate d)
             {
                 var target = d.Target == null ? null : remap(d.Target);
-                copy.listeners.Add(target != null && !ReferenceEquals(target, d.Target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d);
+                return target != null && !ReferenceEquals(target, d.Target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
             }
+            copy.listeners = listeners.ConvertAll(Remapped);
+            copy.persistent = persistent.ConvertAll(p => (Remapped(p.call), p.argument));
             return copy;
         }
 
@@ -38,6 +43,11 @@ namespace UnityEngine.Events
         /// <summary>Runs every listener; one that throws is logged and the rest still run, as in Unity.</summary>
         protected void Fire(Action<Delegate> call)
         {
+            foreach (var (d, argument) in persistent.ToArray())
+            {
+                try { d.DynamicInvoke(argument); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
             foreach (var d in listeners.ToArray())
             {
                 try { call(d); }

@@ -12,14 +12,13 @@ using UnityEngine.SceneManagement;
 
 namespace Dravirel.UI.DataBinding.Contexts
 {
-    using Network = Dravirel.DefinitiveNetwork.Network;
     /// <summary>
     /// Game-over screen context. ExitMenu tears the session down and loads the menu scene, and
     /// daysPassed is bound to the view.
     /// </summary>
     public class GameOverContext : Context
     {
-        public Network networkManager;
+        public NetworkManager networkManager;
         public List<GameObject> GameObjectsToDestroy = new List<GameObject>();
         public GameObject GameOverView;
 

@@ -328,6 +328,8 @@ public static class WorldCity
         var vision = go.AddComponent<RangeSensor2D>();
         vision.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         var container = go.AddComponent<BuildingContainer>();
+        // The stats its towers' bolts are shot with (a building's: no level of its own).
+        go.AddComponent<Dravirel.RPG.Enemies.EnemyStats>().isBuilding = true;
         go.AddComponent<BuildingInspector>();
         // The floating health bar over the building (over the crystal's top for the crystal).
         var bar = go.AddComponent<BuildingFloatHealthbar>();

@@ -65,7 +65,12 @@ public static class WorldEnemies
 
         // The rooms' populations: a spawn table (the biome's mobs) and the spawn cards the mobs appear on.
         if (Object.FindObjectOfType<Dravirel.Spawn.SpawnManager>() == null) WorldScene.Obj("SpawnManager").AddComponent<Dravirel.Spawn.SpawnManager>();
-        Object.FindObjectOfType<Dravirel.Spawn.SpawnManager>().tag = "SpawnManager";
+        var spawns = Object.FindObjectOfType<Dravirel.Spawn.SpawnManager>();
+        spawns.tag = "SpawnManager";
+        // The heroes' transforms that the despawners measure from: the network manager's list, renewed as heroes join.
+        var net = Object.FindObjectOfType<Dravirel.MONNetwork.MONNetworkManager>().gameObject;
+        spawns.clientTransformSync = net.AddComponent<Dravirel.Network.ClientTransformSync>();
+        spawns.clientTransformSync.quadrantManager = net.AddComponent<Dravirel.World.QuadrantManager>();
         WorldScene.Obj("SpawnParticleManager").AddComponent<Dravirel.SpawnSystem.SpawnParticleManager>().prefab =
             WorldScene.Prefab(prefabs, "SpawnParticle", typeof(ParticleSystem));
         var roomList = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms;
@@ -161,6 +166,7 @@ public static class WorldEnemies
         var enemy = go.AddComponent<Enemy>();
         enemy.defaultName = row["defaultName"];
         enemy.translationId = row["translationId"];
+        (enemy.stats, enemy.health) = (stats, health);
         go.AddComponent<MobLoot>().loot = new List<LootSet>
         {
             new LootSet { item = items.items.First(i => i.ID == row["loot"]), minAmount = 1, maxAmount = 1, chance = float.Parse(row["lootChance"]) },
@@ -182,7 +188,7 @@ public static class WorldEnemies
                 go.AddComponent<BossDeath>();
                 go.AddComponent<PXFeedbackPlayer>();
                 boss.playerSensor = Sensor(go, "PlayerSensor", 40f);
-                boss.boomerangObject = WorldScene.Obj("Axe", go.transform.parent.gameObject);
+                boss.boomerangObject = Axe(go.transform.parent.gameObject);
                 // The poison stomp's area: a zone that hurts the heroes standing in it.
                 boss.poisonPrefab = WorldScene.Obj("PoisonArea", go.transform.parent.gameObject);
                 var area = boss.poisonPrefab.AddComponent<BoxCollider2D>();
@@ -214,6 +220,24 @@ public static class WorldEnemies
         damager._stats = stats;
         damager.hurtsOnlyAllies = false;
         damager.applyKnockback = true;
+    }
+
+    /// <summary>The forest boss's axe: a weightless body that flies out, hurts the heroes it passes through (as many
+    /// as it meets) and comes back to the boss's hands.</summary>
+    static GameObject Axe(GameObject prefabs)
+    {
+        var axe = WorldScene.Obj("Axe", prefabs);
+        axe.layer = EnemyLayer;
+        axe.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        var box = axe.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(1.5f, 1.5f);
+        axe.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
+        var flight = axe.AddComponent<Dravirel.Misc.ProjectileController>();
+        flight.isBommerang = true;
+        flight.maxHits = int.MaxValue;
+        flight.HITFx = WorldScene.Prefab(prefabs, "AxeHit", typeof(ParticleSystem));
+        return axe;
     }
 
     /// <summary>A sensor below the enemy that sees the heroes (tag Player) within its range.</summary>

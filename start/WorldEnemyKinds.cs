@@ -198,7 +198,7 @@ public static class WorldEnemyKinds
         var agro = go.AddComponent<Agro>();
         agro.maxAttackDistance = 2.5f;
         agro.OnAggro.AddListener(machine.AgroOn);
-        agro.OffAggro.AddListener(_ => machine.Default());
+        agro.OffAggro.AddListener(go.AddComponent<MobAggroCalls>().Default);
         agro.OnGetIdealConditionsToAttack.AddListener(machine.IdealPositionToAttack);
         agro.OnLoseIdealConditionsToAttack.AddListener(machine.AgroOn);
         Targeter(go).OnTargetDetected.AddListener(agro.On);
@@ -315,6 +315,13 @@ public static class WorldEnemyKinds
         damager.hurtsOnlyAllies = false;
         damager.applyKnockback = true;
     }
+}
+
+/// <summary>The aggro's persistent call to its machine's Default, with no argument on an event that passes the target (as
+/// the inspector holds it): each copy of the prefab calls its own machine.</summary>
+public class MobAggroCalls : MonoBehaviour
+{
+    public void Default(GameObject target) => GetComponent<BehaviourMachine>().Default();
 }
 
 /// <summary>The curves of an enemy's attack clips: they switch its attack box on and off (Unity keeps them as clip data).</summary>

@@ -14,6 +14,9 @@ public static class WorldInvaders
     public static GameObject Invader(GameObject go)
     {
         go.AddComponent<Animator>();
+        // Its stats and health as the prefab holds them: a guard may look at it before it starts.
+        var enemy = go.GetComponent<Dravirel.RPG.Enemies.Enemy>();
+        (enemy.stats, enemy.health) = (go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>(), go.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>());
         WorldEnemyKinds.Brain(go, "GroundMeleeUtility", go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>());
         var vision = go.GetComponent<VisionService>();
         vision.whatIsTarget = vision.whatIsCrystal = 1 << CrystalLayer;

@@ -229,6 +229,7 @@ namespace Dravirel.MONNetwork {
         
             // Every hero spawns at the manager's position.
             NetworkServer.AddPlayerForConnection(conn, player);
+            GetComponent<Dravirel.Network.ClientTransformSync>().GetClientTransform();
         }
 
         public override void OnClientConnect(NetworkConnection conn) {

@@ -37,6 +37,23 @@ namespace Game.Tests
             Assert.Contains(TALSARELState.Chasing, seen);
             Assert.True(seen.Contains(TALSARELState.Attacking) || seen.Contains(TALSARELState.Boomeranging));
 
+            // Stepped back out of its reach (5 to 10 away), the hero draws its axe: the axe flies out past him, hurts him
+            // and comes back to its hands.
+            GameObject axe = null;
+            bool hurt = false;
+            for (int i = 0; i < 200 && !(hurt && brain.hasAxeInHands); i++)
+            {
+                float dx = boss.transform.position.x - Stats.Instance.transform.position.x;
+                if (Mathf.Abs(dx) < 7f) LineReader.Run($":axis Horizontal {-Mathf.Sign(dx)} 0.1");
+                LineReader.Run(":wait 0.1");
+                if (axe == null && (axe = brain.boomerangInstance) != null)
+                    axe.GetComponent<HurtDamager>().OnHurtPlayer += t => hurt |= t == Stats.Instance.gameObject;
+            }
+            Assert.NotNull(axe);
+            Assert.True(hurt);
+            Assert.True(brain.hasAxeInHands);
+            Assert.Null(brain.boomerangInstance);
+
             // The hero's blows kill it: the fight ends and pays the hero.
             int money = Wallet.Instance.money;
             var health = boss.GetComponent<EnemyHealth>();

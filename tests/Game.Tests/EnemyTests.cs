@@ -100,6 +100,26 @@ namespace Game.Tests
             LineReader.Run("Travel tutorial");
             LineReader.Run(":wait 0.5");
             Assert.Empty(Enemies());
+
+            // The wolves of f1 (units of the behaviour machine) turn on the hero; when he leaves, each goes back to its roaming.
+            LineReader.Run("Travel f1");
+            LineReader.Run(":wait 3.5");
+            var wolves = Enemies().Select(e => e.GetComponent<TordeVel.AI.Behaviours.BehaviourMachine>()).ToArray();
+            Assert.NotEmpty(wolves);
+            Assert.Contains(wolves, w => w.GetComponent<TordeVel.AI.Agro>().target == Stats.Instance.gameObject);
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 0.5");
+            Assert.All(wolves, w => Assert.Same(w.onDefault, w.behaviour));
+
+            // A unit spawned beside him in the city is kept while he stays, and its despawner removes it once he is far.
+            LineReader.Run("Spawn bandit 1 1 6");
+            LineReader.Run(":wait 6");
+            var bandit = Enemies().Single(e => e.name.StartsWith("Bandit")).GetComponent<Dravirel.Spawn.Despawner>();
+            Assert.False(bandit.despawned);
+            LineReader.Run("Travel forest");
+            LineReader.Run(":wait 5.5");
+            Assert.True(bandit.despawned);
+            Assert.All(wolves, w => Assert.True(w == null));
         }
 
         [Fact]

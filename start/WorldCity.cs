@@ -305,7 +305,11 @@ public static class WorldCity
         var body = go.AddComponent<Rigidbody2D>();
         body.gravityScale = 0f;
         go.AddComponent<BoxCollider2D>().isTrigger = true;
-        go.AddComponent<BuildingHurtDamager>().damage = 50f;
+        var damager = go.AddComponent<BuildingHurtDamager>();
+        damager.damage = 50f;
+        // The stats its damager reads: a building's (a site's container hands over its own as it shoots).
+        damager._stats = go.AddComponent<Dravirel.RPG.Enemies.EnemyStats>();
+        damager._stats.isBuilding = true;
         var projectile = go.AddComponent<ProjectileController>();
         projectile.timeAlive = 3f;
         projectile.HITFx = WorldScene.Prefab(prefabs, "TowerBoltHit", typeof(ParticleSystem));

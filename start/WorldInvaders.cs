@@ -14,6 +14,8 @@ public static class WorldInvaders
     public static GameObject Invader(GameObject go)
     {
         go.AddComponent<Animator>();
+        // They come for the crystal wherever the heroes are: their despawner is locked.
+        go.AddComponent<Dravirel.Spawn.Despawner>().lockDespawn = true;
         // Its stats and health as the prefab holds them: a guard may look at it before it starts.
         var enemy = go.GetComponent<Dravirel.RPG.Enemies.Enemy>();
         (enemy.stats, enemy.health) = (go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>(), go.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>());

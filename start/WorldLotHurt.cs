@@ -5,10 +5,12 @@ using UnityEngine;
 
 /// <summary>The city lots as attackers meet them: each lot (the object with its Lot and BuildingHealth, tagged Lot)
 /// carries the building's hurt box, which an enemy's attack box hurts, and the target that attackers aim at. The
-/// towers' bolt counts as a body box, so the hurt damager passes over the Lot-tagged buildings it flies through (its
-/// own tower's among them) and hurts only the enemies.</summary>
+/// towers' bolt flies on its own layer, which meets nothing on the default one: it passes over the buildings it flies
+/// through (its own tower's among them) and hurts only the enemies.</summary>
 public static class WorldLotHurt
 {
+    public const int BoltLayer = 12;
+
     public static void Build(IEnumerable<Lot> lots, GameObject bolt)
     {
         foreach (var lot in lots)
@@ -16,6 +18,7 @@ public static class WorldLotHurt
             lot.gameObject.AddComponent<BuildingHurtbox>();
             lot.gameObject.AddComponent<BuildingTargetable>();
         }
-        bolt.GetComponent<BuildingHurtDamager>().isBodybox = true;
+        bolt.layer = BoltLayer;
+        Physics2D.IgnoreLayerCollision(BoltLayer, 0);
     }
 }

@@ -257,7 +257,9 @@ namespace Game.Tests
             LineReader.Run(":wait 0.5");
             var bolts = Bolts();
             Assert.Single(bolts);
-            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.EnemyStats>().Single(s => s.GetComponent<NPCController>() == null);
+            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.EnemyStats>().Single(s => s.GetComponent<NPCController>() == null && !s.isBuilding);
+            // The bolt strikes with its site's stats.
+            Assert.Same(site.GetComponent<Dravirel.RPG.Enemies.EnemyStats>(), bolts[0].GetComponent<Dravirel.RPG.HurtDamager>()._stats);
             Assert.Equal(Mathf.Sign(slime.transform.position.x - site.transform.position.x), Mathf.Sign(bolts[0].GetComponent<Rigidbody2D>().velocity.x));
         }
 

@@ -307,7 +307,11 @@ public static class WorldCity
         var body = go.AddComponent<Rigidbody2D>();
         body.gravityScale = 0f;
         go.AddComponent<BoxCollider2D>().isTrigger = true;
-        go.AddComponent<BuildingHurtDamager>().damage = 50f;
+        var damager = go.AddComponent<BuildingHurtDamager>();
+        damager.damage = 50f;
+        // The stats its damager reads: a building's (a site's container hands over its own as it shoots).
+        damager._stats = go.AddComponent<Dravirel.RPG.Enemies.EnemyStats>();
+        damager._stats.isBuilding = true;
         var projectile = go.AddComponent<ProjectileController>();
         projectile.timeAlive = 3f;
         projectile.HITFx = WorldScene.Prefab(prefabs, "TowerBoltHit", typeof(ParticleSystem));
@@ -330,6 +334,8 @@ public static class WorldCity
         var vision = go.AddComponent<RangeSensor2D>();
         vision.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
         var container = go.AddComponent<BuildingContainer>();
+        // The stats its towers' bolts are shot with (a building's: no level of its own).
+        go.AddComponent<Dravirel.RPG.Enemies.EnemyStats>().isBuilding = true;
         go.AddComponent<BuildingInspector>();
         // The floating health bar over the building (over the crystal's top for the crystal).
         var bar = go.AddComponent<BuildingFloatHealthbar>();

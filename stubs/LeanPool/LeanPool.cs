@@ -1,4 +1,4 @@
-// Stand-in for Lean Pool: one pool per prefab; Despawn (now or after a delay) deactivates a clone, and Spawn reuses it before copying the prefab again.
+// Stand-in for Lean Pool: one pool per prefab; Despawn (now or after a delay) deactivates a clone, and Spawn reuses it (last under its parent) before copying the prefab again.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,6 +37,7 @@ namespace Lean.Pool
             if (clone != null)
             {
                 clone.transform.SetParent(parent, false);
+                clone.transform.SetAsLastSibling();
                 clone.transform.position = position;
                 clone.transform.rotation = rotation;
                 clone.transform.localScale = prefab.transform.localScale;

@@ -33,12 +33,14 @@ namespace UnityEngine
             if (type.IsArray && type.GetArrayRank() == 1) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (!type.IsClass || type.IsAbstract || !type.IsSerializable || typeof(Delegate).IsAssignableFrom(type)
-                || typeof(Object).IsAssignableFrom(type) || type.IsGenericTypeDefinition || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                || typeof(Object).IsAssignableFrom(type) || type.IsGenericTypeDefinition)
                 return null;
             if (type.Namespace != null && type.Namespace.StartsWith("System")) return null;
             try
             {
-                var value = Activator.CreateInstance(type, true);
+                // A class without a parameterless constructor is still made, its constructor not run.
+                var value = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                    ? System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
                 Fill(value, depth + 1);
                 return value;
             }

@@ -57,6 +57,23 @@ namespace Game.Tests
             Assert.Equal(5, PotionHeals());
             LineReader.Run(":wait 2");
             Assert.Equal(5, PotionHeals());
+
+            // The mana potion: 20 at once and 15 a second over its buff (beside the hero's 10 every 5 seconds); its cooldown
+            // shows in the bag and refuses a second one.
+            foreach (var line in new[] { "RemoveMana 500", "AddItem mana_potion 2", ":press Inventory", ":wait 0.1" })
+                LineReader.Run(line);
+            string mana = Bag + PlayerInventory.Instance.items.FindIndex(s => !s.IsEmpty && s.instance.item.ID == "mana_potion");
+            LineReader.Run(":rclick " + mana);
+            LineReader.Run(":rclick " + mana);
+            Assert.Equal(35, Mana.Instance.Current);
+            Assert.Equal(1, PlayerInventory.Instance.Has(GlobalItemManager.Get("mana_potion")));
+            Assert.True(GameObject.Find("UI/Menus/Inventory/ManaPotionCD").activeSelf);
+            LineReader.Run(":wait 4.5");
+            Assert.Contains(BuffManager.Instance.buffs, b => b.id == "mana-flow");
+            Assert.InRange(Mana.Instance.Current, 35 + 4 * 15, 35 + 4 * 15 + 10);
+            LineReader.Run(":wait 1");
+            Assert.Empty(BuffManager.Instance.buffs);
+            Assert.True(GameObject.Find("UI/Menus/Inventory/ManaPotionCD").activeSelf);
         }
 
         [Fact]
@@ -150,7 +167,13 @@ namespace Game.Tests
         {
             World.Open();
             const string offer = "UI/Menus/Profile/Perks/Offer/Perk";
+            // The profile opens without an error while the perk window fills its cells.
+            int errors = 0;
+            System.Action<LogType, string> count = (type, text) => { if (type == LogType.Exception) errors++; };
+            Debug.Logged += count;
             foreach (var line in new[] { "AddXP 500", ":press Profile", ":wait 3" }) LineReader.Run(line);
+            Debug.Logged -= count;
+            Assert.Equal(0, errors);
             int points = Dravirel.Perks.PerkDatabase.Instance.currentPoints;
             float armor = Stats.Instance.armor.Current;
             Assert.True(points > 0);

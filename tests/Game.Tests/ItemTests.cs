@@ -30,8 +30,16 @@ namespace Game.Tests
             LineReader.Run(":hover UI/Menus/Inventory/Items/Item0");
             // The sword rolled the Bear suffix when it was made: it is named, after its attack line.
             Assert.Contains("Wooden Sword of the Bear +10", Tooltip_Item.Instance.itemName.text);
-            Assert.Contains(sword.Attack.ToString(), Tooltip_Item.Instance.attributeText[0].text);
+            Assert.Contains(sword.Attack + "</color> Attack Power", Tooltip_Item.Instance.attributeText[0].text);
+            Assert.Contains("Legendary", Tooltip_Item.Instance.itemRarity.text);
+            Assert.Equal("Weapon", Tooltip_Item.Instance.itemType.text);
             Assert.Equal("80", Tooltip_Item.Instance.cooperText.text);
+
+            // Hovered again, the rows come back from the pool in the same order: the attack first.
+            LineReader.Run(":hover UI/Menus/Inventory");
+            LineReader.Run(":hover UI/Menus/Inventory/Items/Item0");
+            var rows = Tooltip_Item.Instance.attributeText[0].transform.parent;
+            Assert.Contains("Attack Power", rows.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text);
         }
     
         const string Bag = "UI/Menus/Inventory/Items/Item";

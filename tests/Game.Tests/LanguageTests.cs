@@ -25,6 +25,16 @@ namespace Game.Tests
             Assert.Equal("Opções", Title("Options"));
             Assert.Equal("PT", PlayerPrefs.GetString("GlobalLanguage"));
 
+            // The quest tracker and an item's tooltip speak Portuguese too.
+            foreach (var line in new[] { ":press Cancel", ":press Cancel", "AddItem wooden_sword", ":press Inventory", ":wait 0.6", ":hover UI/Menus/Inventory/Items/Item0" })
+                LineReader.Run(line);
+            Assert.Contains("Coletar Madeira 0/5", GameObject.Find("Canvas/QuestWindow/Tracker").GetComponent<TextMeshProUGUI>().text);
+            var tooltip = Dravirel.UI.Tooltips.Tooltip_Item.Instance;
+            Assert.Contains("Espada de Madeira", tooltip.itemName.text);
+            Assert.Contains("Comum", tooltip.itemRarity.text);
+            Assert.Equal("Arma", tooltip.itemType.text);
+            Assert.Contains("Poder de Ataque", tooltip.attributeText[0].text);
+
             // The next start loads English first, then the saved choice once the selector's delay has passed.
             Scenes.Open(Scenes.World);
             EngineHost.RunSeconds(1f);

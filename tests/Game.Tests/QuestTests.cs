@@ -26,7 +26,7 @@ namespace Game.Tests
             LineReader.Run("AddItem wood 5");
             LineReader.Run(":wait 0.6");
             Assert.True(Quest("tut_wood").isDone);
-            Assert.Contains("5/5", GameObject.Find(Window + "/Tracker").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Contains("Collect Wood 5/5", GameObject.Find(Window + "/Tracker").GetComponent<TMPro.TextMeshProUGUI>().text);
 
             int money = Wallet.Instance.money;
             LineReader.Run(":click " + Window + "/List/Quest(Clone)");

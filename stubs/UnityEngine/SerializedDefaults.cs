@@ -32,7 +32,7 @@ namespace UnityEngine
             if (type == typeof(string)) return "";
             if (type.IsArray && type.GetArrayRank() == 1) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (!type.IsClass || type.IsAbstract || !type.IsSerializable || typeof(Delegate).IsAssignableFrom(type)
+            if (!type.IsClass || type.IsArray || type.IsAbstract || !type.IsSerializable || typeof(Delegate).IsAssignableFrom(type)
                 || typeof(Object).IsAssignableFrom(type) || type.IsGenericTypeDefinition)
                 return null;
             if (type.Namespace != null && type.Namespace.StartsWith("System")) return null;

@@ -26,12 +26,12 @@ namespace Game.Tests
             Assert.Equal("PT", PlayerPrefs.GetString("GlobalLanguage"));
 
             // The quest tracker and an item's tooltip speak Portuguese too.
-            foreach (var line in new[] { ":press Cancel", ":press Cancel", "AddItem wooden_sword", ":press Inventory", ":wait 0.6", ":hover UI/Menus/Inventory/Items/Item0" })
+            foreach (var line in new[] { ":press Cancel", ":press Cancel", "AddItem wooden_sword 1 Legendary", ":press Inventory", ":wait 0.6", ":hover UI/Menus/Inventory/Items/Item0" })
                 LineReader.Run(line);
             Assert.Contains("Coletar Madeira 0/5", GameObject.Find("Canvas/QuestWindow/Tracker").GetComponent<TextMeshProUGUI>().text);
             var tooltip = Dravirel.UI.Tooltips.Tooltip_Item.Instance;
             Assert.Contains("Espada de Madeira", tooltip.itemName.text);
-            Assert.Contains("Comum", tooltip.itemRarity.text);
+            Assert.Contains("Lendário", tooltip.itemRarity.text);
             Assert.Equal("Arma", tooltip.itemType.text);
             Assert.Contains("Poder de Ataque", tooltip.attributeText[0].text);
 

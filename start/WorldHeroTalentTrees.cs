@@ -92,7 +92,16 @@ public static class WorldHeroTalentTrees
                 t.hitbox = t._hitbox = Box(go, "Hitbox", 3f);
                 Clip(hero, "SkillUlt", 2f, t.hitbox);
                 break;
-            case BurningRush t: (t.character, t.hitbox) = (hero.transform, Box(go, "Hitbox", 1.5f, typeof(BurningRushCalculator))); break;
+            case BurningRush t:
+                (t.character, t.hitbox) = (hero.transform, Box(go, "Hitbox", 1.5f, typeof(BurningRushCalculator)));
+                // Its cast feedbacks, played as the dash starts: the box on, and off again once the dash's time is up.
+                t.CastFX = WorldScene.Obj("CastFX", go).AddComponent<MMFeedbacks>();
+                foreach (var (delay, state) in new[] { (0f, MMFeedbackSetActive.PossibleStates.Active), (t.timing, MMFeedbackSetActive.PossibleStates.Inactive) })
+                {
+                    var set = t.CastFX.gameObject.AddComponent<MMFeedbackSetActive>();
+                    (set.TargetGameObject, set.InitialDelay, set.SetStateOnPlay, set.StateOnPlay) = (t.hitbox.gameObject, delay, true, state);
+                }
+                break;
             case TrailOfFire t:
                 WorldScene.Set(t, "_hitboxCollider", Box(go, "Hitbox", 1.5f, typeof(TrailOfFireCalculator)).GetComponent<Collider2D>());
                 t.GetComponentInChildren<Hitbox>(true).gameObject.SetActive(true);
@@ -129,8 +138,8 @@ public static class WorldHeroTalentTrees
             case Judgment t: (t.area = Area("JudgmentArea", 3f, "judgment")).AddComponent<JudgmentArea>(); break;
             case DivineStar t:
                 t.castPoint = Point(hero, 0.5f);
-                t.bullet = Star("DivineStarShot", false);
-                t.replicaBullet = Star("DivineStarReplica", true);
+                t.bullet = Star("DivineStarShot", false, hero);
+                t.replicaBullet = Star("DivineStarReplica", true, hero);
                 manager.divineStar = t;
                 break;
             // Ninn
@@ -267,8 +276,9 @@ public static class WorldHeroTalentTrees
         return shot;
     }
 
-    /// <summary>Divine Star's star: its damage box and, beside it, the box that heals the allies it passes.</summary>
-    static GameObject Star(string name, bool replica)
+    /// <summary>Divine Star's star: its damage box and, beside it, the box that heals the allies (the heroes) it passes,
+    /// launched with it as its secondary hit box.</summary>
+    static GameObject Star(string name, bool replica, GameObject hero)
     {
         var star = Shot(name, "divine-star");
         var projectile = star.AddComponent<DivineStarProjectile>();
@@ -276,6 +286,8 @@ public static class WorldHeroTalentTrees
         projectile.mainHitbox = star.GetComponent<Hitbox>();
         projectile.healHitbox = Box(star, "Heal", 1f);
         projectile.healHitbox.damage.intent = DamageIntent.Healing;
+        projectile.healHitbox.targets = 1 << hero.layer;
+        star.GetComponent<Bullet>()._secondaryHitboxes.Add(projectile.healHitbox);
         projectile.healHitbox.gameObject.SetActive(true);
         return star;
     }

@@ -69,6 +69,21 @@ namespace Game.Tests
             LineReader.Run(":wait 3");
             LineReader.Run("RemoveHP 50");
             Assert.Equal(hp - 50, Health.Instance.Current, 3);
+
+            // Divine Star, thrown at a dummy 8 units ahead, splits on it: its split stars hurt the dummy and the one flying
+            // back heals the hero as it passes.
+            var star = TalentTree.Instance.talents.OfType<DivineStar>().Single();
+            Toggle();
+            LineReader.Run(Window + star.id);
+            Toggle();
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = UnityEngine.Object.FindObjectsOfType<EnemyHealth>().Single(e => e.name.StartsWith("CombatDummy"));
+            LineReader.Run(":axis Horizontal -1 1");
+            LineReader.Run(":axis Horizontal 1 0.05");
+            LineReader.Run(":press Skill4");
+            LineReader.Run(":wait 1");
+            Assert.True(dummy._current < dummy.Max);
+            Assert.Equal(Health.Instance.Max, Health.Instance.Current, 3);
             LineReader.Run("reset-talents");
             Assert.Equal(0, shield.currentLevel);
             Assert.Equal(Level.Instance.current * 3, TalentManager.Instance.currentPoints);
@@ -99,6 +114,27 @@ namespace Game.Tests
                 Assert.Equal(mana, Mana.Instance.Current, 3);
             }
             Assert.True(steal.GetCooldown() > 0 && drain.GetCooldown() > 0);
+        }
+
+        [Fact]
+        public void J10_AlluresBurningRushDashesThroughTheDummyAndHurtsIt()
+        {
+            World.Open(c => c.hero = SelectedCharacter.Characters.Allure);
+            LineReader.Run("Spawn CombatDummy 1");
+            var dummy = UnityEngine.Object.FindObjectOfType<EnemyHealth>();
+            var rush = TalentTree.Instance.talents.OfType<BurningRush>().Single();
+            Toggle();
+            LineReader.Run(Window + rush.id);
+            Toggle();
+            float mana = Mana.Instance.Current, hp = dummy._current, x = Hero.Instance.transform.position.x;
+
+            // After its wind-up the hero rushes its distance forward, through the dummy 2 units ahead, and its box burns it.
+            LineReader.Run(":press Skill5");
+            Assert.Equal(mana - rush.manaCost, Mana.Instance.Current, 3);
+            LineReader.Run(":wait 1.5");
+            Assert.Equal(x + rush.distance, Hero.Instance.transform.position.x, 2);
+            Assert.True(dummy._current < hp);
+            Assert.False(rush.hitbox.gameObject.activeSelf);
         }
 
         [Fact]

@@ -35,6 +35,7 @@ public static class WorldHeroTalents
             visualizer.icon = cell.AddComponent<Image>();
             visualizer.level = Text(cell, "Level");
             visualizer.locked = WorldScene.Obj("Locked", cell);
+            cell.AddComponent<Button>(); // Doozy's button clicks through the Unity button beside it.
             var button = cell.AddComponent<UIButton>();
             button.OnClick.OnTrigger.Event.AddListener(visualizer.OnSelected);
             button.OnRightClick.OnTrigger.Event.AddListener(visualizer.OnRightClick);

@@ -34,6 +34,13 @@ namespace Game.Tests
             Assert.Contains("Lendário", tooltip.itemRarity.text);
             Assert.Equal("Arma", tooltip.itemType.text);
             Assert.Contains("Poder de Ataque", tooltip.attributeText[0].text);
+            // So does the talent window: Soul Steal's name, and its description with the numbers in place.
+            foreach (var line in new[] { ":press Cancel", ":press Talents", ":wait 0.1", ":click UI/Talents/Talent2", ":wait 0.1" })
+                LineReader.Run(line);
+            var talents = Dravirel.UI.Controllers.UIController_Talents.Instance;
+            Assert.Equal("Roubo de Alma", talents.name.text);
+            Assert.StartsWith("Avança, causando <color=#E6811F>150</color> + (<color=#8649E9>", talents.description.text);
+            Assert.EndsWith("% Poder Mágico</color>) de dano em área e aplicando Praga de Sangue.", talents.description.text);
 
             // The next start loads English first, then the saved choice once the selector's delay has passed.
             Scenes.Open(Scenes.World);

@@ -155,6 +155,7 @@ namespace Game.Tests
             var picker = UIController_Dungeon.Instance;
             Assert.Equal(4, picker.currentLevel);
             Assert.Equal(new[] { "fortified", "tyrannical" }, picker.affixes.Take(2).Select(a => a.affix.id));
+            Assert.Equal("The mobs have 30% more health.", picker.description.text);
             LineReader.Run(":click Canvas/Dungeon/Window/Start");
             Assert.True(clusters.currentCluster.IsMythic);
             Assert.Equal(2, clusters.GetKey("witch"));

@@ -85,6 +85,12 @@ namespace Game.Tests
             Toggle();
             LineReader.Run(Window + steal.id);
             LineReader.Run(Window + drain.id);
+            // Selected, Soul Steal shows its name and its description with its rank's numbers.
+            LineReader.Run(":click UI/Talents/Talent" + steal.id);
+            LineReader.Run(":wait 0.1");
+            var details = Dravirel.UI.Controllers.UIController_Talents.Instance;
+            Assert.Equal("Soul Steal", details.name.text);
+            Assert.Equal($"Rushes forward, dealing <color=#E6811F>150</color> + (<color=#8649E9>{steal.spellPowerPercentage:0.#}% Spell Power</color>) area damage, applying Blood Plague.", details.description.text);
             Toggle();
 
             foreach (var (input, cost) in new[] { ("Skill1", steal.manaCost), ("Skill2", drain.manaCost) })

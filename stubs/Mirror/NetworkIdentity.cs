@@ -11,6 +11,9 @@ namespace Mirror
         static uint nextNetworkId = 1;
 
         public uint netId { get; internal set; }
+        /// <summary>Not 0 for an object the scene holds, as the editor numbers each identity saved in a scene; a copy made by
+        /// Instantiate has 0, as a prefab's copy has.</summary>
+        internal ulong sceneId = 1;
         /// <summary>The connection that owns this object on the server, if any.</summary>
         public NetworkConnectionToClient connectionToClient { get; internal set; }
 
@@ -37,6 +40,8 @@ namespace Mirror
         internal NetworkBehaviour[] NetworkBehaviours => GetComponents<NetworkBehaviour>();
 
         internal static uint GetNextNetworkId() => nextNetworkId++;
+
+        internal override void Cloned() => sceneId = 0;
 
         internal void Reset()
         {

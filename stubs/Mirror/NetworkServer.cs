@@ -127,13 +127,14 @@ namespace Mirror
         }
 
         /// <summary>Spawns every scene object with a NetworkIdentity (or a NetworkBehaviour, which requires one) that has no netId yet,
-        /// activating those the scene holds inactive until the server starts; prefabs (NotEditable, HideAndDontSave) are not scene objects.</summary>
+        /// activating those the scene holds inactive until the server starts; prefabs (NotEditable, HideAndDontSave) and copies made
+        /// by Instantiate (sceneId 0) are not scene objects.</summary>
         internal static void SpawnObjects()
         {
             var identities = UnityEngine.Object.FindObjectsOfType<NetworkIdentity>(true)
                 .Concat(UnityEngine.Object.FindObjectsOfType<NetworkBehaviour>(true).Select(b => b.netIdentity))
                 .Distinct()
-                .Where(i => i.gameObject.hideFlags != HideFlags.NotEditable && i.gameObject.hideFlags != HideFlags.HideAndDontSave)
+                .Where(i => i.sceneId != 0 && i.gameObject.hideFlags != HideFlags.NotEditable && i.gameObject.hideFlags != HideFlags.HideAndDontSave)
                 .ToArray();
             foreach (var identity in identities)
                 if (identity.netId == 0) SpawnObject(identity.gameObject, null);

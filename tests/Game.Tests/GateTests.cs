@@ -13,12 +13,13 @@ namespace Game.Tests
     {
         static void OpenWorld(bool saved = false) => ChunkTests.OpenWorld(saved);
 
-        /// <summary>The hero runs to the tree by the start and fells it with E five times; its 20 logs, collectable after
-        /// 2 s, go into the bag.</summary>
-        static int GatherWood()
+        /// <summary>The hero runs to the tree by the start, where standing 2 s gives no wood before it falls, and fells it with
+        /// E five times; its 20 logs, collectable after 2 s, go into the bag.</summary>
+        internal static int GatherWood()
         {
             LineReader.Run(":axis Horizontal 1 0.04");
-            LineReader.Run(":wait 0.5");
+            LineReader.Run(":wait 2");
+            Assert.Equal(0, PlayerManager.inventory.Search(GlobalItemManager.Get("wood")));
             for (int i = 0; i < 5; i++) { LineReader.Run(":key E"); LineReader.Run(":wait 0.2"); }
             LineReader.Run(":wait 3");
             return PlayerManager.inventory.Search(GlobalItemManager.Get("wood"));

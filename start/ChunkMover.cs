@@ -7,7 +7,7 @@ using UnityEngine;
 /// moveSpeed and writes its facing, grounding and hanging back to the Unit). Its probes: the feet against the ground
 /// layer, a wall probe before and one behind the hero, two water probes; its wings; the capsule body it measures. Beside
 /// it the ladder climber it asks on every jump and the one-way platforms' drop (Space and down, which its crouch keeps
-/// from jumping). West of the spawn the world ends in a ledge and a high wall the hero can hang on.
+/// from jumping). West of the spawn the world ends in a ledge, with a ladder, and a high wall the hero can hang on.
 /// </summary>
 public static class ChunkMover
 {
@@ -52,6 +52,13 @@ public static class ChunkMover
         wall.layer = ChunkHero.GroundLayer;
         wall.transform.position = new Vector3(-9, 4, 0);
         wall.AddComponent<BoxCollider2D>().size = new Vector2(2, 14);
+        // A ladder on the ledge, 8 high, that the climber takes on up.
+        var ladder = WorldScene.Obj("Ladder");
+        ladder.tag = "Ladder";
+        ladder.transform.position = new Vector3(-3, 3, 0);
+        var rungs = ladder.AddComponent<BoxCollider2D>();
+        rungs.isTrigger = true;
+        rungs.size = new Vector2(1, 8);
     }
 
     static Transform Point(GameObject hero, string name, float x, float y)

@@ -306,7 +306,7 @@ public static class ChunkScene
     }
 
     /// <summary>What the hero's PlayerLoad and Unit find on the local player's start: its Level and Wallet, the level
-    /// curve, the HUD's health and mana bars, the bag (the inventory window the Inventory object reads by child position,
+    /// curve, the HUD's health and mana bars, its notices, the bag (the inventory window the Inventory object reads by child position,
     /// its InventoryState), the storage of nine 48-slot tabs, the autosave, the tutorial chain, the power-up save and the
     /// radial shortcut menu; the saves are keyed by the NetworkWorld's id.</summary>
     static void HeroLoad(GameObject game, GameObject hero, NetworkWorld world, GameObject prefabs)
@@ -334,6 +334,9 @@ public static class ChunkScene
         var notificator = Obj("Notificator", hud);
         notificator.tag = "Notificator";
         var notices = notificator.AddComponent<Dravirel.UI.Inventory.InventoryNotificator>();
+        notices.container = notificator;
+        notices.prefab = WorldScene.NotificationPrefab(prefabs);
+        notices.itemAudio = notices.walletAudio = notificator.AddComponent<AudioSource>();
 
         // The bag window (closed): tabs, the character panel with its three equipment slots, the grids, and at child 10
         // the enchanting overlays (disenchant, enchant at children 2 and 3).
@@ -386,7 +389,7 @@ public static class ChunkScene
         autosave.networkWorld = world;
         saves.AddComponent<Dravirel.Save.PowerUpSave>().networkWorld = world;
 
-        // The tutorial: one quest, gather wood, whose objective lines go under the tutorial panel.
+        // The tutorial: one quest, gather wood (its reward 50 copper), whose objective lines go under the tutorial panel.
         var tutorial = saves.AddComponent<Dravirel.Quests.Misc.TutorialChain>();
         tutorial.networkWorld = world;
         tutorial.tutorialUI = Obj("Tutorial", hud);
@@ -398,6 +401,7 @@ public static class ChunkScene
         wood.name = wood.ID = wood.key = "wood";
         var quest = ScriptableObject.CreateInstance<Dravirel.Quests.Scriptable.Quest>();
         quest.title = "Gather wood";
+        quest.monetaryReward = 50;
         quest.objectives.Add(new Dravirel.Quests.Scriptable.Objective { Type = Dravirel.Quests.Scriptable.ObjectiveType.CollectItem, item = wood, howMany = 5 });
         tutorial.quests.Add(quest);
 

@@ -1,4 +1,5 @@
 using Com.Dravirel.Noyah.Network;
+using Dravirel.Framework;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -26,6 +27,8 @@ public static class PhotonNetworkScene
     public static void Build()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
+        // The hero the selection holds, as its asset does, when no lobby's CharacterSelector has handed one on.
+        if (SelectedCharacter.heroPrefab == null) SelectedCharacter.heroPrefab = Hero();
         var assets = new GameObject("(NetworkPrefabs)");
         assets.SetActive(false);
         var canvas = new GameObject("NetworkCanvas");

@@ -168,7 +168,7 @@ public static class WorldScene
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>
-    static GameObject NotificationPrefab(GameObject prefabs)
+    internal static GameObject NotificationPrefab(GameObject prefabs)
     {
         var go = Prefab(prefabs, "Notification");
         var n = go.AddComponent<InventoryNotification>();

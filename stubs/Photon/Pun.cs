@@ -185,8 +185,8 @@ namespace Photon.Pun
     public static class PhotonNetwork
     {
         internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
-        /// <summary>The player starts offline (single player) until the game connects.</summary>
-        static bool offlineMode = true;
+        /// <summary>The player starts online and disconnected, as PUN does, until the game connects or sets offline mode.</summary>
+        static bool offlineMode;
         /// <summary>Connected to the (in-process) master server.</summary>
         static bool online;
         static bool inLobby;

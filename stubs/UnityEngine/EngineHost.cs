@@ -46,6 +46,7 @@ namespace UnityEngine
             loading = 0;
             loaded.Clear();
             Time.Reset();
+            Random.Reseed();
             SceneManagement.SceneManager.Forget();
             Input.ResetAll();
         }

@@ -1,9 +1,10 @@
-// Stand-in for Unity's Random: one seeded generator, InitState sets the seed.
+// Stand-in for Unity's Random: one generator, seeded afresh at each run of the player (EngineHost.Reset); InitState sets the seed.
 namespace UnityEngine
 {
     public static partial class Random
     {
-        static System.Random rng = new System.Random(0);
+        static System.Random rng = new System.Random();
+        internal static void Reseed() => rng = new System.Random();
         public static void InitState(int seed) => rng = new System.Random(seed);
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);

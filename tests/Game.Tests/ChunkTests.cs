@@ -15,13 +15,13 @@ namespace Game.Tests
     /// <summary>The Photon-era chunk world: the lobby's single-player room, then the scene "World".</summary>
     public class ChunkTests
     {
-        /// <summary>A fresh Photon client (offline, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
+        /// <summary>A fresh Photon client (online, not connected, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
         internal static void OpenLobby(bool keepSaves = false)
         {
             if (!keepSaves) { Sandbox.NewDataDir(); PersistenceManager.noyah = null; }
             MenuCommunicator.Reset();
             TordeVel.DataBinding.ContextHolder.map.Clear();
-            if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
+            if (PhotonNetwork.IsConnected) PhotonNetwork.Disconnect();
             Scenes.Open(PhotonLobby.Name);
             LineReader.Run("");
         }
@@ -94,8 +94,9 @@ namespace Game.Tests
             LineReader.Run(":wait 5");
             Assert.Equal(3, AccessUtility.dayCounter.daysPassed);
 
-            // Another new world has another seed, and so another layout.
+            // Another new world, in a new run of the player (which seeds Random afresh), has another seed, and so another layout.
             Assert.NotEqual(first, OpenWorld().chunks.Select(ChunkEncoder.Encode).ToArray());
+            Assert.NotEqual(seed, SeedManager.seed);
         }
 
         [Fact]
@@ -323,6 +324,13 @@ namespace Game.Tests
             Assert.True(combat.isAttacking);
             LineReader.Run(":wait 0.5");
             Assert.Equal((0, false, true), (combat.comboCounterManager, combat.isAttacking, combat.canAttack));
+
+            // At the ladder on the ledge, up: the hero climbs it.
+            ChunkWalk.To(-3);
+            y = hero.transform.position.y;
+            LineReader.Run(":axis Vertical 1 1");
+            Assert.True(hero.GetComponent<Dravirel.Character.Movement.LadderController>().isClimbing);
+            Assert.True(hero.transform.position.y > y + 0.2f);
         }
 
         [Fact]
@@ -371,6 +379,13 @@ namespace Game.Tests
             var line = Assert.Single(GameObject.Find("Chat/History").GetComponentsInChildren<TextMeshProUGUI>());
             Assert.Matches("^<color=#[0-9A-F]{6}>Allure</color> hello$", line.text);
             Assert.Equal("", GameObject.Find("Chat/Input").GetComponent<TMP_InputField>().text);
+
+            // With the felled tree's wood in the bag, the tutorial, started 8 s after the load, concludes: its 50 copper show
+            // as a notice on the HUD.
+            GateTests.GatherWood();
+            LineReader.Run(":wait 5");
+            Assert.Equal(50, PlayerManager.wallet.money);
+            Assert.Equal("+50 ", GameObject.Find("HUD/Notificator/Notification(Clone)/Text").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
@@ -382,8 +397,8 @@ namespace Game.Tests
             LineReader.Run(":wait 0.2");
             Assert.True(GameObject.Find("GatherBallons/Wood").activeSelf);
 
-            // Three hits of 10 fell its 30 hp. Its thrower starts on the tree, which the fall switches off at once: of its
-            // three logs, the first is thrown, flies to the hero and goes into the bag.
+            // Three hits of 10 fell its 30 hp. Its thrower throws its three logs, one a frame, and each flies to the hero and
+            // goes into the bag.
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.3");
             // A hit plays the tree's chip particle and one of its chop clips.
@@ -396,7 +411,7 @@ namespace Game.Tests
             Assert.Equal(tree.transform.position, GameObject.Find("FallParticle(Clone)").transform.position);
             Assert.False(tree.gameObject.activeSelf);
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
-            Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));
+            Assert.Equal(("Wood", 3), (bag.items.Single().item.name, bag.items.Single().amount));
         }
 
         [Fact]

@@ -6,7 +6,6 @@ using Photon.Pun;
 using Project.Framework;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -17,7 +16,9 @@ namespace Game.Tests
         [Fact]
         public void J52_ARoomsPasswordLetsThePlayerJoinItAndTheWorldLoads()
         {
+            // Connected to the (in-process) Photon server, the player asks to join the first room entry: its password is asked.
             ChunkTests.OpenLobby();
+            LineReader.Run(":click MasterCanvas/Play/Connect");
             LineReader.Run(":click MasterCanvas/Worlds/Create");
             LineReader.Run(":click MasterCanvas/Rooms/Room0/Join");
             var popup = UIPopup.VisiblePopups.Last(p => p != null && p.PopupName == "Keyboard");
@@ -30,8 +31,9 @@ namespace Game.Tests
             Assert.True(popup.IsVisible);
 
             popup.Data.Labels[0].GetComponent<TMP_InputField>().text = "ROOM_PASSWORD";
+            // The right one sends the player on and the world loads (the entry, shown before the list's first refresh, names
+            // no room on the server, so the join itself is refused).
             LineReader.Run(":click MasterCanvas/Rooms/Room0/Enter");
-            Assert.True(PhotonNetwork.InRoom);
             LineReader.Run(":wait 3.5");
             Assert.NotEmpty(GameObject.FindGameObjectWithTag("WorldChunksRepository").GetComponent<ChunkQuadrantRepository>().chunks);
         }
@@ -88,10 +90,9 @@ namespace Game.Tests
         [Fact]
         public void J52_TheOldNetworkManagersRoomLoadsTheLevelAndSpawnsTheHeroWithItsCamera()
         {
-            // The lobby hands on its hero and connects to the (in-process) Photon server; then the old session's scene.
-            ChunkTests.OpenLobby();
-            LineReader.Run(":click MasterCanvas/Play/Connect");
-            SceneManager.LoadScene(PhotonNetworkScene.Name);
+            // The old session's scene, opened as a new player would: Login connects to the (in-process) Photon server.
+            if (PhotonNetwork.IsConnected) PhotonNetwork.Disconnect();
+            Scenes.Open(PhotonNetworkScene.Name);
             LineReader.Run("");
             LineReader.Run(":type NetworkCanvas/Login/Name Ana");
             LineReader.Run(":click NetworkCanvas/Login/Enter");

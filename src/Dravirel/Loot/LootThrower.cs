@@ -18,7 +18,7 @@ namespace Dravirel.Loot
 
         public void Throw(Vector3 position)
         {
-            StartCoroutine(SpawnRoutine(loot.items, position));
+            dispatcher.StartCoroutine(SpawnRoutine(loot.items, position));
         }
 
         public void ThrowInPosition()

@@ -10,9 +10,9 @@ using UnityEngine.UI;
 /// The oldest Photon session, the scene "Network": Com.Dravirel.Noyah.Network.NetworkManager with its login screen (the
 /// nickname field and Login, which connects) and its room screen (the room field and Join, which joins or else creates
 /// that room); once in a room online (on the Photon stand-in's in-process server) it loads "JumpTestScene(Al)"
-/// additively (a ground), instantiates through Photon the hero that CharacterSelector hands on from the lobby (Hero():
-/// HeroController, HeroCombatController...; registered in Resources by name) and gives it a virtual camera with its
-/// CameraShake. Offline, the manager leaves the room to others.
+/// additively (a ground), instantiates through Photon the hero that CharacterSelector hands on from the lobby, or else
+/// the selection's own (Hero(): HeroController, HeroCombatController...; registered in Resources by name) and gives it a
+/// virtual camera with its CameraShake. Offline, the manager leaves the room to others.
 /// </summary>
 public static class PhotonNetworkScene
 {

@@ -161,10 +161,10 @@ public static class WorldScene
         // The class variants copy the hero last, with all that the builders above gave it.
         WorldHeroClasses.Build(manager, hero);
         // Prefabs are assets, not scene objects; networked scene objects wait inactive until the server spawns them
-        // (Mirror's scene post-process).
+        // (Mirror's scene post-process), while a prefab's parts stay as the prefab has them.
         foreach (Transform prefab in prefabs.transform) prefab.gameObject.hideFlags = HideFlags.NotEditable;
         foreach (var networked in Object.FindObjectsOfType<NetworkBehaviour>(true))
-            if (networked.gameObject.hideFlags == HideFlags.None && !kept.Contains(networked.gameObject)) networked.gameObject.SetActive(false);
+            if (networked.gameObject.hideFlags == HideFlags.None && !networked.transform.IsChildOf(prefabs.transform) && !kept.Contains(networked.gameObject)) networked.gameObject.SetActive(false);
     }
 
     /// <summary>One line of the pickup notices: its text, the adding/removing marks and a mark per rarity above Common.</summary>

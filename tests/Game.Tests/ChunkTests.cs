@@ -15,13 +15,13 @@ namespace Game.Tests
     /// <summary>The Photon-era chunk world: the lobby's single-player room, then the scene "World".</summary>
     public class ChunkTests
     {
-        /// <summary>A fresh Photon client (offline, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
+        /// <summary>A fresh Photon client (online, not connected, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
         internal static void OpenLobby(bool keepSaves = false)
         {
             if (!keepSaves) { Sandbox.NewDataDir(); PersistenceManager.noyah = null; }
             MenuCommunicator.Reset();
             TordeVel.DataBinding.ContextHolder.map.Clear();
-            if (PhotonNetwork.InRoom || !PhotonNetwork.OfflineMode) { PhotonNetwork.Disconnect(); PhotonNetwork.OfflineMode = true; }
+            if (PhotonNetwork.IsConnected) PhotonNetwork.Disconnect();
             Scenes.Open(PhotonLobby.Name);
             LineReader.Run("");
         }
@@ -94,8 +94,9 @@ namespace Game.Tests
             LineReader.Run(":wait 5");
             Assert.Equal(3, AccessUtility.dayCounter.daysPassed);
 
-            // Another new world has another seed, and so another layout.
+            // Another new world, in a new run of the player (which seeds Random afresh), has another seed, and so another layout.
             Assert.NotEqual(first, OpenWorld().chunks.Select(ChunkEncoder.Encode).ToArray());
+            Assert.NotEqual(seed, SeedManager.seed);
         }
 
         [Fact]
@@ -264,13 +265,10 @@ namespace Game.Tests
         public void J28_TheChunkWorldsCraftingWindowShowsACategorysRecipesAndItsAgentQueuesOnlyWhatTheBagHoldsTheInputsOf()
         {
             OpenWorld();
-            // Two trees felled (three hits each) give the bag a wood each.
-            foreach (var x in new[] { 24f, 28f })
-            {
-                ChunkWalk.To(x);
-                for (int i = 0; i < 3; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
-                LineReader.Run(":wait 1");
-            }
+            // The tree felled (three hits) gives the bag its three wood.
+            ChunkWalk.To(24f);
+            for (int i = 0; i < 3; i++) { LineReader.Run(":press Interaction"); LineReader.Run(":wait 0.3"); }
+            LineReader.Run(":wait 1");
             LineReader.Run(":click UI/CraftingWindow/Categories/Weapon");
             LineReader.Run(":pclick UI/CraftingWindow/Recipes/Recipe0");
             LineReader.Run(":click UI/CraftingWindow/Counter/Plus");
@@ -343,6 +341,13 @@ namespace Game.Tests
             Assert.True(combat.isAttacking);
             LineReader.Run(":wait 0.5");
             Assert.Equal((0, false, true), (combat.comboCounterManager, combat.isAttacking, combat.canAttack));
+
+            // At the ladder on the ledge, up: the hero climbs it.
+            ChunkWalk.To(-3);
+            y = hero.transform.position.y;
+            LineReader.Run(":axis Vertical 1 1");
+            Assert.True(hero.GetComponent<Dravirel.Character.Movement.LadderController>().isClimbing);
+            Assert.True(hero.transform.position.y > y + 0.2f);
         }
 
         [Fact]
@@ -392,6 +397,13 @@ namespace Game.Tests
             // The name in the hero's own colour, not black.
             Assert.Equal("<color=#FF8CBF>Allure</color> hello", line.text);
             Assert.Equal("", GameObject.Find("Chat/Input").GetComponent<TMP_InputField>().text);
+
+            // With the felled tree's wood in the bag, the tutorial, started 8 s after the load, concludes: its 50 copper show
+            // as a notice on the HUD.
+            GateTests.GatherWood();
+            LineReader.Run(":wait 5");
+            Assert.Equal(50, PlayerManager.wallet.money);
+            Assert.Equal("+50 ", GameObject.Find("HUD/Notificator/Notification(Clone)/Text").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
@@ -403,8 +415,8 @@ namespace Game.Tests
             LineReader.Run(":wait 0.2");
             Assert.True(GameObject.Find("GatherBallons/Wood").activeSelf);
 
-            // Three hits of 10 fell its 30 hp. Its thrower starts on the tree, which the fall switches off at once: of its
-            // three logs, the first is thrown, flies to the hero and goes into the bag.
+            // Three hits of 10 fell its 30 hp. Its thrower throws its three logs, one a frame, and each flies to the hero and
+            // goes into the bag.
             LineReader.Run(":press Interaction");
             LineReader.Run(":wait 0.3");
             // A hit plays the tree's chip particle and one of its chop clips.
@@ -417,7 +429,7 @@ namespace Game.Tests
             Assert.Equal(tree.transform.position, GameObject.Find("FallParticle(Clone)").transform.position);
             Assert.False(tree.gameObject.activeSelf);
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
-            Assert.Equal(("Wood", 1), (bag.items.Single().item.name, bag.items.Single().amount));
+            Assert.Equal(("Wood", 3), (bag.items.Single().item.name, bag.items.Single().amount));
             LineReader.Run(":hover UI/BagWindow/Items/Slot0");
             Assert.Equal("Reagents", GameObject.Find("UI/BagWindow/Descriptor/itemType").GetComponent<UnityEngine.UI.Text>().text);
         }

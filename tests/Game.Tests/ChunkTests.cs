@@ -403,7 +403,7 @@ namespace Game.Tests
             GateTests.GatherWood();
             LineReader.Run(":wait 5");
             Assert.Equal(50, PlayerManager.wallet.money);
-            Assert.Equal("+50 ", GameObject.Find("HUD/Notificator/Notification(Clone)/Text").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("+50 Copper", GameObject.Find("HUD/Notificator/Notification(Clone)/Text").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]

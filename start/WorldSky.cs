@@ -81,8 +81,6 @@ public static class WorldSky
 
         Map();
         Corruption();
-        // The rain's chance each game minute (it reads the time counter, so it wakes with it).
-        WorldScene.Obj("RainLauncher", sky).AddComponent<RainLauncher>();
         // Travel's end hands the camera back to its follow.
         Object.FindObjectOfType<RoomManager>().gameObject.AddComponent<RoomTraveler>();
         // The safe portal pair that a hero's portal summons opens (two portals, shown while in use).

@@ -33,11 +33,13 @@ public static class WorldCheckpoints
         var platform = WorldScene.Obj("PlatformSpawner", Content("forest")).AddComponent<NetworkMovingPlatform>();
         platform.transform.localPosition = new Vector3(12f, 2f, 0f);
         platform.prefab = WorldScene.Prefab(prefabs, "MovingPlatform", typeof(NetworkIdentity), typeof(BoxCollider2D), typeof(MovingPlatform));
+        platform.prefab.layer = WorldEnemies.GroundLayer;
         platform.path.Add(WorldScene.Obj("End", platform.gameObject).transform);
         platform.path[0].localPosition = new Vector3(6f, 0f, 0f);
         var block = WorldScene.Obj("BlockSpawner", Content("forest")).AddComponent<NetworkAppearingBlock>();
         block.transform.localPosition = new Vector3(20f, 2f, 0f);
         block.prefab = WorldScene.Prefab(prefabs, "AppearingBlock", typeof(NetworkIdentity), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(AppearDisappear));
+        block.prefab.layer = WorldEnemies.GroundLayer;
         block.initialOffset = 0.5f;
         forest.Spawnnables.Add(platform);
         forest.Spawnnables.Add(block);

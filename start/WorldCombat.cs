@@ -27,6 +27,7 @@ public static class WorldCombat
         foreach (var room in prefabs.GetComponentsInChildren<Dravirel.Rooms.RoomData>(true))
         {
             var ground = WorldScene.Obj("Ground", room.gameObject);
+            ground.layer = WorldEnemies.GroundLayer;
             ground.transform.localPosition = room.spawnPoints[0].transform.localPosition + new Vector3(0, -1f, 0);
             ground.AddComponent<BoxCollider2D>().size = new Vector2(200f, 1f);
 

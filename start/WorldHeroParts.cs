@@ -88,8 +88,8 @@ public static class WorldHeroParts
             var pool = water.AddComponent<BoxCollider2D>();
             pool.isTrigger = true;
             pool.size = new Vector2(6f, 3f);
-            var ground = room.transform.Find("Floor");
-            if (ground != null) ground.tag = "Grass";
+            foreach (var name in new[] { "Floor", "Ground" })
+                if (room.transform.Find(name) is Transform ground) ground.tag = "Grass";
         }
         var footsteps = WorldScene.Obj("FootstepsManager").AddComponent<MONScripts.Misc.FootstepsManager>();
         footsteps.grassSFX.Add(AudioClip.Create("GrassStep", 4410, 1, 44100, false));

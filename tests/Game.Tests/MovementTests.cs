@@ -1,4 +1,5 @@
 using MoreMountains.CorgiEngine;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -43,6 +44,13 @@ namespace Game.Tests
             LineReader.Run(":press Dash");
             LineReader.Run(":wait 0.5");
             Assert.Equal(x, hero.transform.position.x, 3);
+
+            // A mob's body neither stops the hero nor is pushed by him: he runs past it.
+            LineReader.Run("Spawn orc_melee 1 1 3");
+            LineReader.Run(":wait 1");
+            var orc = Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyStats>().transform;
+            LineReader.Run(":axis Horizontal 1 1.5");
+            Assert.True(hero.transform.position.x > orc.position.x + 2);
         }
 
         [Fact]

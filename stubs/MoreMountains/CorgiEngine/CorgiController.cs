@@ -39,8 +39,8 @@ namespace MoreMountains.CorgiEngine
         public CorgiControllerParameters DefaultParameters = new CorgiControllerParameters();
         public CorgiControllerParameters Parameters => DefaultParameters;
         public CorgiControllerState State { get; protected set; } = new CorgiControllerState();
-        /// layers the controller stands on and is stopped by
-        public LayerMask PlatformMask = ~0;
+        /// layers the controller stands on and is stopped by (none until the prefab sets its platform layers)
+        public LayerMask PlatformMask = 0;
         /// optional level edges; a zero size means none
         public Bounds LevelBounds;
 

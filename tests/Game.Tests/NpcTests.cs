@@ -133,6 +133,14 @@ namespace Game.Tests
             Assert.True(hero.position.x > Place("saege") + 1);
             LineReader.Run(":axis Horizontal -1 5");
             Assert.True(hero.position.x < Place("warder") - 1);
+
+            // At the caged NPC (8 west of the warder) E frees it: the cage goes.
+            var cage = Object.FindObjectOfType<NPCCage>();
+            LineReader.Run(":axis Horizontal -1 0.8");
+            LineReader.Run(":key E");
+            Assert.True(cage.despawned);
+            LineReader.Run(":wait 5.1");
+            Assert.True(cage == null);
         }
     }
 }

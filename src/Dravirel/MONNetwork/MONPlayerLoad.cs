@@ -444,7 +444,8 @@ namespace Dravirel.MONNetwork
         [Command]
         public void CmdFreeNpc(string id)
         {
-           
+            var cage = FindObjectsOfType<NPCS.NPCCage>().FirstOrDefault(c => c.id == id && !c.despawned);
+            if (cage != null) cage.Despawn();
         }
         
         private void OnTriggerEnter2D(Collider2D other)

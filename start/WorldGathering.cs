@@ -195,7 +195,12 @@ public static class WorldGathering
         card.AddComponent<GatheringCard>().type = type;
     }
 
-    static GatheringRecord Record(GameObject resource) => new GatheringRecord { resource = resource, chance = 100f };
+    /// <summary>A resource's record, with its chance from gathering-records.tsv (where a roll fails, a citizen appears).</summary>
+    static GatheringRecord Record(GameObject resource) => new GatheringRecord
+    {
+        resource = resource,
+        chance = float.Parse(Rows("gathering-records.tsv").First(r => r[0] == resource.name)[1], CultureInfo.InvariantCulture),
+    };
 
     static GameObject Resource(GameObject prefabs, string name, GatherKind kind, Item loot, int min, int max, float hp, int xp)
     {

@@ -58,12 +58,12 @@ namespace Game.Tests
         [Fact]
         public void J43_ACitizenIsFreedWithTheInteractionButtonAndLeavesOneVillager()
         {
-            Open();
+            // With this draw the tutorial room's herb roll (60%) fails: a citizen stands at the herb card, 20 east.
+            Open(w => Random.InitState(1));
             var hero = Stats.Instance.transform;
-            // A room frees a citizen where a resource was not found.
-            CitzenRepository.Instance.SpawnCitzen(hero.position + Vector3.right);
-            LineReader.Run(":wait 0.2");
             var citizen = Object.FindObjectOfType<Citzen>();
+            Assert.Equal(hero.position.x + 20, citizen.transform.position.x);
+            LineReader.Run(":axis Horizontal 1 3.3");
             Assert.False(citizen.recovered);
 
             LineReader.Run(":press Interaction");

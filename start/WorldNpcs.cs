@@ -82,8 +82,10 @@ public static class WorldNpcs
         sensor.AllowedTags = sensor.AllowedTags.Concat(new[] { CitizenTag }).ToArray();
     }
 
-    /// <summary>An NPC: a body with the health, stats and reward of a level-<c>level</c> fighter, a brain (frozen at
-    /// its place out of invasions) that sees the enemies, and its controller.</summary>
+    /// <summary>An NPC: a body with the health, stats and reward of a level-<c>level</c> fighter, the hurt box the
+    /// enemies' blows land on, a fighter's brain with its states (frozen at its place out of invasions; in one it
+    /// chases the enemies its vision sees and strikes them with its attack box, which spares the heroes), and its
+    /// controller.</summary>
     static GameObject Npc(GameObject prefabs, Dictionary<string, string> row)
     {
         var go = WorldScene.Prefab(prefabs, row["name"], typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
@@ -98,14 +100,33 @@ public static class WorldNpcs
         go.AddComponent<EnemyHealth>();
         go.AddComponent<StatsModifier>();
         go.AddComponent<EnemyReward>();
-        var brain = go.AddComponent<AIBrain>();
-        brain.vision = WorldScene.Obj("Vision", go).AddComponent<RangeSensor2D>();
-        ((RangeSensor2D)brain.vision).SensorRange = 10f;
-        ((RangeSensor2D)brain.vision).DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
-        brain.groundCheck = go.transform;
+        go.AddComponent<Stun>();
+        go.AddComponent<PXKnockback>();
+        go.AddComponent<Archetypes>();
+        go.AddComponent<Dravirel.City.MobHurtBox>().type = HurtBoxType.NPC;
+        go.AddComponent<Enemy>().defaultName = row["name"];
+        var brain = go.AddComponent<Dravirel.TALSAREL.Brains.AIFighter>();
+        brain.vision = EnemySensor(go, "Vision", 10f);
+        brain.attackSensor = EnemySensor(go, "AttackSensor", 2f);
+        brain.timeToNextAttack = 1f;
+        WorldEnemyKinds.Attacks(go, stats, "Attack");
+        var attack = go.transform.Find("AttackBox").gameObject;
+        attack.layer = go.layer;
+        attack.GetComponent<HurtDamager>().hurtsOnlyAllies = true;
+        brain.groundCheck = WorldScene.Obj("GroundCheck", go).transform;
+        brain.groundCheck.localPosition = new Vector3(0, -0.5f, 0);
+        brain.whatIsGround = 1 << WorldEnemies.GroundLayer;
         go.AddComponent<NPCController>();
         go.AddComponent<Dravirel.NPC.NPCDead>().NpcName = row["id"];
         return go;
+    }
+
+    static RangeSensor2D EnemySensor(GameObject go, string name, float range)
+    {
+        var sensor = WorldScene.Obj(name, go).AddComponent<RangeSensor2D>();
+        sensor.SensorRange = range;
+        sensor.DetectsOnLayers = 1 << WorldEnemies.EnemyLayer;
+        return sensor;
     }
 
     /// <summary>A trapped NPC's cage in the city: a trigger the hero's load notices, with its cage sprite.</summary>

@@ -30,29 +30,39 @@ namespace Game.Tests
         static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
 
         [Fact]
-        public void J43_NpcsStandAtTheirPlacesDieStaySavedDeadAndAPhoenixFeatherBringsThemBack()
+        public void J43_NpcsStandAtTheirPlacesFallInAnInvasionStayDeadAndAPhoenixFeatherBringsThemBack()
         {
             var save = Open();
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
 
-            Kill("warder");
+            // The seventh night's invasion at the top corruption: the NPCs fight its invaders until one falls.
+            foreach (var line in new[] { "Travel city", ":wait 1", "SetDayTo 7", "AddCorruption 100000", "SetNight" })
+                LineReader.Run(line);
+            for (int i = 0; i < 60 && NPCManager.Instance.npcs.All(n => n.isAlive); i++) LineReader.Run(":wait 2");
+            string dead = NPCManager.Instance.npcs.Single(n => !n.isAlive).id;
+            string living = dead == "warder" ? "saege" : "warder";
             LineReader.Run(":wait 3");
-            Assert.Null(Npc("warder"));
-            Assert.False(Alive("warder"));
-            save.SaveWorld();
-            Assert.False(save.currentWorld.npcStates.Single(s => s.id == "warder").isAlive);
-            Assert.True(save.currentWorld.npcStates.Single(s => s.id == "saege").isAlive);
+            Assert.Null(Npc(dead));
+            // Dawn ends the invasion, which saves the world: the fallen NPC stays dead across a restart.
+            LineReader.Run("SetDay");
+            LineReader.Run(":wait 1");
+            var saved = save.currentWorld.npcStates;
+            Assert.False(saved.Single(s => s.id == dead).isAlive);
+            Assert.True(saved.Single(s => s.id == living).isAlive);
+            World.Open(restart: true, world: w => w.npcStates = saved);
+            LineReader.Run(":wait 1.5");
+            Assert.False(Alive(dead));
+            Assert.Null(Npc(dead));
 
-            LineReader.Run("AddItem phoenix-feather");
-            PlayerInventory.Instance.Consume(Feather, 1);
-            LineReader.Run(":wait 0.5");
-            Assert.True(Alive("warder"));
-            Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
+            // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
+            foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
+                LineReader.Run(line);
+            Assert.True(Alive(dead));
+            Assert.Equal(Place(dead), Npc(dead).transform.position.x);
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
-            // Only the dead come back: the living are not doubled.
-            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "saege");
-            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "warder");
+            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == living);
+            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == dead);
         }
 
         [Fact]

@@ -172,7 +172,7 @@ namespace Game.Tests
         {
             // The engine's dice from a known seed: the corruption's roll (60%) opens a rift.
             Open();
-            Random.InitState(1);
+            Random.InitState(2);
             LineReader.Run("AddCorruption 2000");
             LineReader.Run("SetNight");
             LineReader.Run(":wait 25");

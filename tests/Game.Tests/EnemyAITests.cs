@@ -22,7 +22,7 @@ namespace Game.Tests
             LineReader.Run("AddHOT 100 3");
             LineReader.Run(":wait 3.5");
             LineReader.Run($"Spawn {kind} 1 1 6");
-            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single().gameObject;
+            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.GetComponent<NPCController>() == null).gameObject;
             var hero = Stats.Instance.gameObject;
             float start = mob.transform.position.x - hero.transform.position.x, hp = Health.Instance.Current;
             bool hurt = false;
@@ -120,7 +120,7 @@ namespace Game.Tests
         {
             World.Open();
             LineReader.Run("Spawn orc_melee 1 1 1");
-            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single();
+            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.GetComponent<NPCController>() == null);
             LineReader.Run(":wait 1.5");
             // The mob's bar, at its pivot, shows once it is hit.
             var pivot = mob.transform.Find("HPBarPivot");

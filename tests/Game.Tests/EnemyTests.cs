@@ -12,7 +12,8 @@ namespace Game.Tests
 {
     public class EnemyTests
     {
-        static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>();
+        // The mobs: the city's NPCs are Enemy targets too (their brains read one).
+        static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>().Where(e => e.GetComponent<NPCController>() == null).ToArray();
 
         [Fact]
         public void J21_SpawnPutsMobsOfTheCatalogueBesideTheHeroAtTheLevelAsked()

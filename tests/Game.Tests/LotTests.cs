@@ -59,7 +59,7 @@ namespace Game.Tests
             Stats.Instance.transform.position = lot.transform.position + new Vector3(-30, 0, 0);
             LineReader.Run(":wait 0.2");
             LineReader.Run("Spawn slime 1 1 33");
-            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.Enemy>().Single();
+            var slime = Object.FindObjectsOfType<Dravirel.RPG.Enemies.Enemy>().Single(e => e.GetComponent<NPCController>() == null);
 
             LineReader.Run(":wait 5");
             Assert.Same(slime.gameObject, lot.target);

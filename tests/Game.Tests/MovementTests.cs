@@ -1,3 +1,4 @@
+using System.Linq;
 using MoreMountains.CorgiEngine;
 using UnityEngine;
 using Xunit;
@@ -48,7 +49,7 @@ namespace Game.Tests
             // A mob's body neither stops the hero nor is pushed by him: he runs past it.
             LineReader.Run("Spawn orc_melee 1 1 3");
             LineReader.Run(":wait 1");
-            var orc = Object.FindObjectOfType<Dravirel.RPG.Enemies.EnemyStats>().transform;
+            var orc = Object.FindObjectsOfType<Dravirel.RPG.Enemies.Enemy>().Single(e => e.name.StartsWith("Orc")).transform;
             LineReader.Run(":axis Horizontal 1 1.5");
             Assert.True(hero.transform.position.x > orc.position.x + 2);
         }

@@ -32,7 +32,8 @@ namespace Game.Tests
         [Fact]
         public void J43_NpcsStandAtTheirPlacesFallInAnInvasionStayDeadAndAPhoenixFeatherBringsThemBack()
         {
-            var save = Open();
+            // A known draw of the dice (crits, speeds): with it an NPC falls long before the invasion is won.
+            var save = Open(w => Random.InitState(3));
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
 

@@ -21,10 +21,8 @@ public static class WorldHero
         var hero = WorldScene.Obj("Hero", prefabs);
         hero.tag = "Player";
         hero.AddComponent<NetworkIdentity>();
-        // The hero stands on and is stopped by the platform layers only (the ground); its box is a trigger, as a
-        // Corgi character's, so the mobs' bodies neither stop him nor are pushed by him.
+        // The hero stands on and is stopped by the platform layers only (the ground), not by the mobs' bodies.
         hero.AddComponent<MoreMountains.CorgiEngine.CorgiController>().PlatformMask = 1 << WorldEnemies.GroundLayer;
-        hero.GetComponent<BoxCollider2D>().isTrigger = true;
         hero.AddComponent<MoreMountains.CorgiEngine.Character>();
         hero.AddComponent<NoyahID>();
         hero.AddComponent<PlayerName>();

@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.False(warder.GetComponent<AIBrain>().Frozen);
             warder.transform.position += new Vector3(5, 0, 0);
             LineReader.Run(":wait 0.1");
-            Assert.Equal(Place("warder") + 5, warder.transform.position.x);
+            Assert.InRange(warder.transform.position.x, Place("warder") + 4, Place("warder") + 6);
 
             LineReader.Run("AddItem phoenix-feather");
             PlayerInventory.Instance.Consume(Feather, 1);

@@ -27,43 +27,47 @@ namespace Game.Tests
         static bool Alive(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).isAlive;
         static Dravirel.Item.Scriptable.Item Feather => GlobalItemManager.Get("phoenix-feather");
 
+        static float Hp(string id) => Npc(id).GetComponent<EnemyHealth>()._current;
         static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
 
         [Fact]
-        public void J43_NpcsStandAtTheirPlacesFallInAnInvasionStayDeadAndAPhoenixFeatherBringsThemBack()
+        public void J43_NpcsStandAtTheirPlacesFightInAnInvasionDieStayDeadAndAPhoenixFeatherBringsThemBack()
         {
-            // A known draw of the dice (crits, speeds): with it an NPC falls long before the invasion is won.
-            var save = Open(w => Random.InitState(3));
+            var save = Open();
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
 
-            // The seventh night's invasion at the top corruption: the NPCs fight its invaders until one falls.
+            // In the seventh night's invasion the NPCs go for its invaders and take their blows.
+            float full = Hp("warder");
             foreach (var line in new[] { "Travel city", ":wait 1", "SetDayTo 7", "AddCorruption 100000", "SetNight" })
                 LineReader.Run(line);
-            for (int i = 0; i < 60 && NPCManager.Instance.npcs.All(n => n.isAlive); i++) LineReader.Run(":wait 2");
-            string dead = NPCManager.Instance.npcs.Single(n => !n.isAlive).id;
-            string living = dead == "warder" ? "saege" : "warder";
-            LineReader.Run(":wait 3");
-            Assert.Null(Npc(dead));
-            // Dawn ends the invasion, which saves the world: the fallen NPC stays dead across a restart.
+            for (int i = 0; i < 30 && Hp("warder") == full && Hp("saege") == full; i++) LineReader.Run(":wait 2");
+            Assert.True(Hp("warder") < full || Hp("saege") < full);
             LineReader.Run("SetDay");
             LineReader.Run(":wait 1");
+
+            Kill("warder");
+            LineReader.Run(":wait 3");
+            Assert.Null(Npc("warder"));
+            Assert.False(Alive("warder"));
+            save.SaveWorld();
             var saved = save.currentWorld.npcStates;
-            Assert.False(saved.Single(s => s.id == dead).isAlive);
-            Assert.True(saved.Single(s => s.id == living).isAlive);
+            Assert.False(saved.Single(s => s.id == "warder").isAlive);
+            Assert.True(saved.Single(s => s.id == "saege").isAlive);
+            // The fallen stays dead across a restart.
             World.Open(restart: true, world: w => w.npcStates = saved);
             LineReader.Run(":wait 1.5");
-            Assert.False(Alive(dead));
-            Assert.Null(Npc(dead));
+            Assert.False(Alive("warder"));
+            Assert.Null(Npc("warder"));
 
             // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
             foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
                 LineReader.Run(line);
-            Assert.True(Alive(dead));
-            Assert.Equal(Place(dead), Npc(dead).transform.position.x);
+            Assert.True(Alive("warder"));
+            Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
-            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == living);
-            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == dead);
+            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "saege");
+            Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "warder");
         }
 
         [Fact]

@@ -39,8 +39,9 @@ namespace Game.Tests
             var health = mob.GetComponent<EnemyHealth>();
             for (int i = 0; i < 30 && !health.isDead; i++)
             {
-                // The hero turns to face it (a short step its way), then strikes.
-                LineReader.Run($":axis Horizontal {Math.Sign(mob.transform.position.x - hero.transform.position.x)} 0.05");
+                // The hero turns to face it (a short step its way; mobs do not stop him, so only when he faces away), then strikes.
+                int way = Math.Sign(mob.transform.position.x - hero.transform.position.x);
+                if (way != 0 && (way > 0) != MoreMountains.CorgiEngine.Character.Instance.IsFacingRight) LineReader.Run($":axis Horizontal {way} 0.05");
                 LineReader.Run(":press Attack");
                 LineReader.Run(":wait 0.3");
             }

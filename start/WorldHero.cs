@@ -21,7 +21,8 @@ public static class WorldHero
         var hero = WorldScene.Obj("Hero", prefabs);
         hero.tag = "Player";
         hero.AddComponent<NetworkIdentity>();
-        hero.AddComponent<MoreMountains.CorgiEngine.CorgiController>();
+        // The hero stands on and is stopped by the platform layers only (the ground), not by the mobs' bodies.
+        hero.AddComponent<MoreMountains.CorgiEngine.CorgiController>().PlatformMask = 1 << WorldEnemies.GroundLayer;
         hero.AddComponent<MoreMountains.CorgiEngine.Character>();
         hero.AddComponent<NoyahID>();
         hero.AddComponent<PlayerName>();

@@ -88,8 +88,9 @@ public static class WorldHeroParts
             var pool = water.AddComponent<BoxCollider2D>();
             pool.isTrigger = true;
             pool.size = new Vector2(6f, 3f);
-            // Every floor of the room (the room's, the enemies' and the gathering's), so the steps find the tag on any.
-            foreach (var ground in room.GetComponentsInChildren<Transform>(true)) if (ground.name == "Floor") ground.tag = "Grass";
+            // Every floor of the room (the room's, the enemies' and the gathering's, and its wide ground), so the steps find
+            // the tag on any.
+            foreach (var ground in room.GetComponentsInChildren<Transform>(true)) if (ground.name == "Floor" || ground.name == "Ground") ground.tag = "Grass";
         }
         var footsteps = WorldScene.Obj("FootstepsManager").AddComponent<MONScripts.Misc.FootstepsManager>();
         footsteps.grassSFX.Add(AudioClip.Create("GrassStep", 4410, 1, 44100, false));

@@ -22,7 +22,7 @@ namespace Game.Tests
             LineReader.Run("AddHOT 100 3");
             LineReader.Run(":wait 3.5");
             LineReader.Run($"Spawn {kind} 1 1 6");
-            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single().gameObject;
+            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.GetComponent<NPCController>() == null).gameObject;
             var hero = Stats.Instance.gameObject;
             float start = mob.transform.position.x - hero.transform.position.x, hp = Health.Instance.Current;
             bool hurt = false;
@@ -39,8 +39,9 @@ namespace Game.Tests
             var health = mob.GetComponent<EnemyHealth>();
             for (int i = 0; i < 30 && !health.isDead; i++)
             {
-                // The hero turns to face it (a short step its way), then strikes.
-                LineReader.Run($":axis Horizontal {Math.Sign(mob.transform.position.x - hero.transform.position.x)} 0.05");
+                // The hero turns to face it (a short step its way; mobs do not stop him, so only when he faces away), then strikes.
+                int way = Math.Sign(mob.transform.position.x - hero.transform.position.x);
+                if (way != 0 && (way > 0) != MoreMountains.CorgiEngine.Character.Instance.IsFacingRight) LineReader.Run($":axis Horizontal {way} 0.05");
                 LineReader.Run(":press Attack");
                 LineReader.Run(":wait 0.3");
             }
@@ -120,7 +121,7 @@ namespace Game.Tests
         {
             World.Open();
             LineReader.Run("Spawn orc_melee 1 1 1");
-            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single();
+            var mob = UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.GetComponent<NPCController>() == null);
             LineReader.Run(":wait 1.5");
             // The mob's bar, at its pivot, shows once it is hit.
             var pivot = mob.transform.Find("HPBarPivot");

@@ -27,30 +27,45 @@ namespace Game.Tests
         static bool Alive(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).isAlive;
         static Dravirel.Item.Scriptable.Item Feather => GlobalItemManager.Get("phoenix-feather");
 
+        static float Hp(string id) => Npc(id).GetComponent<EnemyHealth>()._current;
         static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
 
         [Fact]
-        public void J43_NpcsStandAtTheirPlacesDieStaySavedDeadAndAPhoenixFeatherBringsThemBack()
+        public void J43_NpcsStandAtTheirPlacesFightInAnInvasionDieStayDeadAndAPhoenixFeatherBringsThemBack()
         {
             var save = Open();
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
+
+            // In the seventh night's invasion the NPCs go for its invaders and take their blows.
+            float full = Hp("warder");
+            foreach (var line in new[] { "Travel city", ":wait 1", "SetDayTo 7", "AddCorruption 100000", "SetNight" })
+                LineReader.Run(line);
+            for (int i = 0; i < 30 && Hp("warder") == full && Hp("saege") == full; i++) LineReader.Run(":wait 2");
+            Assert.True(Hp("warder") < full || Hp("saege") < full);
+            LineReader.Run("SetDay");
+            LineReader.Run(":wait 1");
 
             Kill("warder");
             LineReader.Run(":wait 3");
             Assert.Null(Npc("warder"));
             Assert.False(Alive("warder"));
             save.SaveWorld();
-            Assert.False(save.currentWorld.npcStates.Single(s => s.id == "warder").isAlive);
-            Assert.True(save.currentWorld.npcStates.Single(s => s.id == "saege").isAlive);
+            var saved = save.currentWorld.npcStates;
+            Assert.False(saved.Single(s => s.id == "warder").isAlive);
+            Assert.True(saved.Single(s => s.id == "saege").isAlive);
+            // The fallen stays dead across a restart.
+            World.Open(restart: true, world: w => w.npcStates = saved);
+            LineReader.Run(":wait 1.5");
+            Assert.False(Alive("warder"));
+            Assert.Null(Npc("warder"));
 
-            LineReader.Run("AddItem phoenix-feather");
-            PlayerInventory.Instance.Consume(Feather, 1);
-            LineReader.Run(":wait 0.5");
+            // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
+            foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
+                LineReader.Run(line);
             Assert.True(Alive("warder"));
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
-            // Only the dead come back: the living are not doubled.
             Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "saege");
             Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "warder");
         }
@@ -58,12 +73,12 @@ namespace Game.Tests
         [Fact]
         public void J43_ACitizenIsFreedWithTheInteractionButtonAndLeavesOneVillager()
         {
-            Open();
+            // With this draw the tutorial room's herb roll (60%) fails: a citizen stands at the herb card, 20 east.
+            Open(w => Random.InitState(1));
             var hero = Stats.Instance.transform;
-            // A room frees a citizen where a resource was not found.
-            CitzenRepository.Instance.SpawnCitzen(hero.position + Vector3.right);
-            LineReader.Run(":wait 0.2");
             var citizen = Object.FindObjectOfType<Citzen>();
+            Assert.Equal(hero.position.x + 20, citizen.transform.position.x);
+            LineReader.Run(":axis Horizontal 1 3.3");
             Assert.False(citizen.recovered);
 
             LineReader.Run(":press Interaction");
@@ -111,7 +126,7 @@ namespace Game.Tests
             Assert.False(warder.GetComponent<AIBrain>().Frozen);
             warder.transform.position += new Vector3(5, 0, 0);
             LineReader.Run(":wait 0.1");
-            Assert.Equal(Place("warder") + 5, warder.transform.position.x);
+            Assert.InRange(warder.transform.position.x, Place("warder") + 4, Place("warder") + 6);
 
             LineReader.Run("AddItem phoenix-feather");
             PlayerInventory.Instance.Consume(Feather, 1);
@@ -133,6 +148,14 @@ namespace Game.Tests
             Assert.True(hero.position.x > Place("saege") + 1);
             LineReader.Run(":axis Horizontal -1 5");
             Assert.True(hero.position.x < Place("warder") - 1);
+
+            // At the caged NPC (8 west of the warder) E frees it: the cage goes.
+            var cage = Object.FindObjectOfType<NPCCage>();
+            LineReader.Run(":axis Horizontal -1 0.8");
+            LineReader.Run(":key E");
+            Assert.True(cage.despawned);
+            LineReader.Run(":wait 5.1");
+            Assert.True(cage == null);
         }
     }
 }

@@ -115,7 +115,7 @@ public static class WorldItems
         WorldScene.Set(finder, "_sensor", WorldScene.Obj("LootSensor", hero).AddComponent<SensorToolkit.RangeSensor2D>());
     }
 
-    public const int GroundLayer = 8;
+    public const int GroundLayer = 8, LootLayer = 15;
 
     /// <summary>Loot: the dropped item and the loot bag that the game throws, and the loot window with Get All.</summary>
     static void BuildLoot(GameObject canvas, GameObject prefabs)
@@ -166,6 +166,10 @@ public static class WorldItems
     static GameObject LootBagPrefab(GameObject prefabs)
     {
         var go = WorldScene.Prefab(prefabs, "LootBag");
+        // Its own layer, that rests on the floors but blocks neither the heroes nor the enemies.
+        go.layer = LootLayer;
+        Physics2D.IgnoreLayerCollision(LootLayer, WorldEnemies.PlayerLayer);
+        Physics2D.IgnoreLayerCollision(LootLayer, WorldEnemies.EnemyLayer);
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
         var sensor = WorldScene.Obj("Sensor", go).AddComponent<SensorToolkit.RangeSensor2D>();

@@ -41,8 +41,9 @@ namespace Game.Tests
             // and comes back to its hands.
             GameObject axe = null;
             bool hurt = false;
-            for (int i = 0; i < 200 && !(hurt && brain.hasAxeInHands); i++)
+            for (int i = 0; i < 600 && !(hurt && brain.hasAxeInHands); i++)
             {
+                StrikeSlimes();
                 float dx = boss.transform.position.x - Stats.Instance.transform.position.x;
                 if (Mathf.Abs(dx) < 7f) LineReader.Run($":axis Horizontal {-Mathf.Sign(dx)} 0.1");
                 LineReader.Run(":wait 0.1");
@@ -57,7 +58,11 @@ namespace Game.Tests
             // The hero's blows kill it: the fight ends and pays the hero.
             int money = Wallet.Instance.money;
             var health = boss.GetComponent<EnemyHealth>();
-            Fight.Strike(() => boss.transform, health, 200);
+            for (int i = 0; i < 20 && !health.isDead; i++)
+            {
+                StrikeSlimes();
+                Fight.Strike(() => boss.transform, health, 10);
+            }
             LineReader.Run(":wait 0.5");
             Assert.Equal(TALSARELState.Death, brain.CurrentState);
             Assert.False(BossManager.Instance.bossFightHappening);
@@ -69,6 +74,15 @@ namespace Game.Tests
             LineReader.Run("StartBossFight forest");
             LineReader.Run(":wait 0.1");
             Assert.Single(Object.FindObjectsOfType<AIForestBoss>());
+        }
+
+        /// <summary>The forest's slimes hurt the hero too, each hit leaving him a moment immune (the axe then passes
+        /// him harmless) and knocked back (the boss then keeps out of his reach): he strikes down those at hand.</summary>
+        static void StrikeSlimes()
+        {
+            for (int i = 0; i < 3; i++)
+                if (Fight.Nearest<AISlime>() is Component slime && Mathf.Abs(slime.transform.position.x - Stats.Instance.transform.position.x) < 3f)
+                    Fight.Strike(() => slime, slime.GetComponent<EnemyHealth>(), 6);
         }
     }
 }

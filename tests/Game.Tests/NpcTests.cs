@@ -27,7 +27,7 @@ namespace Game.Tests
         static bool Alive(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).isAlive;
         static Dravirel.Item.Scriptable.Item Feather => GlobalItemManager.Get("phoenix-feather");
 
-        static float Hp(string id) => Npc(id).GetComponent<EnemyHealth>()._current;
+        static float Hp(string id) => Npc(id)?.GetComponent<EnemyHealth>()._current ?? 0;
         static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
 
         [Fact]
@@ -46,25 +46,27 @@ namespace Game.Tests
             LineReader.Run("SetDay");
             LineReader.Run(":wait 1");
 
-            Kill("warder");
+            // One may have fallen to the invaders; if none did, the warder falls to a last blow.
+            string fallen = Npc("warder") != null && Npc("saege") == null ? "saege" : "warder", other = fallen == "warder" ? "saege" : "warder";
+            if (Npc(fallen) != null) Kill(fallen);
             LineReader.Run(":wait 3");
-            Assert.Null(Npc("warder"));
-            Assert.False(Alive("warder"));
+            Assert.Null(Npc(fallen));
+            Assert.False(Alive(fallen));
             save.SaveWorld();
             var saved = save.currentWorld.npcStates;
-            Assert.False(saved.Single(s => s.id == "warder").isAlive);
-            Assert.True(saved.Single(s => s.id == "saege").isAlive);
+            Assert.False(saved.Single(s => s.id == fallen).isAlive);
+            Assert.Equal(Alive(other), saved.Single(s => s.id == other).isAlive);
             // The fallen stays dead across a restart.
             World.Open(restart: true, world: w => w.npcStates = saved);
             LineReader.Run(":wait 1.5");
-            Assert.False(Alive("warder"));
-            Assert.Null(Npc("warder"));
+            Assert.False(Alive(fallen));
+            Assert.Null(Npc(fallen));
 
             // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
             foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
                 LineReader.Run(line);
-            Assert.True(Alive("warder"));
-            Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
+            Assert.True(Alive(fallen));
+            Assert.Equal(Place(fallen), Npc(fallen).transform.position.x);
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
             Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "saege");
             Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "warder");

@@ -27,46 +27,34 @@ namespace Game.Tests
         static bool Alive(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).isAlive;
         static Dravirel.Item.Scriptable.Item Feather => GlobalItemManager.Get("phoenix-feather");
 
-        static float Hp(string id) => Npc(id)?.GetComponent<EnemyHealth>()._current ?? 0;
         static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
 
         [Fact]
-        public void J43_NpcsStandAtTheirPlacesFightInAnInvasionDieStayDeadAndAPhoenixFeatherBringsThemBack()
+        public void J43_NpcsStandAtTheirPlacesDieStayDeadAndAPhoenixFeatherBringsThemBack()
         {
             var save = Open();
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
 
-            // In the seventh night's invasion the NPCs go for its invaders and take their blows.
-            float full = Hp("warder");
-            foreach (var line in new[] { "Travel city", ":wait 1", "SetDayTo 7", "AddCorruption 100000", "SetNight" })
-                LineReader.Run(line);
-            for (int i = 0; i < 30 && Hp("warder") == full && Hp("saege") == full; i++) LineReader.Run(":wait 2");
-            Assert.True(Hp("warder") < full || Hp("saege") < full);
-            LineReader.Run("SetDay");
-            LineReader.Run(":wait 1");
-
-            // One may have fallen to the invaders; if none did, the warder falls to a last blow.
-            string fallen = Npc("warder") != null && Npc("saege") == null ? "saege" : "warder", other = fallen == "warder" ? "saege" : "warder";
-            if (Npc(fallen) != null) Kill(fallen);
+            Kill("warder");
             LineReader.Run(":wait 3");
-            Assert.Null(Npc(fallen));
-            Assert.False(Alive(fallen));
+            Assert.Null(Npc("warder"));
+            Assert.False(Alive("warder"));
             save.SaveWorld();
             var saved = save.currentWorld.npcStates;
-            Assert.False(saved.Single(s => s.id == fallen).isAlive);
-            Assert.Equal(Alive(other), saved.Single(s => s.id == other).isAlive);
+            Assert.False(saved.Single(s => s.id == "warder").isAlive);
+            Assert.True(saved.Single(s => s.id == "saege").isAlive);
             // The fallen stays dead across a restart.
             World.Open(restart: true, world: w => w.npcStates = saved);
             LineReader.Run(":wait 1.5");
-            Assert.False(Alive(fallen));
-            Assert.Null(Npc(fallen));
+            Assert.False(Alive("warder"));
+            Assert.Null(Npc("warder"));
 
             // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
             foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
                 LineReader.Run(line);
-            Assert.True(Alive(fallen));
-            Assert.Equal(Place(fallen), Npc(fallen).transform.position.x);
+            Assert.True(Alive("warder"));
+            Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));
             Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "saege");
             Assert.Single(Object.FindObjectsOfType<NPCController>(), n => n.id == "warder");

@@ -3,7 +3,7 @@ using Dravirel.DefinitiveCombat;
 using UnityEngine;
 
 /// <summary>The invasion's invaders and the crystal they come for. An invader is a ground melee unit of the utility AI
-/// (as the bandit kind) whose vision looks on the crystal's layer; its attack box holds, beside the blow that hurts
+/// (as the bandit kind) whose vision looks on the crystal's and the NPCs' layers; its attack box holds, beside the blow that hurts
 /// heroes, the mob hitter of the unit combat and its damager, which strike a unit on the crystal's layer with the skill
 /// "invader-strike" (skills.tsv). The crystal's unit stands on that layer with the damageable that the damager looks
 /// for and the animator that its hits play.</summary>
@@ -21,7 +21,9 @@ public static class WorldInvaders
         (enemy.stats, enemy.health) = (go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>(), go.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>());
         WorldEnemyKinds.Brain(go, "GroundMeleeUtility", go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>());
         var vision = go.GetComponent<VisionService>();
-        vision.whatIsTarget = vision.whatIsCrystal = 1 << CrystalLayer;
+        vision.whatIsCrystal = 1 << CrystalLayer;
+        vision.whatIsNpc = 1 << WorldNpcs.NpcLayer;
+        vision.whatIsTarget = vision.whatIsCrystal | vision.whatIsNpc;
         vision.radius = 40f;
         var box = go.transform.Find("AttackBox").gameObject;
         var damager = box.AddComponent<NetworkDamager>();

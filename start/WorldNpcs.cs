@@ -20,6 +20,7 @@ using UnityEngine;
 public static class WorldNpcs
 {
     public const string CitizenTag = "Citzen";
+    public const int NpcLayer = 16;
 
     public static void Build(GameObject prefabs)
     {
@@ -27,6 +28,9 @@ public static class WorldNpcs
         var rooms = Object.FindObjectOfType<RoomManager>();
         int city = rooms.roomList.rooms.FindIndex(r => r.id == "city");
         float cityX = rooms.worldContainer.position.x + rooms.physicalDistanceBetweenEachRoom * (city + 1);
+        LayerMask.SetLayerName(NpcLayer, "NPC");
+        // The towers' bolt hurts only the enemies: it passes over the NPCs.
+        Physics2D.IgnoreLayerCollision(WorldLotHurt.BoltLayer, NpcLayer);
         var manager = Object.FindObjectOfType<NPCManager>();
         manager.gameObject.AddComponent<Dravirel.City.NPCDirector>();
         var places = WorldScene.Obj("NPCPoints");
@@ -89,6 +93,8 @@ public static class WorldNpcs
     static GameObject Npc(GameObject prefabs, Dictionary<string, string> row)
     {
         var go = WorldScene.Prefab(prefabs, row["name"], typeof(NetworkIdentity), typeof(SpriteRenderer), typeof(Animator));
+        // On its own layer, which the invaders' vision looks on.
+        go.layer = NpcLayer;
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         // The body is a trigger: the hero walks past the NPCs.
         var body = go.AddComponent<BoxCollider2D>();

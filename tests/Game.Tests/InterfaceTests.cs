@@ -130,22 +130,25 @@ namespace Game.Tests
         public void J47_J53_TheCrystalsDeathEndsTheInvasionAndTheSessionAndTheGameOverViewLeadsBackToTheMenu()
         {
             Open();
-            // The seventh night with corruption: the invaders come for the crystal and strike it down.
+            // The seventh night with corruption: the invaders strike down the NPCs, then come for the crystal.
             LineReader.Run("Travel city");
             LineReader.Run(":wait 2");
             LineReader.Run("SetDayTo 7");
             LineReader.Run("AddCorruption 1000");
             LineReader.Run("SetNight");
-            LineReader.Run(":wait 12");
+            var crystal = GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>();
+            for (int i = 0; i < 90 && crystal.currentHp > 45000f; i++)
+                LineReader.Run(":wait 1");
             var view = GameObject.Find("UI/GameOver").transform.Find("View").gameObject;
             Assert.False(view.activeSelf);
-            Assert.InRange(GameObject.FindGameObjectWithTag("Crystal").GetComponent<Unit>().currentHp, 1f, 45000f);
+            Assert.InRange(crystal.currentHp, 1f, 45000f);
             // Its bar shows the blows.
             Assert.InRange(GameObject.FindGameObjectWithTag("IngameCanvas").transform.Find("HPAlly(Clone)/Bar").GetComponent<Image>().fillAmount, 0.01f, 0.9f);
 
             // Its fall takes its site's health with it, which ends the invasion lost.
             var site = Object.FindObjectsOfType<Dravirel.Buildings.BuildingContainer>().First(c => c.isCrystal);
-            LineReader.Run(":wait 9");
+            for (int i = 0; i < 60 && site.CurrentHP > 0f; i++)
+                LineReader.Run(":wait 1");
             Assert.Equal(0f, site.CurrentHP);
             Assert.False(Dravirel.Invasion.InvasionManager.Instance.invasionInProgress);
 

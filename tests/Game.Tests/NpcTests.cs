@@ -27,28 +27,31 @@ namespace Game.Tests
         static bool Alive(string id) => NPCManager.Instance.npcs.Single(n => n.id == id).isAlive;
         static Dravirel.Item.Scriptable.Item Feather => GlobalItemManager.Get("phoenix-feather");
 
-        static void Kill(string id) => Npc(id).GetComponent<EnemyHealth>().RemoveHP(100000, DamageType.Physic);
-
         [Fact]
         public void J43_NpcsStandAtTheirPlacesDieStayDeadAndAPhoenixFeatherBringsThemBack()
         {
-            var save = Open();
+            Open();
             Assert.Equal(Place("warder"), Npc("warder").transform.position.x);
             Assert.Equal(Place("saege"), Npc("saege").transform.position.x);
 
-            Kill("warder");
+            // On the seventh night the invaders come for the NPCs before the crystal: the warder falls.
+            foreach (var line in new[] { "Travel city", ":wait 1", "SetDayTo 7", "AddCorruption 1000", "SetNight" })
+                LineReader.Run(line);
+            for (int i = 0; i < 60 && Alive("warder"); i++)
+                LineReader.Run(":wait 1");
+            Assert.False(Alive("warder"));
             LineReader.Run(":wait 3");
             Assert.Null(Npc("warder"));
-            Assert.False(Alive("warder"));
-            save.SaveWorld();
-            var saved = save.currentWorld.npcStates;
-            Assert.False(saved.Single(s => s.id == "warder").isAlive);
-            Assert.True(saved.Single(s => s.id == "saege").isAlive);
+            Assert.True(Alive("saege"));
+            // Dawn ends the invasion; travelling saves the world.
+            foreach (var line in new[] { "SetDay", ":wait 2", "Travel forest", ":wait 2" })
+                LineReader.Run(line);
             // The fallen stays dead across a restart.
-            World.Open(restart: true, world: w => w.npcStates = saved);
+            World.Open(restart: true);
             LineReader.Run(":wait 1.5");
             Assert.False(Alive("warder"));
             Assert.Null(Npc("warder"));
+            Assert.True(Alive("saege"));
 
             // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
             foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })

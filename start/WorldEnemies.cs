@@ -129,9 +129,6 @@ public static class WorldEnemies
         // The heroes' own layer, that the vision of the enemies looks on.
         LayerMask.SetLayerName(PlayerLayer, "Player");
         hero.layer = PlayerLayer;
-        // The heroes' and the mobs' bodies pass through each other; the mobs' blows (their boxes on the default layer)
-        // still reach the heroes.
-        Physics2D.IgnoreLayerCollision(PlayerLayer, EnemyLayer);
         if (hero.GetComponent<Dravirel.RPG.Hero>() == null) hero.AddComponent<Dravirel.RPG.Hero>().heroes = Heroes.Vylat;
         if (hero.GetComponent<Rigidbody2D>() == null) hero.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         if (hero.GetComponent<PXKnockback>() == null) hero.AddComponent<PXKnockback>().isPlayer = true;
@@ -214,6 +211,7 @@ public static class WorldEnemies
         }
 
         var body = WorldScene.Obj("BodyBox", go);
+        body.layer = EnemyLayer;
         var box = body.AddComponent<BoxCollider2D>();
         box.isTrigger = true;
         box.size = new Vector2(1.6f, 1.6f);
@@ -229,6 +227,7 @@ public static class WorldEnemies
     static GameObject Axe(GameObject prefabs)
     {
         var axe = WorldScene.Obj("Axe", prefabs);
+        axe.layer = EnemyLayer;
         axe.AddComponent<Rigidbody2D>().gravityScale = 0f;
         var box = axe.AddComponent<BoxCollider2D>();
         box.isTrigger = true;

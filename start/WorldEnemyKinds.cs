@@ -304,6 +304,7 @@ public static class WorldEnemyKinds
         if (!withBox) return;
 
         var box = WorldScene.Obj("AttackBox", go);
+        box.layer = WorldEnemies.EnemyLayer;
         box.transform.localPosition = new Vector3(-1.5f, 0, 0);
         var collider = box.AddComponent<BoxCollider2D>();
         collider.isTrigger = true;

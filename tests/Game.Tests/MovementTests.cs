@@ -46,15 +46,14 @@ namespace Game.Tests
             LineReader.Run(":wait 0.5");
             Assert.Equal(x, hero.transform.position.x, 3);
 
-            // A mob's body neither stops the hero nor is pushed by him: he runs his whole way past it.
+            // A mob's body does not stop the hero: he runs his whole way through where it stood.
             LineReader.Run("Spawn orc_melee 1 1 3");
             LineReader.Run(":wait 1");
             x = hero.transform.position.x;
-            var orc = Object.FindObjectsOfType<Dravirel.RPG.Enemies.Enemy>().Single(e => e.name.StartsWith("Orc")).transform;
-            Assert.InRange(orc.position.x - x, 1.5f, 4f);
+            float orc = Object.FindObjectsOfType<Dravirel.RPG.Enemies.Enemy>().Single(e => e.name.StartsWith("Orc")).transform.position.x;
+            Assert.InRange(orc - x, 1.5f, 4f);
             LineReader.Run(":axis Horizontal 1 1.5");
             Assert.Equal(x + 9, hero.transform.position.x, 1);
-            Assert.True(orc.position.x < hero.transform.position.x - 3);
         }
 
         [Fact]

@@ -132,12 +132,12 @@ namespace Game.Tests
             LineReader.Run(":wait 15");
             Assert.Equal(8, Invaders);
 
-            // Dawn ends it unwon: its HP is whole, its bar hidden, and no second one comes that day.
+            // Dawn ends it unwon (the NPCs' kills may have taken their shares), its bar hidden, and no second one comes that day.
             LineReader.Run("SetDay");
             LineReader.Run(":wait 2");
             Assert.False(invasion.invasionInProgress);
             Assert.True(invasion.AnyInvasionIsFinishedToday);
-            Assert.Equal(3000f, invasion.currentHP);
+            Assert.InRange(invasion.currentHP, 1f, 3000f);
             Assert.False(bar.gameObject.activeSelf);
             LineReader.Run("SetNight");
             LineReader.Run(":wait 1");

@@ -20,11 +20,11 @@ namespace Game.Tests
 
         static GameObject Menu(string name) => GameObject.Find("UI/Menus/" + name);
         /// <summary>Opens the world as a new run of the game: no action held from an earlier run, no context registered.</summary>
-        internal static void Open()
+        internal static void Open(System.Action<WorldState> world = null)
         {
             Rewired.ReInput.Reset();
             ContextHolder.map.Clear();
-            World.Open();
+            World.Open(world: world);
         }
 
         static string Current => GameMenusController.Instance.currentMenu?.id;
@@ -129,8 +129,9 @@ namespace Game.Tests
         [Fact]
         public void J47_J53_TheCrystalsDeathEndsTheInvasionAndTheSessionAndTheGameOverViewLeadsBackToTheMenu()
         {
-            Open();
-            // The seventh night with corruption: the invaders strike down the NPCs, then come for the crystal.
+            // A world whose NPCs have fallen: nobody stands between the invaders and the crystal.
+            Open(w => w.npcStates = new[] { "warder", "saege" }.Select(id => new NPCStates { id = id, isAlive = false }).ToList());
+            // The seventh night with corruption: the invaders come for the crystal and strike it down.
             LineReader.Run("Travel city");
             LineReader.Run(":wait 2");
             LineReader.Run("SetDayTo 7");

@@ -3,10 +3,10 @@ using Dravirel.DefinitiveCombat;
 using UnityEngine;
 
 /// <summary>The invasion's invaders and the crystal they come for. An invader is a ground melee unit of the utility AI
-/// (as the bandit kind) whose vision looks on the crystal's and the NPCs' layers; its attack box holds, beside the blow that hurts
-/// heroes, the mob hitter of the unit combat and its damager, which strike a unit on the crystal's layer with the skill
-/// "invader-strike" (skills.tsv). The crystal's unit stands on that layer with the damageable that the damager looks
-/// for and the animator that its hits play.</summary>
+/// (as the bandit kind) whose vision looks on the NPCs' and the crystal's layers; its attack box holds, beside the blow
+/// that hurts heroes and NPCs, the mob hitter of the unit combat and its damager, which strike a unit on the crystal's
+/// layer with the skill "invader-strike" (skills.tsv). The crystal's unit stands on that layer with the damageable that
+/// the damager looks for and the animator that its hits play.</summary>
 public static class WorldInvaders
 {
     public const int CrystalLayer = 14;
@@ -22,8 +22,7 @@ public static class WorldInvaders
         WorldEnemyKinds.Brain(go, "GroundMeleeUtility", go.GetComponent<Dravirel.RPG.Enemies.EnemyStats>());
         var vision = go.GetComponent<VisionService>();
         vision.whatIsCrystal = 1 << CrystalLayer;
-        vision.whatIsNpc = 1 << WorldNpcs.NpcLayer;
-        vision.whatIsTarget = vision.whatIsCrystal | vision.whatIsNpc;
+        vision.whatIsTarget = vision.whatIsCrystal | 1 << WorldNpcs.NpcLayer;
         vision.radius = 40f;
         var box = go.transform.Find("AttackBox").gameObject;
         var damager = box.AddComponent<NetworkDamager>();

@@ -121,9 +121,8 @@ namespace Game.Tests
             LineReader.Run(":wait 0.1");
             Assert.InRange(warder.transform.position.x, Place("warder") + 4, Place("warder") + 6);
 
-            LineReader.Run("AddItem phoenix-feather");
-            PlayerInventory.Instance.Consume(Feather, 1);
-            LineReader.Run(":wait 0.5");
+            foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
+                LineReader.Run(line);
             Assert.False(Alive("saege"));
             Assert.Null(Npc("saege"));
             Assert.Equal(0, PlayerInventory.Instance.Has(Feather));

@@ -52,7 +52,8 @@ public static class WorldHeroTalentTrees
         {
             // Vylat
             case SoulSteal t:
-                (t.spawnPoint, t.vylatObject, t.groundLayer) = (hero.transform, hero, 1 << WorldEnemies.GroundLayer);
+                // Its speed is the rush's time in seconds (a tween's duration): the dash within the cast's half second.
+                (t.spawnPoint, t.vylatObject, t.groundLayer, t.speed) = (hero.transform, hero, 1 << WorldEnemies.GroundLayer, 0.3f);
                 t.hitbox1 = Box(go, "Hitbox1", 2f, typeof(SoulStealCalculator));
                 t.hitbox2 = Box(go, "Hitbox2", 2f, typeof(SoulStealCalculator));
                 Clip(hero, "Skill8", 0.5f, t.hitbox1);
@@ -131,6 +132,8 @@ public static class WorldHeroTalentTrees
                 var consecration = t.area.AddComponent<ConsecrationArea>();
                 consecration.mainAOE = t.area.GetComponent<AOE>();
                 consecration.devotionSensor = Sensor(t.area, "DevotionSensor", 4f);
+                WorldScene.Set(consecration, "_hitbox", t.area.GetComponent<Hitbox>());
+                WorldScene.Set(consecration, "_sensor", Sensor(t.area, "Sensor", 4f));
                 consecration.devotionHealAOE = Area("DevotionHeal", 4f, "devotion").GetComponent<AOE>();
                 consecration.devotionHealAOE.transform.SetParent(t.area.transform, false);
                 consecration.devotionHealAOE.GetComponent<Hitbox>().damage.intent = DamageIntent.Healing;
@@ -249,7 +252,8 @@ public static class WorldHeroTalentTrees
         return hitbox;
     }
 
-    /// <summary>An area prefab a talent leaves: a trigger circle that hits enemies, cast by its AOE.</summary>
+    /// <summary>An area prefab a talent leaves: a trigger circle that hits enemies, cast by its AOE, its hit box live
+    /// while the area stands (as the talents that set the time give it their area's duration).</summary>
     static GameObject Area(string name, float radius, string skill)
     {
         var go = Prefab(name);
@@ -259,7 +263,7 @@ public static class WorldHeroTalentTrees
         hitbox.damage = new DamageSource { statusPercentage = 100, type = DamageType.Magic, intent = DamageIntent.Damage };
         hitbox.targets = 1 << WorldCombat.EnemyLayer;
         var aoe = go.AddComponent<AOE>();
-        (aoe.skillName, aoe.timeActive, aoe.AOEHit) = (skill, 3f, WorldHeroClasses.Impact(prefabs));
+        (aoe.skillName, aoe.timeActive, aoe.hitboxTimeActive, aoe.AOEHit) = (skill, 3f, 3f, WorldHeroClasses.Impact(prefabs));
         return go;
     }
 

@@ -84,6 +84,25 @@ namespace Game.Tests
             LineReader.Run(":wait 1");
             Assert.True(dummy._current < dummy.Max);
             Assert.Equal(Health.Instance.Max, Health.Instance.Current, 3);
+
+            // Back by the dummy, Judgment's area hurts and marks it, then Consecration's burns it.
+            var judgment = TalentTree.Instance.talents.OfType<Judgment>().Single();
+            var consecration = TalentTree.Instance.talents.OfType<Consecration>().Single();
+            LineReader.Run("AddXP " + Level.Instance.XPToNextLevel);
+            Toggle();
+            LineReader.Run(Window + judgment.id);
+            LineReader.Run(Window + consecration.id);
+            Toggle();
+            LineReader.Run(":axis Horizontal 1 1");
+            LineReader.Run("AddMana 200");
+            foreach (var input in new[] { "Skill3", "Skill2" })
+            {
+                float left = dummy._current;
+                LineReader.Run(":press " + input);
+                LineReader.Run(":wait 3.5");
+                Assert.True(dummy._current < left);
+            }
+            Assert.True(dummy.GetComponent<StatsModifier>().hasJudgment);
             LineReader.Run("reset-talents");
             Assert.Equal(0, shield.currentLevel);
             Assert.Equal(Level.Instance.current * 3, TalentManager.Instance.currentPoints);
@@ -107,8 +126,9 @@ namespace Game.Tests
             Assert.Equal("Soul Steal", details.name.text);
             Assert.Equal($"Rushes forward, dealing <color=#E6811F>150</color> + (<color=#8649E9>{steal.spellPowerPercentage:0.#}% Spell Power</color>) area damage, applying Blood Plague.", details.description.text);
             Toggle();
+            float x = Hero.Instance.transform.position.x;
 
-            foreach (var (input, cost) in new[] { ("Skill1", steal.manaCost), ("Skill2", drain.manaCost) })
+            foreach (var (input, cost) in new[] { ("Skill2", drain.manaCost), ("Skill1", steal.manaCost) })
             {
                 float mana = Mana.Instance.Current, hp = dummy._current;
                 LineReader.Run(":press " + input);
@@ -119,6 +139,8 @@ namespace Game.Tests
                 LineReader.Run(":press " + input);
                 Assert.Equal(mana, Mana.Instance.Current, 3);
             }
+            // Soul Steal rushed its distance within its second.
+            Assert.Equal(x + steal.distance, Hero.Instance.transform.position.x, 1);
             Assert.True(steal.GetCooldown() > 0 && drain.GetCooldown() > 0);
         }
 
@@ -141,6 +163,16 @@ namespace Game.Tests
             Assert.Equal(x + rush.distance, Hero.Instance.transform.position.x, 2);
             Assert.True(dummy._current < hp);
             Assert.False(rush.hitbox.gameObject.activeSelf);
+
+            // Combustion's area, cast there, burns the dummy behind the hero.
+            var combustion = TalentTree.Instance.talents.OfType<Combustion>().Single();
+            Toggle();
+            LineReader.Run(Window + combustion.id);
+            Toggle();
+            hp = dummy._current;
+            LineReader.Run(":press Skill3");
+            LineReader.Run(":wait 0.5");
+            Assert.True(dummy._current < hp);
         }
 
         [Fact]

@@ -15,6 +15,8 @@ namespace Game.Tests
             World.Open(c => { c.hero = SelectedCharacter.Characters.Ninn; c.currentLevel = 5; });
             LineReader.Run("Spawn CombatDummy 1");
             var dummy = UnityEngine.Object.FindObjectOfType<EnemyHealth>();
+            LineReader.Run("Spawn CombatDummy 1 1 2");
+            var beside = UnityEngine.Object.FindObjectsOfType<EnemyHealth>().Single(e => e.name.StartsWith("CombatDummy") && e != dummy);
             LineReader.Run(":press Talents");
             LineReader.Run(":wait 0.1");
             // Hydro Blast, Water Elemental, Well Spring and Aquatic Obsession: Ninn's cells 2, 4, 6 and 7.
@@ -22,13 +24,14 @@ namespace Game.Tests
             LineReader.Run(":press Talents");
             float mana = Mana.Instance.Current, magic = Stats.Instance.magicAttack.Current, hp = dummy._current;
 
-            // The cast costs its mana, charges Well Spring once, stacks Aquatic Obsession's 5% spell power, and the orb hits.
+            // The cast costs its mana, charges Well Spring once, stacks Aquatic Obsession's 5% spell power, the orb hits, and
+            // its explosion hurts the dummy 2 units behind.
             LineReader.Run(":press Skill1");
             Assert.Equal(mana - HydroBlast.Instance.manaCost, Mana.Instance.Current, 3);
             LineReader.Run(":wait 2");
             Assert.Equal(1, WellSpring.Instance.counter);
             Assert.Equal(magic * 1.05f, Stats.Instance.magicAttack.Current, 3);
-            Assert.True(dummy._current < hp);
+            Assert.True(dummy._current < hp && beside._current < beside.Max);
 
             // Away from the dummy, by an orc, the water elemental comes to her side, taunts the orc and strikes it down.
             LineReader.Run(":axis Horizontal -1 2");

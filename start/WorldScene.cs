@@ -135,6 +135,8 @@ public static class WorldScene
         WorldCombat.Build(prefabs);
         WorldInterface.Build(prefabs, hero);
         WorldBuffs.Build(prefabs, hero);
+        // The HUD's level UI shows MAX at the level manager's cap.
+        Object.FindObjectOfType<UIController_Leveling>().maxLvl = levels.maxLevel;
         WorldCombatParts.Build(prefabs, hero);
         WorldInventory.Build(prefabs);
         WorldRooms.Build(prefabs);

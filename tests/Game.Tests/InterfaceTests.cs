@@ -274,6 +274,11 @@ namespace Game.Tests
             Assert.True(Playing("Music/city_night"));
             Assert.False(Playing("Ambience/birds"));
             Assert.True(Playing("Ambience/crickets"));
+            // The forest has its own music and the night's ambience.
+            LineReader.Run("Travel forest");
+            LineReader.Run(":wait 1");
+            Assert.Equal("forest_night", GameObject.Find("Music").GetComponent<AmbientSoundManager>().currentId);
+            Assert.Equal("crickets", GameObject.Find("Ambience").GetComponent<AmbientSoundManager>().currentId);
         }
     
         [Fact]

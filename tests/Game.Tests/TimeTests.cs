@@ -58,6 +58,7 @@ namespace Game.Tests
             Assert.Equal(1, DayCounter.Instance.daysPassed);
             Assert.EndsWith(" 2", Clock("Day"));
             Assert.StartsWith("00:", Clock("Time"));
+            Assert.StartsWith("00:", GameObject.Find("TimeCounter/Sky/Clock/Hour").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(GameObject.Find("TimeCounter/Sky/Clock/Moon").activeSelf);
             var lights = RoomColorManager.Instance;
             Assert.False(lights.isDayLight);

@@ -111,7 +111,7 @@ namespace Dravirel.MONNetwork {
             saver.shouldSaveWorld = true;
 
             // The world the menu started gives its persistent name as the id.
-            if (NoyahSave.Instance.currentWorld != null) {
+            if (NoyahSave.Instance != null && NoyahSave.Instance.currentWorld != null) {
                 networkWorld.id = NoyahSave.Instance.currentWorld.persistentName;
             }
 

@@ -23,7 +23,7 @@ namespace Dravirel.ReactiveUI
             text = GetComponent<Text>();
 
             // The label is rewritten only when currentHour changes, not every frame.
-            timeCounter.ObserveEveryValueChanged(t => t.currentHour)
+            timeCounter.ObserveEveryValueChanged(t => t.currentHour.ToString())
                 .Subscribe(x => text.text = x.ToString());
         }
     }

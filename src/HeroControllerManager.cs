@@ -796,7 +796,7 @@ public class HeroControllerManager : NetworkBehaviour
         }
 
         // Avoid jump state when stepping from higher ground
-        if (rb2d.velocity.y >= .2f)
+        if (rb2d.velocity.y >= .2f && !_ladderController.isClimbing)
         {
             isJumping = true;
 

@@ -293,6 +293,10 @@ namespace Game.Tests
             Assert.False(queue.crafts[0].slot.isEmpty);
             LineReader.Run(":wait 2");
             Assert.True(queue.crafts[0].slot.isEmpty);
+            // The emptied slot takes the next craft.
+            LineReader.Run(":click UI/CraftingWindow/Craft");
+            LineReader.Run(":wait 0.6");
+            Assert.Equal(("health_potion", 2), (queue.crafts[0].info.recipe.output.item.ID, queue.crafts[0].info.amount));
         }
 
         [Fact]
@@ -342,12 +346,15 @@ namespace Game.Tests
             LineReader.Run(":wait 0.5");
             Assert.Equal((0, false, true), (combat.comboCounterManager, combat.isAttacking, combat.canAttack));
 
-            // At the ladder on the ledge, up: the hero climbs it.
+            // At the ladder on the ledge, up: the hero climbs it, 2 units a second, and leaves it at its top (y 7).
             ChunkWalk.To(-3);
-            y = hero.transform.position.y;
+            var ladder = hero.GetComponent<Dravirel.Character.Movement.LadderController>();
             LineReader.Run(":axis Vertical 1 1");
-            Assert.True(hero.GetComponent<Dravirel.Character.Movement.LadderController>().isClimbing);
-            Assert.True(hero.transform.position.y > y + 0.2f);
+            Assert.True(ladder.isClimbing);
+            Assert.InRange(hero.transform.position.y, 1.3f, 1.6f);
+            LineReader.Run(":axis Vertical 1 3.4");
+            Assert.False(ladder.isClimbing);
+            Assert.True(hero.transform.position.y > 7.9f);
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace Project.Framework.Crafting {
                 container.slot.LoadItem(craftable);
             }
             container.slot.UnloadItem();
-            container.info = null;
+            container.info = new Craftable();
             container.working = false;
         }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// A ground beast of the older combat chain past the wanderer, on the mobs' layer: its ground melee AI wanders and idles in
 /// turns; its unit holds the health its older damageable shows, whose hit event sends it into its hit state facing the
 /// attacker and plays its blood (the combat effect, played with the hit's direction as an animation event would), and whose
-/// death event plays its death.
+/// death event plays its death; its unit, struck down on the server, throws the drops its loot rolled (leather armour).
 /// </summary>
 public static class ChunkBoar
 {
@@ -31,6 +31,10 @@ public static class ChunkBoar
         damageable.onHit.AddListener((damage, attacker) => fx.PlayFX(1));
         damageable.onDeath ??= new HitEvent();
         damageable.onDeath.AddListener((damage, attacker) => melee.Death());
+        var loot = boar.AddComponent<Dravirel.Item.Loot>();
+        loot.lootPoint = boar.transform;
+        var items = Object.FindObjectOfType<Dravirel.Game.MistsOfNoyah>().itemDatabase.items;
+        loot.loot.Add(new Dravirel.Item.LootConfig { item = items.Find(i => i.ID == "leather_armor"), chance = 100 });
         boar.SetActive(false);
     }
 }

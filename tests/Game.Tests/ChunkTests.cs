@@ -451,6 +451,16 @@ namespace Game.Tests
             LineReader.Run(":wait 2.5");
             Assert.Null(GameObject.Find("NinnBolt1(Clone)"));
             Assert.True(thorns.currentHealthPoints < hp);
+
+            // Past the thorns her combos strike the boar down, and it throws the leather armour its loot rolled.
+            var boar = GameObject.Find("Boar");
+            for (int i = 0; i < 6 && boar && boar.GetComponent<Unit>().currentHp > 0; i++)
+            {
+                ChunkWalk.To(boar.transform.position.x - 12);
+                ChunkWalk.To(boar.transform.position.x - 6);
+                foreach (var line in new[] { ":press Attack", ":wait 0.2", ":press Attack", ":wait 0.2", ":press Attack", ":wait 2" }) LineReader.Run(line);
+            }
+            Assert.Contains(Object.FindObjectsOfType<Project.Framework.Items.ItemEntity>(), e => e.id == "leather_armor");
         }
     }
 }

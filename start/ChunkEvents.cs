@@ -7,11 +7,13 @@ using Mirror;
 using UnityEngine;
 using static Dravirel.DayCycle.DayPhases;
 
-/// <summary>The chunk world's biome events: every biome holds the events of Assets/Data/biome-events.tsv ("none", and
-/// "rain" with its particle), each with its morning, afternoon and night lights and its music and ambience; the hero's
-/// Tracker reads the biome under it, the event manager takes that biome's events (its particles follow the main camera),
+/// <summary>The chunk world's biome events: every biome holds the events of Assets/Data/biome-events.tsv ("none", "rain"
+/// with its particle, each faction's attack and the full moon), each with its morning, afternoon and night lights and its
+/// music and ambience; the hero's Tracker reads the biome under it, the event manager takes that biome's events (its
+/// particles follow the main camera),
 /// the biome ambience on the game object blends its three lights (ground, hero, parallax) and swaps its music by the day
-/// phase, and the rain launcher (a networked object, waiting for the server) rolls the rain each game minute.</summary>
+/// phase, the sky's moon phases set the full moon, and the rain launcher (a networked object, waiting for the server) rolls
+/// the rain each game minute.</summary>
 public static class ChunkEvents
 {
     public static void Build(Dravirel.Game.MistsOfNoyah game, GameObject hero, GameObject prefabs)
@@ -41,6 +43,9 @@ public static class ChunkEvents
         var ambient = game.gameObject.AddComponent<BiomeAmbient>();
         (ambient.musicSource, ambient.ambientSource) = (game.gameObject.AddComponent<AudioSource>(), game.gameObject.AddComponent<AudioSource>());
         game.lights = new[] { "GroundLight", "HeroLight", "ParallaxLight" }.Select(n => WorldScene.Obj(n, game.gameObject).AddComponent<Light>()).ToArray();
+
+        // The sky's moon phases, below the (networked) time they read: each full moon sets its event at 18:00.
+        WorldSky.Moons(WorldScene.Obj("Sky", Object.FindObjectOfType<Dravirel.Time.TimeCounter>().gameObject));
 
         var rain = WorldScene.Obj("RainLauncher");
         rain.SetActive(false);

@@ -58,7 +58,9 @@ public static class ChunkScene
         counter.minutesInADay = 24;
         counter.startHour = new Dravirel.Time.TimeData { Hours = 6 };
         counter.currentHour = new Dravirel.Time.TimeData { Hours = 6 };
-        time.AddComponent<Dravirel.DayCycle.DayCounter>();
+        // Each turn of the clock at midnight passes a day.
+        var days = time.AddComponent<Dravirel.DayCycle.DayCounter>();
+        counter.onClockTurned.AddListener(_ => days.DayPass());
 
         // Chat, which each faction finds at its start.
         var chat = Obj("Chat");

@@ -114,50 +114,16 @@ public static class WorldCity
         panel.SetActive(false);
 
         Farm(Find);
-        BuildFactions(manager, prefabs);
+        BuildNetworkWorld(manager, prefabs);
     }
 
-    /// <summary>The factions: the director that each turn of day and night lets the five factions build (from the
-    /// sixth day) and sends the chaos on the seventh evening, each faction's portals, the event manager their attacks
-    /// set the event of, and the faction counts in the profile window.</summary>
-    public static void BuildFactions(MONNetworkManager manager, GameObject prefabs)
+    /// <summary>The world whose id the network manager sets on the server's start (the persistent name of the world the
+    /// menu started). The factions, whose attacks set events on the chunk world's hero, stand in the chunk world
+    /// (ChunkFactions.cs).</summary>
+    public static void BuildNetworkWorld(MONNetworkManager manager, GameObject prefabs)
     {
-        // A networked scene object: it waits, inactive, for the server, which has given the world its id by then.
-        var go = WorldScene.Obj("Factions");
-        go.SetActive(false);
-        go.AddComponent<NetworkIdentity>();
-        var director = go.AddComponent<Dravirel.Factions.FactionsDirector>();
-        director.timeManager = manager.timeCounter;
-        // The world whose id keys the saved counts. It makes the chunk world's seed when it wakes, so here it is held
-        // as an asset that never wakes; the network manager gives it the id of the world the menu started.
-        director.networkWorld = manager.networkWorld = WorldScene.Prefab(prefabs, "NetworkWorld", typeof(NetworkIdentity)).AddComponent<Dravirel.DefinitiveNetwork.NetworkWorld>();
-        Dravirel.Factions.FactionManager Faction(string name, FactionKind kind)
-        {
-            var faction = WorldScene.Obj(name, go).AddComponent<Dravirel.Factions.FactionManager>();
-            faction.type = kind;
-            faction.director = director;
-            faction.eventKey = name.ToLowerInvariant();
-            faction.InvasionObject = WorldScene.Obj("Portals", faction.gameObject);
-            return faction;
-        }
-        director.Orcs = Faction("Orcs", FactionKind.Orcs);
-        director.Nomads = Faction("Nomads", FactionKind.Nomads);
-        director.IceTrolls = Faction("IceTrolls", FactionKind.IceTrolls);
-        director.Tikis = Faction("Tikis", FactionKind.Tikis);
-        director.Locust = Faction("Locust", FactionKind.Locust);
-        director.Chaos = Faction("Chaos", FactionKind.Locust);
-        if (Object.FindObjectOfType<Dravirel.NoyahEvents.EventManager>() == null)
-            WorldScene.Obj("EventManager").AddComponent<Dravirel.NoyahEvents.EventManager>();
-
-        var profile = Object.FindObjectOfType<GameMenusController>().gameMenus.Find(m => m.id == "profile").UIPrefab;
-        var counts = WorldScene.Obj("Factions", profile);
-        var ui = counts.AddComponent<FactionUI>();
-        TextMeshProUGUI Count(string name) => WorldScene.Obj(name, counts).AddComponent<TextMeshProUGUI>();
-        ui.orcBuildings = Count("Orcs");
-        ui.nomadsBuildings = Count("Nomads");
-        ui.iceTrollsBuildings = Count("IceTrolls");
-        ui.tikisBuildings = Count("Tikis");
-        ui.locustBuildings = Count("Locust");
+        // It makes the chunk world's seed when it wakes, so here it is held as an asset that never wakes.
+        manager.networkWorld = WorldScene.Prefab(prefabs, "NetworkWorld", typeof(NetworkIdentity)).AddComponent<Dravirel.DefinitiveNetwork.NetworkWorld>();
     }
 
     /// <summary>The hero's parts: the lot detector (what lot the hero stands on) and the interaction detector (the

@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 /// <summary>The clock and the sky of the world scene. They read the time counter, a networked scene object that wakes
 /// when the host spawns it, so they stand below it and wake with it: the clock (hour, day, sun or moon), the hour label,
-/// the moon's phases (Assets/Data/sky-moons.tsv), the day phases and their lights, the room lights that take each
+/// the day phases and their lights, the room lights that take each
 /// room's colours (sky-rooms.tsv), the stars, the sun and moon crossing the sky, and the objects shown by day or by night;
 /// the rain's launcher, the corruption window and the map page.</summary>
 public static class WorldSky
@@ -33,15 +33,6 @@ public static class WorldSky
         var hour = WorldScene.Obj("Hour", clock);
         hour.AddComponent<Text>();
         hour.AddComponent<TimeClock>().timeCounter = counter;
-
-        var moons = sky.AddComponent<MoonPhases>();
-        moons.FullMoon = new UnityEngine.Events.UnityEvent();
-        moons.moons = WorldData.Table("sky-moons.tsv").Select((row, i) =>
-        {
-            var moon = WorldScene.Obj(row["name"], sky);
-            moon.SetActive(i == 3);
-            return new MoonPhases.Moon { name = row["name"], moon = moon };
-        }).ToList();
 
         // The room lights: the hero's, the parallax's and the ground's.
         var colours = sky.AddComponent<RoomColorManager>();
@@ -91,6 +82,20 @@ public static class WorldSky
         var portals = safe.AddComponent<Dravirel.Portals.NetworkPortalManager>();
         (portals.portal, portals.fade) = (door, WorldScene.Obj("Fade", GameObject.Find("Canvas")));
         portals.fade.SetActive(false);
+    }
+
+    /// <summary>The moon's phases (Assets/Data/sky-moons.tsv), the full one shown first; each full moon sets its event on the
+    /// chunk world's hero, so they stand in that world's sky only (ChunkEvents.cs).</summary>
+    public static void Moons(GameObject sky)
+    {
+        var moons = sky.AddComponent<MoonPhases>();
+        moons.FullMoon = new UnityEngine.Events.UnityEvent();
+        moons.moons = WorldData.Table("sky-moons.tsv").Select((row, i) =>
+        {
+            var moon = WorldScene.Obj(row["name"], sky);
+            moon.SetActive(i == 3);
+            return new MoonPhases.Moon { name = row["name"], moon = moon };
+        }).ToList();
     }
 
     /// <summary>The corruption window: its bar, amount and daily figure, a container per thousand, and the source

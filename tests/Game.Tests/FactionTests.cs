@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Dravirel.Factions;
 using Dravirel.Singletons;
@@ -7,6 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>The factions stand in the chunk world, whose Unit hero carries the biome events their attacks set.</summary>
     public class FactionTests
     {
         static FactionsDirector Director => AccessUtility.factionsDirector;
@@ -22,56 +24,59 @@ namespace Game.Tests
             LineReader.Run(":wait 0.3");
         }
 
-        [Fact]
-        public void J42_FromTheSixthDayTheFactionsBuildAsDayAndNightTurnTheProfileCountsThemAndTheCountsSurviveARestart()
+        /// <summary>The chunk world, its clock running (the server starts it 5 s after it has started).</summary>
+        static void Open(bool saved = false)
         {
-            World.Open();
-            LineReader.Run("SetDayTo 6");
-            for (int i = 0; i < 5; i++) TurnTwice();
-            Assert.Equal(0, Buildings);
-
-            LineReader.Run("SetDayTo 8");
-            for (int i = 0; i < 10 && Buildings == 0; i++) TurnTwice();
-            Assert.InRange(Buildings, 1, 20);
-            // The chaos never builds: it only comes on the seventh evening.
-            Assert.Equal(0, Director.Chaos.currentBuildings);
-
-            LineReader.Run(":press Profile");
-            LineReader.Run(":wait 0.1");
-            var counts = Object.FindObjectOfType<FactionUI>();
-            Assert.Equal(Director.Orcs.currentBuildings.ToString(), counts.orcBuildings.text);
-            Assert.Equal(Director.Locust.currentBuildings.ToString(), counts.locustBuildings.text);
-
-            // A brand-new world beside it starts with no camps; the first world, opened again, has its own.
-            var before = Builders.Select(f => f.currentBuildings).ToArray();
-            World.Open(restart: true, pick: 1);
-            Assert.Equal(0, Buildings);
-            World.Open(restart: true);
-            Assert.Equal(before, Builders.Select(f => f.currentBuildings).ToArray());
+            ChunkTests.OpenWorld(saved);
+            LineReader.Run(":wait 5");
         }
 
         [Fact]
-        public void AFactionThatReachesFiveBuildingsSpendsThemOnAnAttackThroughItsPortals()
+        public void J42_FromTheSixthDayTheFactionsBuildEachTurnSavesTheCountsTheBagShowsThemAndAtFiveAFactionAttacksThroughItsPortalsUnderItsEvent()
         {
-            World.Open();
+            // A saved world whose orcs own 4 buildings (the factions' file is keyed by the world's id).
+            Sandbox.NewDataDir();
+            Dravirel.Game.PersistenceManager.noyah = null;
+            var noyah = new Dravirel.Save.Noyah();
+            noyah.singlePlayerWorlds[0] = new Dravirel.Save.World("Noyah", 7, "camps");
+            ES3.Save("noyah", noyah);
+            var file = new ES3Settings { path = "Factions.es3" };
+            ES3.Save("camps", new Dictionary<FactionKind, int> { { FactionKind.Orcs, 4 } }, file);
+            Open(saved: true);
+            LineReader.Run("SetDayTo 6");
+            for (int i = 0; i < 2; i++) TurnTwice();
+            Assert.Equal(4, Buildings);
+
+            // From the sixth day every faction rolls each turn and the turn saves the counts; a faction's fifth building sends it
+            // (most likely the orcs').
             LineReader.Run("SetDayTo 8");
             FactionManager attacker = null;
             for (int i = 0; i < 20 && attacker == null; i++)
             {
                 TurnTwice();
+                var saved = ES3.Load<Dictionary<FactionKind, int>>("camps", file);
+                Assert.All(Builders, f => Assert.Equal(f.currentBuildings, saved[f.type]));
                 attacker = Builders.FirstOrDefault(f => f.invasionActive);
             }
-            Assert.NotNull(attacker);
             Assert.True(attacker.InvasionObject.activeSelf);
             // The turn after the attack may have begun a new building.
             Assert.InRange(attacker.currentBuildings, 0, 1);
-            Assert.All(Builders.Where(f => f != attacker), f => Assert.InRange(f.currentBuildings, 0, 4));
+            Assert.All(Builders.Where(f => f != attacker), f => Assert.False(f.InvasionObject.activeSelf));
+            // The biome's event of the faction's key, its music after the fade.
+            LineReader.Run(":wait 6");
+            Assert.Equal(attacker.eventKey, AccessUtility.eventManager.actualEvent.eventKey);
+            Assert.Equal("invasion", AccessUtility.MistsOfNoyah.GetComponent<BiomeAmbient>().musicSource.clip.name);
+
+            LineReader.Run(":press Inventory");
+            LineReader.Run(":wait 0.1");
+            string Count(string faction) => GameObject.Find("HUD/InventoryWindow/Character/Factions/" + faction).GetComponent<TextMeshProUGUI>().text;
+            Assert.Equal((Director.Orcs.currentBuildings.ToString(), Director.Locust.currentBuildings.ToString()), (Count("Orcs"), Count("Locust")));
         }
 
         [Fact]
-        public void J42_OnTheSeventhEveningTheChaosAttacksThroughItsPortals()
+        public void J42_OnTheSeventhEveningTheChaosAttacksAndTheHeroStrikingDownItsPortalsEndsIt()
         {
-            World.Open();
+            Open();
             LineReader.Run("SetDayTo 6");
             LineReader.Run("SetNight");
             LineReader.Run(":wait 6.5");
@@ -83,10 +88,30 @@ namespace Game.Tests
             Assert.False(Director.Chaos.invasionActive);
             LineReader.Run("SetNight");
             LineReader.Run(":wait 6.5");
-            Assert.True(Director.Chaos.invasionActive);
-            Assert.True(Director.Chaos.InvasionObject.activeSelf);
-            Assert.Equal(0, Director.Chaos.currentBuildings);
+            var events = AccessUtility.eventManager;
+            Assert.True(Director.Chaos.invasionActive && Director.Chaos.InvasionObject.activeSelf);
+            Assert.Equal("chaos", events.actualEvent.eventKey);
             Assert.All(Builders, f => Assert.False(f.InvasionObject.activeSelf));
+
+            // Past the chaos's hour (days of 24 s), the hero walks to each portal and strikes it down with his sword.
+            LineReader.Run("SetDayDuration 0.4");
+            LineReader.Run(":wait 1.2");
+            var portals = Director.Chaos.InvasionObject.GetComponent<InvasionManager>().portals;
+            foreach (var portal in portals)
+            {
+                LineReader.Run(":wait 1");
+                ChunkWalk.To(portal.transform.position.x - 3f);
+                for (int i = 0; i < 16 && Director.Chaos.invasionActive && portal.currentHp > 0; i++)
+                {
+                    LineReader.Run(":press Attack");
+                    LineReader.Run(":wait 0.2");
+                }
+            }
+            LineReader.Run("");
+            Assert.False(Director.Chaos.invasionActive || Director.Chaos.InvasionObject.activeSelf);
+            Assert.Equal("none", events.actualEvent.eventKey);
+            // Whole again for the next attack.
+            Assert.All(portals, p => Assert.True(p.currentHp == p.hp && !p.dead && !p.immune));
         }
     }
 }

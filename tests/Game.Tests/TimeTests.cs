@@ -47,9 +47,7 @@ namespace Game.Tests
             LineReader.Run("Travel city");
             LineReader.Run(":wait 1");
             string Clock(string part) => GameObject.Find("TimeCounter/Sky/Clock/" + part).GetComponent<TextMeshProUGUI>().text;
-            bool Moon(string name) => Object.FindObjectOfType<MoonPhases>().moons.Single(m => m.name == name).moon.activeSelf;
             Assert.EndsWith(" 1", Clock("Day"));
-            Assert.True(Moon("Full"));
 
             // A day of 29 s; from 17:54 the night falls, then midnight turns the clock.
             LineReader.Run("SetDayDuration 0.48");
@@ -63,13 +61,32 @@ namespace Game.Tests
             Assert.False(lights.isDayLight);
             Assert.Equal(lights.currentRoom.character.night, lights.player.color);
 
-            // At 16:00 the moon turns to its next phase; the morning brought the day's lights back.
+            // The morning brought the day's lights back.
             LineReader.Run(":wait 19");
-            Assert.False(Moon("Full"));
-            Assert.True(Moon("LastQuarter"));
             Assert.Equal(lights.currentRoom.character.day.ToString(), lights.player.color.ToString());
         }
     
+        [Fact]
+        public void J37_TheChunkWorldsSkyTurnsTheMoonAt16AndAFullMoonSetsItsEventAt18ForAMoment()
+        {
+            ChunkTests.OpenWorld();
+            LineReader.Run(":wait 5");
+            bool Moon(string name) => Object.FindObjectOfType<MoonPhases>().moons.Single(m => m.name == name).moon.activeSelf;
+            Assert.True(Moon("Full"));
+
+            // Days of 6 s: at 16:00 the moon turns to its next phase; six turns later it is full again, and at 18:00 its event is set.
+            LineReader.Run("SetDayDuration 0.1");
+            var events = AccessUtility.eventManager;
+            for (int frame = 0; frame < 2000 && Moon("Full"); frame++) LineReader.Run("");
+            Assert.True(Moon("LastQuarter"));
+            for (int frame = 0; frame < 2000 && events.actualEventKey != "full_moon"; frame++) LineReader.Run("");
+            Assert.Equal(("full_moon", 18, 5), (events.actualEvent.eventKey, TimeCounter.Instance.currentHour.Hours, DayCounter.Instance.daysPassed));
+            Assert.True(Moon("Full"));
+            // The next frame clears it.
+            LineReader.Run("");
+            Assert.Equal("none", events.actualEvent.eventKey);
+        }
+
         [Fact]
         public void J38_TheChunkWorldsBiomeEventsFollowTheDayAndTheRainLaunchersRollBringsRain()
         {

@@ -9,7 +9,8 @@ using UnityEngine;
 /// projectile hitter, damager, speed keeper, sound on impact and self-destruction); Skill2 is Rising Sun (the hero rises
 /// while it casts, its blocker stops it under a ceiling, and it falls leaving a burning area: the area instantiator and
 /// the area's hitter). Their skills are rows of skills.tsv. The thorns lie on the mobs' layer that the spells hit and
-/// take their hits (their damageable and animator); hit, the hero is immune a while (flash, layer change).
+/// take their hits (their damageable and animator); hit, the hero is immune a while (flash, layer change). Z summons his
+/// spirit (WorldEnemyUtility.Summon).
 /// </summary>
 public static class ChunkCombat
 {
@@ -116,6 +117,7 @@ public static class ChunkCombat
         }
         skill2.OnCastStart = new SkillFXEvent();
         skill2.OnCastStart.AddListener(fx.PlayFXs);
+        WorldEnemyUtility.Summon(game, hero, prefabs);
     }
 
     /// <summary>A spell's prefab: a body without gravity and the damager its hitter deals through.</summary>

@@ -62,13 +62,21 @@ public static class PhotonNetworkScene
         return hero;
     }
 
-    /// <summary>The jump test level: one long ground on the ground layer.</summary>
+    /// <summary>The jump test level: one long ground on the ground layer, and a ground mob of the V2 creatures that paces it
+    /// at random (its body kinematic, players pass through it).</summary>
     static void BuildLevel()
     {
         var ground = new GameObject("Ground");
         ground.layer = ChunkHero.GroundLayer;
         ground.transform.position = new Vector3(0, -2, 0);
         ground.AddComponent<BoxCollider2D>().size = new Vector2(400, 2);
+        var mob = new GameObject("GroundMelee");
+        mob.transform.position = new Vector3(15, -0.5f, 0);
+        mob.AddComponent<SpriteRenderer>();
+        mob.AddComponent<Animator>();
+        mob.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        mob.AddComponent<BoxCollider2D>().isTrigger = true;
+        mob.AddComponent<Noyah.AI.V2.GroundMelee>().movementStrategy = Noyah.AI.V2.GroundMelee.MovementStrategy.Random;
         PhotonOldWorld.Build();
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// rangers shoot through their skill's launcher; the summoner's skill calls its summon controller, which brings the
 /// flying minion kind (it follows its summoner, hunts the hero, and expires after a while); and the flying behaviour
 /// tree kind. Each keeps the unit, the
-/// vision and the animator's attack of the other utility kinds.</summary>
+/// vision and the animator's attack of the other utility kinds. The chunk world hero's summon is a minion of that kind.</summary>
 public static class WorldEnemyUtility
 {
     /// <summary>Adds the kind's AI when it is one of these; answers whether it was.</summary>
@@ -69,6 +69,41 @@ public static class WorldEnemyUtility
             default:
                 return false;
         }
+    }
+
+    /// <summary>The chunk world hero's summon (its GodSpawner, on Z): the flying minion kind, which looks for the mobs and
+    /// strikes them (its attack clip's box, whose hitter deals through its unit's damager); spawned beside him, its stats
+    /// grown by his magic attack, it follows the point over his shoulder while it sees none.</summary>
+    public static void Summon(Dravirel.Game.MistsOfNoyah game, GameObject hero, GameObject prefabs)
+    {
+        var spirit = WorldScene.Prefab(prefabs, "Spirit", typeof(Mirror.NetworkIdentity), typeof(Rigidbody2D), typeof(Animator));
+        spirit.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        WorldEnemyKinds.Unit(spirit).GetComponent<VisionService>().whatIsTarget = 1 << ChunkCombat.MobLayer;
+        spirit.GetComponent<Unit>().physicAttack = 50;
+        var ai = spirit.AddComponent<SummonFlyMeleeUtilityAI>();
+        ai.skill = WorldEnemyKinds.Skill(spirit, "Attack");
+        ai.attackCurve = ai.rushCurve = ai.fleeCurve = ai.wanderingCurve = ai.chasingCurve = WorldEnemyKinds.Identity;
+        WorldEnemyKinds.Attacks(spirit, null, "Attack", false);
+        var clips = spirit.GetComponent<Animator>().runtimeAnimatorController;
+        clips.AddEvent("Attack", 0.4f, nameof(MobAttackClips.BoxOn), "AttackBox");
+        clips.AddEvent("Attack", 0.9f, nameof(MobAttackClips.BoxOff), "AttackBox");
+        var box = WorldScene.Obj("AttackBox", spirit);
+        box.transform.localPosition = new Vector3(-1.5f, 0, 0);
+        var blade = box.AddComponent<BoxCollider2D>();
+        (blade.isTrigger, blade.size, blade.enabled) = (true, new Vector2(3f, 1.5f), false);
+        var damager = box.AddComponent<NetworkDamager>();
+        damager.unit = spirit.GetComponent<Unit>();
+        var hitter = box.AddComponent<NetworkSimpleHitter>();
+        (hitter.identity, hitter.isServer, hitter.networkDamager) = (spirit.GetComponent<Mirror.NetworkIdentity>(), true, damager);
+        (hitter.whatIsEnemy, hitter.skill) = (1 << ChunkCombat.MobLayer, game.skillDatabase.skills.Find(s => s.ID == "slash"));
+        spirit.AddComponent<Dravirel.Utils.SummonExpirer>();
+        hero.GetComponent<Unit>().magicAttack = 20;
+        var god = hero.AddComponent<Dravirel.Experimental.GodSpawner>();
+        (god.enemy, god.isSummon) = (spirit, true);
+        god.spawnPoint = WorldScene.Obj("SummonPoint", hero).transform;
+        god.spawnPoint.localPosition = new Vector3(-1f, 1f, 0);
+        god.summonFollowPoint = WorldScene.Obj("SummonFollowPoint", hero);
+        god.summonFollowPoint.transform.localPosition = new Vector3(-1f, 1.5f, 0);
     }
 
     /// <summary>The unit, the animator's attack and a shooting skill: its launcher fires a bolt from in front of the

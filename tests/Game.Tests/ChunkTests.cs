@@ -388,6 +388,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J10_J45_ZSummonsASpiritGrownByTheHerosMagicAttackThatFollowsHim()
+        {
+            OpenWorld();
+            var hero = GameObject.FindGameObjectWithTag("Player");
+            // Z: his GodSpawner spawns the spirit beside him, its 100 HP grown by his magic attack (20: twice).
+            LineReader.Run(":key Z");
+            var spirit = Object.FindObjectOfType<Dravirel.UtilityAI.SummonFlyMeleeUtilityAI>();
+            Assert.Equal(100 * hero.GetComponent<Unit>().magicAttack / 10, spirit.GetComponent<Unit>().currentHp);
+            // He runs east; seeing no mob, it flies after him and stays by the point over his shoulder.
+            LineReader.Run(":axis Horizontal 1 0.1");
+            LineReader.Run(":wait 8");
+            Assert.InRange(spirit.transform.position.x, hero.transform.position.x - 3.5f, hero.transform.position.x);
+            // On, short of the thorns: once it sees them it flies at them and strikes them.
+            var thorns = GameObject.Find("Thorns").GetComponent<Unit>();
+            LineReader.Run(":axis Horizontal 1 0.18");
+            LineReader.Run(":wait 14");
+            Assert.True(thorns.currentHp < thorns.hp && spirit.transform.position.x > hero.transform.position.x + 2);
+        }
+
+        [Fact]
         public void J48_AChatLineTypedAndSubmittedReachesTheChat()
         {
             OpenWorld();

@@ -112,6 +112,8 @@ namespace Game.Tests
             // It stands on the ground of the additive level, the session's scene still loaded.
             Assert.InRange(hero.transform.position.y, -1.1f, -0.4f);
             Assert.NotNull(GameObject.Find("NetworkCanvas"));
+            var mob = Object.FindObjectOfType<Noyah.AI.V2.GroundMelee>();
+            float mobX = mob.transform.position.x;
 
             // Its HeroController runs it on Unity's axes and idles it when released; a held jump lifts it, and it lands.
             var mover = hero.GetComponent<HeroController>();
@@ -123,6 +125,8 @@ namespace Game.Tests
             Assert.True(hero.transform.position.y > 1);
             LineReader.Run(":wait 2");
             Assert.True(mover.grounded);
+            // The level's V2 ground mob paces it: its first way is east, at 3 units a second, and it turns to face it.
+            Assert.True(mob.transform.position.x > mobX + 3 && mob.facingRight);
         }
     }
 }

@@ -41,6 +41,10 @@ public static class PhotonNetworkScene
         manager.roomField = MenuUi.Child(manager.roomScreen.transform, "Name").AddComponent<InputField>();
         MenuUi.Button(manager.roomScreen.transform, "Join", manager.getRoom);
         manager.roomScreen.SetActive(false);
+        // The day count that the hero sword's damager reads at its start.
+        var days = new GameObject("DayCounter");
+        days.tag = "TimeManager";
+        days.AddComponent<Dravirel.DayCycle.DayCounter>();
     }
 
     static GameObject hero;
@@ -58,8 +62,40 @@ public static class PhotonNetworkScene
         hero.GetComponent<Unit>().shouldHaveDespawner = false;
         ChunkHero.Build(hero);
         ChunkHero.StateMover(hero);
+        Sword(hero, assets);
         Resources.Register(hero.name, hero);
         return hero;
+    }
+
+    /// <summary>The hero's sword: its attack clips (atk_1..3, entered on HeroCombatController's Attack1..3 from idle and
+    /// from the step before) switch its box on from a fifth to four fifths; its older hitter strikes the mobs' layer and
+    /// its damager's onDamageGUI calls the controller's OnMobHit (shake, hit stop, the melee hit particle).</summary>
+    static void Sword(GameObject hero, GameObject assets)
+    {
+        var controller = new RuntimeAnimatorController();
+        controller.AddState("idle", 1f, true);
+        for (int i = 1; i <= 3; i++)
+        {
+            controller.AddParameter("Attack" + i, AnimatorControllerParameterType.Trigger);
+            controller.AddState("atk_" + i, 0.3f, false);
+            controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), "atk_" + i, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
+            controller.AddTransition("atk_" + i, "idle", true, 1f);
+            controller.AddEvent("atk_" + i, 0.2f, nameof(ClipHitboxes.HitboxOn), "Sword");
+            controller.AddEvent("atk_" + i, 0.8f, nameof(ClipHitboxes.HitboxOff), "Sword");
+        }
+        hero.GetComponent<Animator>().runtimeAnimatorController = controller;
+        hero.AddComponent<ClipHitboxes>();
+        var sword = WorldScene.Obj("Sword", hero);
+        sword.transform.localPosition = new Vector3(1.5f, 0, 0);
+        var blade = sword.AddComponent<BoxCollider2D>();
+        (blade.isTrigger, blade.size, blade.enabled) = (true, new Vector2(2.5f, 1.5f), false);
+        var hitter = sword.AddComponent<Dravirel.Combat.Hitter>();
+        hitter.whatIsEnemy = 1 << ChunkCombat.MobLayer;
+        var damager = sword.AddComponent<Dravirel.Combat.Damager>();
+        WorldScene.Set(damager, "_hitter", hitter);
+        var combat = hero.GetComponent<HeroCombatController>();
+        damager.onDamageGUI.AddListener(combat.OnMobHit);
+        combat.meleeHitParticle = WorldScene.Prefab(assets, "MeleeHitParticle", typeof(ParticleSystem));
     }
 
     /// <summary>The jump test level: one long ground on the ground layer, and a ground mob of the V2 creatures that paces it
@@ -77,6 +113,7 @@ public static class PhotonNetworkScene
         mob.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         mob.AddComponent<BoxCollider2D>().isTrigger = true;
         mob.AddComponent<Noyah.AI.V2.GroundMelee>().movementStrategy = Noyah.AI.V2.GroundMelee.MovementStrategy.Random;
+        mob.layer = ChunkCombat.MobLayer;
         PhotonOldWorld.Build();
     }
 }

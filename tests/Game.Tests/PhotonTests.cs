@@ -121,6 +121,16 @@ namespace Game.Tests
             LineReader.Run(":wait 0.2");
             Assert.InRange(hero.transform.position.x, 5, 40);
             Assert.IsType<Idle>(mover.stateMachine.currentState);
+            // Fire1 as the mob walks past it: the first strike's clip puts the sword out, whose damager calls OnMobHit on it
+            // (the mob to its right, the hit frame stop and the melee hit particle).
+            var log = new System.Collections.Generic.List<string>();
+            System.Action<LogType, string> listen = (type, text) => log.Add(text);
+            Debug.Logged += listen;
+            foreach (var line in new[] { ":wait 0.5", ":press Fire1", ":wait 0.1" }) LineReader.Run(line);
+            Debug.Logged -= listen;
+            Assert.Contains("DIREITA!", log);
+            Assert.Equal(0f, hero.GetComponent<Animator>().speed);
+            Assert.NotNull(GameObject.Find("MeleeHitParticle(Clone)"));
             LineReader.Run(":hold Jump 0.3");
             Assert.True(hero.transform.position.y > 1);
             LineReader.Run(":wait 2");

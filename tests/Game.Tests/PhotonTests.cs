@@ -112,6 +112,8 @@ namespace Game.Tests
             // It stands on the ground of the additive level, the session's scene still loaded.
             Assert.InRange(hero.transform.position.y, -1.1f, -0.4f);
             Assert.NotNull(GameObject.Find("NetworkCanvas"));
+            var mob = Object.FindObjectOfType<Noyah.AI.V2.GroundMelee>();
+            float mobX = mob.transform.position.x;
 
             // Its HeroController runs it on Unity's axes and idles it when released; a held jump lifts it, and it lands.
             var mover = hero.GetComponent<HeroController>();
@@ -119,10 +121,22 @@ namespace Game.Tests
             LineReader.Run(":wait 0.2");
             Assert.InRange(hero.transform.position.x, 5, 40);
             Assert.IsType<Idle>(mover.stateMachine.currentState);
+            // Fire1 as the mob walks past it: the first strike's clip puts the sword out, whose damager calls OnMobHit on it
+            // (the mob to its right, the hit frame stop and the melee hit particle).
+            var log = new System.Collections.Generic.List<string>();
+            System.Action<LogType, string> listen = (type, text) => log.Add(text);
+            Debug.Logged += listen;
+            foreach (var line in new[] { ":wait 0.5", ":press Fire1", ":wait 0.1" }) LineReader.Run(line);
+            Debug.Logged -= listen;
+            Assert.Contains("DIREITA!", log);
+            Assert.Equal(0f, hero.GetComponent<Animator>().speed);
+            Assert.NotNull(GameObject.Find("MeleeHitParticle(Clone)"));
             LineReader.Run(":hold Jump 0.3");
             Assert.True(hero.transform.position.y > 1);
             LineReader.Run(":wait 2");
             Assert.True(mover.grounded);
+            // The level's V2 ground mob paces it: its first way is east, at 3 units a second, and it turns to face it.
+            Assert.True(mob.transform.position.x > mobX + 3 && mob.facingRight);
         }
     }
 }

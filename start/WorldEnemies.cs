@@ -195,6 +195,9 @@ public static class WorldEnemies
                 area.isTrigger = true;
                 area.size = new Vector2(6, 2);
                 boss.poisonPrefab.AddComponent<HurtDamager>().hurtsOnlyAllies = false;
+                // The rock stomp's rock: a shot sent down from above, that hurts the first hero it falls on (not its boss).
+                boss.rockProjectile = WorldBossVeromus.Projectile(go.transform.parent.gameObject, "Rock");
+                boss.rockProjectile.GetComponent<HurtDamager>().hurtsOnlyMobs = true;
                 brain = boss;
                 break;
             default:

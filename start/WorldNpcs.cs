@@ -42,7 +42,8 @@ public static class WorldNpcs
             manager.npcs.Add(new Dravirel.NPCS.NPC { id = row["id"], prefab = Npc(prefabs, row), point = point, isAlive = true });
         }
 
-        Cage(rooms, float.Parse(WorldData.Table("npcs.tsv")[0]["x"], System.Globalization.CultureInfo.InvariantCulture) - 8f);
+        // The cage stands between the relic and the city portal, out of every site's and station's reach.
+        Cage(rooms, -33f);
 
         // The items that act on the NPCs (the phoenix feather brings the dead back).
         var mon = Object.FindObjectOfType<MistsOfNoyah>();

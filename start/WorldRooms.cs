@@ -117,6 +117,13 @@ public static class WorldRooms
         cluster.timeToPlus1 = 2f;
         cluster.timeToPlus2 = 4f;
         cluster.affixes = Affixes();
+        // What its picker shows: the level and tier each difficulty asks for, and the loots of normal and heroic runs.
+        cluster.normalRecommendation = new DungeonRecommendation { level = 12, tier = 1 };
+        cluster.heroicRecommendation = new DungeonRecommendation { level = 15, tier = 1 };
+        cluster.mythicRecommendation = new DungeonRecommendation { level = 20, tier = 1 };
+        var items = Object.FindObjectOfType<Dravirel.Database>().items;
+        cluster.normalLoots = items.Where(i => i.ID is "wooden_sword" or "leather_armor").ToList();
+        cluster.heroicLoots = items.Where(i => i.ID is "wooden_sword" or "leather_armor" or "fire_trinket" or "burning_souls").ToList();
         go.GetComponent<RoomClusterManager>().clusters.Add(cluster);
 
         // Mobs need the seal particle their stats attach.

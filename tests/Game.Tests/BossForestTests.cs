@@ -1,3 +1,4 @@
+using System.Linq;
 using Dravirel.Boss;
 using Dravirel.Economy;
 using Dravirel.RPG;
@@ -74,6 +75,34 @@ namespace Game.Tests
             LineReader.Run("StartBossFight forest");
             LineReader.Run(":wait 0.1");
             Assert.Single(Object.FindObjectsOfType<AIForestBoss>());
+        }
+
+        [Fact]
+        public void J20_BelowTwoFifthsOfItsHealthTheForestBossStompsAndTheRocksItBringsDownHurtTheHeroUnderThem()
+        {
+            // A hero of level 5 strikes it down to 40% (no blow of his takes the rest), then grows to stand its blows.
+            World.Open(c => c.currentLevel = 5);
+            foreach (var line in new[] { "Travel forest", ":wait 2", "StartBossFight forest", ":wait 2" })
+                LineReader.Run(line);
+            var brain = BossManager.Instance.currentBossInstance.GetComponent<AIForestBoss>();
+            var health = brain.GetComponent<EnemyHealth>();
+            Fight.Strike(() => brain.transform, health, 40, health.Max * 0.4f);
+            LineReader.Run("AddXP 1000000");
+            var rocks = new System.Collections.Generic.HashSet<HurtDamager>();
+            bool crushed = false;
+            for (int i = 0; i < 400 && !crushed; i++)
+            {
+                foreach (var rock in Object.FindObjectsOfType<Dravirel.Misc.ProjectileController>())
+                    if (rock.name.StartsWith("Rock") && rocks.Add(rock.GetComponent<HurtDamager>()))
+                        rock.GetComponent<HurtDamager>().OnHurtPlayer += t => crushed |= t == Stats.Instance.gameObject;
+                // He steps under a falling rock within his reach, else keeps 3 to 6 from the boss (out of its body's touch).
+                float hero = Stats.Instance.transform.position.x, boss = brain.transform.position.x - hero;
+                var above = rocks.FirstOrDefault(r => r.gameObject.activeSelf && r.transform.position.y > 2f && Mathf.Abs(r.transform.position.x - hero) < 2.5f);
+                float dx = above != null ? above.transform.position.x - hero : Mathf.Abs(boss) < 3f ? -Mathf.Sign(boss) : Mathf.Abs(boss) > 6f ? boss : 0f;
+                LineReader.Run(Mathf.Abs(dx) < 0.2f ? ":wait 0.05" : System.FormattableString.Invariant($":axis Horizontal {Mathf.Sign(dx)} {Mathf.Min(Mathf.Abs(dx) / 6f, 0.3f)}"));
+            }
+            Assert.True(brain.lastStomp > 0f);
+            Assert.True(crushed);
         }
 
         /// <summary>The forest's slimes hurt the hero too, each hit leaving him a moment immune (the axe then passes

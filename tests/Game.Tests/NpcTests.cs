@@ -141,11 +141,13 @@ namespace Game.Tests
             LineReader.Run(":axis Horizontal -1 5");
             Assert.True(hero.position.x < Place("warder") - 1);
 
-            // At the caged NPC (8 west of the warder) E frees it: the cage goes.
+            // At the caged NPC (on the way to the portal) E frees it and opens nothing else: the bag opens next; the cage goes.
             var cage = Object.FindObjectOfType<NPCCage>();
-            LineReader.Run(":axis Horizontal -1 0.8");
+            Stations.WalkTo(hero, cage.transform.position.x);
             LineReader.Run(":key E");
             Assert.True(cage.despawned);
+            LineReader.Run(":press Inventory");
+            Assert.Equal("inventory", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu?.id);
             LineReader.Run(":wait 5.1");
             Assert.True(cage == null);
         }

@@ -116,6 +116,12 @@ namespace Game.Tests
             var window = GameObject.Find("Canvas/Dungeon/Window");
             Assert.True(window.activeSelf);
             Assert.Equal("witch", UIController_Dungeon.Instance.currentId);
+            // It reads each tier's recommended level and gear tier, and shows the normal run's loots.
+            var picker = UIController_Dungeon.Instance;
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(new[] { "Level 12 / Tier 1", "Level 15 / Tier 1", "Level 20 / Tier 1" },
+                new[] { picker.normalRecommendation, picker.heroicRecommendation, picker.mythicRecommendation }.Select(t => t.text));
+            Assert.Equal(new[] { "wooden_sword", "leather_armor", null, null }, picker.loots.Select(l => l.fade.alpha > 0 ? l.item.ID : null));
             LineReader.Run(":click Canvas/Dungeon/Window/Start");
             var clusters = RoomClusterManager.Instance;
             Assert.True(clusters.currentCluster.IsNormal);

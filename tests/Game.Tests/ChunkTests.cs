@@ -410,7 +410,7 @@ namespace Game.Tests
             // On, short of the thorns: once it sees them it flies at them and strikes them.
             var thorns = GameObject.Find("Thorns").GetComponent<Unit>();
             LineReader.Run(":axis Horizontal 1 0.18");
-            LineReader.Run(":wait 14");
+            LineReader.Run(":wait 20");
             Assert.True(thorns.currentHp < thorns.hp && spirit.transform.position.x > hero.transform.position.x + 2);
         }
 

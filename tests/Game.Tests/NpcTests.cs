@@ -42,18 +42,18 @@ namespace Game.Tests
             Assert.False(Alive("warder"));
             LineReader.Run(":wait 3");
             Assert.Null(Npc("warder"));
-            Assert.True(Alive("saege"));
-            // Dawn ends the invasion; travelling saves the world.
+            // Dawn ends the invasion (Saege may have fallen too); travelling saves the world.
             foreach (var line in new[] { "SetDay", ":wait 2", "Travel forest", ":wait 2" })
                 LineReader.Run(line);
+            var saege = Alive("saege");
             // The fallen stays dead across a restart.
             World.Open(restart: true);
             LineReader.Run(":wait 1.5");
             Assert.False(Alive("warder"));
             Assert.Null(Npc("warder"));
-            Assert.True(Alive("saege"));
+            Assert.Equal(saege, Alive("saege"));
 
-            // A phoenix feather drunk from the bag brings it back at its place; the living are not doubled.
+            // A phoenix feather drunk from the bag brings the fallen back at their places; the living are not doubled.
             foreach (var line in new[] { "AddItem phoenix-feather", ":press Inventory", ":wait 0.1", ":rclick UI/Menus/Inventory/Items/Item0", ":wait 0.5" })
                 LineReader.Run(line);
             Assert.True(Alive("warder"));

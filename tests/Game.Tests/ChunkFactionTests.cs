@@ -10,17 +10,22 @@ namespace Game.Tests
 {
     public class ChunkFactionTests
     {
-        [Fact]
-        public void J45_ASavedWorldsOrcsPlaceTheirCampsInLoadedChunksAndACampStruckDownGivesItsBuildingUp()
+        /// <summary>Opens a saved world whose orcs own that many buildings (the factions' file is keyed by the world's id).</summary>
+        public static void OpenSaved(int orcs)
         {
-            // A saved world whose orcs own 3 buildings (the factions' file is keyed by the world's id).
             Sandbox.NewDataDir();
             Dravirel.Game.PersistenceManager.noyah = null;
             var noyah = new Dravirel.Save.Noyah();
             noyah.singlePlayerWorlds[0] = new Dravirel.Save.World("Noyah", 7, "camps");
             ES3.Save("noyah", noyah);
-            ES3.Save("camps", new Dictionary<FactionKind, int> { { FactionKind.Orcs, 3 } }, new ES3Settings { path = "Factions.es3" });
+            ES3.Save("camps", new Dictionary<FactionKind, int> { { FactionKind.Orcs, orcs } }, new ES3Settings { path = "Factions.es3" });
             ChunkTests.OpenWorld(saved: true);
+        }
+
+        [Fact]
+        public void J45_ASavedWorldsOrcsPlaceTheirCampsInLoadedChunksAndACampStruckDownGivesItsBuildingUp()
+        {
+            OpenSaved(orcs: 3);
 
             // The orcs' biome: the 3 loaded rooms east of the hero each got a camp at their faction point.
             var orcs = AccessUtility.factionsDirector.Orcs;

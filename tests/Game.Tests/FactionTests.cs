@@ -25,24 +25,19 @@ namespace Game.Tests
         }
 
         /// <summary>The chunk world, its clock running (the server starts it 5 s after it has started).</summary>
-        static void Open(bool saved = false)
+        static void Open()
         {
-            ChunkTests.OpenWorld(saved);
+            ChunkTests.OpenWorld();
             LineReader.Run(":wait 5");
         }
 
         [Fact]
         public void J42_FromTheSixthDayTheFactionsBuildEachTurnSavesTheCountsTheBagShowsThemAndAtFiveAFactionAttacksThroughItsPortalsUnderItsEvent()
         {
-            // A saved world whose orcs own 4 buildings (the factions' file is keyed by the world's id).
-            Sandbox.NewDataDir();
-            Dravirel.Game.PersistenceManager.noyah = null;
-            var noyah = new Dravirel.Save.Noyah();
-            noyah.singlePlayerWorlds[0] = new Dravirel.Save.World("Noyah", 7, "camps");
-            ES3.Save("noyah", noyah);
+            // A saved world whose orcs own 4 buildings.
+            ChunkFactionTests.OpenSaved(orcs: 4);
+            LineReader.Run(":wait 5");
             var file = new ES3Settings { path = "Factions.es3" };
-            ES3.Save("camps", new Dictionary<FactionKind, int> { { FactionKind.Orcs, 4 } }, file);
-            Open(saved: true);
             LineReader.Run("SetDayTo 6");
             for (int i = 0; i < 2; i++) TurnTwice();
             Assert.Equal(4, Buildings);

@@ -47,8 +47,8 @@ public class UIController_Leveling : MonoBehaviour
         // level data.
         if (Level.Instance.current >= maxLvl) {
             xpDetail.text = "MAX";
-            // The level text is fixed at 60 rather than read from the cap field.
-            currentLevel.text = 60.ToString();
+            // The level text shows the cap.
+            currentLevel.text = maxLvl.ToString();
             progressBar.fillAmount = 1;
             return;
         }

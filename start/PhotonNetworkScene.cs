@@ -67,8 +67,8 @@ public static class PhotonNetworkScene
         return hero;
     }
 
-    /// <summary>The hero's sword: its attack clips (atk_1..3, entered on HeroCombatController's Attack1..3 from idle and
-    /// from the step before) switch its box on from a fifth to four fifths; its older hitter strikes the mobs' layer and
+    /// <summary>The hero's sword: its attack clips (atk_1..3, entered on HeroCombatController's Attack1..3 from any state, as
+    /// its combo step outlasts a pause) switch its box on from a fifth to four fifths; its older hitter strikes the mobs' layer and
     /// its damager's onDamageGUI calls the controller's OnMobHit (shake, hit stop, the melee hit particle).</summary>
     static void Sword(GameObject hero, GameObject assets)
     {
@@ -78,7 +78,7 @@ public static class PhotonNetworkScene
         {
             controller.AddParameter("Attack" + i, AnimatorControllerParameterType.Trigger);
             controller.AddState("atk_" + i, 0.3f, false);
-            controller.AddTransition(i == 1 ? "idle" : "atk_" + (i - 1), "atk_" + i, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
+            controller.AddTransition(null, "atk_" + i, false, 0f, ("Attack" + i, AnimatorConditionMode.If, 0f));
             controller.AddTransition("atk_" + i, "idle", true, 1f);
             controller.AddEvent("atk_" + i, 0.2f, nameof(ClipHitboxes.HitboxOn), "Sword");
             controller.AddEvent("atk_" + i, 0.8f, nameof(ClipHitboxes.HitboxOff), "Sword");

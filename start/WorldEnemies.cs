@@ -42,6 +42,7 @@ public static class WorldEnemies
         exchange.BloodPlagueSensor ??= WorldScene.Prefab(prefabs, "BloodPlagueSensor", typeof(RangeSensor2D));
         exchange.JudgmentFx ??= WorldScene.Prefab(prefabs, "JudgmentFx", typeof(ParticleSystem));
         exchange.bloodPlagueFx ??= WorldScene.Prefab(prefabs, "BloodPlagueFx", typeof(ParticleSystem));
+        exchange.holyHealFx ??= WorldScene.Prefab(prefabs, "HolyHealFx", typeof(ParticleSystem));
         if (Object.FindObjectOfType<ArmorManager>() == null) WorldScene.Obj("ArmorManager").AddComponent<ArmorManager>();
         if (Object.FindObjectOfType<CombatUIConfig>() == null) LootConfig(prefabs);
 

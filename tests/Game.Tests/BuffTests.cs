@@ -340,10 +340,10 @@ namespace Game.Tests
             LineReader.Run(":wait 0.1");
             Assert.Equal("2", Shown("Canvas/Leveling/Level"));
             Assert.Contains(ingame.GetComponentsInChildren<DamagePopup>(), p => p.name.StartsWith("LevelUpPopup"));
-            // At the level manager's cap (a level a frame) the level UI shows MAX.
+            // At the level manager's cap (a level a frame) the level UI shows MAX and the cap.
             LineReader.Run("AddXP 100000000");
             LineReader.Run(":wait 1.5");
-            Assert.Equal("MAX", Shown("Canvas/Leveling/XP"));
+            Assert.Equal(("MAX", "50"), (Shown("Canvas/Leveling/XP"), Shown("Canvas/Leveling/Level")));
             // A pickup from the ground: a notice of what was gained.
             PlayerInventory.Instance.AddItemByItemInstance(new ItemInstance(GlobalItemManager.Get("wood"), Rarity.Common), 3);
             LineReader.Run(":wait 0.1");

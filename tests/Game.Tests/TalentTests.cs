@@ -95,6 +95,9 @@ namespace Game.Tests
             Toggle();
             LineReader.Run(":axis Horizontal 1 1");
             LineReader.Run("AddMana 200");
+            var errors = new System.Collections.Generic.List<string>();
+            System.Action<UnityEngine.LogType, string> listen = (type, text) => { if (text.Contains("null prefab")) errors.Add(text); };
+            UnityEngine.Debug.Logged += listen;
             foreach (var input in new[] { "Skill3", "Skill2" })
             {
                 float left = dummy._current;
@@ -102,7 +105,10 @@ namespace Game.Tests
                 LineReader.Run(":wait 3.5");
                 Assert.True(dummy._current < left);
             }
+            UnityEngine.Debug.Logged -= listen;
+            // Each hit on the marked dummy shows the holy heal's effect.
             Assert.True(dummy.GetComponent<StatsModifier>().hasJudgment);
+            Assert.Empty(errors);
             LineReader.Run("reset-talents");
             Assert.Equal(0, shield.currentLevel);
             Assert.Equal(Level.Instance.current * 3, TalentManager.Instance.currentPoints);

@@ -68,7 +68,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void J37_TheChunkWorldsSkyTurnsTheMoonAt16AndAFullMoonSetsItsEventAt18ForAMoment()
+        public void J37_TheChunkWorldsSkyTurnsTheMoonAt16AndAFullMoonSetsItsEventAt18UntilTheMoonTurns()
         {
             ChunkTests.OpenWorld();
             LineReader.Run(":wait 5");
@@ -83,7 +83,10 @@ namespace Game.Tests
             for (int frame = 0; frame < 2000 && events.actualEventKey != "full_moon"; frame++) LineReader.Run("");
             Assert.Equal(("full_moon", 18, 5), (events.actualEvent.eventKey, TimeCounter.Instance.currentHour.Hours, DayCounter.Instance.daysPassed));
             Assert.True(Moon("Full"));
-            // The next frame clears it.
+            // It stands through the night, and the moon's next turn ends it.
+            LineReader.Run(":wait 1");
+            Assert.Equal("full_moon", events.actualEvent.eventKey);
+            for (int frame = 0; frame < 2000 && Moon("Full"); frame++) LineReader.Run("");
             LineReader.Run("");
             Assert.Equal("none", events.actualEvent.eventKey);
         }

@@ -86,7 +86,7 @@ namespace Dravirel.DayCycle
                 AccessUtility.eventManager.SetEvent("full_moon");
                 callFullMoon = false;
             }
-            else if(AccessUtility.eventManager.actualEventKey.Equals("full_moon") && !callFullMoon)
+            else if(AccessUtility.eventManager.actualEventKey.Equals("full_moon") && !callFullMoon && currentMoon != 3)
             {
                 AccessUtility.eventManager.SetEvent("none");
             }

@@ -131,19 +131,20 @@ namespace Game.Tests
             Assert.Contains("DIREITA!", log);
             Assert.Equal(0f, hero.GetComponent<Animator>().speed);
             Assert.NotNull(GameObject.Find("MeleeHitParticle(Clone)"));
-            // The combo's next steps, pressed after a pause, swing the sword as well.
-            var blade = GameObject.Find("OldHero(Clone)/Sword").GetComponent<BoxCollider2D>();
-            foreach (var step in new[] { "atk_2", "atk_3" })
-            {
-                foreach (var line in new[] { ":wait 1", ":press Fire1", ":wait 0.15" }) LineReader.Run(line);
-                Assert.True(hero.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(step) && blade.enabled);
-            }
             LineReader.Run(":hold Jump 0.3");
             Assert.True(hero.transform.position.y > 1);
             LineReader.Run(":wait 2");
             Assert.True(mover.grounded);
             // The level's V2 ground mob paces it: its first way is east, at 3 units a second, and it turns to face it.
             Assert.True(mob.transform.position.x > mobX + 3 && mob.facingRight);
+            // Run again, the combo's next steps, pressed after a pause, swing the sword as well.
+            LineReader.Run(":axis Horizontal 1 0.1");
+            var blade = GameObject.Find("OldHero(Clone)/Sword").GetComponent<BoxCollider2D>();
+            foreach (var step in new[] { "atk_2", "atk_3" })
+            {
+                foreach (var line in new[] { ":wait 1", ":press Fire1", ":wait 0.15" }) LineReader.Run(line);
+                Assert.True(hero.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(step) && blade.enabled);
+            }
         }
     }
 }

@@ -39,8 +39,13 @@ public class AmbientSoundManager : MonoBehaviour
         if (!SFXManager)
         {
             MessageDispatcher.AddListener("PlayVerommusIntro", PlayerWithIntro);   
-            MessageDispatcher.AddListener("StopVerommusMusic", PlayerWithIntro);   
+            MessageDispatcher.AddListener("StopVerommusMusic", StopVerommusMusic);   
         }
+    }
+
+    private void StopVerommusMusic(IMessage rmessage)
+    {
+        StopVerommusPart1();
     }
     
     void PlayerWithIntro(IMessage rmessage)
@@ -115,6 +120,7 @@ public class AmbientSoundManager : MonoBehaviour
                     s.sound.Stop();
                 }
                 
+                currentId = "";
                 return;
             }
             

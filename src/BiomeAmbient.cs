@@ -162,12 +162,26 @@ public class BiomeAmbient : MonoBehaviour
         }
         
         tween = source.DOFade(0, 5f);
+        StoreTween(source, tween);
         tween.onComplete += () =>
         {
             source.clip = sound;
             source.loop = true;
             source.Play();
             tween = source.DOFade(1, 5f);
+            StoreTween(source, tween);
         };
+    }
+
+    private void StoreTween(AudioSource source, TweenerCore<float, float, FloatOptions> tween)
+    {
+        if (source == musicSource)
+        {
+            fadeTween = tween;
+        }
+        else
+        {
+            ambientFadeTween = tween;
+        }
     }
 }

@@ -83,6 +83,7 @@ public class BossMarker : NetworkBehaviour
                 }
                 else
                 {
+                    bar.GetComponent<FloatingHealthBar>().SetBossName(bossName);
                     bar.SetActive(true);
                 }
             }

@@ -48,19 +48,18 @@ public class BuildingHealth : NetworkBehaviour, IHealth
     }
 
     /// <summary>
-    /// Runs after two seconds and dips HP by 2 five times, restoring it 0.8s after each dip. This
-    /// raises the events on the side that runs it.
+    /// Runs after two seconds and dips the shown HP by 2 five times, restoring it 0.8s after each dip.
+    /// The synced HP is not changed. This raises the events on the side that runs it.
     /// </summary>
     IEnumerator DebugHPBarOnClient()
     {
         yield return new WaitForSeconds(2f);
         for (int i = 0; i < 5; i++)
         {
-            currentHp -= 2f;
-            OnHPChange?.Invoke(Normalized, currentHp, maxHp, 0f);
-            OnAddHP?.Invoke(Normalized, currentHp, maxHp, 0f);
+            float shownHp = currentHp - 2f;
+            OnHPChange?.Invoke(shownHp / maxHp * 100, shownHp, maxHp, 0f);
+            OnAddHP?.Invoke(shownHp / maxHp * 100, shownHp, maxHp, 0f);
             yield return new WaitForSeconds(.8f);
-            currentHp += 2f;
             OnHPChange?.Invoke(Normalized, currentHp, maxHp, 0f);
             OnAddHP?.Invoke(Normalized, currentHp, maxHp, 0f);
         }

@@ -31,6 +31,6 @@ public class CombatRaycastTest : MonoBehaviour
         RaycastHit2D hit3 = Physics2D.Raycast((Vector2)new Vector2(transform.position.x, transform.position.y - 5), Vector2.right, 2 , mask);
 
         // Only the first ray's result is logged.
-        Debug.Log((Vector3)hit1.transform.position);
+        if (hit1.collider != null) Debug.Log((Vector3)hit1.transform.position);
     }
 }

@@ -123,9 +123,16 @@ namespace Dravirel.AI
             _stateMachine.ChangeState(_hit);
             yield return new WaitForSecondsRealtime(hitTime);
 
-            // After a hit the mob always returns to wandering, even if it was in combat, but
-            // attacking is left unchanged.
-            StartCoroutine("NonCombatTransistor");
+            // After a hit the mob returns to combat if it still has a target, otherwise to wandering.
+            if (attacking && _target != null)
+            {
+                _stateMachine.ChangeState(new ApproxCombatState(_stateMachine, _rigidbody2D, walkSpeed, this.transform, _target, this, _distanceToGiveUpAggro));
+            }
+            else
+            {
+                attacking = false;
+                StartCoroutine("NonCombatTransistor");
+            }
         }
 
         public IEnumerator DeathRoutine()

@@ -168,6 +168,7 @@ namespace Dravirel.AI
         /// </summary>
         public void Cancel()
         {
+            StopAllCoroutines();
             if(_animator != null)
             {
                 _animator.SetBool(paramName, false);

@@ -42,6 +42,10 @@ namespace Dravirel.AI.States.Combat
         public void Execute()
         {
             DefineDirection();
+            if (_target != null)
+            {
+                TargetIsFar();
+            }
         }
         
         public void FixedExecute()

@@ -36,7 +36,7 @@ namespace Dravirel.BehaviourDesignerActions
         {
             // Components and the target position are fetched on every start, so the rush works
             // without OnAwake.
-            if (target != null)
+            if (target != null && target.Value != null)
             {
                 rb2d = owner.Value.GetComponent<Rigidbody2D>();
                 unit = owner.Value.GetComponent<Unit>();

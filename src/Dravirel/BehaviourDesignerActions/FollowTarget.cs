@@ -52,9 +52,10 @@ namespace Dravirel.BehaviourDesignerActions
             // On mob x distance, remain idle
             if (Vector2.Distance(new Vector2(mob.position.x, mob.transform.position.y), new Vector2(target.Value.position.x, mob.transform.position.y)) < distanceToStop.Value)
             {
-                // Zeroing direction makes the next physics step write zero horizontal speed, so
-                // the mob halts in place.
+                // Horizontal speed is zeroed here, since the task ends before another physics
+                // step runs, so the mob halts in place.
                 direction = 0;
+                rb2d.velocity = new Vector2(0f, rb2d.velocity.y);
                 return TaskStatus.Success;
             }
             // Continuing, follow the object

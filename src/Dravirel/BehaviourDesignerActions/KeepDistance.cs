@@ -48,18 +48,20 @@ namespace Dravirel.BehaviourDesignerActions
             // from this run.
             entryTime = Time.time;
 
-            if (target != null)
+            rb2d = owner.Value.GetComponent<Rigidbody2D>();
+            unit = owner.Value.GetComponent<Unit>();
+            mob = owner.Value.transform;
+            _animator = mob.GetComponent<Animator>();
+
+            if (target.Value == null)
             {
-                rb2d = owner.Value.GetComponent<Rigidbody2D>();
-                unit = owner.Value.GetComponent<Unit>();
-
-                mob = owner.Value.transform; 
-                // The target position is fixed for the whole run, so the mob retreats from a point
-                // and does not track a moving target.
-                targetPosition = target.Value.transform.position;
-                _animator = mob.GetComponent<Animator>();
-
+                finish = true;
+                return;
             }
+
+            // The target position is fixed for the whole run, so the mob retreats from a point
+            // and does not track a moving target.
+            targetPosition = target.Value.transform.position;
 
             // If already far enough on entry, the task finishes at once without waiting for
             // timeInKd.

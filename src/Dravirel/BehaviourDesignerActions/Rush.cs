@@ -40,7 +40,7 @@ namespace Dravirel.BehaviourDesignerActions
         // Called when this Task is enabled and is about to run for the first time.
         public override void OnStart()
         {
-            if (target != null)
+            if (target != null && target.Value != null)
             {
                 rb2d = owner.Value.GetComponent<Rigidbody2D>();
                 unit = owner.Value.GetComponent<Unit>();
@@ -64,8 +64,8 @@ namespace Dravirel.BehaviourDesignerActions
         {
             if(rb2d == null || unit == null || target.Value == null)
             {
-                _animator.SetFloat("Speed", 0);
-                rb2d.velocity = Vector2.zero;
+                if (_animator != null) _animator.SetFloat("Speed", 0);
+                if (rb2d != null) rb2d.velocity = Vector2.zero;
                 return TaskStatus.Failure;
             }
 

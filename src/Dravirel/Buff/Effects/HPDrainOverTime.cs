@@ -38,6 +38,7 @@ namespace Dravirel.Buff.Effects
             Action(target);
 
             OriginAction(origin);
+            lastHeal = Time.time;
         }
         public override void Remove()
         {
@@ -45,9 +46,9 @@ namespace Dravirel.Buff.Effects
         }
         public override void Renew()
         {
-            // Strict comparison with lastHeal starting at 0: the first tick fires only once
-            // Time.time passes damageFrequency, e.g. frequency 2 means the first tick is after 2
-            // s.
+            // Strict comparison with lastHeal set in Apply: the first tick fires only once
+            // damageFrequency seconds have passed since Apply, e.g. frequency 2 means the first
+            // tick is 2 s after Apply.
             if (lastHeal + damageFrequency < Time.time)
             {
                 // Damage comes before the heal, and lastHeal is updated after both, so one tick

@@ -19,9 +19,9 @@ namespace Dravirel.Buff.Effects
         {
             base.Build(target, origin);
 
-            // When fixedValue is true the amount scales from the target's maximum hp; when it is
-            // false, power is used as a flat value. Both add the origin's attribute bonus.
-            if (fixedValue)
+            // When fixedValue is false the amount scales from the target's maximum hp; when it is
+            // true, power is used as a flat value. Both add the origin's attribute bonus.
+            if (!fixedValue)
             {
                 healAmount = AttributeSummer.CalcPercentage(power, target.hp) + AttributeSummer.Calc(origin, this);
             }

@@ -383,7 +383,7 @@ namespace Dravirel.Buildings
         void HandleDestruction()
         {
             RpcShowBuildingFX("destruction");
-            CmdSetToken("", false);
+            LoadBuilding("", false);
         }
 
         public void Destruct()

@@ -11,6 +11,11 @@ namespace Dravirel.Buildings
             MessageDispatcher.AddListener("InvasionEnd", RHandler);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("InvasionEnd", RHandler);
+        }
+
         void RHandler(IMessage rmessage)
         {
             if (gameObject.activeInHierarchy && container.CurrentHP > 0)

@@ -107,7 +107,7 @@ namespace Dravirel.Character.Movement
             // Pressing down inside a ClimbIn zone slides the character to the zone's first child
             // over 0.5 s; Climbing is invoked after the same 0.5 s so the climb starts when the
             // move ends.
-            if (canClimbIn && !isClimbing && _player.GetAxisRaw("Vertical") < -JoystickDeadzone.deadZone)
+            if (canClimbIn && !isClimbing && !climbingIn && _player.GetAxisRaw("Vertical") < -JoystickDeadzone.deadZone)
             {
                 transform.DOMove(climbInPoint.position, 0.5f);
                 climbingIn = true;
@@ -316,9 +316,9 @@ namespace Dravirel.Character.Movement
         /// </summary>
         private void ClimbPlatform(Vector2 climbOutPoint)
         {
-            // Ignored while already climbing in or out, so the same trigger cannot restart the
-            // climb-out.
-            if (!climbingOut && !climbingIn)
+            // Ignored when not climbing or while already climbing in or out, so the same trigger
+            // cannot restart the climb-out.
+            if (isClimbing && !climbingOut && !climbingIn)
             {
                 StopClimbing();
                 _animator.speed = 1f;

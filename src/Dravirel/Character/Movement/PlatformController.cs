@@ -24,6 +24,11 @@ namespace Dravirel.Character.Movement
             if (canUse && Input.GetKey(KeyCode.Space) && Input.GetAxisRaw("Vertical") < 0f && !deactivated)
             {
                 deactivated = true;
+                if (IsInvoking("Reactivate"))
+                {
+                    CancelInvoke("Reactivate");
+                    Reactivate();
+                }
                 platform.enabled = false;
                 // The disabled collider is stored separately because entering another platform
                 // replaces platform before Reactivate runs.

@@ -204,8 +204,8 @@ namespace Dravirel.City {
             // CancelInvoke comes first so rebuilding or upgrading a tower never leaves two Shoot
             // loops running. With shootCooldown 2, the first shot comes 2 s after building and
             // then every 2 s.
+            CancelInvoke("Shoot");
             if (IsTower) {
-                CancelInvoke("Shoot");
                 InvokeRepeating("Shoot", 2f, currentTower.shootCooldown);
             }
 
@@ -271,7 +271,8 @@ namespace Dravirel.City {
                 if (!IsTargetValid()) {
                     if (vision.DetectedObjects.Count > 0) {
                         GameObject targetObject =
-                            vision.DetectedObjects.FirstOrDefault(FindValidTargetPredicate);
+                            vision.DetectedObjects.FirstOrDefault(o => FindValidTargetPredicate(o) &&
+                                o.GetComponent<IHurtBox>().Type == InstanceType.Enemy);
 
                         if (targetObject != null) {
                             // OnDetectTarget also requires an Enemy type, so a living non-enemy
@@ -318,6 +319,7 @@ namespace Dravirel.City {
                 // does not fire a second destruction effect.
                 _buildingHealth.currentHp = 0f;
                 NetworkbuildingType = BuildingType.None;
+                CancelInvoke("Shoot");
                 ClearFarm();
             }
         }
@@ -330,6 +332,7 @@ namespace Dravirel.City {
 
                 _buildingHealth.currentHp = 0f;
                 NetworkbuildingType = BuildingType.None;
+                CancelInvoke("Shoot");
             }
         }
         
@@ -340,9 +343,9 @@ namespace Dravirel.City {
         }
 
         protected virtual void OnDetectTarget(GameObject target, Sensor sensor) {
-            // A tower keeps its current target while it exists; newly detected enemies are ignored
+            // A tower keeps its current target while it is valid; newly detected enemies are ignored
             // until it is lost or invalid.
-            if (!HasTarget) {
+            if (!IsTargetValid()) {
                 IHurtBox targetHurt = target.GetComponent<IHurtBox>();
                 if (targetHurt != null && targetHurt.Type == InstanceType.Enemy) {
 
@@ -461,9 +464,9 @@ namespace Dravirel.City {
 
         public void UpdateFertilizerProgress() {
             if(currentFertilizer != null) {
-                // Advanced by fixedDeltaTime although called from Update, so the real rate depends
-                // on frame rate versus the fixed step.
-                currentFertilizerProgress += 1f * Time.fixedDeltaTime;
+                // Advanced by deltaTime since it is called from Update, so it counts real seconds
+                // regardless of frame rate.
+                currentFertilizerProgress += 1f * Time.deltaTime;
                 
             } else {
                 currentFertilizerProgress = 0f;

@@ -29,6 +29,7 @@ namespace Dravirel.City
         private StatsModifier _statsModifier;
 
         public bool burning;
+        private Coroutine _burningRoutine;
         
         // Start is called before the first frame update
         void Start()
@@ -118,10 +119,9 @@ namespace Dravirel.City
         {
             if (isServer)
             {
-                // Stopping by name does not halt a coroutine started from an IEnumerator, so
-                // repeated burns can stack.
-                StopCoroutine("Burning");
-                StartCoroutine(Burning(value, timing));
+                // Stop the burn already running, if any, so a new burn replaces it.
+                if (_burningRoutine != null) StopCoroutine(_burningRoutine);
+                _burningRoutine = StartCoroutine(Burning(value, timing));
             }
         }
 

@@ -236,6 +236,8 @@ namespace Dravirel.Combat
         {
             dead = false;
             ResetHealthPoints();
+            if (unit != null)
+                unit.NetworkcurrentHp = healthPoints;
             onHeal.Invoke(healthPoints, this.gameObject);
         }
 

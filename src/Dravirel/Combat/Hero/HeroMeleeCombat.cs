@@ -128,7 +128,7 @@ namespace Dravirel.Combat.Hero
             }
         }
 
-        [Header("Network")][SyncVar] public float animSpeed;
+        [Header("Network")][SyncVar] public float animSpeed = 1;
 
         void Update()
         {

@@ -39,9 +39,9 @@ namespace Dravirel.Combat
             if (invertDirection && inverted == true)
                 newDirection = -newDirection;
 
-            // The velocity is scaled by the frame time, so the start speed depends on frame rate.
-            // SpeedKeeper receives the unscaled value.
-            rigidbody.velocity = newDirection * velocity * Time.deltaTime;
+            // The velocity is scaled by the fixed step, as SpeedKeeper scales it, so the start speed
+            // does not depend on frame rate. SpeedKeeper receives the unscaled value.
+            rigidbody.velocity = newDirection * velocity * Time.fixedDeltaTime;
 
             Dravirel.Physics.SpeedKeeper speedKeeper = go.GetComponent<Dravirel.Physics.SpeedKeeper>();
             if(speedKeeper != null)

@@ -49,6 +49,8 @@ namespace Dravirel.Corruption
 
         [SyncVar]
         public string corruptionSources;
+
+        private float lastCorruptionDay = -1;
         
 
         public float HowManyLevelsDoWeHave
@@ -105,7 +107,12 @@ namespace Dravirel.Corruption
         
         void SumDailyCorruption()
         {
-            currentCorruption += BaseDailyCorruption;
+            float day = DayCounter.Instance.CurrentDay;
+            if (day != lastCorruptionDay)
+            {
+                lastCorruptionDay = day;
+                currentCorruption += BaseDailyCorruption;
+            }
         }
 
         void CalculateMobLevel(IMessage message)

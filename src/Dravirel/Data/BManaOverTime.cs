@@ -32,6 +32,7 @@ namespace Dravirel.Data
             BuffManager.Instance.AddBuff(buffInfo);
             // The handle is kept so Remove, called by BuffManager at the end of duration, can stop
             // the loop.
+            Timing.KillCoroutines(_coroutine);
             _coroutine = Timing.RunCoroutine(ManaOverTime(buffInfo));
         }
 

@@ -47,6 +47,16 @@ namespace Dravirel.DayCycle
 
         }
 
+        void OnDestroy()
+        {
+            com.ootii.Messages.MessageDispatcher.RemoveListener("PlayerTraveling", OnEnterRoom);
+            com.ootii.Messages.MessageDispatcher.RemoveListener("OnNightStart", OnNightStart);
+            com.ootii.Messages.MessageDispatcher.RemoveListener("OnDayStart", OnDayStart);
+
+            com.ootii.Messages.MessageDispatcher.RemoveListener("RainStart", HandleRainEvent);
+            com.ootii.Messages.MessageDispatcher.RemoveListener("RainEnd", HandleRainEvent);
+        }
+
         void HandleRainEvent(com.ootii.Messages.IMessage msg)
         {
             // Rain start and end both re-run the full room setup, which picks rain or day colours

@@ -54,6 +54,7 @@ public static class ChunkHeroCombat
         hitter.networkDamager = damager;
         hitter.whatIsEnemy = 1 << ChunkCombat.MobLayer;
         hitter.skill = game.skillDatabase.skills.Find(s => s.ID == "slash");
+        hero.AddComponent<Mirror.NetworkAnimator>().animator = hero.GetComponent<Animator>();
         hero.AddComponent<HeroMelee>().damagers.Add(damager);
         // The sword's hit sounds: the owner's sorter plays its first clip on each hit of its damagers.
         var hitSounds = hero.AddComponent<MultiDamagerNetworkSoundSorter>();

@@ -6,5 +6,8 @@ namespace Mirror
     public class NetworkAnimator : NetworkBehaviour
     {
         public UnityEngine.Animator animator;
+
+        /// <summary>Sets the trigger on the owner's animator; the host has no other client to send it to.</summary>
+        public void SetTrigger(string triggerName) => animator.SetTrigger(triggerName);
     }
 }

@@ -54,7 +54,10 @@ namespace Dravirel.DefinitiveCombat {
         [ClientRpc]
         void RpcFreezeOnNetwork() {
             // The owner has already frozen locally in Freeze, so the relay skips it.
-            if (!hasAuthority) StartCoroutine("FreezeRoutine");
+            if (!hasAuthority) {
+                freezeTime = _unit.grounded ? groundFreezeTime : airFreezeTime;
+                StartCoroutine("FreezeRoutine");
+            }
         }
 
         void Freeze() {
@@ -107,7 +110,7 @@ namespace Dravirel.DefinitiveCombat {
                 var atkTrigger = attackQueue.Dequeue();
                 var atkTriggerName = "Attack" + atkTrigger.ToString();
 
-                _animator.SetTrigger(atkTriggerName);
+                _networkAnimator.SetTrigger(atkTriggerName);
             }
 
             // insures that players wont be able to damage on the proc attack state

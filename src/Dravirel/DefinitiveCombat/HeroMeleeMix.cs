@@ -76,7 +76,7 @@ namespace Dravirel.DefinitiveCombat {
                 var atkTrigger = attackQueue.Dequeue();
                 var atkTriggerName = "Attack" + atkTrigger.ToString();
 
-                _animator.SetTrigger(atkTriggerName);
+                _networkAnimator.SetTrigger(atkTriggerName);
             }
                         
             // The casting, hanging and procAtk checks of HeroMelee are absent; only paralysis

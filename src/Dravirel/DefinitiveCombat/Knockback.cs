@@ -59,9 +59,9 @@ namespace Dravirel.DefinitiveCombat {
             // Immune units ignore the push entirely.
             if (immune) return;
 
+            if (knockbackTween != null && knockbackTween.IsActive()) knockbackTween.Kill();
             knockbackTween = null;
-            // A new push does not kill a running one; both tweens move the transform until one
-            // ends.
+            // A new push kills a running one, so only one tween moves the transform at a time.
             knockbackTween = _transform.DOMove(
                 (Vector2)this.transform.position + (dir2d * magnitude),
                 duration

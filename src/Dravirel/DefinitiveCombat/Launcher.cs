@@ -60,7 +60,7 @@ namespace Dravirel.DefinitiveCombat
             if (inverted)
                 direction *= -1;
 
-            rigidbody.velocity = direction * velocity * Time.deltaTime;
+            rigidbody.velocity = direction * velocity * Time.fixedDeltaTime;
             var speedKeeper = projectile.GetComponent<SpeedKeeper>();
             if (speedKeeper != null)
             {
@@ -84,7 +84,7 @@ namespace Dravirel.DefinitiveCombat
             var rigidbody = projectile.GetComponent<Rigidbody2D>();
             rigidbody.gravityScale = 0;
 
-            rigidbody.velocity = direction * velocity * Time.deltaTime;
+            rigidbody.velocity = direction * velocity * Time.fixedDeltaTime;
             var speedKeeper = projectile.GetComponent<SpeedKeeper>();
             if (speedKeeper != null)
             {

@@ -34,6 +34,10 @@ namespace Dravirel.DefinitiveCombat.Misc
 				// Velocity is scaled by deltaTime, so speed is per physics step, not per second.
 				rb2d.velocity = new Vector2(0, speed * Time.deltaTime);
 			}
+			else if (rising)
+			{
+				rb2d.velocity = Vector2.zero;
+			}
 			if (fronting)
 			{
 				rb2d.velocity = new Vector2((_controller.facingRight ? frontSpeed : -frontSpeed) * Time.deltaTime, 0);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Mirror;
 using Dravirel.DefinitiveCombat.Scriptable;
@@ -20,6 +21,7 @@ namespace Dravirel.DefinitiveCombat
         public bool onStay;
         private float hitRate = 0.8f;
         public float lastHit = 0;
+        private Dictionary<Unit, float> lastHits = new Dictionary<Unit, float>();
 
         void Start()
         {
@@ -89,15 +91,17 @@ namespace Dravirel.DefinitiveCombat
 
                 if (whatIsEnemy == (whatIsEnemy | (1 << other.gameObject.layer)))
                 {
-                    if (Time.time < lastHit + hitRate)
-                    {
-                        return;
-                    }
-                    lastHit = Time.time;
                     var go = other.gameObject;
                     var unit = other.GetComponent<Unit>();
                     if (unit)
                     {
+                        float last;
+                        if (lastHits.TryGetValue(unit, out last) && Time.time < last + hitRate)
+                        {
+                            return;
+                        }
+                        lastHits[unit] = Time.time;
+                        lastHit = Time.time;
                         Attack atk = new Attack(skill, this.unit, unit, Attack.IsLeftOfTheTarget(transform, go.transform));
 
                         if (OnHit != null)

@@ -114,6 +114,8 @@ namespace UnityEngine
                 .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => (T)p.Value).ToArray();
         }
         public static Object[] LoadAll(string path) => LoadAll<Object>(path);
+        /// <summary>The loaded objects, inactive ones too.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
     }
 
     /// <summary>Layer names as the project's tag manager holds them; the host may name more.</summary>

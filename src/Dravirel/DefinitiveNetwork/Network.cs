@@ -205,7 +205,14 @@ namespace Dravirel.DefinitiveNetwork
             base.OnClientDisconnect(conn);
             // Saves the inventory before the disconnected screen is shown.
             GameObject.FindGameObjectWithTag("Inventory").GetComponent<InventoryState>().SaveInv();
-            GameObject.FindGameObjectWithTag("Disconnected").SetActive(true);
+            foreach (GameObject panel in Resources.FindObjectsOfTypeAll<GameObject>())
+            {
+                if (panel.scene.IsValid() && panel.CompareTag("Disconnected"))
+                {
+                    panel.SetActive(true);
+                    break;
+                }
+            }
         }
     }
 }

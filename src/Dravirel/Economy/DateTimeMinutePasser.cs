@@ -51,10 +51,7 @@ namespace Dravirel.Economy
 		{
 			// Rebuilt from date and hour-minute parts only; both sides are built the same way, so
 			// only their order matters.
-			DateTime t2 = new DateTime();
-            t2 = t2.AddYears(t1.Year);
-            t2 = t2.AddMonths(t1.Month);
-            t2 = t2.AddDays(t1.Day);
+			DateTime t2 = new DateTime(t1.Year, t1.Month, t1.Day);
 			
             t2 = t2.AddHours(t1.Hour);
             t2 = t2.AddMinutes(t1.Minute);

@@ -41,6 +41,7 @@ namespace Dravirel.Economy
         {
             maxHp = hp;
             _spriteRenderer = GetComponent<SpriteRenderer>();
+            _collider2D = GetComponent<Collider2D>();
         }
 
         public float NormalizedHP

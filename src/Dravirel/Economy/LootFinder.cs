@@ -77,19 +77,19 @@ namespace Dravirel.Economy
         {
             List<PlayerName> players = new List<PlayerName>();
 
-            PlayerName.Instance.netIdentity.observers.ForEach(p => {
+            netIdentity.observers.ForEach(p => {
                 var name = p.Value.identity.gameObject.GetComponent<PlayerName>();
                 players.Add(name);
             });
 
-            var target = players.FirstOrDefault(p => p.ID != PlayerName.Instance.ID);
+            var target = players.FirstOrDefault(p => p.ID == id);
 
             if(target != null)
             {
                 var targetLootFinder = target.GetComponent<LootFinder>();
                 if (targetLootFinder != null)
                 {
-                    SpawnBagOn(itemId,amount, position);
+                    targetLootFinder.SpawnBagOn(itemId,amount, position);
                 }
             }
         }

@@ -71,6 +71,8 @@ namespace Dravirel.Economy
                 case Rarity.Legendary:
                     rarities[4].SetActive(true);
                     break;
+                case Rarity.Corrupted:
+                    break;
                 default:
                     throw new System.ArgumentOutOfRangeException();
             }

@@ -67,9 +67,9 @@ namespace Dravirel.Enchanting
             foreach (Slot s in itemList)
             {
                 // Items go back only when the inventory has room; the rest stay in the grid.
-                if (s.item != null && !inventory.isFull(s.item.data, 1))
+                if (s.item != null && !inventory.isFull(s.item.data, s.amount))
                 {
-                    inventory.Add(s.item, 1);
+                    inventory.Add(s.item, s.amount);
                     s.Clean();
                 }
             }
@@ -131,21 +131,21 @@ namespace Dravirel.Enchanting
                     if (tier <= 3)
                     {
                         // The source item is kept when the output would pass 99.
-                        if (PutInGreen(1 + (2 * (tier - 1))))
+                        if (PutInGreen((1 + (2 * (tier - 1))) * s.amount))
                         {
                             s.Clean();
                         }
                     }
                     else if (tier <= 6)
                     {
-                        if (PutInBlue((1 + (2 * (tier - 4)))))
+                        if (PutInBlue((1 + (2 * (tier - 4))) * s.amount))
                         {
                             s.Clean();
                         }
                     }
                     else
                     {
-                        if (PutInPurple((1 + (2 * (tier - 7)))))
+                        if (PutInPurple((1 + (2 * (tier - 7))) * s.amount))
                         {
                             s.Clean();
                         }

@@ -66,12 +66,16 @@ namespace Dravirel.Entity
                 if (GlobalEntityManager.GlobalEntities.ContainsKey(gatherSetting.prefab.name))
                 {
                     var globalEntity = GlobalEntityManager.GlobalEntities[gatherSetting.prefab.name];
-                    // Once the cap is reached, the limit stays at its default and the spawn always
-                    // passes. The count goes up before the roll, even when the roll then fails.
+                    // Once the cap is reached, nothing spawns. The count goes up before the roll,
+                    // even when the roll then fails.
                     if (globalEntity.CanSpawn())
                     {
                         maxSpawn = globalEntity.currentSpawnChance;
                         globalEntity.Add();
+                    }
+                    else
+                    {
+                        return null;
                     }
                 }
 

@@ -32,6 +32,8 @@ namespace Dravirel.Factions {
 
         private ES3Settings _settings;
 
+        private bool _chaosAttackStarted;
+
         public void Awake() {
             AccessUtility.factionsDirector = this;
         }
@@ -52,13 +54,14 @@ namespace Dravirel.Factions {
                 return;
             }
 
-            // This runs every frame of hour 18 on every seventh day, so the Chaos count is set to
-            // 10 again each frame.
-            if (AccessUtility.timeCounter.currentHour.Hours == 18 &&
-                (AccessUtility.dayCounter.daysPassed + 1) % 7 == 0) {
+            // Hour 18 on every seventh day starts the Chaos attack once, setting its count to 10.
+            bool chaosHour = AccessUtility.timeCounter.currentHour.Hours == 18 &&
+                (AccessUtility.dayCounter.daysPassed + 1) % 7 == 0;
+            if (chaosHour && !_chaosAttackStarted) {
                 Chaos.currentBuildings = 10;
                 Chaos.StartAttack();
             }
+            _chaosAttackStarted = chaosHour;
         }
 
         /// <summary>

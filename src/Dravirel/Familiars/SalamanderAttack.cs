@@ -7,6 +7,7 @@ namespace Dravirel.Familiars {
     public class SalamanderAttack : IFamiliarEffect {
         public override void ApplyEffect(float power, float secondaryPower) {
             // Clearing first keeps a recast from stacking a second "salamander" modifier.
+            CancelInvoke("RemoveBuff");
             RemoveBuff();
 
             Stats.Instance.attack.AddModifier(new AttributeModifier(power, "salamander", AttributeType.FlatPercentage));

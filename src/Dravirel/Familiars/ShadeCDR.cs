@@ -8,6 +8,7 @@ namespace Dravirel.Familiars {
         public override void ApplyEffect(float power, float secondaryPower) {
             // Removing first stops repeated casts from stacking.
             RemoveBuff();
+            CancelInvoke("RemoveBuff");
             
             Stats.Instance.cooldownReduction.AddModifier(new AttributeModifier(power, "shade", AttributeType.FlatPercentage));
             

@@ -7,6 +7,7 @@ namespace Dravirel.Familiars {
     public class WispSpeed : IFamiliarEffect {
         public override void ApplyEffect(float power, float secondaryPower) {
             // Clearing first keeps recasts from stacking.
+            CancelInvoke("RemoveBuff");
             RemoveBuff();
 
             Stats.Instance.moveSpeed.AddModifier(new AttributeModifier(power, "wisp", AttributeType.BasePercentage));

@@ -24,7 +24,10 @@ public class UIRecipe : MonoBehaviour
         ingredients = GameObject.Find("IngredientsContent");
         crafting = AccessUtility.crafting;
         inventory = AccessUtility.inventory;
-        craftable = true;
+        if (recipe == null)
+        {
+            craftable = true;
+        }
     }
 
     public void Show()

@@ -158,7 +158,7 @@ namespace Dravirel.Game
         /// <summary>
         /// Writes hour, day, NPC states and gate states into the saved world whose seed matches the
         /// networked world, then persists the whole save file. Does nothing if no world has that
-        /// seed, and any exception is swallowed, so a failed save leaves no trace.
+        /// seed, and any exception is caught and logged as an error.
         /// </summary>
         public void Save()
         {
@@ -214,6 +214,7 @@ namespace Dravirel.Game
             }
             catch (Exception e)
             {
+                Debug.LogException(e);
 
             }
         }

@@ -72,8 +72,12 @@ namespace Dravirel.GameInput
                     id = player.controllers.Keyboard.id;
                     break;
                 case ControllerType.Joystick:
-                    // Takes the first joystick assigned to the player; with none assigned this
-                    // index throws.
+                    // Takes the first joystick assigned to the player; with none assigned the
+                    // empty result is returned.
+                    if (player.controllers.Joysticks.Count == 0)
+                    {
+                        return b;
+                    }
                     id = player.controllers.Joysticks[0].id;
                     break;
                 default:

@@ -84,14 +84,14 @@ namespace Dravirel.GameInput
         }
 
         /// <summary>
-        /// Reads the player's first joystick, so it throws when the player has no joystick.
+        /// Reads the player's first joystick, or null when the player has no joystick.
         /// </summary>
-        Controller joystick => player.controllers.GetController(ControllerType.Joystick, player.controllers.Joysticks[0].id);
+        Controller joystick => player.controllers.joystickCount == 0 ? null : player.controllers.GetController(ControllerType.Joystick, player.controllers.Joysticks[0].id);
         ControllerMap joystickMap
         {
             get
             {
-                if (keyboard == null)
+                if (joystick == null)
                 {
                     return null;
                 }
@@ -241,7 +241,10 @@ namespace Dravirel.GameInput
 
         public void DeleteMap(ControllerMap map, string action)
         {
-            map.DeleteElementMapsWithAction(action);
+            if (map != null)
+            {
+                map.DeleteElementMapsWithAction(action);
+            }
             Save(null);
         }
 
@@ -274,6 +277,10 @@ namespace Dravirel.GameInput
 
                 PrepareRebiding();
                 StartCoroutine(RebidingListening(mapper, map, name, axisRange));
+            }
+            else
+            {
+                Save(null);
             }
         }
 

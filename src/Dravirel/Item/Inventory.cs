@@ -589,7 +589,7 @@ namespace Dravirel.Item
         {
             var list = new List<Slot>();
 
-            foreach (Transform t in acessoriesGrid.transform)
+            foreach (Transform t in itemGrid.transform)
             {
                 var slot = t.gameObject.GetComponent<Slot>();
                 

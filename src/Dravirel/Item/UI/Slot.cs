@@ -228,7 +228,7 @@ namespace Dravirel.Item.UI
         }
 
         /// <summary>
-        /// Every branch returns true, so Shortcut always takes one matching item from the
+        /// Returns false when a bucket collected nothing, so Shortcut then takes nothing from the
         /// inventory.
         /// </summary>
         bool Use()
@@ -240,6 +240,8 @@ namespace Dravirel.Item.UI
                 // had room for it.
                 if (BucketBehaviour())
                     Consume(1);
+                else
+                    return false;
             }
             else if (item.data.ID.Equals("scroll-of-escape"))
             {
@@ -342,8 +344,9 @@ namespace Dravirel.Item.UI
 
             // The slot first runs the item's effect, then takes one from the shared inventory
             // count. Its own amount is updated later in Update.
+            var data = item.data;
             if (Use())
-                inventory.Consume(item.data, 1);
+                inventory.Consume(data, 1);
         }
 
         /// <summary>

@@ -455,6 +455,8 @@ namespace Game.Tests
             // The fall plays a copy of its fall particle where the tree stood.
             Assert.Equal(tree.transform.position, GameObject.Find("FallParticle(Clone)").transform.position);
             Assert.False(tree.gameObject.activeSelf);
+            // The logs become collectable 2 s after they are thrown.
+            LineReader.Run(":wait 1.5");
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
             Assert.Equal(("Wood", 3), (bag.items.Single().item.name, bag.items.Single().amount));
             LineReader.Run(":hover UI/BagWindow/Items/Slot0");

@@ -49,7 +49,7 @@ namespace Dravirel.Items
         public void OnTriggerStay2D(Collider2D other) {
             // The getting flag and the disabled trigger together stop a second overlap from
             // crediting the same drop twice.
-            if (other.CompareTag("Player") && !getting) {
+            if (other.CompareTag("Player") && collectable && !getting) {
                 targetId = other.GetComponent<PlayerIdentity>().id;
                 _trigger2D.enabled = false;
                 getting = true;

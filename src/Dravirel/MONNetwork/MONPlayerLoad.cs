@@ -277,7 +277,7 @@ namespace Dravirel.MONNetwork
                     if (TalentManager.Instance != null)
                     {
                         TalentManager.Instance.ResetPoints();
-                        character.talents.Clear();
+                        character.talents?.Clear();
                     }
                 }
                 else

@@ -41,9 +41,11 @@ namespace com.ootii.Messages
             if (!list.Contains(rHandler)) list.Add(rHandler);
         }
 
-        public static void RemoveListener(string rMessageType, MessageHandler rHandler)
+        public static void RemoveListener(string rMessageType, MessageHandler rHandler) => RemoveListener(rMessageType, "", rHandler);
+
+        public static void RemoveListener(string rMessageType, string rFilter, MessageHandler rHandler)
         {
-            if (rMessageType != null && listeners.TryGetValue(rMessageType, out var byFilter) && byFilter.TryGetValue("", out var list))
+            if (rMessageType != null && listeners.TryGetValue(rMessageType, out var byFilter) && byFilter.TryGetValue(rFilter ?? "", out var list))
                 list.Remove(rHandler);
         }
 

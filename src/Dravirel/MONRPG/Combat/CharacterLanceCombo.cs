@@ -49,6 +49,8 @@ namespace Dravirel.MONRPG.Combat
 
         CharacterHold _hold;
 
+        MessageHandler _onStartDash;
+
         protected override void Initialization()
         {
             base.Initialization();
@@ -77,15 +79,31 @@ namespace Dravirel.MONRPG.Combat
             MessageDispatcher.AddListener("MeleeCombo3Impulse", _noyahID.GetID(), OnAttackImpulse3);
             // A dash cancels pending presses and the queued attack trigger, so no swing fires when
             // the dash ends.
-            MessageDispatcher.AddListener("StartDash", _noyahID.GetID(), (m) => 
+            _onStartDash = (m) => 
             {
                 _buffer.ClearBuffer();
                 _animator.ResetTrigger("Attack1");
-            });
+            };
+            MessageDispatcher.AddListener("StartDash", _noyahID.GetID(), _onStartDash);
 
             flipTimer = new PXTimer();
         }
 
+
+        void OnDestroy()
+        {
+            // Compared by reference: the NoyahID may be destroyed before this component, and its id
+            // is still readable then.
+            if (ReferenceEquals(_noyahID, null))
+                return;
+
+            MessageDispatcher.RemoveListener("StopLanceAttack", RHandler);
+            MessageDispatcher.RemoveListener("MeleeCombo1Impulse", _noyahID.GetID(), OnAttackImpulse1);
+            MessageDispatcher.RemoveListener("MeleeCombo2Impulse", _noyahID.GetID(), OnAttackImpulse2);
+            MessageDispatcher.RemoveListener("MeleeCombo3Impulse", _noyahID.GetID(), OnAttackImpulse3);
+            if (_onStartDash != null)
+                MessageDispatcher.RemoveListener("StartDash", _noyahID.GetID(), _onStartDash);
+        }
 
         void RHandler(IMessage rmessage)
         {

@@ -35,6 +35,12 @@ namespace Dravirel.Misc
             MessageDispatcher.AddListener("HideBallon", OnHideBallon);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("ShowBallon", OnShowBallon);
+            MessageDispatcher.RemoveListener("HideBallon", OnHideBallon);
+        }
+
         private void LateUpdate() {
             if(Health.Instance != null)
             {

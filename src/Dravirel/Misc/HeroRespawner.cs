@@ -19,6 +19,11 @@ namespace Dravirel.Misc
             MessageDispatcher.AddListener("PlayerDeath", Respawn);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("PlayerDeath", Respawn);
+        }
+
         public void Respawn(IMessage message)
         {
             // The huge amount is meant to fill health whatever the maximum is.

@@ -91,6 +91,10 @@ namespace Dravirel.NoyahEvents {
             else {
                 e = events.FirstOrDefault(ev => ev.eventKey.Equals("none"));
                 actualEvent = e;
+                prefabParticle = null;
+                if (actualParticle != null) {
+                    Destroy(actualParticle);
+                }
             }
 
             biomeAmbient.ChangeBiome();

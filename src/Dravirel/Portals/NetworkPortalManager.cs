@@ -52,6 +52,8 @@ namespace Dravirel.Portals
 
         private void Update() 
         {
+            if (NetworktownPortal == null || NetworkbiomePortal == null) return;
+
             NetworktownPortal.GetComponent<Collider2D>().enabled = inUse;
             NetworkbiomePortal.GetComponent<Collider2D>().enabled = inUse;
 

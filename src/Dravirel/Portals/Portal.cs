@@ -15,7 +15,7 @@ namespace Dravirel.Portals
                 if(passport != null)
                 {
                     if(passport.hasAuthority)
-                        passport.RequestTravel("city", "none");
+                        passport.RequestTravel(destinationId, "none");
                 }
             }
         }

@@ -95,9 +95,9 @@ namespace Dravirel.RPG
             
             if (isCaster)
             {
-                // Adding Time.time makes each launch a separate hitbox group, so two bullets of
-                // the same skill don't clash in HitboxManager.
-                _tempName = skillName + Time.time;
+                // Adding the instance ID and Time.time makes each launch a separate hitbox group, so
+                // two bullets of the same skill don't clash in HitboxManager.
+                _tempName = skillName + GetInstanceID() + Time.time;
                 HitboxManager.Instance.AddHitbox(_hitbox, _tempName);
 
                 foreach (var hitbox in _secondaryHitboxes)
@@ -128,7 +128,7 @@ namespace Dravirel.RPG
             
             if (isCaster)
             {
-                _tempName = skillName + Time.time;
+                _tempName = skillName + GetInstanceID() + Time.time;
                 HitboxManager.Instance.AddHitbox(_hitbox, _tempName);
             
                 foreach (var hitbox in _secondaryHitboxes)
@@ -240,7 +240,7 @@ namespace Dravirel.RPG
 
         void SetNoneAsCaster()
         {
-            isCaster = false;
+            if (!launched) isCaster = false;
         }
 
         void OnTimerEnd()

@@ -119,6 +119,9 @@ namespace Dravirel.RPG
             
             StartCast();
             
+            _cooldown.ClearTimer();
+            _cooldown.StartTimer(cooldown);
+            
             _launchTimer.ClearTimer();
             _launchTimer.StartTimer(launchBulletDelay);
         }
@@ -167,7 +170,8 @@ namespace Dravirel.RPG
             if (Input.GetKeyDown(KeyCode.K))
             {
                 // No cast while already casting, when frozen by a status, or in the air.
-                if (Character.Instance.casting ||
+                if (RemainTime > 0 ||
+                    Character.Instance.casting ||
                     Swift.Instance.Paralyzed ||
                     !CorgiController.Instance.State.IsGrounded) return;
                 

@@ -41,7 +41,7 @@ namespace Dravirel.RPG.Calculators
                 result.damage = ArmorManager.Instance.ReduceDamage(pureDamage, source.type == ElementType.nonMagic ? target.GetMagicArmor() : target.GetArmor(), Level.Instance.current, target.GetLevel());
                 
                 /* CALCULATE ARMOUR AND OTHER MODIFIERS */
-                result.damage = Mathf.Ceil(pureDamage);
+                result.damage = Mathf.Ceil(result.damage);
                 return result;
             }
             result.damage = Mathf.Ceil(pureDamage);

@@ -392,6 +392,7 @@ namespace Dravirel.RPG.Enemies
         [Command(requiresAuthority = false)]
         public void CmdRemoveHp(float value)
         {
+            if (float.IsNaN(value) || value < 0) return;
             RemoveHP(value, DamageType.Magic, false);
         }
 

@@ -16,6 +16,7 @@ namespace Dravirel.RPG
         public static Immunity Instance;
         public bool immune;
         public bool nImmune;
+        private Coroutine timedEnd;
 
         private void Start()
         {
@@ -84,7 +85,7 @@ namespace Dravirel.RPG
             }
             
             // A pending timed end is stopped so it cannot clear immunity granted later.
-            StopCoroutine("TimedEndImmunity");
+            if (timedEnd != null) StopCoroutine(timedEnd);
             immune = true;
         }
 
@@ -95,14 +96,14 @@ namespace Dravirel.RPG
                 return;
             }
             
-            StopCoroutine("TimedEndImmunity");
+            if (timedEnd != null) StopCoroutine(timedEnd);
             if (delay == 0f)
             {
                 immune = false;
                 return;
             }
 
-            StartCoroutine(TimedEndImmunity(delay));
+            timedEnd = StartCoroutine(TimedEndImmunity(delay));
         }
         
         public IEnumerator TimedEndImmunity(float delay)

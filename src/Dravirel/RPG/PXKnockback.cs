@@ -56,6 +56,8 @@ public class PXKnockback : MonoBehaviour
                 Debug.Log(e);
             }
             ApplyKnockback(new Vector2((float)direction, 0), time, force / 3f);
+            if (bossImmunity)
+                knockbacking = false;
             return;
 
         }

@@ -221,6 +221,8 @@ namespace Dravirel.RPG
        
         void Update()
         {
+            _splendorTimer.Evaluate();
+
             if (!hasAuthority)
                 return;
 

@@ -282,7 +282,8 @@ namespace Dravirel.RPG
 
         public void StopBloodBatFx()
         {
-            LeanPool.Despawn(bloodBatFX);
+            if (bloodBatFX != null)
+                bloodBatFX.Stop();
         }
     }
 }

@@ -193,6 +193,7 @@ namespace Dravirel.RPG
             {
                 if (!_stunFx.isPlaying)
                 {
+                    _stunFx.Play();
                 }
             }
             else

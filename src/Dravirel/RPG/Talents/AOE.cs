@@ -157,7 +157,7 @@ namespace Dravirel.RPG.Talents
             // With applyFirstHit off, the first damage waits one full tickRate after the delay.
             if(applyFirstHit)
             {
-                ActivateCollider();
+                OnInterval();
             }
         }
 

@@ -155,6 +155,8 @@ namespace Dravirel.RPG.Talents
 
         private int hitCount;
 
+        private bool spawnFacingRight;
+
 
         public int RemainTime
         {
@@ -265,7 +267,8 @@ namespace Dravirel.RPG.Talents
         {
             animator.SetBool("Skill6", false);
 
-            TalentManager.Instance.ShowTalentFXOnNetwork(name, Maximized, true);
+            spawnFacingRight = Character.Instance.IsFacingRight;
+            TalentManager.Instance.ShowTalentFXOnNetwork(name, Maximized, spawnFacingRight);
 
             SpawnBullet(true);
 
@@ -315,7 +318,7 @@ namespace Dravirel.RPG.Talents
 
                 projectile.maxTimeToDestruction = projectileDuration;
 
-                projectile.Launch(Character.Instance.IsFacingRight ? 1 : -1, isCaster);
+                projectile.Launch(spawnFacingRight ? 1 : -1, isCaster);
             }
 
             Vector3 position = castPoint.position;
@@ -360,7 +363,7 @@ namespace Dravirel.RPG.Talents
 
                 projectile.maxTimeToDestruction = projectileDuration;
 
-                projectile.Launch(Character.Instance.IsFacingRight ? 1 : -1, isCaster);
+                projectile.Launch(spawnFacingRight ? 1 : -1, isCaster);
 
                 position = newPosition;
             }
@@ -402,7 +405,7 @@ namespace Dravirel.RPG.Talents
 
                 projectile.maxTimeToDestruction = projectileDuration;
 
-                projectile.Launch(Character.Instance.IsFacingRight ? 1 : -1, isCaster);
+                projectile.Launch(spawnFacingRight ? 1 : -1, isCaster);
 
                 position = newPosition;
             }
@@ -470,6 +473,7 @@ namespace Dravirel.RPG.Talents
                 return;
             }
 
+            spawnFacingRight = facingRight;
             SpawnBullet(false);
         }
 

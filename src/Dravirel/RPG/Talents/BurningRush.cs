@@ -204,6 +204,7 @@ namespace Dravirel.RPG.Talents
         void ExitCast()
         {
             dashing = false;
+            CancelInvoke("StartTween");
             Invoke("UnlockMove", .2f);
             Immunity.Instance.EndImmunity();
         }

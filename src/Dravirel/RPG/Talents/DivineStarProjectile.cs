@@ -27,14 +27,19 @@ namespace Dravirel.RPG.Talents
             {
                 // A replica starts out in its split state straight away: damage is doubled and its
                 // heal hitbox is active.
-                BulletOnOnBoomerangFlip();
+                if (!backing)
+                    BulletOnOnBoomerangFlip();
+                mainHitbox.OnHitTarget -= OnHitTarget;
                 mainHitbox.OnHitTarget += OnHitTarget;
+                healHitbox.OnHitTarget -= OnHitTarget;
                 healHitbox.OnHitTarget += OnHitTarget;
             }
             else
             {
                 hitted = false;
+                mainHitbox.OnHitTarget -= OnHitMob;
                 mainHitbox.OnHitTarget += OnHitMob;
+                healHitbox.OnHitTarget -= OnHitTarget;
                 healHitbox.OnHitTarget += OnHitTarget;
             }
         }
@@ -55,13 +60,17 @@ namespace Dravirel.RPG.Talents
             if (replicaBullet)
             {
                 BulletOnOnBoomerangFlip();
+                mainHitbox.OnHitTarget -= OnHitTarget;
                 mainHitbox.OnHitTarget += OnHitTarget;
+                healHitbox.OnHitTarget -= OnHitTarget;
                 healHitbox.OnHitTarget += OnHitTarget;
             }
             else
             {
                 hitted =false;
+                mainHitbox.OnHitTarget -= OnHitMob;
                 mainHitbox.OnHitTarget += OnHitMob;
+                healHitbox.OnHitTarget -= OnHitTarget;
                 healHitbox.OnHitTarget += OnHitTarget;
             }
         }

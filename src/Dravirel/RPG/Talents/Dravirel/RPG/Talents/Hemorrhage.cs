@@ -12,7 +12,7 @@ namespace Dravirel.RPG.Talents
     using Character = MoreMountains.CorgiEngine.Character;
     /// <summary>
     /// A blood explosion that spends a share of the caster's health to damage everything the hitbox
-    /// touches and apply Blood Plague, slow and an armor cut.
+    /// touches and apply Blood Plague, plus slow and an armor cut when Maximized.
     /// </summary>
     public class Hemorrhage : Talent, ISkill
     {
@@ -83,14 +83,16 @@ namespace Dravirel.RPG.Talents
         }
 
         /// <summary>
-        /// Every target the hitbox hits gets Blood Plague, the armor cut and the slow, whatever the
-        /// Maximized state; targets need StatsModifier and NoyahID.
+        /// Every target the hitbox hits gets Blood Plague, and the armor cut and the slow when
+        /// Maximized; targets need StatsModifier and NoyahID.
         /// </summary>
         private void OnHitboxOnHitTarget(GameObject target)
         {
             
             StatsModifier statsModifier = target.GetComponent<StatsModifier>();
             statsModifier.AddBloodPlague();
+            if (!Maximized)
+                return;
             // The armor modifier is added under one fixed key, with the reduction as a negative
             // percentage for debuffDuration.
             statsModifier.AddArmorModifier("HemorrageMax", -armorReductionPercentage, debuffDuration);

@@ -243,11 +243,11 @@ namespace Dravirel.RPG.Talents
             Hitbox cloneHitbox = clone.GetComponent<Hitbox>();
             cloneHitbox.damage.damage = baseDamage;
             cloneHitbox.damage.statusPercentage = spellPowerPercentageScaling;
+            // Pooled hitboxes are reused between spawns. Removing the handler first keeps
+            // OnHit from stacking up when the same clone is reused.
+            cloneHitbox.OnHitTarget -= OnHit;
             if (isCaster)
             {
-                // Pooled hitboxes are reused between spawns. Removing the handler first keeps
-                // OnHit from stacking up when the same clone is reused.
-                cloneHitbox.OnHitTarget -= OnHit;
                 cloneHitbox.OnHitTarget += OnHit;
             }
 
@@ -293,14 +293,14 @@ namespace Dravirel.RPG.Talents
             // The percentage is turned into a fraction of spell power. For example, 150 + (250 /
             // 100 * 80) = 350 damage.
             bomber.hurtDamager.damage = baseDamageMinion + (spellPowerMinionPercentageScaling / 100 * currentSpellPower);
-            b.GetComponent<EnemyStats>().CmdSetLevel(Level.Instance.current);
+            b.GetComponent<EnemyStats>().CmdSetLevel(level);
 
             GameObject c = GodSpawner.Instance.Spawn("waterBomber", 1, level);
             c.transform.position = summon2Position.position;
             AIFlyBomber cBomber = c.GetComponent<AIFlyBomber>();
             cBomber.duration = summonDuration;
             cBomber.hurtDamager.damage = baseDamageMinion + (spellPowerMinionPercentageScaling / 100 * currentSpellPower);
-            c.GetComponent<EnemyStats>().CmdSetLevel(Level.Instance.current);
+            c.GetComponent<EnemyStats>().CmdSetLevel(level);
         }
 
 

@@ -49,6 +49,7 @@ namespace Dravirel.RPG.Talents
                 // Called every frame while locked; removal under the shared key runs even when no
                 // modifier is present.
                 RemoveBuffs();
+                healthBuffer = float.NaN;
                 return;
             }
 

@@ -26,6 +26,7 @@ namespace Dravirel.RPG.Talents
         public GameObject cureParticle;
         public bool hasWaterShield;
         public float cureValue;
+        CoroutineHandle waterShieldHandle;
         public MMFeedbacks stunFx;
         public ParticleSystem bloodShell;
 
@@ -250,7 +251,8 @@ namespace Dravirel.RPG.Talents
         {
             hasWaterShield = true;
             cureValue = value;
-            Timing.RunCoroutine(OnWaterShellEnd(isMaximized, duration));
+            Timing.KillCoroutines(waterShieldHandle);
+            waterShieldHandle = Timing.RunCoroutine(OnWaterShellEnd(isMaximized, duration));
         }
 
         IEnumerator<float> OnWaterShellEnd(bool isMaximized, float duration)

@@ -28,6 +28,9 @@ namespace Dravirel.RPG.Talents {
         PXTimer _cooldown;
         public static TrailOfFire Instance;
 
+        Dravirel.MONNetwork.Core.NoyahID _listenerID;
+        bool _listening;
+
         void Start()
         {
             // The timer starts already counting, so the talent cannot trigger in the first
@@ -43,7 +46,18 @@ namespace Dravirel.RPG.Talents {
             // Listening is keyed by the owner's id, so only dashes sent for this id trigger the
             // talent.
             MessageDispatcher.AddListener("StartDash", noyahID.GetID(), ActivateTalent);
+            _listenerID = noyahID;
+            _listening = true;
             _hitboxCollider.enabled = false;
+        }
+
+        void OnDestroy()
+        {
+            if(_listening == false)
+                return;
+
+            MessageDispatcher.RemoveListener("StartDash", _listenerID.GetID(), ActivateTalent);
+            _listening = false;
         }
 
         void ActivateTalent(com.ootii.Messages.IMessage message)

@@ -110,6 +110,10 @@ namespace Dravirel.RPG.Talents {
                 if (trueDetected != null && trueDetected.GetComponent<SummonManager>().owner == NoyahID.Instance.GetID())
                 {
                     currentSummon = trueDetected;
+                    currentAi = trueDetected.GetComponent<AISummon>();
+                    currentStats = trueDetected.GetComponent<EnemyStats>();
+                    currentModifier = trueDetected.GetComponent<StatsModifier>();
+                    currentAnimator = trueDetected.GetComponent<Animator>();
                 }
             }
         }

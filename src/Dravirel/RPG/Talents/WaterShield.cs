@@ -253,7 +253,7 @@ namespace Dravirel.RPG.Talents
         public override string ToString()
         {
             return ParameterToString("shell", "Shell", Shell, ParamType.Normal) +
-                   ParameterToString("spell-power", "Spell Power", ShellDuration, ParamType.Percentage) +
+                   ParameterToString("spell-power", "Spell Power", spellPowerShellPercentageScalingCurve, ParamType.Percentage) +
                    ParameterToString("duration", "Duration", ShellDuration, ParamType.Time) +
                    ParameterToString("mana-cost", "Mana Cost", ManaCost, ParamType.Normal, addLevelUp: true) +
                    ParameterToString("cooldown", "Cooldown", Cooldown, ParamType.Time) +

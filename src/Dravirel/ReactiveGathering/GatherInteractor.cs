@@ -50,9 +50,21 @@ namespace Dravirel.ReactiveGathering
                     {
                         _provider.ore.Hide();
                         _provider.wood.Hide();
-                        currentArea = null;
+                        currentArea = previousArea;
+                        previousArea = null;
+                        if(currentArea != null)
+                        {
+                            if(currentArea.gatherType == GatherType.wood)
+                            {
+                                _provider.wood.Show(this.transform);
+                            }else
+                            {
+                                _provider.ore.Show(this.transform);
+                            }
+                        }
                     }else 
                     {
+                        if(previousArea == exitingArea) previousArea = null;
                         if(currentArea == null)
                         {
                             _provider.ore.Hide();

@@ -153,7 +153,7 @@ namespace Dravirel.Relics
         /// </summary>
         public void OnTriggerEnter2D(Collider2D other)
         {
-            if (other.CompareTag("Relic"))
+            if (hasAuthority && other.CompareTag("Relic"))
             {
                 RelicLoot loot = other.gameObject.GetComponent<RelicLoot>();
 

@@ -541,10 +541,16 @@ namespace Dravirel.Rooms.Dungeons.Bosses
 
             while (timer.Waiting)
             {
-                right.Attack();
+                if (right != null)
+                {
+                    right.Attack();
+                }
                 yield return Timing.WaitForSeconds(rageAlternationTime);
                 
-                left.Attack();
+                if (left != null)
+                {
+                    left.Attack();
+                }
                 yield return Timing.WaitForSeconds(rageAlternationTime);
             }
             
@@ -591,7 +597,7 @@ namespace Dravirel.Rooms.Dungeons.Bosses
         
         public void Restart()
         {
-            if (!calamity.IsRunning)
+            if (calamity.IsRunning)
             {
                 inCalamity = false;
                 Timing.KillCoroutines(calamity);

@@ -231,8 +231,10 @@ namespace Dravirel.Rooms.Dungeons.Bosses
 				
 				ChooseBehaviour();
 				
-				while (_currentState.IsRunning)
+				while (_currentState.IsRunning && !_health.isDead)
 					yield return 0f;
+				
+				if (_health.isDead) break;
 				
 				yield return Timing.WaitForSeconds(delayBetweenStates);
 			}

@@ -58,9 +58,11 @@ namespace Dravirel.Rooms.Dungeons
                     {
                         enemy.GetComponent<DungeonMobController>().Init(dungeon.roomData, dungeon, dungeon.cluster);
                     }
-                    
-                    var mobController = enemy.AddComponent<DungeonMobController>();
-                    mobController.Init(dungeon.roomData, dungeon, dungeon.cluster);
+                    else
+                    {
+                        var mobController = enemy.AddComponent<DungeonMobController>();
+                        mobController.Init(dungeon.roomData, dungeon, dungeon.cluster);
+                    }
 
                     if (dungeon.cluster != null)
                     {

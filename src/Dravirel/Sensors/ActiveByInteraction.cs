@@ -15,7 +15,7 @@ namespace Dravirel.Sensors
 
         private void Update()
         {
-            if (InteractionDetector.Instance.target != null)
+            if (InteractionDetector.Instance != null && InteractionDetector.Instance.target != null)
             {
                 if (InteractionDetector.Instance.target.tag.Equals(tag) == active)
                 {

@@ -176,7 +176,7 @@ public class SpawnPathFinder : MonoBehaviour
 
                 // After maxTries this player gets no spawn in this pass. Each try takes one frame,
                 // so 200 tries take up to 200 frames.
-                if(tries >= maxTries)
+                if(tries >= maxTries || reference == null)
                     break;
                 
                 SetSpawnFindersPosition();

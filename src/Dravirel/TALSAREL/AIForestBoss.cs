@@ -150,7 +150,7 @@ namespace Dravirel.TALSAREL
                 var projectile = projectileGO.GetComponent<ProjectileController>();
                 projectile.Shoot(new Vector2(0, -rockVelocity));
                 projectile.timeAlive = rockDuration;
-                projectileGO.GetComponent<HurtDamager>()._stats = _stats;
+                projectileGO.GetComponent<HurtDamager>()._stats = GetComponent<EnemyStats>();
             }
             catch (Exception e)
             {
@@ -597,7 +597,7 @@ namespace Dravirel.TALSAREL
         public void SpawnArea(Vector3 position)
         {
             var poison = LeanPool.Spawn(poisonPrefab, position, Quaternion.identity);
-            poison.GetComponent<HurtDamager>()._stats = _stats;
+            poison.GetComponent<HurtDamager>()._stats = GetComponent<EnemyStats>();
             var aoe = poison.GetComponent<MobAOE>();
             if (aoe != null)
             {

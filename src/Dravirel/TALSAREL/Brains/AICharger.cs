@@ -87,12 +87,13 @@ namespace Dravirel.TALSAREL.Brains
         public void ChooseState()
         {
 
-            // Killing the coroutines does not return, so the checks below still run this frame.
+            // Killing the coroutines then returns, so the checks below do not run this frame.
             if (enemyHealth.isDead)
             {
-                Timing.KillCoroutines(combatCoroutine);
+                StopCombat();
                 Timing.KillCoroutines(normalCoroutine);
                 Timing.KillCoroutines(damageCoroutine);
+                return;
             }
 
 
@@ -116,7 +117,7 @@ namespace Dravirel.TALSAREL.Brains
 
             if (stun.Paralyzed)
             {
-                Timing.KillCoroutines(combatCoroutine);
+                StopCombat();
                 Timing.KillCoroutines(normalCoroutine);
                 ChangeState(TALSARELState.Idling);
                 return;
@@ -126,7 +127,7 @@ namespace Dravirel.TALSAREL.Brains
 
             if (!HasTarget)
             {
-                Timing.KillCoroutines(combatCoroutine);
+                StopCombat();
 
                 // The routine runs once, and it restarts on a later frame after finishing, which
                 // repeats the wander then idle loop.
@@ -166,6 +167,16 @@ namespace Dravirel.TALSAREL.Brains
             attacking = false;
         }
 
+        void StopCombat()
+        {
+            Timing.KillCoroutines(combatCoroutine);
+            if (attacking)
+            {
+                statsModifier.RemoveMoveSpeedModifier("aiCharger");
+                attacking = false;
+            }
+        }
+
     #endregion
 
 
@@ -187,6 +198,7 @@ namespace Dravirel.TALSAREL.Brains
 
         IEnumerator<float> DamageLogic()
         {
+            damageAnimationEnded = false;
             ChangeState(TALSARELState.TakingDamage);
 
             // Waits either a fixed time or until the "Damage" animation reports that it has ended.

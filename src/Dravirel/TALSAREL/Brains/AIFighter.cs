@@ -120,7 +120,7 @@ namespace Dravirel.TALSAREL.Brains
             if (enemyHealth.isDead)
                 Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
             // As the coroutine has the ability to change the state despite the conditions below, create a failsafe for any changing states
-            if (damageCoroutine.IsRunning) return;
+            if (enemyHealth.isDead || damageCoroutine.IsRunning) return;
 
             // Execute damage logic when the player knockbacks
             if (_entity != null && _entity.Knockback.knockbacking)
@@ -180,13 +180,13 @@ namespace Dravirel.TALSAREL.Brains
                 yield return 0f;
 
             ChangeState(global::TALSARELState.Attacking);
+            // This clears the flag so the wait lasts until this attack's OnEndAnimation.
+            // Otherwise the wait would be skipped because the flag is still true from the
+            // start or from the previous attack.
+            attackAnimationEnded = false;
             while (!attackAnimationEnded)
                 yield return 0f;
 
-            // This resets the flag so the next attack waits for a fresh OnEnterAnimation.
-            // Otherwise the next cycle would skip its wait because the flag is still true from
-            // this one.
-            attackAnimationEnded = false;
             ChangeState(global::TALSARELState.Idling);
             // This cooldown is spent inside the combat coroutine. combatCoroutine stays running,
             // so ChooseState does not restart the chase until timeToNextAttack has passed.
@@ -215,8 +215,11 @@ namespace Dravirel.TALSAREL.Brains
                 yield return Timing.WaitForSeconds(damageTime);
             // Otherwise change state back to idling once the damage animation ends
             else
+            {
+                damageAnimationEnded = false;
                 while (!damageAnimationEnded)
                     yield return 0;
+            }
 
             ChangeState(global::TALSARELState.Idling);
         }

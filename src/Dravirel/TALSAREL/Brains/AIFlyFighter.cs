@@ -116,7 +116,10 @@ namespace Dravirel.TALSAREL.Brains
         {
             // Kill all coroutines if dead
             if (enemyHealth.isDead)
+            {
                 Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
+                return;
+            }
             // As the coroutine has the ability to change the state despite the conditions below, create a failsafe for any changing states
             if (damageCoroutine.IsRunning) return;
 
@@ -199,6 +202,7 @@ namespace Dravirel.TALSAREL.Brains
                 while (!damageAnimationEnded)
                     yield return 0;
 
+            damageAnimationEnded = false;
             ChangeState(global::TALSARELState.Idling);
         }
     }

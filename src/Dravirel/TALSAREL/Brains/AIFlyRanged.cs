@@ -121,7 +121,10 @@ namespace Dravirel.TALSAREL.Brains
         {
             // Kill all coroutines if dead
             if (enemyHealth.isDead)
+            {
                 Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
+                return;
+            }
             // As the coroutine has the ability to change the state despite the conditions below, create a failsafe for any changing states
             if (damageCoroutine.IsRunning) return;
 
@@ -188,6 +191,7 @@ namespace Dravirel.TALSAREL.Brains
         /// </summary>
         private IEnumerator<float> DamageLogic()
         {
+            damageAnimationEnded = false;
             ChangeState(global::TALSARELState.TakingDamage);
             // Change state back to idling after damage wait time
             if (fixedDamageTime)

@@ -137,6 +137,7 @@ namespace Dravirel.TALSAREL.Brains
                 
                 _damageCoroutine = Timing.RunCoroutine(DamageLogic().CancelWith(gameObject));
                 Timing.KillCoroutines(_combatCoroutine);
+                return;
                 
             }
 

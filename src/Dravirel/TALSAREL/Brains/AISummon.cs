@@ -95,7 +95,7 @@ namespace Dravirel.TALSAREL.Brains
 
         public void ChooseState()
         { 
-            if (enemyHealth.isDead) Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
+            if (enemyHealth.isDead) { Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine); return; }
             if (damageCoroutine.IsRunning) return;
             if (_entity != null && _entity.Knockback.knockbacking)
             {
@@ -163,6 +163,7 @@ namespace Dravirel.TALSAREL.Brains
             }
             else
             {
+                damageAnimationEnded = false;
                 while (!damageAnimationEnded) yield return Timing.WaitForOneFrame;
             }
 

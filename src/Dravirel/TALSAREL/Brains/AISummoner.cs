@@ -92,7 +92,7 @@ namespace Dravirel.TALSAREL.Brains
 
         public void ChooseState()
         {
-            if (enemyHealth.isDead) Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
+            if (enemyHealth.isDead) { Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine); return; }
             if (damageCoroutine.IsRunning) return;
             if (_entity != null && _entity.Knockback.knockbacking)
             {
@@ -143,6 +143,7 @@ namespace Dravirel.TALSAREL.Brains
 
         IEnumerator<float> DamageLogic()
         {
+            damageAnimationEnded = false;
             ChangeState(TALSARELState.TakingDamage);
             if (fixedDamageTime)
             {

@@ -68,7 +68,11 @@ namespace Dravirel.TALSAREL.Brains
 
         public void ChooseState()
         {
-            if (enemyHealth.isDead) Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
+            if (enemyHealth.isDead)
+            {
+                Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine);
+                return;
+            }
             if (damageCoroutine.IsRunning) return;
             if (_entity != null && _entity.Knockback.knockbacking && !hiding)
             {
@@ -137,6 +141,7 @@ namespace Dravirel.TALSAREL.Brains
             }
             else
             {
+                damageAnimationEnded = false;
                 while (!damageAnimationEnded) yield return Timing.WaitForOneFrame;
             }
             ChangeState(TALSARELState.Idling);

@@ -18,13 +18,21 @@ namespace Dravirel.UI
         {
             _transform = transform;
 
-            // Listeners are added and never removed, so they stay registered after this object is
-            // destroyed.
+            // Listeners are added here and removed in OnDestroy, so they stay registered while the
+            // object is hidden.
             MessageDispatcher.AddListener("AirUIStartFollowing", OnStartFollowing);
             MessageDispatcher.AddListener("AirUIEnterLiquid", Show);
             MessageDispatcher.AddListener("AirUIExitLiquid", Hide);
             MessageDispatcher.AddListener("AirUIValue", SetAirValue);
 
+        }
+
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("AirUIStartFollowing", OnStartFollowing);
+            MessageDispatcher.RemoveListener("AirUIEnterLiquid", Show);
+            MessageDispatcher.RemoveListener("AirUIExitLiquid", Hide);
+            MessageDispatcher.RemoveListener("AirUIValue", SetAirValue);
         }
 
         void SetAirValue(com.ootii.Messages.IMessage message)

@@ -177,6 +177,12 @@ namespace Dravirel.UI.Controllers
             failText.SetActive(false);
 
             Timing.KillCoroutines(_process);
+            foreach (EnchantStone e in stones)
+            {
+                e.animation.SetActive(value: false);
+            }
+            stone.button.interactable = true;
+            equipment.button.interactable = true;
             PlayerInventory.Instance.AddItem(stone.item);
             PlayerInventory.Instance.AddItem(equipment.item);
         }
@@ -220,9 +226,10 @@ namespace Dravirel.UI.Controllers
             // Money and one stone are taken only after the wait, and the chance is worked out at
             // roll time, not at click time.
             Wallet.Instance.RemoveMoney(price);
+            float chance = _chance;
             stone.item.Remove(1);
             // The roll takes a percentage, so a fraction of 0.6 is passed in as 60.
-            if (PXDice.GiveMe(_chance * 100f))
+            if (PXDice.GiveMe(chance * 100f))
             {
                 equipment.item.instance.power++;
 

@@ -99,6 +99,10 @@ namespace Dravirel.UI.Controllers
             {
                 // get furnace instance
                 furnace = Furnace.Instance;
+                if (furnace == null)
+                {
+                    return;
+                }
                 fuel.item = furnace.fuel;
                 // Runs only when the furnace reference is null, so the listener is not added again
                 // every frame.

@@ -52,7 +52,7 @@ namespace Dravirel.UI.Controllers
         
         [Space(10)]
         private string filter =
-            "!\"%'()*+,-./0123456789:;<=>?ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]_abcdefghijklmnopqrstuvwxyz~ÀÁÃÇÉÊÍÓÔÕÚàáãçéêíóôõú©ñöüä&";
+            " !\"%'()*+,-./0123456789:;<=>?ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]_abcdefghijklmnopqrstuvwxyz~ÀÁÃÇÉÊÍÓÔÕÚàáãçéêíóôõú©ñöüä&";
         /// <summary>
         /// Class chosen by the last clicked hero button; defaults to Lance when none was clicked.
         /// </summary>
@@ -229,9 +229,8 @@ namespace Dravirel.UI.Controllers
 
             foreach (var c in tmp)
             {
-                // Each character is checked against the name itself, so this passes for any
-                // non-empty name.
-                if (!tmp.Contains(c.ToString()))
+                // Each character is checked against the allowed filter set.
+                if (!filter.Contains(c.ToString()))
                 {
                     GameEventMessage.SendEvent("InvalidWorld");
                     return;
@@ -255,7 +254,7 @@ namespace Dravirel.UI.Controllers
 
             foreach (var c in tmp)
             {
-                if (!tmp.Contains(c.ToString()))
+                if (!filter.Contains(c.ToString()))
                 {
                     GameEventMessage.SendEvent("InvalidCharacter");
                     return;

@@ -27,6 +27,14 @@ namespace Dravirel.UI.Controllers
             MessageDispatcher.AddListener("ResetPerks", ShowPerks);
             MessageDispatcher.AddListener("QuestDone", ShowQuests);
         }
+
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("LevelUp", ShowBoth);
+            MessageDispatcher.RemoveListener("ResetTalents", ShowTalents);
+            MessageDispatcher.RemoveListener("ResetPerks", ShowPerks);
+            MessageDispatcher.RemoveListener("QuestDone", ShowQuests);
+        }
         #endregion
         #region Methods
 

@@ -119,6 +119,7 @@ namespace Dravirel.UI.Controllers
             this.failText.SetActive(false);
 
             Timing.KillCoroutines(_process);
+            this.EndRefine();
             PlayerInventory.Instance.AddItem(outputStack.item);
 
             foreach (UIStack stack in inputStacks)

@@ -288,7 +288,16 @@ namespace Dravirel.UI.Controllers
 
             animation.SetActive(true);
 
+            var reforgeTarget = equipment.item.instance;
+
             yield return Timing.WaitForSeconds(2.4f);
+
+            if (isEmpty || equipment.item.instance != reforgeTarget)
+            {
+                animation.SetActive(false);
+                UISoundDatabase.Instance.uiError.Play();
+                yield break;
+            }
 
             Wallet.Instance.RemoveMoney(price);
 

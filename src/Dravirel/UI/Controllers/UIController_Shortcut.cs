@@ -94,7 +94,7 @@ namespace Dravirel.UI.Controllers
             for (int i = 0; i < shortcuts.Count; i++)
             {
                 // Item IDs are compared, so a different object with the same ID also matches.
-                if (shortcuts[i].item.ID.Equals(item.ID))
+                if (shortcuts[i].item != null && shortcuts[i].item.ID.Equals(item.ID))
                 {
                     shortcuts[i].item = null;
 

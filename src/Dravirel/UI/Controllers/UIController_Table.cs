@@ -237,6 +237,11 @@ namespace Dravirel.UI.Controllers
                     }
                     
                     var recipe = recipes.recipes.FirstOrDefault(r => r != null && r.input != null && r.input.Count == 1 && r.input[0].item.ID.Equals(stack.item.instance.item.ID));
+                    if (recipe == null)
+                    {
+                        yield return 0;
+                        continue;
+                    }
                     stack.item.Remove(1);
                     yield return Timing.WaitForSeconds(recipe.time);
                     outputStream.Add(recipe.output.item);
@@ -275,7 +280,7 @@ namespace Dravirel.UI.Controllers
             {
                 int leftOvers = AddById(from.instance.item.ID, from.amount);
                 if (leftOvers <= 0) from.Clear();
-                else from.amount -= leftOvers;
+                else from.amount = leftOvers;
                 return;
             }
             
@@ -321,8 +326,8 @@ namespace Dravirel.UI.Controllers
 
         /// <summary>
         /// A partly filled slot of the same item inside the unlocked tiers is preferred. With tier
-        /// 2 and 5 per tier, only indices 0 through 9 count. The empty-slot fallback doesn't check
-        /// the tier limit.
+        /// 2 and 5 per tier, only indices 0 through 9 count. The empty-slot fallback is held to
+        /// the same tier limit.
         /// </summary>
         public UIStack GetInputSlot(Item.Scriptable.Item item)
         {
@@ -335,7 +340,7 @@ namespace Dravirel.UI.Controllers
                 }
                 else
                 {
-                    return inputStacks.FirstOrDefault(s => s.item.IsEmpty);
+                    return inputStacks.FirstOrDefault(s => s.item.IsEmpty && inputStacks.IndexOf(s) <= this.currentTier * stackPerTier - 1);
                 }
             }
             return null;
@@ -354,6 +359,10 @@ namespace Dravirel.UI.Controllers
                 {
                     return outputStacks.FirstOrDefault(s => s.item.IsEmpty);
                 }
+            }
+            else if (item != null)
+            {
+                return outputStacks.FirstOrDefault(s => s.item.IsEmpty);
             }
             return null;
         }

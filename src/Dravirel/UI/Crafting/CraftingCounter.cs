@@ -25,7 +25,7 @@ namespace Dravirel.UI.Crafting
 
         /// <summary>
         /// The timer shows count times the recipe time, for example 3 times 20 gives "60s". This
-        /// needs craftButton.recipeHolder to be set.
+        /// is updated only when craftButton.recipeHolder is set.
         /// </summary>
         public void Add()
         {
@@ -33,7 +33,8 @@ namespace Dravirel.UI.Crafting
             {
                 count++;
                 countText.text = count.ToString();
-                timer.UpdateTimer(count * craftButton.recipeHolder.recipe.time);
+                if (craftButton.recipeHolder != null)
+                    timer.UpdateTimer(count * craftButton.recipeHolder.recipe.time);
             }
         }
 
@@ -43,7 +44,8 @@ namespace Dravirel.UI.Crafting
             {
                 count--;
                 countText.text = count.ToString();
-                timer.UpdateTimer(count * craftButton.recipeHolder.recipe.time);
+                if (craftButton.recipeHolder != null)
+                    timer.UpdateTimer(count * craftButton.recipeHolder.recipe.time);
             }
         }
     }

@@ -22,6 +22,7 @@ namespace Dravirel.UI.Crafting
             if (stateHolder.currentSelected == null)
             {
                 UnloadRecipeIngredients();
+                currentSelected = null;
             }
             else
             {

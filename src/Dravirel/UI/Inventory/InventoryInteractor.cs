@@ -125,6 +125,8 @@ namespace Dravirel.UI.Inventory
                                       // Overwriting in place keeps the list length and every other
                                       // item's index unchanged.
                                       clickedSlot._inventory.items[temp.indexOnLoot] = tempChest;
+                                      clickedSlot.UnloadItem(false);
+                                      clickedSlot.LoadItem(tempChest);
                                       // The chest slot is unloaded before loading, so the old
                                       // piece is cleared before the new one is shown.
                                       _chest.UnloadItem(false);

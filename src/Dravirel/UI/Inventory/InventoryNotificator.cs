@@ -93,12 +93,13 @@ namespace Dravirel.UI.Inventory
           notifications.RemoveAll(n => n == null);
 
           InventoryNotification i = null;
-          i = notifications.Find(n => n.money);
+          i = notifications.Find(n => !n.money && n.item == null);
 
             if (i != null)
             {
                 //add
-                i.UpdateValues(amount);
+                i.amount += amount;
+                i.SetXP();
             }
 
             else

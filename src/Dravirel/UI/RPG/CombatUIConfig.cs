@@ -24,10 +24,9 @@ namespace Dravirel.UI.RPG
         public GameObject LootPrefab;
         public GameObject ItemEntity;
 
-        void Start()
+        void Awake()
         {
-            // Instance is set in Start, so other components reading it in their own Start depend
-            // on script order and may find it null.
+            // Instance is set in Awake, so other components can read it in their own Start.
             CombatUIConfig.Instance = this;
         }
 

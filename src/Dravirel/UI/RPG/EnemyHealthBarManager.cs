@@ -37,8 +37,8 @@ namespace Dravirel.UI.RPG
             floatingBar = floatingHealthBarPrefab.GetComponent<FloatingHealthBar>();
             floatingBar.Initialized(pivot);
 
-            // Boss-arm death is also sent to OnDeath. In that case the bar can receive two death
-            // calls.
+            // Boss-arm death is also sent to OnDeath. In that case only the first death call
+            // reaches the bar.
             if (_health is EnemyHealth)
             {
                 (_health as EnemyHealth).OnBossArmDeath += HealthOnOnDeath;
@@ -60,6 +60,7 @@ namespace Dravirel.UI.RPG
             if(floatingBar != null)
             {
                 floatingBar.OnDeath(normalized, amount, max, normalizedshell);
+                floatingBar = null;
             }
             
         }

@@ -13,6 +13,7 @@ namespace Dravirel.UI.RPG {
         public Transform pivot; 
         public IHealth _health;
         Level _level;
+        FloatingHealthBar _bar;
         
         // Start is called before the first frame update
         void Start() {
@@ -24,6 +25,7 @@ namespace Dravirel.UI.RPG {
                 GameObject _healthBar = LeanPool.Spawn(CombatUIConfig.Instance.PersonalBar, CombatUIConfig.Instance.IngameCanvas);
                 FloatingHealthBar bar = _healthBar.GetComponent<FloatingHealthBar>();
                 bar.Initialized(pivot);
+                _bar = bar;
 
                 _health.OnHPChange += bar.OnHPChange;
                 bar.level = 0;
@@ -32,6 +34,7 @@ namespace Dravirel.UI.RPG {
             GameObject heroHealthbar = LeanPool.Spawn(CombatUIConfig.Instance.HeroHPBar, CombatUIConfig.Instance.IngameCanvas);
             FloatingHealthBar heroBar = heroHealthbar.GetComponent<FloatingHealthBar>();
             heroBar.Initialized(pivot);
+            _bar = heroBar;
 
             _health.OnHPChange += heroBar.OnHPChange;
             // Level is copied once here and is not subscribed to, so later level changes are not
@@ -42,6 +45,14 @@ namespace Dravirel.UI.RPG {
         
         // Called every frame
         void Update() {
+        }
+
+        void OnDestroy() {
+            if (_bar != null) {
+                if (_health != null) _health.OnHPChange -= _bar.OnHPChange;
+                LeanPool.Despawn(_bar.gameObject);
+            }
+            _bar = null;
         }
     }
 }

@@ -83,6 +83,7 @@ namespace Dravirel.UI.Structures
                 TextMeshProUGUI t = g.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
                 t.font = font;
                 t.fontSize = fontSize;
+                if (option.isKey) option.text = TordeVel.Internationalization.InternationalizationManager.GetString(option.text);
                 t.text = option.text;
                 g.SetActive(false);
                 option.obj = g;

@@ -55,6 +55,11 @@ namespace Dravirel.UI.Visualizers
             if (inventory == null)
             {
                 inventory = PlayerInventory.Instance;
+
+                if (inventory == null)
+                {
+                    return;
+                }
             }
 
             // The slot is blocked as soon as one input is below its required amount. A recipe with

@@ -72,16 +72,16 @@ namespace Dravirel.UI
         }
 
         /// <summary>
-        /// Copies the chosen save into the static Game.World fields. Reading world.id first means
-        /// an empty slot, where world is null, throws before worldNew is set.
+        /// Copies the chosen save into the static Game.World fields. An empty slot, where world is
+        /// null, marks worldNew and leaves the save fields at their defaults.
         /// </summary>
         public void SelectWorld()
         {
-            Game.World.id = world.id;
+            Game.World.id = world != null ? world.id : default;
             Game.World.index = index;
-            Game.World.worldName = world.name;
+            Game.World.worldName = world != null ? world.name : default;
             Game.World.worldNew = (world == null) ? true : false;
-            Game.World.seed = world.seed;
+            Game.World.seed = world != null ? world.seed : default;
         }
     }
 }

@@ -213,9 +213,9 @@ namespace Dravirel.UtilityAI
 
             //Ordena de forma decrescente
             List<Utility> list = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
-            // Indexing requires at least three registered utilities, otherwise it throws.
+            // Indexing requires at least two registered utilities, otherwise it throws.
             Utility first = list[0];
-            Utility second = list[2];
+            Utility second = list[1];
 
             // Priority is consulted only when the scores are equal. If the priorities are also
             // equal, first is kept.

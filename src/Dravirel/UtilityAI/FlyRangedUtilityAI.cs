@@ -220,9 +220,9 @@ namespace Dravirel.UtilityAI
 
             //Ordena de forma decrescente
             List<Utility> list = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
-            // The list must hold at least three utilities for this indexing to succeed.
+            // The list must hold at least two utilities for this indexing to succeed.
             Utility first = list[0];
-            Utility second = list[2];
+            Utility second = list[1];
             
             // Priority only breaks exact score ties, and first wins when the priorities are equal
             // as well.

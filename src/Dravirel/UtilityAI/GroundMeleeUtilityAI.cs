@@ -398,8 +398,8 @@ namespace Dravirel.UtilityAI
         }
 
         /// <summary>
-        /// Runs away from the target's side. isBusy is set here, and within this class only
-        /// StopDamage clears it.
+        /// Runs away from the target's side. isBusy stays set while the target is seen, and is
+        /// cleared once it is lost.
         /// </summary>
         void Flee()
         {
@@ -411,12 +411,13 @@ namespace Dravirel.UtilityAI
             }
             if (_vision.target == null)
             {
+                isBusy = false;
                 _rb2d.velocity = new Vector2(0f, _rb2d.velocity.y);
                 _scapegoat.TurnOff();
                 _animator.SetFloat("Speed", 0f);
                 return;
             }
-            isBusy = true;
+            isBusy = _vision.canSeeTarget;
             wanderDir = transform.position.x >= _vision.target.position.x ? 1 : -1;
             _scapegoat.TurnOn();
             FlipTo(new Vector2(transform.position.x + wanderDir, 0));

@@ -108,14 +108,14 @@ namespace Dravirel.UtilityAI
         
         
         /// <summary>
-        /// The flags add 1 when the target is out of range and 1 when the skill cannot be used, so
-        /// the score reaches 1 exactly when the target is in range and the skill is ready.
+        /// The range flag adds 1 when the target is in range and a skill that cannot be used takes
+        /// 1 away, so the score reaches 1 exactly when the target is in range and the skill is ready.
         /// </summary>
         float CalculateAttackUtility()
         {
             float result = 0f;
-            float isWithinAttackRange = _vision.isWithinAttackRange  ? 0f : 1f;
-            float canUseSkill = skill.canUse ? 0f : 1f;
+            float isWithinAttackRange = _vision.isWithinAttackRange  ? 1f : 0f;
+            float canUseSkill = skill.canUse ? 0f : -1f;
             // Integer division if both counts are ints: 2 of 3 minions gives 0, only a full count
             // gives 1, so this term adds nothing until the summon limit is reached.
             float summonAbility = summonController.minionCount / summonController.maxMinions;
@@ -194,7 +194,7 @@ namespace Dravirel.UtilityAI
             fleeUtility.action += Flee;
             wanderingUtility.action += Wandering;
             chasingUtility.action += Chasing;
-            // SelectUtility indexes the sorted list up to [2], so it needs at least three entries.
+            // SelectUtility indexes the sorted list up to [1], so it needs at least two entries.
             _utilities.Add(attackUtility);
             _utilities.Add(rushUtility);
             _utilities.Add(fleeUtility);
@@ -265,12 +265,12 @@ namespace Dravirel.UtilityAI
                 return;
             }
 
-            // Sort by curve weight, highest first; the third entry is compared with the best, and
+            // Sort by curve weight, highest first; the runner-up is compared with the best, and
             // the priority fields decide only when the two weights are equal.
             List<Utility> _orderedUtilities = _utilities.OrderByDescending(u=>u.evaluatedValue).ToList();
             
             Utility bestUtility = _orderedUtilities[0];
-            Utility worstUtility = _orderedUtilities[2];
+            Utility worstUtility = _orderedUtilities[1];
 
             // Example: weights 0.9 and 0.4 pick the first; weights 0.5 and 0.5 fall through to the
             // priority check.
@@ -476,9 +476,8 @@ namespace Dravirel.UtilityAI
                 }
                 return;
             }
-            // Once fleeing starts, busy is set and this method never clears it; only StopDamage
-            // resets it after a hit.
-            isBusy = true;
+            // Fleeing does not hold busy, so each decision tick can switch away from it.
+            isBusy = false;
             // The sign is reversed from Chasing so the enemy moves away from the target.
             wanderDir = (transform.position.x >= _vision.target.position.x ? 1 : -1);
             _scapegoat.TurnOn();

@@ -46,8 +46,8 @@ namespace Dravirel.Vendor
             // invasion ends.
             if (_rangeSensor2D != null && _rangeSensor2D.DetectedObjects.Count > 0)
             {
-                // Switched off when no detected object has EnemyHealth, and on when one does.
-                if (_rangeSensor2D.DetectedObjects.FirstOrDefault(o => o.GetComponent<EnemyHealth>()) == null)
+                // Switched on when no detected object has EnemyHealth, and off when one does.
+                if (_rangeSensor2D.DetectedObjects.FirstOrDefault(o => o.GetComponent<EnemyHealth>()) != null)
                 {
                     if (_collider != null)
                     {

@@ -80,7 +80,7 @@ namespace Dravirel.World
                     {
                         var clientHistory = clientTransforms[j];
 
-                        WorldCoordinate chunkWc = GPS.GetPositionInWorld(_loadedChunks.chunks[i].position);
+                        WorldCoordinate chunkWc = GPS.GetPositionInWorld(chunk.position);
                         WorldCoordinate playerWc = GPS.GetPositionInWorld(clientHistory.Transform.position);
                         // Distance is per axis, in world coordinates. With the default of 2, a
                         // chunk at offset (1, 1) stays and one at (2, 0) goes.
@@ -141,7 +141,8 @@ namespace Dravirel.World
             {
                 if (IndexIsValid(i, _loadedChunks.chunks.Count))
                 {
-                    WorldCoordinate chunkWc = GPS.GetPositionInWorld(_loadedChunks.chunks[i].position);
+                    var chunk = _loadedChunks.chunks[i];
+                    WorldCoordinate chunkWc = GPS.GetPositionInWorld(chunk.position);
                     var XDistanceFromReference = Mathf.Abs(playerWc.coordinate.x - chunkWc.coordinate.x);
                     var YDistanceFromReference = Mathf.Abs(playerWc.coordinate.y - chunkWc.coordinate.y);
                     // The distances are computed before this yield, so a player who moves during
@@ -153,7 +154,7 @@ namespace Dravirel.World
 
                         if (IndexIsValid(i, _loadedChunks.chunks.Count))
                         {
-                            DestroyChunk(_loadedChunks.chunks[i]);
+                            DestroyChunk(chunk);
                             shouldUpdateConfiner = true;
                         }
                         yield return null;
@@ -179,8 +180,9 @@ namespace Dravirel.World
             {
                 if (IndexIsValid(i, _loadedChunks.chunks.Count))
                 {
-                    var chunkQuadrantXPosition = _loadedChunks.chunks[i].quadrant.x;
-                    var chunkQuadrantYPosition = _loadedChunks.chunks[i].quadrant.y;
+                    var chunk = _loadedChunks.chunks[i];
+                    var chunkQuadrantXPosition = chunk.quadrant.x;
+                    var chunkQuadrantYPosition = chunk.quadrant.y;
                     // Distances are measured in quadrant units rather than world coordinates, with
                     // the same per-axis threshold.
                     var XDistanceFromReference = Mathf.Abs(playerQuadrant.x - chunkQuadrantXPosition);
@@ -193,7 +195,7 @@ namespace Dravirel.World
 
                         if (IndexIsValid(i, _loadedChunks.chunks.Count))
                         {
-                            DestroyChunk(_loadedChunks.chunks[i]);
+                            DestroyChunk(chunk);
                             shouldUpdateConfiner = true;
                         }
                         yield return null;

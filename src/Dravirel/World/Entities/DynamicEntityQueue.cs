@@ -51,14 +51,14 @@ namespace Dravirel.World.Entities
         /// <returns></returns>
         private IEnumerator CheckQueueRoutine()
         {
-            foreach (DynamicChunkEntityInfo info in queue)
+            foreach (DynamicChunkEntityInfo info in new List<DynamicChunkEntityInfo>(queue))
             {
                 if (DateTime.Now >= info.comebackTime)
                 {
                     info.entity.ReturnToEntityQueue();
                 }
-                // Waiting one frame per entry spreads the work. Adding to the list during this
-                // walk would make the foreach throw.
+                // Waiting one frame per entry spreads the work. The walk runs over a copy, so
+                // entries added meanwhile are checked on a later pass.
                 yield return null;
             }
 

@@ -57,20 +57,20 @@ namespace Dravirel.World
         /// </summary>
         private bool CurrentTimeIsDifferentFromPreviousTime()
         {
-            // Both values start at DateTime.MinValue (year 1), so adding the year gives year+1;
-            // the offset is the same for both sides and cancels in the comparison.
+            // Both values start at DateTime.MinValue (1 January of year 1), so year, month and day
+            // are added minus one to rebuild the same date truncated to the minute.
             DateTime currentTimeSimplified = new DateTime();
             DateTime previousTimeSimplified = new DateTime();
 
-            currentTimeSimplified = currentTimeSimplified.AddYears(currentTime.Year);
-            currentTimeSimplified = currentTimeSimplified.AddMonths(currentTime.Month);
-            currentTimeSimplified = currentTimeSimplified.AddDays(currentTime.Day);
+            currentTimeSimplified = currentTimeSimplified.AddYears(currentTime.Year - 1);
+            currentTimeSimplified = currentTimeSimplified.AddMonths(currentTime.Month - 1);
+            currentTimeSimplified = currentTimeSimplified.AddDays(currentTime.Day - 1);
             currentTimeSimplified = currentTimeSimplified.AddHours(currentTime.Hour);
             currentTimeSimplified = currentTimeSimplified.AddMinutes(currentTime.Minute);
 
-            previousTimeSimplified = previousTimeSimplified.AddYears(previousTime.Year);
-            previousTimeSimplified = previousTimeSimplified.AddMonths(previousTime.Month);
-            previousTimeSimplified = previousTimeSimplified.AddDays(previousTime.Day);
+            previousTimeSimplified = previousTimeSimplified.AddYears(previousTime.Year - 1);
+            previousTimeSimplified = previousTimeSimplified.AddMonths(previousTime.Month - 1);
+            previousTimeSimplified = previousTimeSimplified.AddDays(previousTime.Day - 1);
             previousTimeSimplified = previousTimeSimplified.AddHours(previousTime.Hour);
             previousTimeSimplified = previousTimeSimplified.AddMinutes(previousTime.Minute);
 

@@ -46,10 +46,10 @@ public class DungeonMobController : MonoBehaviour
 			{
 				try
 				{
-					// This is a return, not a continue: on a boss, the first non-boss affix stops
-					// all the remaining ones, including boss affixes later in the list.
+					// On a boss, each non-boss affix is skipped, while boss affixes later in the
+					// list are still applied.
 					if (!affix.isBoss && isBoss)
-						return;
+						continue;
 
 					affix.Decorate(gameObject);
 				}

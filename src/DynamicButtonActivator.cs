@@ -6,8 +6,8 @@ public class DynamicButtonActivator : MonoBehaviour
 
     public void Open()
     {
-        // Applies the object's current active state back to it.
+        // Flips the object's current active state.
         bool isActive = obj.activeSelf;
-        obj.SetActive(isActive);
+        obj.SetActive(!isActive);
     }
 }

@@ -18,6 +18,8 @@ public class FactionUI : MonoBehaviour
         // Fetched lazily because the director may not exist when this UI starts.
         if (factions == null)
             factions = AccessUtility.factionsDirector;
+        if (factions == null)
+            return;
         
         orcBuildings.text = factions.Orcs.currentBuildings.ToString();
         nomadsBuildings.text = factions.Nomads.currentBuildings.ToString();

@@ -36,6 +36,12 @@ public class HPMPUIManager : MonoBehaviour
         juicyShellProgressBar = new PXJuicyProgressBar(shellProgressBar, shellBgProgressBar, false);
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("HealthData", OnHealthData);
+        MessageDispatcher.RemoveListener("ManaData", OnManaData);
+    }
+
     private void OnManaData(IMessage message)
     {
         // Health payload indices read here: 0 current value text, 2 bar fill, 4 shell amount, 5

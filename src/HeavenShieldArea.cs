@@ -22,8 +22,8 @@ public class HeavenShieldArea : MonoBehaviour
     public void Start()
     {
         if (isVerommusDome) {
-            Timing.RunCoroutine(VerommusDome().CancelWith(gameObject));
             Init(120);
+            Timing.RunCoroutine(VerommusDome().CancelWith(gameObject));
         }
     }
 
@@ -67,7 +67,7 @@ public class HeavenShieldArea : MonoBehaviour
 
     public IEnumerator<float> VerommusDome()
     {
-        while (true) {
+        while (counter.Waiting) {
 
             foreach (var obj in sensor.DetectedObjects) {
                 Health ally = obj.GetComponent<Health>();
@@ -80,7 +80,7 @@ public class HeavenShieldArea : MonoBehaviour
                 }
             }
 
-            // The loop never exits on its own; it is stopped when the game object is destroyed.
+            // The loop exits when the timer ends, or is stopped when the game object is destroyed.
             yield return 0;
         }
     }

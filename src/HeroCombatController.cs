@@ -107,9 +107,9 @@ public class HeroCombatController : MonoBehaviourPun
 
     private void Update()
     {
-        // The owner check only runs when the hero is marked offlineMode while the network is
-        // online. In every other case, each client reads input for this hero.
-        if (PhotonNetwork.OfflineMode == false && hero.offlineMode) if (!photonView.IsMine) return;
+        // The owner check runs when the network is online and the hero is not marked offlineMode.
+        // In every other case, each client reads input for this hero.
+        if (PhotonNetwork.OfflineMode == false && !hero.offlineMode) if (!photonView.IsMine) return;
 
         // canAttack goes true again partway through each attack, and this opens the window to
         // chain the next combo step. While taking damage, no attack can start.
@@ -235,6 +235,7 @@ public class HeroCombatController : MonoBehaviourPun
         // for that later attack to clear.
         if (comboCounterManager == 1)
         {
+            comboCounterManager = 0;
             isAttacking = false;
             isAirAttacking = false;
         }
@@ -258,6 +259,7 @@ public class HeroCombatController : MonoBehaviourPun
         
         if (comboCounterManager == 2)
         {
+            comboCounterManager = 0;
             isAttacking = false;
             isAirAttacking = false;
         }
@@ -305,6 +307,7 @@ public class HeroCombatController : MonoBehaviourPun
 
         if (comboCounterManager == 1)
         {
+            comboCounterManager = 0;
             isAirAttacking = false;
         }
         
@@ -327,6 +330,7 @@ public class HeroCombatController : MonoBehaviourPun
 
         if (comboCounterManager == 2)
         {
+            comboCounterManager = 0;
             isAirAttacking = false;
         }
         StopCoroutine("AirAttack2");

@@ -137,10 +137,10 @@ namespace Game.Tests
             Assert.True(mover.grounded);
             // The level's V2 ground mob paces it: its first way is east, at 3 units a second, and it turns to face it.
             Assert.True(mob.transform.position.x > mobX + 3 && mob.facingRight);
-            // Run again, the combo's next steps, pressed after a pause, swing the sword as well.
+            // Run again, each press after a pause starts the combo over and swings the sword as well.
             LineReader.Run(":axis Horizontal 1 0.1");
             var blade = GameObject.Find("OldHero(Clone)/Sword").GetComponent<BoxCollider2D>();
-            foreach (var step in new[] { "atk_2", "atk_3" })
+            foreach (var step in new[] { "atk_1", "atk_1" })
             {
                 foreach (var line in new[] { ":wait 1", ":press Fire1", ":wait 0.15" }) LineReader.Run(line);
                 Assert.True(hero.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(step) && blade.enabled);

@@ -126,7 +126,7 @@ public class HeroController : MonoBehaviour
         jumpUp = Input.GetButtonUp("Jump"); // Se foi finalizada a interação com o botão de pulo (X ou A ou Espaço)
         grounded = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsGround); // Se foi identificado algum groundCheck
 
-        if(grounded) // Se o personagem identificou a camada de chão a partir do groundCheck;
+        if(grounded && !(isJumping && Time.fixedTime <= jumpStartTime)) // Se o personagem identificou a camada de chão a partir do groundCheck;
         {
             // Landing resets the jump counter and flags, which is what allows the next ground jump
             // and a fresh double jump.

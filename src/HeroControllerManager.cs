@@ -919,13 +919,13 @@ public class HeroControllerManager : NetworkBehaviour
 
         if(facingRight)
         {
-            // Dereferenced without a null check; Start only sets it when wings exist.
-            tempWingsPSR.flip = new Vector3(0f, 0f, 0f);
+            // Start only sets it when wings exist, so it is checked before use.
+            if (tempWingsPSR != null) tempWingsPSR.flip = new Vector3(0f, 0f, 0f);
             RPCFlipHeroWings(new Vector3(0f, 0f, 0f));
         }
         else
         {
-            tempWingsPSR.flip = new Vector3(1f, 0f, 0f);
+            if (tempWingsPSR != null) tempWingsPSR.flip = new Vector3(1f, 0f, 0f);
             RPCFlipHeroWings(new Vector3(1f, 0f, 0f));
         }
     }

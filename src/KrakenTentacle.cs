@@ -155,6 +155,10 @@ public class KrakenTentacle : NetworkBehaviour
             if (!hidden)
             {
                 yield return new WaitForSeconds(waitAttack);
+                if (hidden)
+                {
+                    continue;
+                }
                 _player.PlayFeedback(feedbackAttack);
                 // Cancel any pending stop so an earlier attack cannot cut this one shorter than
                 // 0.5 s.

@@ -28,6 +28,17 @@ public class LevelingUIManager : MonoBehaviour
         LevelManager.Instance.OnGetXP += OnGetXP;
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("LevelData", OnLevelData);
+        MessageDispatcher.RemoveListener("LevelUp", OnLevelUp);
+
+        if (LevelManager.Instance != null)
+        {
+            LevelManager.Instance.OnGetXP -= OnGetXP;
+        }
+    }
+
     public void OnLevelUp(IMessage message)
     {
         // Particle and text are spawned from the pool onto the in-game canvas at the player's

@@ -44,7 +44,7 @@ public class NinnProjectiles : MonoBehaviour {
         if(projectileCount > 1) go.transform.localScale = new Vector3(1, -1, 1);
 
         Hitbox hitbox = go.AddComponent<Hitbox>();
-        hitbox.element = Elements.Water;
+        hitbox.element = element;
         hitbox.damage = new DamageSource() {
             damage = ninnProjectileConfigs[projectileCount-1].baseDamage,
             intent = DamageIntent.Damage,

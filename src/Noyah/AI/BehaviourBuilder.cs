@@ -12,12 +12,13 @@ namespace Noyah.AI
         private AIStateMachine stateMachine;
 
         /// <summary>
-        /// Leaves airBehaviours null, so Build throws on its air loop when this constructor is
-        /// used.
+        /// Leaves airBehaviours empty, so Build adds only ground behaviours when this constructor
+        /// is used.
         /// </summary>
         public BehaviourBuilder(BehaviourList.GroundBehaviours[] groundBehaviours, AIStateMachine stateMachine)
         {
             this.groundBehaviours = groundBehaviours;
+            this.airBehaviours = new BehaviourList.AirBehaviours[0];
             this.stateMachine = stateMachine;
         }
 

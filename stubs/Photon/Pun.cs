@@ -321,6 +321,9 @@ namespace Photon.Pun
             return UnityEngine.Object.Instantiate(prefab, position, rotation);
         }
 
+        /// <summary>Removes the object on every client in the room: this process holds the only one.</summary>
+        public static void Destroy(GameObject targetGo) => UnityEngine.Object.Destroy(targetGo);
+
         /// <summary>PUN's DefaultPool: a prefab is loaded from Resources by its name, then cached.</summary>
         static class PrefabPool
         {

@@ -172,6 +172,7 @@ namespace Noyah.AI.V2
         Vector2 projectilDirection;
 
         private PhotonView _photonView;
+        private bool isDestroyQueued;
 
         /// <summary>
         /// Seconds since the last Hit call.
@@ -254,10 +255,20 @@ namespace Noyah.AI.V2
             if (isDying)
             {
                 animator.SetBool("Death", true);
-                // This runs every frame while dying, so Destroy is queued again each frame; the
-                // object goes about 2 seconds after death starts.
-                Destroy(gameObject, 2f);
+                // The networked destroy is queued once; the object goes about 2 seconds after
+                // death starts, on every client.
+                if (!isDestroyQueued)
+                {
+                    isDestroyQueued = true;
+                    StartCoroutine(NetworkDestroyAfter(2f));
+                }
             }
+        }
+
+        private IEnumerator NetworkDestroyAfter(float delay)
+        {
+            yield return new WaitForSeconds(delay);
+            PhotonNetwork.Destroy(gameObject);
         }
 
 

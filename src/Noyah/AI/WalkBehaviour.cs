@@ -11,6 +11,7 @@ namespace Noyah.AI
         private BehaviourUtils.Direction direction;
         private Vector2 frontSensorDirection = new Vector2(1, 0);
         private float newDirectionStartTime;
+        private float? baseSpeed;
         private bool facingRight;
         private Rigidbody2D rb;
         private AIStateMachine myStateMachine;
@@ -154,9 +155,11 @@ namespace Noyah.AI
             newDirectionStartTime = Time.time;
             if (enemyProperties.isVarSpeed())
             {
-                // Divides by a factor from 0.5 to 2, so speed changes by a factor of 0.5 to 2 on
-                // every roll and drifts over time.
-                enemyProperties.SetSpeed(enemyProperties.GetSpeed() / UnityEngine.Random.Range(0.5f, 2f));
+                // Divides the speed first seen by a factor from 0.5 to 2, so each roll gives 0.5 to
+                // 2 times that base speed.
+                if (!baseSpeed.HasValue)
+                    baseSpeed = (float)enemyProperties.GetSpeed();
+                enemyProperties.SetSpeed(baseSpeed.Value / UnityEngine.Random.Range(0.5f, 2f));
             }
         }
 

@@ -67,7 +67,7 @@ namespace Noyah.Old.World
 
                 // Full size (extents * 2) plus the collider offset, stored per room index;
                 // CalculatePositionBasedOnBounds uses this as the step to the next room.
-                ROOMSBounds.Add(i, (ROOMSInstanced[i].GetComponentInChildren<CompositeCollider2D>().bounds.extents * 2) + ROOMSInstanced[i].GetComponentInChildren<CompositeCollider2D>().offset);
+                ROOMSBounds.Add(i, (Vector2)(ROOMSInstanced[i].GetComponentInChildren<CompositeCollider2D>().bounds.extents * 2) + ROOMSInstanced[i].GetComponentInChildren<CompositeCollider2D>().offset);
                 // Destroy is deferred to the end of the frame, but the bounds have already been
                 // read.
                 Destroy(ROOMSInstanced[i]);

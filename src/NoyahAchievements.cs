@@ -207,9 +207,8 @@ public class NoyahAchievements : MonoBehaviour
             }
             if (!petPal)
             {
-                // With an empty states list both counts are 0, so the achievement would unlock
-                // with no familiars.
-                if (Dravirel.Familiars.FamiliarBag.Instance != null)
+                // An empty states list does not count, so at least one familiar is needed.
+                if (Dravirel.Familiars.FamiliarBag.Instance != null && Dravirel.Familiars.FamiliarBag.Instance.states.Count > 0)
                 {
                     // Every slot must be non-null and at least level 25; one null slot blocks the
                     // achievement.

@@ -59,7 +59,12 @@ public class ProcManager : MonoBehaviour {
         // Set in Start, so scripts reading Instance in Awake see null.
         Instance = this;
 
-        MessageDispatcher.AddListener("ProcTrigger", (msg) => OnProcTrigger(msg));
+        MessageDispatcher.AddListener("ProcTrigger", OnProcTrigger);
+    }
+
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("ProcTrigger", OnProcTrigger);
     }
 
     private void Update()

@@ -17,16 +17,22 @@ namespace Project.Framework.Crafting {
         public Inventory inventory;
         public InventoryManipulator inventoryManipulator;
 
+        private readonly List<Coroutine> craftRoutines = new List<Coroutine>();
+
         public void Awake() {
             crafts.ForEach(c => { c.queue = this; });
         }
 
         public void CraftAll(CraftableContainer container) {
-            StartCoroutine(CraftRoutine(container));
+            craftRoutines.Add(StartCoroutine(CraftRoutine(container)));
         }
 
         public void ReRun() {
             StopCoroutine("CraftRoutine");
+            foreach (var routine in craftRoutines) {
+                if (routine != null) StopCoroutine(routine);
+            }
+            craftRoutines.Clear();
         }
 
         private IEnumerator CraftRoutine(CraftableContainer container) {

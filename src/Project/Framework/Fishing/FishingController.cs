@@ -58,6 +58,10 @@ namespace Project.Framework.Fishing {
             ExitFishing();
         }
 
+        private void OnDestroy() {
+            MessageDispatcher.RemoveListener("ExitFishing", RHandler);
+        }
+
         private void Update() {
             if (!hasAuthority)
                 return;
@@ -134,6 +138,7 @@ namespace Project.Framework.Fishing {
 
         public void ExitFishing()
         {
+            StopCoroutine("FishingRoutine");
             StopCoroutine("Fishing");
             Swift.Instance.isFishing = false;
             fishing = false;

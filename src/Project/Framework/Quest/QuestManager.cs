@@ -58,7 +58,7 @@ namespace Project.Framework.Quest
         {
             // This waits for Level and, if present, for the player's saved quest data, which fills
             // questStateBuffer.
-            while (Level.Instance == null)
+            while (Level.Instance == null || QuestDatabase.Instance == null)
             {
                 yield return 0;
             }

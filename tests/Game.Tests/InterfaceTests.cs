@@ -279,6 +279,15 @@ namespace Game.Tests
             LineReader.Run(":wait 1");
             Assert.Equal("forest_night", GameObject.Find("Music").GetComponent<AmbientSoundManager>().currentId);
             Assert.Equal("crickets", GameObject.Find("Ambience").GetComponent<AmbientSoundManager>().currentId);
+            // In Veromus's castle the biome music fades out; back in the forest its night music plays again.
+            LineReader.Run(":wait 7");
+            Assert.True(Playing("Music/forest_night"));
+            LineReader.Run("Travel vr");
+            LineReader.Run(":wait 6");
+            Assert.False(Playing("Music/forest_night"));
+            LineReader.Run("Travel forest");
+            LineReader.Run(":wait 7");
+            Assert.True(Playing("Music/forest_night"));
         }
     
         [Fact]

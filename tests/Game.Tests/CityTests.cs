@@ -90,14 +90,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CorruptionGrowsEachTenSecondsByTheDaysAmount()
+        public void CorruptionGrowsOnceADayByTheDaysAmount()
         {
             Open();
             LineReader.Run("SetDayTo 12");
             LineReader.Run(":wait 0.1");
             float before = CorruptionManager.Instance.currentCorruption;
             LineReader.Run(":wait 10");
-            // Day 12 of the normal difficulty's curve adds 300 a tick.
+            // Day 12 of the normal difficulty's curve adds 300, at the first 10-second tick of the day.
+            Assert.Equal(before + 300f, CorruptionManager.Instance.currentCorruption);
+            // The day's later ticks add nothing.
+            LineReader.Run(":wait 10");
             Assert.Equal(before + 300f, CorruptionManager.Instance.currentCorruption);
         }
 

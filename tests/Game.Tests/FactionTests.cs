@@ -88,9 +88,7 @@ namespace Game.Tests
             Assert.Equal("chaos", events.actualEvent.eventKey);
             Assert.All(Builders, f => Assert.False(f.InvasionObject.activeSelf));
 
-            // Past the chaos's hour (days of 24 s), the hero walks to each portal and strikes it down with his sword.
-            LineReader.Run("SetDayDuration 0.4");
-            LineReader.Run(":wait 1.2");
+            // Within the chaos's hour, the hero walks to each portal and strikes it down with his sword.
             var portals = Director.Chaos.InvasionObject.GetComponent<InvasionManager>().portals;
             foreach (var portal in portals)
             {
@@ -102,7 +100,9 @@ namespace Game.Tests
                     LineReader.Run(":wait 0.2");
                 }
             }
-            LineReader.Run("");
+            // The attack ends and does not start again for the rest of its hour.
+            LineReader.Run(":wait 1");
+            Assert.Equal(18, AccessUtility.timeCounter.currentHour.Hours);
             Assert.False(Director.Chaos.invasionActive || Director.Chaos.InvasionObject.activeSelf);
             Assert.Equal("none", events.actualEvent.eventKey);
             // Whole again for the next attack.

@@ -455,9 +455,10 @@ namespace Game.Tests
             // The fall plays a copy of its fall particle where the tree stood.
             Assert.Equal(tree.transform.position, GameObject.Find("FallParticle(Clone)").transform.position);
             Assert.False(tree.gameObject.activeSelf);
-            // The logs become collectable 2 s after they are thrown.
-            LineReader.Run(":wait 1.5");
+            // The logs become collectable 2 s after they are thrown: touching the hero before that, none is in the bag.
             var bag = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Dravirel.Inventory.Inventory>();
+            Assert.Empty(bag.items);
+            LineReader.Run(":wait 1.5");
             Assert.Equal(("Wood", 3), (bag.items.Single().item.name, bag.items.Single().amount));
             LineReader.Run(":hover UI/BagWindow/Items/Slot0");
             Assert.Equal("Reagents", GameObject.Find("UI/BagWindow/Descriptor/itemType").GetComponent<UnityEngine.UI.Text>().text);

@@ -211,5 +211,26 @@ namespace Game.Tests
             Assert.Equal(mana, Mana.Instance.Current, 3);
             Assert.False(Stats.Instance.protectedByHeavenShield);
         }
+
+        [Fact]
+        public void J10_IndestructibleSpiritLearnedAgainAfterAResetRaisesMaxHealthAgain()
+        {
+            World.Open(c => c.hero = SelectedCharacter.Characters.Rhys);
+            var spirit = TalentTree.Instance.talents.OfType<IndestructibleSpirit>().Single();
+            float max = Health.Instance.Max;
+            Toggle();
+            LineReader.Run(Window + spirit.id);
+            LineReader.Run(":wait 0.1");
+            float raised = Health.Instance.Max;
+            Assert.True(raised > max);
+
+            // Reset takes the bonus away; the same rank learned again gives it back.
+            LineReader.Run("reset-talents");
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(max, Health.Instance.Max, 3);
+            LineReader.Run(Window + spirit.id);
+            LineReader.Run(":wait 0.1");
+            Assert.Equal(raised, Health.Instance.Max, 3);
+        }
     }
 }

@@ -102,6 +102,23 @@ namespace Game.Tests
             Assert.Equal(0, Stations.Count("wooden_sword"));
             Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
         }
+
+        [Fact]
+        public void J30_EnchantingWithTheLastStoneStillRollsThatStonesChance()
+        {
+            World.Open();
+            LineReader.Run("AddItem wooden_sword 1 Rare");
+            LineReader.Run("AddItem green-enchant 1");
+            Stations.Open("Enchant");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "wooden_sword"));
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "green-enchant"));
+
+            // The one green stone at power 0 always holds (chance x1), though it is used up by the roll.
+            LineReader.Run(":click Canvas/Enchant/EnchantButton");
+            LineReader.Run(":wait 2.5");
+            Assert.Equal(1, UIController_Enchantment.Instance.equipment.item.instance.power);
+            Assert.True(UIController_Enchantment.Instance.stone.item.IsEmpty);
+        }
     
         [Fact]
         public void J29_TheFurnaceOpensItsWindowBurnsFuelAndSmeltsEachOreIntoABar()

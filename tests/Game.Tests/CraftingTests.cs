@@ -191,5 +191,19 @@ namespace Game.Tests
             LineReader.Run(":rclick Canvas/TableUI/Outputs/Output0");
             Assert.Equal(2, Count("cooked_meat"));
         }
+
+        [Fact]
+        public void J29_AStackThatOnlyPartlyFitsTheTablesInputsKeepsJustWhatDidNotFit()
+        {
+            World.Open();
+            LineReader.Run("AddItem raw_meat 10");
+            Stations.Open("Table");
+            LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "raw_meat"));
+
+            // Five stacks of 99 more: the five inputs hold 495, so 10 of the last stack stay in the bag.
+            LineReader.Run("AddItem raw_meat 495");
+            for (int i = 0; i < 5; i++) LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "raw_meat"));
+            Assert.Equal(10, Count("raw_meat"));
+        }
     }
 }

@@ -137,6 +137,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J32_LeavingTheLakeBeforeABiteEndsTheCast()
+        {
+            World.Open();
+            LineReader.Run("Travel city");
+            LineReader.Run(":wait 1");
+            var rod = Stats.Instance.GetComponent<FishingController>();
+
+            // A cast, then off the lake and back before a fish bites: the cast is over, so no fish pulls and a press lands none.
+            LineReader.Run(":press Interaction");
+            Assert.True(rod.fishing);
+            LineReader.Run(":axis Horizontal 1 0.5");
+            Assert.False(rod.canFish);
+            Assert.False(rod.fishing);
+            LineReader.Run(":axis Horizontal -1 0.5");
+            Assert.True(rod.canFish);
+            for (int i = 0; i < 2000 && !rod.pullingFish; i++) EngineHost.Step();
+            Assert.False(rod.pullingFish);
+            LineReader.Run(":press Interaction");
+            Assert.Equal(0, Count("carp"));
+        }
+
+        [Fact]
         public void J32_NightFishBiteOnlyAtNight()
         {
             World.Open();

@@ -76,7 +76,7 @@ namespace Game.Tests
         public void J18_ShootingAndSummonedUtilityAIsSeeChaseHitAndDie()
         {
             World.Open();
-            foreach (var kind in new[] { "gunner", "eye", "spirit" })
+            foreach (var kind in new[] { "gunner", "eye", "spirit", "cultist" })
                 MeetAndKill(kind, m => Sees<VisionService>(m, v => v.target));
         }
 

@@ -164,7 +164,7 @@ namespace Dravirel.UtilityAI
             wanderingUtility.action = Wandering;
             chasingUtility.action = Chasing;
 
-            // SelectUtility reads the entry at index 2, so this list needs at least three entries.
+            // SelectUtility reads the entry at index 1, so this list needs at least two entries.
             // The order also breaks ties, because OrderByDescending is stable and equal scores
             // keep this order.
             _utilities.Add(attackUtility);
@@ -235,7 +235,7 @@ namespace Dravirel.UtilityAI
 
         /// <summary>
         /// Does nothing while isBusy is set, which keeps an attack, a flee or a stun running. The
-        /// top score wins outright over the third-ranked entry when it is strictly higher. On a
+        /// top score wins outright over the runner-up when it is strictly higher. On a
         /// tie, priority decides, and an equal priority keeps the top entry.
         /// </summary>
         void SelectUtility()
@@ -246,7 +246,7 @@ namespace Dravirel.UtilityAI
             }
             var list = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
             var me = list[0];
-            var you = list[2];
+            var you = list[1];
 
             if (me.evaluatedValue > you.evaluatedValue)
             {

@@ -173,7 +173,7 @@ namespace Dravirel.UtilityAI
             chasingUtility.action = Chasing;
             keepDistanceUtility.action = KeepDistance;
 
-            // SelectUtility reads index 2, so at least three entries are needed. The order here
+            // SelectUtility reads index 1, so at least two entries are needed. The order here
             // breaks ties between equal scores. The flee utility is scored and has an action, but
             // ranking only ever sees what is added here.
             _utilities.Add(attackUtility);
@@ -239,7 +239,7 @@ namespace Dravirel.UtilityAI
         }
 
         /// <summary>
-        /// Skipped while isBusy is set. The top score wins if it is strictly above the third-ranked
+        /// Skipped while isBusy is set. The top score wins if it is strictly above the runner-up
         /// one. Otherwise priority decides, and ties go to the top entry.
         /// </summary>
         void SelectUtility()
@@ -250,7 +250,7 @@ namespace Dravirel.UtilityAI
             }
             var list = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
             var me = list[0];
-            var you = list[2];
+            var you = list[1];
 
             if (me.evaluatedValue > you.evaluatedValue)
             {

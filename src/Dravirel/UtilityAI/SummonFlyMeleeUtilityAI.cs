@@ -224,7 +224,7 @@ namespace Dravirel.UtilityAI
 			List<Utility> _orderedUtilities = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
 
 			Utility bestUtility = _orderedUtilities[0];
-			Utility worstUtility = _orderedUtilities[2];
+			Utility worstUtility = _orderedUtilities[1];
 
 			if (bestUtility.evaluatedValue > worstUtility.evaluatedValue)
 			{

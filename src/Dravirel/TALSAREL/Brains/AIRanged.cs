@@ -143,7 +143,7 @@ namespace Dravirel.TALSAREL.Brains
             if (enemyHealth.isDead)
                 Timing.KillCoroutines(combatCoroutine, normalCoroutine, damageCoroutine, escapeCoroutine);
             
-            if (damageCoroutine.IsRunning)
+            if (enemyHealth.isDead || damageCoroutine.IsRunning)
                 return;
 
             if (_entity != null && _entity.Knockback.knockbacking)
@@ -232,6 +232,7 @@ namespace Dravirel.TALSAREL.Brains
 
         private IEnumerator<float> DamageLogic()
         {
+            damageAnimationEnded = false;
             ChangeState(TALSARELState.TakingDamage);
             
             if (fixedDamageTime)

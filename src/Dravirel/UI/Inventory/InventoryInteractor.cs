@@ -162,6 +162,8 @@ namespace Dravirel.UI.Inventory
                                           ItemCollection tempHelmet = _helmet.item;
 
                                           clickedSlot._inventory.items[temp.indexOnLoot] = tempHelmet;
+                                          clickedSlot.UnloadItem(false);
+                                          clickedSlot.LoadItem(tempHelmet);
                                           _helmet.UnloadItem(false);
 
                                           _helmet.LoadItem(temp);
@@ -198,6 +200,8 @@ namespace Dravirel.UI.Inventory
                                               _weapon.UnloadItem(false);
 
                                               _weapon.LoadItem(clickedSlot.item);
+                                              clickedSlot.UnloadItem(false);
+                                              clickedSlot.LoadItem(tempWeapon);
                                               _inventoryManipulator.SetIndex();
                                           }
                                       }

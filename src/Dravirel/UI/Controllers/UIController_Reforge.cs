@@ -114,6 +114,7 @@ namespace Dravirel.UI.Controllers
         public void Clear()
         {
             Timing.KillCoroutines(_process);
+            animation.SetActive(false);
             PlayerInventory.Instance.AddItem(stone.item);
             PlayerInventory.Instance.AddItem(equipment.item);
         }

@@ -1086,6 +1086,7 @@ public class HeroControllerManager : NetworkBehaviour
 
     IEnumerator wingsRoutine()
     {
+        if (wings == null) yield break;
         wings.SetActive(true);
         RPCInstantiateHeroWings(true);
         // Change hero wing for a jump one when in air

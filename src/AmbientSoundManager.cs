@@ -43,6 +43,12 @@ public class AmbientSoundManager : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("PlayVerommusIntro", PlayerWithIntro);
+        MessageDispatcher.RemoveListener("StopVerommusMusic", StopVerommusMusic);
+    }
+
     private void StopVerommusMusic(IMessage rmessage)
     {
         StopVerommusPart1();

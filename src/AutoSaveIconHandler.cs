@@ -16,6 +16,12 @@ public class AutoSaveIconHandler : MonoBehaviour
         MessageDispatcher.AddListener("PlayerEndTravel", EndTravel);
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("PlayerTraveling", StartTravel);
+        MessageDispatcher.RemoveListener("PlayerEndTravel", EndTravel);
+    }
+
     void EndTravel(IMessage rmessage)
     {
         CancelInvoke("FadeOut");

@@ -24,6 +24,11 @@ namespace Dravirel.Buildings
         {
             MessageDispatcher.AddListener("LoadComplete", GetCurrentAmount);
         }
+
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("LoadComplete", GetCurrentAmount);
+        }
         void OnEnable()
         {
             StopCoroutine("ExtractorRoutine");

@@ -33,6 +33,11 @@ namespace Dravirel.City
             MessageDispatcher.AddListener("BuildOnLot", RequestBuild);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("BuildOnLot", RequestBuild);
+        }
+
         private void Update()
         {
             if (!hasAuthority) return;

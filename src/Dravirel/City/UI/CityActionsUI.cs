@@ -27,6 +27,11 @@ namespace Dravirel.City.UI
             MessageDispatcher.AddListener("CloseBuildingUI", CloseBuildingUI);
         }
 
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("CloseBuildingUI", CloseBuildingUI);
+        }
+
         private void CloseBuildingUI(IMessage e)
         {
             buildingUI.SetActive(false);

@@ -104,6 +104,11 @@ namespace Dravirel.Corruption
                 MessageDispatcher.AddListener("CalculateCorruptedMobLevel", CalculateMobLevel);
             }
         }
+
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("CalculateCorruptedMobLevel", CalculateMobLevel);
+        }
         
         void SumDailyCorruption()
         {

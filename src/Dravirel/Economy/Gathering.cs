@@ -56,6 +56,11 @@ namespace Dravirel.Economy
             _input = ReInput.players.GetPlayer(0);
         }
 
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("StopGather", RHandler);
+        }
+
         private void HandleBallon()
         {
             if (gatherCheck != null && GatheringBallonsManager.Instance != null)

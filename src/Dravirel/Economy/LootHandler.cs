@@ -29,6 +29,11 @@ namespace Dravirel.Economy
             InitializeLootRarityRandomizer();
         }
 
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("RefreshLootHandler", Refresh);
+        }
+
         public void InitializeLootRarityRandomizer()
         {
             var currentDifficulty = RPG.Difficulty.Instance.current;

@@ -37,6 +37,13 @@ namespace Dravirel.Economy
             gameObject.SetActive(false);
         }
 
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("OpenLootWindow", Open);
+            MessageDispatcher.RemoveListener("RefreshLootWindow", Refresh);
+            MessageDispatcher.RemoveListener("AutoLoot", AutoLoot);
+        }
+
         public void Open(IMessage msg)
         {
             isOpen = true;

@@ -283,6 +283,12 @@ namespace Dravirel.Invasion
                 
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("OnNightStart", OnNightStart);
+            MessageDispatcher.RemoveListener("OnDayStart", OnDayStart);
+        }
+
         /// <summary>
         /// Rolls rainChance percent every 180 seconds; no roll is made while it is already raining,
         /// so showers never overlap.

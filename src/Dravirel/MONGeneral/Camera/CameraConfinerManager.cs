@@ -15,6 +15,11 @@ namespace Dravirel.MONGeneral.Camera
             MessageDispatcher.AddListener("UpdateCameraConfiner", UpdateConfiner);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("UpdateCameraConfiner", UpdateConfiner);
+        }
+
         /// <summary>
         /// The confiner is destroyed and a new one added instead of reassigning the shape; message
         /// data must be a CompositeCollider2D or the cast throws.

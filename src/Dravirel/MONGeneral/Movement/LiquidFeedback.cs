@@ -55,6 +55,19 @@ namespace Dravirel.MONGeneral.Movement
             MessageDispatcher.AddListener("OnOtherExitLiquid", owner.id.ToString(), OnExitLiquid);
         }
 
+        void OnDestroy()
+        {
+            // Compared by reference: the owner may be destroyed before this component, and its id
+            // is still readable then.
+            if (ReferenceEquals(owner, null))
+                return;
+
+            MessageDispatcher.RemoveListener("OnEnterLiquid", owner.id.ToString(), OnEnterLiquid);
+            MessageDispatcher.RemoveListener("OnExitLiquid", owner.id.ToString(), OnExitLiquid);
+            MessageDispatcher.RemoveListener("OnOtherEnterLiquid", owner.id.ToString(), OnEnterLiquid);
+            MessageDispatcher.RemoveListener("OnOtherExitLiquid", owner.id.ToString(), OnExitLiquid);
+        }
+
         void SetInstance()
         {
             if (controller.hasAuthority)

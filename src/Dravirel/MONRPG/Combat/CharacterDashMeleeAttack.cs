@@ -43,6 +43,14 @@ namespace Dravirel.MONRPG.Combat {
             MessageDispatcher.AddListener("StartDash", _noyahId.GetID(), OnDashStart);
         }
 
+        void OnDestroy() {
+            // Compared by reference: the NoyahID may be destroyed before this component.
+            if (ReferenceEquals(_noyahId, null)) {
+                return;
+            }
+            MessageDispatcher.RemoveListener("StartDash", _noyahId.GetID(), OnDashStart);
+        }
+
         private void OnDashStart(IMessage message) {
             // A new dash restarts the window from the start instead of running a second one.
             StopCoroutine("OpenInputWindow");

@@ -69,6 +69,8 @@ namespace Dravirel.MONRPG.Combat
 
         public Animator attackSpeedAnimator;
 
+        MessageHandler _onStartDash;
+
         #region Initialization
 
         protected override void Initialization()
@@ -97,19 +99,35 @@ namespace Dravirel.MONRPG.Combat
             MessageDispatcher.AddListener("MeleeCombo3Impulse", _noyahID.GetID(), OnAttackImpulse3);
             // A dash drops buffered presses and any pending attack triggers, so no attack fires
             // after the dash.
-            MessageDispatcher.AddListener("StartDash", _noyahID.GetID(), message =>
+            _onStartDash = message =>
             {
                 _buffer.ClearBuffer();
                 _animator.ResetTrigger("Attack1");
                 _animator.ResetTrigger("Attack2");
                 _animator.ResetTrigger("Attack3");
-            });
+            };
+            MessageDispatcher.AddListener("StartDash", _noyahID.GetID(), _onStartDash);
 
             // The message named by trigger starts a hit-freeze.
             MessageDispatcher.AddListener(trigger, _noyahID.GetID(), Freeze);
 
             freezeTimer = new PXTimer();
             flipTimer = new PXTimer();
+        }
+
+        void OnDestroy()
+        {
+            // Compared by reference: the NoyahID may be destroyed before this component, and its id
+            // is still readable then.
+            if (ReferenceEquals(_noyahID, null))
+                return;
+
+            MessageDispatcher.RemoveListener("MeleeCombo1Impulse", _noyahID.GetID(), OnAttackImpulse1);
+            MessageDispatcher.RemoveListener("MeleeCombo2Impulse", _noyahID.GetID(), OnAttackImpulse2);
+            MessageDispatcher.RemoveListener("MeleeCombo3Impulse", _noyahID.GetID(), OnAttackImpulse3);
+            if (_onStartDash != null)
+                MessageDispatcher.RemoveListener("StartDash", _noyahID.GetID(), _onStartDash);
+            MessageDispatcher.RemoveListener(trigger, _noyahID.GetID(), Freeze);
         }
 
         #endregion

@@ -28,6 +28,11 @@ namespace Dravirel.Managers
             // Start.
             MessageDispatcher.AddListener("PlayerTraveling",OnPlayerTravel);
         }
+
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("PlayerTraveling", OnPlayerTravel);
+        }
         
         public void OnPlayerTravel(IMessage message)
         {

@@ -47,6 +47,10 @@ namespace Dravirel.Plugins.Parallax {
             lastPlayerPosition = playerTransform.transform.position;
         }
 
+        void OnDestroy() {
+            MessageDispatcher.RemoveListener("ResetParallaxPosition", OnParallaxResetPosition);
+        }
+
         private void OnParallaxResetPosition(IMessage message) {
             // The reset runs 0.1 s later through Invoke by method name. Renaming
             // IfIsTheFirstOneReset without updating this string silently breaks the reset.

@@ -28,6 +28,10 @@ namespace Dravirel.Plugins.Parallax {
             MessageDispatcher.AddListener("PlayerEndTravel", OnPlayerTravel);
         }
 
+        void OnDestroy() {
+            MessageDispatcher.RemoveListener("PlayerEndTravel", OnPlayerTravel);
+        }
+
         public void OnPlayerTravel(IMessage message) {
             // Message data must be a TravelData. Any other payload throws on the cast.
             if(((TravelData)message.Data).where.Equals(roomid)) {

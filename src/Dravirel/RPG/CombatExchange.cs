@@ -38,6 +38,11 @@ namespace Dravirel.RPG
             MessageDispatcher.AddListener("ServerMobDeath", OnMobDeath);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("ServerMobDeath", OnMobDeath);
+        }
+
         private void OnMobDeath(IMessage message)
         {
             var data = (EnemyDeathData)message.Data;

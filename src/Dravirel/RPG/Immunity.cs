@@ -29,6 +29,11 @@ namespace Dravirel.RPG
             InvokeRepeating("Sync", 0.1f, 0.1f);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("RequestImmunity", RequestImmunity);
+        }
+
         public void Sync()
         {
             CmdSyncImmunity(immune);

@@ -116,6 +116,13 @@ namespace Dravirel.RPG
             MessageDispatcher.AddListener("UsingUI", HandleUIUsage);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("AddStun", AddSmoothStun);
+            MessageDispatcher.RemoveListener("RemoveStun", RemoveSmoothStun);
+            MessageDispatcher.RemoveListener("UsingUI", HandleUIUsage);
+        }
+
         void AddSmoothStun(IMessage msg)
         {
             if (!hasAuthority)

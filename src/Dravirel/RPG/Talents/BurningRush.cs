@@ -91,6 +91,11 @@ namespace Dravirel.RPG.Talents
             MessageDispatcher.AddListener("PlayerStartTravel", Stop);
         }
 
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("PlayerStartTravel", Stop);
+        }
+
         void Stop(IMessage message)
         {
             if (!init) return;

@@ -78,6 +78,11 @@ namespace Dravirel.RPG.Talents
             InvokeRepeating(nameof(UpdateBloodShellState), 1f, 1f);
         }
 
+        void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("TriggerDesilusion", RHandler);
+        }
+
         private void UpdateBloodShellState()
         {
             TalentManager.Instance.CmdSetBloodShield(isImmune);

@@ -87,6 +87,11 @@ namespace Dravirel.UI.Controllers
             Timing.RunCoroutine(UpdateUI());
         }
 
+        private void OnDestroy()
+        {
+            com.ootii.Messages.MessageDispatcher.RemoveListener("QuestDone", QuestFeedback);
+        }
+
         /// <summary>
         /// Rebuilds the quest tracker text twice a second; only quests marked show are listed,
         /// numbered from 1.

@@ -36,6 +36,15 @@ namespace Dravirel.UI.RPG
             com.ootii.Messages.MessageDispatcher.AddListener("ShowMagicDamage", _noyahID.GetID(), OnShowMagicDamage);
         }
 
+        void OnDestroy()
+        {
+            // Compared by reference: the NoyahID may be destroyed before this component.
+            if (ReferenceEquals(_noyahID, null))
+                return;
+
+            com.ootii.Messages.MessageDispatcher.RemoveListener("ShowMagicDamage", _noyahID.GetID(), OnShowMagicDamage);
+        }
+
         private void OnShowMagicDamage(com.ootii.Messages.IMessage message)
         {
             // The message data must be a boxed float.

@@ -36,6 +36,11 @@ namespace Dravirel.Utils
             MessageDispatcher.AddListener("RumbleController", OnRumbleController);
         }
 
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("RumbleController", OnRumbleController);
+        }
+
         public void OnRumbleController(IMessage message)
         {
             if (!vibration) return;

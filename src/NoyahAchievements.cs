@@ -40,6 +40,11 @@ public class NoyahAchievements : MonoBehaviour
         MessageDispatcher.AddListener("LoadComplete",Init);
         
     }
+
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("LoadComplete", Init);
+    }
     /// <summary>
     /// Runs on the LoadComplete message, so it must come after the save is loaded. The coroutines
     /// start even when NoyahSave is missing, which leaves stats empty and makes any later lookup by

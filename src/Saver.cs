@@ -16,6 +16,11 @@ public class Saver : MonoBehaviour
         MessageDispatcher.AddListener("SaveNoyah", RHandler);
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("SaveNoyah", RHandler);
+    }
+
     private void RHandler(IMessage rmessage)
     {
         Save();

@@ -41,6 +41,17 @@ public class UIController_Leveling : MonoBehaviour
         LevelManager.Instance.OnGetXP += OnGetXP;
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("LevelData", OnLevelData);
+        MessageDispatcher.RemoveListener("LevelUp", OnLevelUp);
+
+        if (LevelManager.Instance != null)
+        {
+            LevelManager.Instance.OnGetXP -= OnGetXP;
+        }
+    }
+
     private void Update()
     {
         // At or above the cap the display is forced every frame to MAX and a full bar, overriding

@@ -9,13 +9,27 @@ public class VeromusPlaylist : MonoBehaviour
 
     public bool isOnPhase2;
 
+    MessageHandler _onStop;
+    MessageHandler _onPlay;
+
     // Start is called before the first frame update
     void Start()
     {
         // Travel into "vr" starts the boss music and travel anywhere else stops it.
         MessageDispatcher.AddListener ("PlayerEndTravel", RHandler);
-        MessageDispatcher.AddListener("VeromusStop", (IMessage m) => { StopAll(); });
-        MessageDispatcher.AddListener("VeromusPlay", (IMessage m) => { Play(); });
+        _onStop = (IMessage m) => { StopAll(); };
+        _onPlay = (IMessage m) => { Play(); };
+        MessageDispatcher.AddListener("VeromusStop", _onStop);
+        MessageDispatcher.AddListener("VeromusPlay", _onPlay);
+    }
+
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("PlayerEndTravel", RHandler);
+        if (_onStop != null)
+            MessageDispatcher.RemoveListener("VeromusStop", _onStop);
+        if (_onPlay != null)
+            MessageDispatcher.RemoveListener("VeromusPlay", _onPlay);
     }
 
     private void RHandler(IMessage rmessage)

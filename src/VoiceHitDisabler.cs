@@ -17,6 +17,11 @@ public class VoiceHitDisabler : MonoBehaviour
         MessageDispatcher.AddListener("VoiceHitDisabler", RHandler);
     }
 
+    private void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("VoiceHitDisabler", RHandler);
+    }
+
     private void RHandler(IMessage rmessage)
     {
         _audio.volume = 0f;

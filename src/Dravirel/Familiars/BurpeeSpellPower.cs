@@ -8,6 +8,7 @@ public class BurpeeSpellPower : IFamiliarEffect
 {
     public override void ApplyEffect(float power, float secondaryPower)
     {
+        CancelInvoke("RemoveBuff");
         RemoveBuff();
         Stats.Instance.magicAttack.AddModifier(new AttributeModifier(power, "burpee", AttributeType.FlatPercentage));
         Invoke("RemoveBuff", secondaryPower);

@@ -8,6 +8,7 @@ public class GhoulDrain : IFamiliarEffect
 {
     public override void ApplyEffect(float power, float secondaryPower)
     {
+        CancelInvoke("RemoveBuff");
         RemoveBuff();
         Stats.Instance.drain.AddModifier(new AttributeModifier(power, "ghoul", AttributeType.Simple));
         Invoke("RemoveBuff", secondaryPower);

@@ -9,6 +9,7 @@ public class JinnArmor : IFamiliarEffect
 {
     public override void ApplyEffect(float power, float secondaryPower)
     {
+        CancelInvoke("RemoveBuff");
         RemoveBuff();
         Stats.Instance.armor.AddModifier(new AttributeModifier(power, "jinn", AttributeType.FlatPercentage));
         Stats.Instance.magicArmor.AddModifier(new AttributeModifier(power, "jinn", AttributeType.FlatPercentage));

@@ -148,7 +148,7 @@ namespace Dravirel.Economy
             var index = 0;
             foreach (var stack in items)
             {
-                if((int)stack.instance.rarity > index)
+                if((int)stack.instance.rarity > index && stack.instance.rarity != Rarity.Corrupted)
                 {
                     index = (int)stack.instance.rarity;
                 }

@@ -37,6 +37,7 @@ namespace Dravirel.Buff.Effects
             Action(target);
 
             OriginAction(origin);
+            lastHeal = Time.time;
         }
         public override void Remove()
         {
@@ -44,8 +45,8 @@ namespace Dravirel.Buff.Effects
         }
         public override void Renew()
         {
-            // lastHeal starts at 0, so the first tick from Renew comes only after Time.time passes
-            // damageFrequency.
+            // lastHeal is set in Apply, so the first tick from Renew comes damageFrequency seconds
+            // after Apply.
             if (lastHeal + damageFrequency < Time.time)
             {
                 Debug.LogWarning("TOMAS");

@@ -21,10 +21,10 @@ namespace Dravirel.Buff.Effects
         {
             base.Build(target, origin);
 
-            if (fixedValue)
+            if (!fixedValue)
             {
-                // As in Healing, true means the amount scales from the target's maximum hp and
-                // false means a flat power.
+                // As in Healing, false means the amount scales from the target's maximum hp and
+                // true means a flat power.
                 healAmount = AttributeSummer.CalcPercentage(power, target.hp) + AttributeSummer.Calc(origin, this);
             }
             else

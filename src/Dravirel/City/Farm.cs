@@ -63,9 +63,9 @@ namespace Dravirel.City
         {
             if (isFull)
             {
-                // Meant for a fixed step; a 1.2 fertilizer makes a 500 second seed ready in about
+                // Counts real seconds; a 1.2 fertilizer makes a 500 second seed ready in about
                 // 417 seconds.
-                currentProgress += (1 * Time.fixedDeltaTime) * fertilizerBonus;
+                currentProgress += (1 * Time.deltaTime) * fertilizerBonus;
 
                 if (seedInstance != null)
                 {

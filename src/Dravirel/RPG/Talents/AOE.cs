@@ -86,9 +86,9 @@ namespace Dravirel.RPG.Talents
             DeactivateCollider();
             isCaster = true;
 
-            // Appending Time.time keeps the key distinct when several casts of the same skill are
-            // registered, and EndAOE removes the hitbox under this same key.
-            tempName = skillName + Time.time;
+            // Appending the instance ID and Time.time keeps the key distinct when several casts of
+            // the same skill are registered, and EndAOE removes the hitbox under this same key.
+            tempName = skillName + GetInstanceID() + Time.time;
             HitboxManager.Instance.AddHitbox(_hitbox,tempName);
         }
 

@@ -22,6 +22,7 @@ namespace Dravirel.FX {
         private bool _active;
 
         private LayerChanger _layerChanger;
+        private Coroutine _flasher;
 
         public void Start() {
             spriteRenderer = GetComponent<SpriteRenderer>();
@@ -43,7 +44,7 @@ namespace Dravirel.FX {
             // The flag keeps the flash loop going until StopImmune clears it.
             _active = true;
 
-            StartCoroutine(FlasherCoroutine());
+            _flasher = StartCoroutine(FlasherCoroutine());
         }
 
         public void StopImmune() {
@@ -55,9 +56,8 @@ namespace Dravirel.FX {
             }
 
             _active = false;
-            // Stopping by name does not stop a coroutine started through the enumerator, so the
-            // loop ends through the cleared flag.
-            StopCoroutine("FlasherCoroutine");
+            // The running flash loop is stopped, so a quick restart cannot leave two loops.
+            if (_flasher != null) StopCoroutine(_flasher);
             // The default material is set again in case the stop came mid-flash.
             spriteRenderer.material = defaultMaterial;
         }

@@ -23,6 +23,7 @@ namespace Dravirel.RPG
         }
         PXTimer paralizeTimer;
         public float time;
+        private Coroutine _paralyzeRoutine;
 
         ParticleSystem _stunFx;
         ParticleSystem _sleepFx;
@@ -87,8 +88,8 @@ namespace Dravirel.RPG
 
         public void AddParalyze(ParalyzeType type, float time)
         {
-            StopCoroutine("ParalyzeRoutine");
-            StartCoroutine(ParalyzeRoutine(type, time));
+            if (_paralyzeRoutine != null) StopCoroutine(_paralyzeRoutine);
+            _paralyzeRoutine = StartCoroutine(ParalyzeRoutine(type, time));
         }
 
         IEnumerator ParalyzeRoutine(ParalyzeType type, float time)

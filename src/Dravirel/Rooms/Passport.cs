@@ -31,6 +31,7 @@ namespace Dravirel.Rooms
         
         private Player _input;
         private bool _pressInteractionThisFrame;
+        private Coroutine _moveToPortal;
         private void Start()
         {
             if(hasAuthority)
@@ -102,8 +103,8 @@ namespace Dravirel.Rooms
                 {
                     if (NetworkPortal.Instance != null)
                     {
-                        StopCoroutine("MoveToPortal");
-                        StartCoroutine(MoveToPortal(NetworkPortal.Instance.transform.position));
+                        if (_moveToPortal != null) StopCoroutine(_moveToPortal);
+                        _moveToPortal = StartCoroutine(MoveToPortal(NetworkPortal.Instance.transform.position));
                     }
                 }
                 

@@ -76,6 +76,8 @@ namespace Game.Tests
             Assert.True(Moon("Full"));
 
             // Days of 6 s: at 16:00 the moon turns to its next phase; six turns later it is full again, and at 18:00 its event is set.
+            // The seed makes the rain launcher's draws repeat (no rain comes in these days to replace the event).
+            Random.InitState(1);
             LineReader.Run("SetDayDuration 0.1");
             var events = AccessUtility.eventManager;
             for (int frame = 0; frame < 2000 && Moon("Full"); frame++) LineReader.Run("");

@@ -67,8 +67,8 @@ public static class PhotonNetworkScene
         return hero;
     }
 
-    /// <summary>The hero's sword: its attack clips (atk_1..3, entered on HeroCombatController's Attack1..3 from any state, as
-    /// its combo step outlasts a pause) switch its box on from a fifth to four fifths; its older hitter strikes the mobs' layer and
+    /// <summary>The hero's sword: its attack clips (atk_1..3, entered on HeroCombatController's Attack1..3 from any state)
+    /// switch its box on from a fifth to four fifths; its older hitter strikes the mobs' layer and
     /// its damager's onDamageGUI calls the controller's OnMobHit (shake, hit stop, the melee hit particle).</summary>
     static void Sword(GameObject hero, GameObject assets)
     {

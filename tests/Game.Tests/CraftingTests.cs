@@ -55,24 +55,25 @@ namespace Game.Tests
         {
             World.Open();
             LineReader.Run("AddItem wooden_sword 1 Rare");
-            LineReader.Run("AddItem green-enchant 3");
+            LineReader.Run("AddItem green-enchant 1");
             Stations.Open("Enchant");
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "wooden_sword"));
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "green-enchant"));
 
-            // At power 0 the green stone always holds (chance x1) and costs nothing; it takes 2.4 s.
+            // At power 0 the green stone always holds (chance x1) and costs nothing, though it is the last one; it takes 2.4 s.
             int xp = Level.Instance.currentXp;
             LineReader.Run(":click Canvas/Enchant/EnchantButton");
             LineReader.Run(":wait 2.5");
             Assert.Equal(1, UIController_Enchantment.Instance.equipment.item.instance.power);
             Assert.Equal(xp + 20, Level.Instance.currentXp);
+            Assert.True(UIController_Enchantment.Instance.stone.item.IsEmpty);
 
             // MenuRight: the disenchanting window (the stone and sword come back); a tier-1 Rare sword gives 1 + 2^2 green stones.
             LineReader.Run(":press MenuRight");
             LineReader.Run(":rclick " + Stations.Stack("Canvas/Disenchant/Items", "wooden_sword"));
             LineReader.Run(":click Canvas/Disenchant/DisenchantButton");
             LineReader.Run(":rclick Canvas/Disenchant/Green");
-            Assert.Equal(7, Stations.Count("green-enchant"));
+            Assert.Equal(5, Stations.Count("green-enchant"));
             Assert.Equal(0, Stations.Count("wooden_sword"));
 
             // Reforging (level 5 opens the Keen prefix) rolls both affixes for 100 and a green stone.
@@ -88,7 +89,7 @@ namespace Game.Tests
             Assert.Equal("keen", sword.prefix.id);
             Assert.Equal("bear", sword.suffix.id);
             Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
-            Assert.Equal(6, UIController_Reforge.Instance.stone.item.amount);
+            Assert.Equal(4, UIController_Reforge.Instance.stone.item.amount);
 
             // Refining an Uncommon sword with five others (0.2 each) is sure; its 10000 are refused without the gold.
             LineReader.Run(":press MenuRight");
@@ -101,23 +102,6 @@ namespace Game.Tests
             Assert.Equal(Dravirel.Item.Rarity.Rare, UIController_Refine.Instance.outputStack.item.instance.rarity);
             Assert.Equal(0, Stations.Count("wooden_sword"));
             Assert.Equal(0, Dravirel.Economy.Wallet.Instance.money);
-        }
-
-        [Fact]
-        public void J30_EnchantingWithTheLastStoneStillRollsThatStonesChance()
-        {
-            World.Open();
-            LineReader.Run("AddItem wooden_sword 1 Rare");
-            LineReader.Run("AddItem green-enchant 1");
-            Stations.Open("Enchant");
-            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "wooden_sword"));
-            LineReader.Run(":rclick " + Stations.Stack("Canvas/Enchant/Items", "green-enchant"));
-
-            // The one green stone at power 0 always holds (chance x1), though it is used up by the roll.
-            LineReader.Run(":click Canvas/Enchant/EnchantButton");
-            LineReader.Run(":wait 2.5");
-            Assert.Equal(1, UIController_Enchantment.Instance.equipment.item.instance.power);
-            Assert.True(UIController_Enchantment.Instance.stone.item.IsEmpty);
         }
     
         [Fact]

@@ -214,7 +214,7 @@ namespace Project.Framework.Quest
                     var enemy = GodSpawner.Instance.spawnerItems.FirstOrDefault(m => m.prefab.name.Equals(enemyID))
                         ?.prefab.GetComponent<Enemy>();
                     return
-                        $"<color={textColor}>{InternationalizationManager.GetString("kill", 0, "Kill")} {InternationalizationManager.GetString(enemy.translationId, 0, enemy.defaultName)} {Mathf.Clamp(state, 0, enemyAmount)}/{enemyAmount}</color>";
+                        $"<color={textColor}>{InternationalizationManager.GetString("kill", 0, "Kill")} {(enemy != null ? InternationalizationManager.GetString(enemy.translationId, 0, enemy.defaultName) : enemyID)} {Mathf.Clamp(state, 0, enemyAmount)}/{enemyAmount}</color>";
                 case QuestType.Dungeon:
                     return base.ToString();
                 case QuestType.Disenchant:

@@ -41,7 +41,8 @@ namespace Project.Game.UI.Controllers
         private void SnapshotData(float normalized, float amount, float max, float normalizedshell)
         {
             // The relics are copied before RemoveRelics clears them at the end of Run. The list is
-            // never cleared, so a second death counts the first death's relics again.
+            // cleared first, so a second death counts only the relics held at that death.
+            relics.Clear();
             relics.AddRange(Relics.Instance.relics);
             totalMoney = Wallet.Instance.money;
             StartCoroutine(Run());

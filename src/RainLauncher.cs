@@ -68,6 +68,7 @@ public class RainLauncher : NetworkBehaviour
 	public void RpcStartRain()
 	{
 		// Clears the current event first so rain replaces it.
+		if (eventManager == null) eventManager = AccessUtility.eventManager;
 		eventManager.Clear();
 		eventManager.SetEvent(rainKey);
 	}
@@ -78,6 +79,7 @@ public class RainLauncher : NetworkBehaviour
 	[ClientRpc]
 	public void RpcEndRain()
 	{
+		if (eventManager == null) eventManager = AccessUtility.eventManager;
 		eventManager.Clear();
 		eventManager.SetEvent("none");
 	}

@@ -61,8 +61,8 @@ public class TimeManager : MonoBehaviour
         week += (int)Mathf.Floor(weekDay / 8);
         // Indexing by month-1 requires month to stay within 1..12.
         month += (int)Mathf.Floor((day / (monthDays[month - 1] + 1)));
-        // Integer division maps months 1–3 to season 0, 4–7 to 1, 8–11 to 2 and 12 to 3.
-        season = (int)Mathf.Floor(month / 4);
+        // Integer division maps months 1–3 to season 1, 4–6 to 2, 7–9 to 3 and 10–12 to 4.
+        season = (int)Mathf.Floor((month - 1) / 3) + 1;
         year += (int)Mathf.Floor(month / 13);
 
         // Events compare against the previous frame's buffers, so ThrowEvents must run before

@@ -503,7 +503,7 @@ namespace TordeVel.AI.Behaviours
 
 		public void MeleeAttack()
 		{
-			if (!willHaveMeleeAttack) return;
+			if (!willHaveMeleeAttack || state == GroundState.Dying) return;
 
 			if (IsOnGoodDistanceOfTheTarget())
 			{

@@ -65,8 +65,8 @@ namespace TordeVel.AI.Behaviours
                 }
                 else
                 {
-                    // In float mode the parameter stays 0 both on and off.
-                    animator.SetFloat(animatorParameter, 0);
+                    // In float mode the parameter is 1 when on and 0 when off.
+                    animator.SetFloat(animatorParameter, 1);
                 }
 
             }

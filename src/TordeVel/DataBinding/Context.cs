@@ -8,9 +8,9 @@ namespace TordeVel.DataBinding {
         private void Awake()
         {
 
-            // Only the first instance of each concrete type registers, keyed by its full type
-            // name, and nothing here removes it.
-            if (!ContextHolder.map.ContainsKey(GetType().ToString()))
+            // Only the first live instance of each concrete type registers, keyed by its full type
+            // name, and nothing here removes it; a destroyed entry is replaced.
+            if (!ContextHolder.map.ContainsKey(GetType().ToString()) || (ContextHolder.map[GetType().ToString()] as Object) == null)
             {
                 ContextHolder.map[GetType().ToString()] = this;
             }

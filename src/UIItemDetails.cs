@@ -85,7 +85,7 @@ public class UIItemDetails : MonoBehaviour
         
         // The default colour is the one Clean also uses for the empty rarity label.
         string rarityColor = "#D4C1B0";
-        if(rarity != null) {
+        if(rarity != null && itemEntity != null) {
             switch(itemEntity.rarity) {
                 case Rarity.Uncommon: rarityColor = "#3CAD3A"; break;
                 case Rarity.Rare: rarityColor = "#0084D2"; break;

@@ -96,9 +96,11 @@ namespace UW1
                 }
 
                 PlayerManager.unit.BuildGate(type, isRight);
+
+                craftable = false;
             }
 
-            // Slots are refreshed, but craftable stays as last set by GateSelected until a gate is
+            // Slots are refreshed; after a build craftable stays false until a gate is
             // selected again.
             LoadSlots();
         }

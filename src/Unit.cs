@@ -320,11 +320,16 @@ public class Unit : NetworkBehaviour
     
     public void AddBuff(Dravirel.Buff.Scriptable.Buff data, bool networkBuff = false)
     {
-        if(data.doNotRenew && data.single)
+        if(data.doNotRenew && data.single && buffs.Any(b => b.data.ID.Equals(data.ID)))
             return;
         
         if (data.single)
         {
+            foreach (var old in buffs.Where(b => b.data.ID.Equals(data.ID)))
+            {
+                old.Remove();
+                Destroy(old.FXInstance);
+            }
             buffs.RemoveAll(b => b.data.ID.Equals(data.ID));
         }
         
@@ -376,6 +381,19 @@ public class Unit : NetworkBehaviour
     
     public void AddBuff(Dravirel.Buff.Scriptable.Buff data, Unit origin, bool networkBuff = false)
     {
+        if(data.doNotRenew && data.single && buffs.Any(b => b.data.ID.Equals(data.ID)))
+            return;
+        
+        if (data.single)
+        {
+            foreach (var old in buffs.Where(b => b.data.ID.Equals(data.ID)))
+            {
+                old.Remove();
+                Destroy(old.FXInstance);
+            }
+            buffs.RemoveAll(b => b.data.ID.Equals(data.ID));
+        }
+        
         Buff buff = new Buff(data, origin, this);
         buff.networkBuff = networkBuff;
 

@@ -111,6 +111,13 @@ namespace Game.Tests
             Assert.False(unit.paralized);
             Assert.Equal(50, unit.physicAttack);
             Assert.Equal(20, unit.armor);
+
+            // A second sunder replaces the first, whose cut is given back.
+            unit.ApplyItemBuff("sunder");
+            unit.ApplyItemBuff("sunder");
+            Assert.Equal(10, unit.armor);
+            LineReader.Run(":wait 5.5");
+            Assert.Equal(20, unit.armor);
         }
 
         [Fact]
@@ -128,6 +135,12 @@ namespace Game.Tests
             Assert.False(unit.paralized);
             Assert.Equal(1000 - 36 - 30, unit.currentHp);
             Assert.Contains(unit.buffs, b => b.data.ID == "venom" && b.origin == caster);
+
+            // A second hit's poison replaces the first: one tick a second.
+            caster.ApplyDamage("venom-strike", true, caster.identity, unit.identity);
+            Assert.Single(unit.buffs, b => b.data.ID == "venom");
+            LineReader.Run(":wait 1.05");
+            Assert.Equal(1000 - 2 * 36 - 3 * 30, unit.currentHp);
         }
 
         [Fact]

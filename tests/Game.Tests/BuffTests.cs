@@ -226,6 +226,14 @@ namespace Game.Tests
             LineReader.Run(":wait 3");
             Assert.Empty(Relics.Instance.relics);
             Assert.Equal(max, Health.Instance.Max);
+            var lost = GameObject.Find("UI/Menus/Death/Relic0").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal("-1", lost.text);
+
+            // A second death, once the immunity is over, loses no relic.
+            LineReader.Run(":wait 6");
+            LineReader.Run("RemoveHP 100000");
+            LineReader.Run(":wait 3");
+            Assert.Equal("-0", lost.text);
         }
 
         [Fact]

@@ -48,6 +48,8 @@ namespace Game.Tests
             Assert.Same(gate.WoodDoor.GetComponent<Unit>(), gate.current);
             Assert.Equal(300, gate.current.currentHp);
             Assert.Equal(GateType.None, Gate("Gate2").type);
+            // The wood is spent, so Build is off until a gate is chosen again.
+            Assert.False(GameObject.Find("GateUI/GateRightBuilder/Build").GetComponent<UnityEngine.UI.Button>().interactable);
 
             // The hero runs on to the gate and pushes up: the gate rises and its door lets units by; up again lowers it.
             LineReader.Run(":axis Horizontal 1 0.16");

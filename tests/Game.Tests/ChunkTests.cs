@@ -15,12 +15,11 @@ namespace Game.Tests
     /// <summary>The Photon-era chunk world: the lobby's single-player room, then the scene "World".</summary>
     public class ChunkTests
     {
-        /// <summary>A fresh Photon client (online, not connected, in no room), no data context registered, the lobby open, and no world chosen yet.</summary>
+        /// <summary>A fresh Photon client (online, not connected, in no room), the lobby open, and no world chosen yet.</summary>
         internal static void OpenLobby(bool keepSaves = false)
         {
             if (!keepSaves) { Sandbox.NewDataDir(); PersistenceManager.noyah = null; }
             MenuCommunicator.Reset();
-            TordeVel.DataBinding.ContextHolder.map.Clear();
             if (PhotonNetwork.IsConnected) PhotonNetwork.Disconnect();
             Scenes.Open(PhotonLobby.Name);
             LineReader.Run("");

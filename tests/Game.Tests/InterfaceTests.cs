@@ -4,7 +4,6 @@ using Dravirel.RPG;
 using Dravirel.UI.DataBinding.Contexts;
 using Dravirel.UI.Navigation;
 using TMPro;
-using TordeVel.DataBinding;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -19,11 +18,10 @@ namespace Game.Tests
         public void Dispose() => Rewired.ReInput.Reset();
 
         static GameObject Menu(string name) => GameObject.Find("UI/Menus/" + name);
-        /// <summary>Opens the world as a new run of the game: no action held from an earlier run, no context registered.</summary>
+        /// <summary>Opens the world as a new run of the game: no action held from an earlier run.</summary>
         internal static void Open(System.Action<WorldState> world = null)
         {
             Rewired.ReInput.Reset();
-            ContextHolder.map.Clear();
             World.Open(world: world);
         }
 
@@ -129,7 +127,9 @@ namespace Game.Tests
         [Fact]
         public void J47_J53_TheCrystalsDeathEndsTheInvasionAndTheSessionAndTheGameOverViewLeadsBackToTheMenu()
         {
-            // A world whose NPCs have fallen: nobody stands between the invaders and the crystal.
+            // A world played before it: its game-over view is gone with it. Then a world whose NPCs have fallen: nobody
+            // stands between the invaders and the crystal.
+            Open();
             Open(w => w.npcStates = new[] { "warder", "saege" }.Select(id => new NPCStates { id = id, isAlive = false }).ToList());
             // The seventh night with corruption: the invaders come for the crystal and strike it down.
             LineReader.Run("Travel city");

@@ -318,10 +318,14 @@ public class Unit : NetworkBehaviour
     {
     }
     
-    public void AddBuff(Dravirel.Buff.Scriptable.Buff data, bool networkBuff = false)
+    /// <summary>
+    /// A single buff replaces the one of its ID, which is removed first; one that does not renew
+    /// is refused while that one stands.
+    /// </summary>
+    private bool PlaceSingle(Dravirel.Buff.Scriptable.Buff data)
     {
         if(data.doNotRenew && data.single && buffs.Any(b => b.data.ID.Equals(data.ID)))
-            return;
+            return false;
         
         if (data.single)
         {
@@ -332,6 +336,14 @@ public class Unit : NetworkBehaviour
             }
             buffs.RemoveAll(b => b.data.ID.Equals(data.ID));
         }
+
+        return true;
+    }
+    
+    public void AddBuff(Dravirel.Buff.Scriptable.Buff data, bool networkBuff = false)
+    {
+        if (!PlaceSingle(data))
+            return;
         
         Buff buff = new Buff(data, this, this);
         buff.networkBuff = networkBuff;
@@ -381,18 +393,8 @@ public class Unit : NetworkBehaviour
     
     public void AddBuff(Dravirel.Buff.Scriptable.Buff data, Unit origin, bool networkBuff = false)
     {
-        if(data.doNotRenew && data.single && buffs.Any(b => b.data.ID.Equals(data.ID)))
+        if (!PlaceSingle(data))
             return;
-        
-        if (data.single)
-        {
-            foreach (var old in buffs.Where(b => b.data.ID.Equals(data.ID)))
-            {
-                old.Remove();
-                Destroy(old.FXInstance);
-            }
-            buffs.RemoveAll(b => b.data.ID.Equals(data.ID));
-        }
         
         Buff buff = new Buff(data, origin, this);
         buff.networkBuff = networkBuff;

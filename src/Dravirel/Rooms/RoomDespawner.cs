@@ -44,7 +44,7 @@ namespace Dravirel.Rooms
 
             foreach (var room in MON.roomManager.roomsLoaded)
             {
-                if (SeeIfRoomNameMatches(room, roomsThatShouldntDespawn))
+                if (ShouldDespawnRoom(room, roomsThatShouldntDespawn))
                 {
                     MON.roomManager.UnloadRoom(room, true);
                 }
@@ -61,7 +61,7 @@ namespace Dravirel.Rooms
 
             foreach (var room in MON.roomManager.roomsLoaded)
             {
-                if (SeeIfRoomNameMatches(room, roomsThatShouldntDespawn))
+                if (ShouldDespawnRoom(room, roomsThatShouldntDespawn))
                 {
                     MON.roomManager.UnloadRoom(room, false);
                 }
@@ -69,10 +69,10 @@ namespace Dravirel.Rooms
         }
 
         /// <summary>
-        /// Despite its name, this returns true when the room's id matches none of the places, which
+        /// Returns true when the room's id matches none of the places, which
         /// means the room should be unloaded.
         /// </summary>
-        public bool SeeIfRoomNameMatches(RoomData room, List<string> places)
+        public bool ShouldDespawnRoom(RoomData room, List<string> places)
         {
             foreach (var place in places)
             {

@@ -12,7 +12,7 @@ namespace TordeVel.Internationalization {
     public static class InternationalizationManager
     {
 
-        public static event Action OnScoreChanged = delegate { };
+        public static event Action OnLanguageLoaded = delegate { };
 
         public static string CURRENT_LANGUAGE = EN;
 
@@ -109,7 +109,7 @@ namespace TordeVel.Internationalization {
             CURRENT_LANGUAGE = language;
 
             // Listeners re-read their strings from index when this fires.
-            OnScoreChanged();
+            OnLanguageLoaded();
 
         }
     }

@@ -40,13 +40,13 @@ namespace TordeVel.Internationalization {
 
             // Subscribed after the first ChooseFont. OnDestroy unsubscribes so the static event
             // stops calling this instance.
-            InternationalizationManager.OnScoreChanged += ChooseFont;
+            InternationalizationManager.OnLanguageLoaded += ChooseFont;
 
         }
 
         private void OnDestroy()
         {
-            InternationalizationManager.OnScoreChanged -= ChooseFont;
+            InternationalizationManager.OnLanguageLoaded -= ChooseFont;
         }
 
         public void ChooseFont()

@@ -26,11 +26,11 @@ public class CombatRaycastTest : MonoBehaviour
     {
         // Three rays, each 2 units to the right, at the object's height and 5 above and below,
         // filtered by the mask.
-        RaycastHit2D hit1 = Physics2D.Raycast((Vector2)new Vector2(transform.position.x, transform.position.y), Vector2.right, 2 , mask);
-        RaycastHit2D hit2 = Physics2D.Raycast((Vector2)new Vector2(transform.position.x, transform.position.y + 5), Vector2.right, 2 , mask);
-        RaycastHit2D hit3 = Physics2D.Raycast((Vector2)new Vector2(transform.position.x, transform.position.y - 5), Vector2.right, 2 , mask);
+        RaycastHit2D hit1 = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), Vector2.right, 2 , mask);
+        RaycastHit2D hit2 = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y + 5), Vector2.right, 2 , mask);
+        RaycastHit2D hit3 = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y - 5), Vector2.right, 2 , mask);
 
         // Only the first ray's result is logged.
-        if (hit1.collider != null) Debug.Log((Vector3)hit1.transform.position);
+        if (hit1.collider != null) Debug.Log(hit1.transform.position);
     }
 }

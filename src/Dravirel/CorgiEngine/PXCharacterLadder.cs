@@ -220,7 +220,7 @@ namespace Dravirel.CorgiEngine
                 _movement.CurrentState == CharacterStates.MovementStates.LadderClimbing);
             if (_movement.CurrentState == CharacterStates.MovementStates.LadderClimbing)
             {
-                _character._animator.SetInteger("LadderClimbingSpeedY", (int)Math.Sign(_verticalInput));
+                _character._animator.SetInteger("LadderClimbingSpeedY", Math.Sign(_verticalInput));
             }
             else
             {
@@ -274,7 +274,7 @@ namespace Dravirel.CorgiEngine
             // Climb speed is _verticalInput times LadderClimbingSpeed, e.g. full input at 2 gives
             // 2 units per second.
             _controller.SetVerticalForce(_verticalInput * LadderClimbingSpeed);
-            currentLadderClimbingSpeed = (int)Math.Sign(verticalAxis);
+            currentLadderClimbingSpeed = Math.Sign(verticalAxis);
         }
 
 

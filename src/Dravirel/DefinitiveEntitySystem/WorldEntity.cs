@@ -87,7 +87,7 @@ namespace Dravirel.DefinitiveEntitySystem {
 
         public void InstantiateEntity(GameObject entity) {
             if (entity == null) return;
-            GameObject spawntable = (GameObject)Instantiate(entity, transform.position, Quaternion.identity);
+            GameObject spawntable = Instantiate(entity, transform.position, Quaternion.identity);
             
             // Chests and power-ups carry a Killable that reports back to this point; the prefab is
             // lowered by its yOffset so it sits on the ground.
@@ -108,7 +108,7 @@ namespace Dravirel.DefinitiveEntitySystem {
 
         public void InstantiateFactionEntity(GameObject entity) {
             if (entity == null) return;
-            GameObject spawntable = (GameObject)Instantiate(entity, transform.position, Quaternion.identity);
+            GameObject spawntable = Instantiate(entity, transform.position, Quaternion.identity);
 
             // The prefab must have a FactionWorldEntity, and the reference is kept so
             // DespawnFaction can find the building later.

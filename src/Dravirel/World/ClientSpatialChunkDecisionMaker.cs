@@ -30,7 +30,7 @@ namespace Dravirel.World
                     {
                         // The new coordinate is stored before returning true, so each coordinate
                         // change triggers exactly once.
-                        buffer = (Vector2)actual;
+                        buffer = actual;
                         return true;
                     }
                 }

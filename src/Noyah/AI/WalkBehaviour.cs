@@ -158,7 +158,7 @@ namespace Noyah.AI
                 // Divides the speed first seen by a factor from 0.5 to 2, so each roll gives 0.5 to
                 // 2 times that base speed.
                 if (!baseSpeed.HasValue)
-                    baseSpeed = (float)enemyProperties.GetSpeed();
+                    baseSpeed = enemyProperties.GetSpeed();
                 enemyProperties.SetSpeed(baseSpeed.Value / UnityEngine.Random.Range(0.5f, 2f));
             }
         }

@@ -82,7 +82,7 @@ namespace Dravirel.RPG.Talents
         {
             // The remaining time is cast to float before dividing by the cooldown so the ratio
             // falls between 0 and 1.
-            return RemainTime / (float) cooldown;
+            return RemainTime / cooldown;
         }
 
         public override void Update()

@@ -63,7 +63,7 @@ namespace Dravirel.RPG.Talents
 
         public override float GetCooldown()
         {
-            return RemainTime / (float)cooldown;
+            return RemainTime / cooldown;
         }
 
         public override void Update()

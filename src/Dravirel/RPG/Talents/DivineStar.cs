@@ -80,7 +80,7 @@ namespace Dravirel.RPG.Talents
 
         public override float GetCooldown()
         {
-            return (float) RemainTime / (float)cooldown;
+            return (float) RemainTime / cooldown;
         }
 
         public override void Init(NoyahID noyahID)

@@ -69,8 +69,8 @@ namespace Dravirel.RPG.Talents
 
         public override float GetCooldown()
         {
-            // The cast to float keeps the result fractional instead of dropping to 0.
-            return RemainTime / (float)cooldown;
+            // Dividing by the float cooldown keeps the result fractional instead of dropping to 0.
+            return RemainTime / cooldown;
         }
 
         public override void Update()

@@ -156,7 +156,7 @@ namespace Dravirel.RPG.Talents
 
         public override float GetCooldown()
         {
-            return RemainTime / (float)cooldown;
+            return RemainTime / cooldown;
         }
 
         public void OnCollideRight()

@@ -102,7 +102,7 @@ namespace Dravirel.RPG.Talents
 
         public override float GetCooldown()
         {
-            return RemainTime / (float)cooldown;
+            return RemainTime / cooldown;
         }
 
         public override void Init(NoyahID noyahID)

@@ -205,13 +205,13 @@ namespace Dravirel.UI.Controllers
       // capped at 6 in a single click.
       if(!currentRecipe.output.item.stackable)
       {
-        float loopAmount = numberBox.value > 6 ? 6 : (int)numberBox.value;
+        float loopAmount = numberBox.value > 6 ? 6 : numberBox.value;
         for(int i = 0; i < loopAmount; i++) { Timing.RunCoroutine(Craft(currentRecipe, 1)); }
         
       }
       else
       {
-        Timing.RunCoroutine(Craft(currentRecipe, (int)numberBox.value));
+        Timing.RunCoroutine(Craft(currentRecipe, numberBox.value));
       }
       // Resets the count to the lower limit: 1 while anything is craftable, 0 otherwise.
       numberBox.value = numberBox.decreaseLimit;

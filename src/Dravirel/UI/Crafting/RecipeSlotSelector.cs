@@ -20,7 +20,7 @@ namespace Dravirel.UI.Crafting
         /// </summary>
         public override void OnSelect(BaseEventData eventData)
         {
-            if (((RecipeGridStateHolder)(object)_itemGridStateHolder).selected != null)
+            if (((RecipeGridStateHolder)_itemGridStateHolder).selected != null)
                 return;
 
             base.OnSelect(eventData);
@@ -28,7 +28,7 @@ namespace Dravirel.UI.Crafting
 
         public override void OnPointerEnter(PointerEventData eventData)
         {
-            if (((RecipeGridStateHolder)(object)_itemGridStateHolder).selected != null)
+            if (((RecipeGridStateHolder)_itemGridStateHolder).selected != null)
                 return;
 
             base.OnPointerEnter(eventData);

@@ -160,7 +160,7 @@ namespace Dravirel.UI.Inventory
 
             // Amounts are in copper. Integer division drops the rest: 12345 shows as 1 gold, 250
             // as 2 silver, 99 as 99 copper.
-            this.text.text = addingOrRemoving + ((int)amount/division) + " " + type;
+            this.text.text = addingOrRemoving + (amount/division) + " " + type;
         }
 
         public void SetXP()

@@ -21,9 +21,9 @@ public static class GameInputManager
     /// Each action has two keys, index 0 primary and index 1 alternate; rows follow keyMaps order.
     /// </summary>
     static KeyCode[][] defaults = {
-        new KeyCode[2]{KeyCode.Mouse0,KeyCode.Joystick1Button3},
-        new KeyCode[2]{KeyCode.S,KeyCode.S},
-        new KeyCode[2]{KeyCode.LeftShift,KeyCode.Joystick1Button1}
+        new KeyCode[buttonMatrixSize]{KeyCode.Mouse0,KeyCode.Joystick1Button3},
+        new KeyCode[buttonMatrixSize]{KeyCode.S,KeyCode.S},
+        new KeyCode[buttonMatrixSize]{KeyCode.LeftShift,KeyCode.Joystick1Button1}
     };
 
     private static void InitializeDictionary()

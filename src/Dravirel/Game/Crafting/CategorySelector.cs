@@ -43,7 +43,7 @@ namespace Dravirel.Game.Crafting
         private void OnEnable()
         {
             // Opens on category 12 by default.
-            Load(12);
+            Load((int)Categories.CookingFood);
         }
 
         /// <summary>

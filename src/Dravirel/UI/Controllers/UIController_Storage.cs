@@ -354,10 +354,10 @@ namespace Dravirel.UI.Controllers
       // exchanges contents.
       if (!to.IsEmpty && !from.IsEmpty && to.instance.item.stackable && to.instance.item.ID.Equals(from.instance.item.ID))
       {
-        if (to.amount + from.amount > 99)
+        if (to.amount + from.amount > ItemStack.maxStackSize)
         {
-          from.amount = to.amount + from.amount - 99;
-          to.amount = 99;
+          from.amount = to.amount + from.amount - ItemStack.maxStackSize;
+          to.amount = ItemStack.maxStackSize;
         }
         else
         {

@@ -153,8 +153,7 @@ namespace Dravirel.DefinitiveCombat {
             _animator.speed = 0f;
 
             // Scaled by attack speed the same way as in HeroMelee, with realtime waiting.
-            var tTime = freezeTime / _unit.attackSpeed;
-            yield return new WaitForSecondsRealtime(tTime);
+            yield return new WaitForSecondsRealtime(freezeTime / _unit.attackSpeed);
             _animator.speed = defaultSpeed;
             freezed = false;
         }

@@ -27,13 +27,11 @@ namespace Dravirel.Repositories{
             // empty list throws here.
             int variationIndex = Random.Range(0, objects.Length);
 
-            EntityContainer result = new EntityContainer
+            return new EntityContainer
             {
                 entityObject = objects[variationIndex],
                 entityVariationIndex = variationIndex
             };
-
-            return result;
         }
 
         public override GameObject GetPrefabById(int id)

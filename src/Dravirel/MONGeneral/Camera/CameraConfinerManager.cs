@@ -29,8 +29,7 @@ namespace Dravirel.MONGeneral.Camera
             UnityEngine.Object.Destroy(_confiner);
             _confiner = gameObject.AddComponent<CinemachineConfiner>();
             _confiner.m_ConfineMode = CinemachineConfiner.Mode.Confine2D;
-            var confiner = (CompositeCollider2D)message.Data;
-            _confiner.m_BoundingShape2D = confiner;
+            _confiner.m_BoundingShape2D = (CompositeCollider2D)message.Data;
             Debug.Log("Atualizei o confiner!");
         }
     }

@@ -205,9 +205,8 @@ namespace Dravirel.RPG.Talents
                         // Example at level 1 with magicAttack 500: 400 + 0.8 * 500 = 800 shell for
                         // shellDuration seconds.
                         float addedShell = shell + ((spellPowerShellPercentageScaling / 100) * Stats.Instance.magicAttack.Current);
-                        float duration = shellDuration;
                         
-                        health.CmdAddShell(addedShell, duration);
+                        health.CmdAddShell(addedShell, shellDuration);
                         // The heal uses the same duration as the shell, so it lines up with the
                         // shell's expiry; every detected object with Health must also carry a
                         // TalentManager.

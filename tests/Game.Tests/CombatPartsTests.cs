@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The combat, effect and buff parts that join the jobs, one test a group.</summary>
+    /// <summary>The combat, effect and buff parts, one test a group.</summary>
     public class CombatPartsTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J18: two kinds of each AI family, spawned by name; each sees the hero, closes in, hurts him, and dies
+    /// <summary>Two kinds of each AI family, spawned by name; each sees the hero, closes in, hurts him, and dies
     /// under his typed attacks, paying its rewards.</summary>
     public class EnemyAITests
     {

@@ -26,8 +26,7 @@ namespace Dravirel.UI.Structures
             input = popup.Data.Labels[0].GetComponent<TMP_InputField>();
             this.title = popup.Data.Labels[1].GetComponent<TextMeshProUGUI>();
             this.title.text = title;
-            // Written global::VirtualKeyboard; no such class is left, the keyboard is
-            // Dravirel.UI.Structures.VirtualKeyboard.
+            // The keyboard component is Dravirel.UI.Structures.VirtualKeyboard.
             popup.gameObject.GetComponent<global::Dravirel.UI.Structures.VirtualKeyboard>().refered = refered;
 
             popup.Show(false);

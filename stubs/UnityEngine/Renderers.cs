@@ -82,8 +82,7 @@ namespace UnityEngine
         }
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
-            float z = orthographic ? v.z : v.z;
-            var half = HalfExtents(z);
+            var half = HalfExtents(v.z);
             var p = transform.position;
             return new Vector3(p.x + (v.x - 0.5f) * 2f * half.x, p.y + (v.y - 0.5f) * 2f * half.y, p.z + v.z);
         }

@@ -111,8 +111,8 @@ public static class WorldEnemies
         // The boss fight: the forest boss and the point it appears at, in the forest.
         var bosses = WorldScene.Obj("BossManager").AddComponent<BossManager>();
         Object.FindObjectOfType<Dravirel.General.NonNetworkReferenceHolder>().bossManager = bosses;
-        var city = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms.First(r => r.id == "forest").prefab;
-        var point = WorldScene.Obj("JungleBossSpawnPoint", city);
+        var forest = Object.FindObjectOfType<Dravirel.Rooms.RoomManager>().roomList.rooms.First(r => r.id == "forest").prefab;
+        var point = WorldScene.Obj("JungleBossSpawnPoint", forest);
         point.tag = "JungleBossSpawnPoint";
         point.transform.localPosition = new Vector3(12, 1, 0);
         point.AddComponent<BossPoint>().boss = BossType.ForestBoss;

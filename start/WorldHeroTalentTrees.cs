@@ -23,15 +23,15 @@ public static class WorldHeroTalentTrees
         foreach (var row in WorldData.Table("talents.tsv"))
         {
             var hero = heroes[row["hero"]];
-            var manager2 = hero.GetComponent<TalentManager>();
+            var talentManager = hero.GetComponent<TalentManager>();
             var type = System.Array.Find(Types, t => t.Name == row["type"]);
-            var talent = (Talent)WorldScene.Obj(row["type"], manager2.tree.gameObject).AddComponent(type);
+            var talent = (Talent)WorldScene.Obj(row["type"], talentManager.tree.gameObject).AddComponent(type);
             talent.id = int.Parse(row["id"]);
             talent.name = row["name"];
-            talent.talentManager = manager2;
+            talent.talentManager = talentManager;
             if (row["input"].Length > 0) (type.GetField("actionName") ?? type.GetField("inputAction")).SetValue(talent, row["input"]);
             Values(talent, row["values"]);
-            Wire(talent, hero, manager2);
+            Wire(talent, hero, talentManager);
             Fx(talent);
         }
         foreach (var hero in heroes.Values) Hurricane(hero);

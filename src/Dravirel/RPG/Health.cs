@@ -33,8 +33,7 @@ namespace Dravirel.RPG
 		{
 			get
 			{
-				float final = UnityEngine.Mathf.RoundToInt(growthCurve.Evaluate(Level.Instance.current));
-				return final;
+				return UnityEngine.Mathf.RoundToInt(growthCurve.Evaluate(Level.Instance.current));
 			}
 		}
 		
@@ -98,16 +97,16 @@ namespace Dravirel.RPG
 						}
 					}
 				}
-				float a = UnityEngine.Mathf.Clamp(final, 0.0f, 99999.0F);
+				float clampedMax = UnityEngine.Mathf.Clamp(final, 0.0f, 99999.0F);
 				if (_lastMax != 0)
 				{
-					float normalized = a / _lastMax;
-					_lastMax = a;
+					float normalized = clampedMax / _lastMax;
+					_lastMax = clampedMax;
 					_current *= normalized;
 				}
 
 
-				return UnityEngine.Mathf.RoundToInt(a);
+				return UnityEngine.Mathf.RoundToInt(clampedMax);
 			}
 		}
 
@@ -153,8 +152,7 @@ namespace Dravirel.RPG
 		public float Current
 		{
 			get{
-				float flat = UnityEngine.Mathf.RoundToInt((Max * Normalized) / 100);
-				return flat; 
+				return UnityEngine.Mathf.RoundToInt((Max * Normalized) / 100);
 			}
 		}
 

@@ -377,8 +377,8 @@ namespace Dravirel.RPG
                         // Poison tick strength is a percentage of the enemy's magic attack,
                         // reduced by the higher of the target's two armours. Example: value 10
                         // with magic attack 50 gives 5 before armour.
-                        float finalArmor = ArmorManager.Instance.ReduceDamage((item.value / 100f) * _stats._magicAttack, values.Max(a => a), _stats.currentLevel, targetHurtBox.Level);
-                        targetHurtBox.AddPoison(finalArmor, item.time);
+                        float poisonDamage = ArmorManager.Instance.ReduceDamage((item.value / 100f) * _stats._magicAttack, values.Max(a => a), _stats.currentLevel, targetHurtBox.Level);
+                        targetHurtBox.AddPoison(poisonDamage, item.time);
                         break;
                     
                     case StatusType.Burning:

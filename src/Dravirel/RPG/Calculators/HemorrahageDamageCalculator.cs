@@ -27,13 +27,13 @@ namespace Dravirel.RPG.Calculators
 
             float bonusDamageFromHit = ((spellPowerScaling / 100f)*(Stats.Instance.magicAttack.Current));
             float bonusDamageFromHP = (Health.Instance.Max * (hpPercentage / 100f));
-            float bonusDamageFromHap = 0;
+            float bonusDamageFromTargetHP = 0;
             if (isMaximized)
             {
-                bonusDamageFromHap = target.Target.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>().Max * (hpPercentageExtra / 100f);
+                bonusDamageFromTargetHP = target.Target.GetComponent<Dravirel.RPG.Enemies.EnemyHealth>().Max * (hpPercentageExtra / 100f);
             } 
             
-            float pureDamage = baseDamage + bonusDamageFromHit + bonusDamageFromHP + bonusDamageFromHap;
+            float pureDamage = baseDamage + bonusDamageFromHit + bonusDamageFromHP + bonusDamageFromTargetHP;
                 
             if (source.intent == DamageSource.Intent.Attack )
             {

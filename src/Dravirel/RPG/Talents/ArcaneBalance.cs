@@ -108,12 +108,12 @@ namespace Dravirel.RPG.Talents
                 {
                     // Additive, so overlapping grants stack until each one ends.
                     StaticSeal.Instance.staticSealMultiplier += sealIncreaseMultiplier;
-                    BuffManager.Instance.AddBuff(new BuffInfo(name + "-max", icon, sealIncreaseDuration, new BuffRemoval(OnHpBuffEnds), false));
+                    BuffManager.Instance.AddBuff(new BuffInfo(name + "-max", icon, sealIncreaseDuration, new BuffRemoval(OnSealBuffEnds), false));
                 }
             } 
         }
 
-        private void OnHpBuffEnds()
+        private void OnSealBuffEnds()
         {
             StaticSeal.Instance.staticSealMultiplier -= sealIncreaseMultiplier;
         }

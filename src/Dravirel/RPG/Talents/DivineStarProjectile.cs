@@ -85,11 +85,11 @@ namespace Dravirel.RPG.Talents
                 hitted = true;
                 // The replica placed at +replicaDistance is launched facing right and the one at
                 // -replicaDistance facing left, each 5 units from the target by default.
-                Vector3 posLeft = new Vector3(target.transform.position.x + replicaDistance, transform.position.y, 0f);
-                Vector3 posRight = new Vector3(target.transform.position.x - replicaDistance, transform.position.y, 0f);
+                Vector3 posRight = new Vector3(target.transform.position.x + replicaDistance, transform.position.y, 0f);
+                Vector3 posLeft = new Vector3(target.transform.position.x - replicaDistance, transform.position.y, 0f);
 
-                TalentManager.Instance.CmdSpawnDivineStarReplicaBullets(true, posLeft);
-                TalentManager.Instance.CmdSpawnDivineStarReplicaBullets(false, posRight);
+                TalentManager.Instance.CmdSpawnDivineStarReplicaBullets(true, posRight);
+                TalentManager.Instance.CmdSpawnDivineStarReplicaBullets(false, posLeft);
                 OnHitTarget(target);
             }
         }

@@ -75,8 +75,8 @@ namespace Dravirel.RPG.Talents {
 
         public override float GetCooldown()
         {
-            // RemainTime is an int, so the cast to float keeps the ratio from truncating to zero.
-            return RemainTime / (float)cooldown;
+            // RemainTime is an int, but cooldown is a float, so the ratio does not truncate to zero.
+            return RemainTime / cooldown;
         }
         
         public override void Init(NoyahID noyahID) {
@@ -222,18 +222,18 @@ namespace Dravirel.RPG.Talents {
 
         public override string MaximizedDescription() {
 
-            string normalSize = "#A25646";
+            string color = "#A25646";
 
             // Color marks the maximized line: one color above level 14, another exactly at 14, a
             // third below.
             if (currentLevel > 14) {
-                normalSize = "#DCCAB8";
+                color = "#DCCAB8";
             }
             else if(currentLevel == 14) {
-                normalSize = "#00B532";
+                color = "#00B532";
             }
 
-            return "<color=" + normalSize + ">" + TordeVel.Internationalization.InternationalizationManager
+            return "<color=" + color + ">" + TordeVel.Internationalization.InternationalizationManager
                        .GetString(this.name + "-max", 1, "If at least 3 enemies die from the impact of dragons, the skill's cooldown is reset.")+ "</color>";
         }
     }

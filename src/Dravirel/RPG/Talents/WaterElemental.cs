@@ -332,16 +332,16 @@ namespace Dravirel.RPG.Talents {
 
         public override string MaximizedDescription() {
 
-            string normalSize = "#A25646";
+            string color = "#A25646";
 
             if (currentLevel > 14) {
-                normalSize = "#DCCAB8";
+                color = "#DCCAB8";
             }
             else if(currentLevel == 14) {
-                normalSize = "#00B532";
+                color = "#00B532";
             }
 
-            return "<color="+normalSize+">" + TordeVel.Internationalization.InternationalizationManager
+            return "<color="+color+">" + TordeVel.Internationalization.InternationalizationManager
                        .GetString(this.name + "-max", 1, "Re-summoning the elemental before its death increases its damage by {{Percentage}}, up to a maximum of 100%.")
                        .Replace("{{Percentage}}","<color=#C3A186>" +   attackPercentageIncreasePerCast.ToString("0.#")+ "%</color>")+ "</color>";
         }

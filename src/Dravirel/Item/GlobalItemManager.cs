@@ -29,25 +29,25 @@ namespace Dravirel.Item
         /// Items are added on top of what is already loaded; null entries are skipped silently.
         /// </summary>
         public static void LoadDatabase(List<Item.Scriptable.Item> itemList) {
-            foreach(Item.Scriptable.Item buff in itemList) {
-                if (buff != null) {
-                    if (buff.ID != null) {
-                        if (!buff.ID.Equals("")) {
+            foreach(Item.Scriptable.Item item in itemList) {
+                if (item != null) {
+                    if (item.ID != null) {
+                        if (!item.ID.Equals("")) {
                             // On a duplicate ID the first item loaded stays and the later one is
                             // only logged.
-                            if (!items.ContainsKey(buff.ID)) {
-                                items.Add(buff.ID, buff);
+                            if (!items.ContainsKey(item.ID)) {
+                                items.Add(item.ID, item);
                             }
                             else {
-                                Debug.Log(string.Format("<size='18'>Duplicate BUFF ID on: {0} || The {1} already has this ID </size>", buff, items[buff.ID]));
+                                Debug.Log(string.Format("<size='18'>Duplicate BUFF ID on: {0} || The {1} already has this ID </size>", item, items[item.ID]));
                             }
                         }
                         else {
-                            Debug.Log(string.Format("<size='18'>BUFF: {0} has an invalid ID</size>", buff));
+                            Debug.Log(string.Format("<size='18'>BUFF: {0} has an invalid ID</size>", item));
                         }
                     }
                     else {
-                        Debug.Log(string.Format("<size='18'>BUFF: {0} has an invalid ID</size>", buff));
+                        Debug.Log(string.Format("<size='18'>BUFF: {0} has an invalid ID</size>", item));
                     }
                 }
             }

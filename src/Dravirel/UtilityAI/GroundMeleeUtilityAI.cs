@@ -245,20 +245,20 @@ namespace Dravirel.UtilityAI
                 return;
             }
             var list = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
-            var me = list[0];
-            var you = list[1];
+            var first = list[0];
+            var second = list[1];
 
-            if (me.evaluatedValue > you.evaluatedValue)
+            if (first.evaluatedValue > second.evaluatedValue)
             {
-                currentUtility = me.action;
+                currentUtility = first.action;
             }
-            else if (me.priority >= you.priority)
+            else if (first.priority >= second.priority)
             {
-                currentUtility = me.action;
+                currentUtility = first.action;
             }
             else
             {
-                currentUtility = you.action;
+                currentUtility = second.action;
             }
         }
         void MockAction()

@@ -131,8 +131,8 @@ namespace Dravirel.UtilityAI
                 return 0f;
             }
             var targetDist = Vector2.Distance(transform.position, new Vector2(_vision.target.position.x, transform.position.y));
-            var skillVal = (targetDist <= 8f) ? 1f : 0f;
-            return Mathf.Clamp(skillVal, 0f, 1f);
+            var distanceVal = (targetDist <= 8f) ? 1f : 0f;
+            return Mathf.Clamp(distanceVal, 0f, 1f);
         }
         /// <summary>
         /// For example, currentHp 30 of hp 100 gives 0.7.
@@ -249,21 +249,21 @@ namespace Dravirel.UtilityAI
                 return;
             }
             var list = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
-            var me = list[0];
-            var you = list[1];
+            var first = list[0];
+            var second = list[1];
 
-            if (me.evaluatedValue > you.evaluatedValue)
+            if (first.evaluatedValue > second.evaluatedValue)
             {
-                currentUtility = me.action;
+                currentUtility = first.action;
             }
-            else if (me.priority >= you.priority)
+            else if (first.priority >= second.priority)
             {
-                currentUtility = me.action;
+                currentUtility = first.action;
 
             }
             else
             {
-                currentUtility = you.action;
+                currentUtility = second.action;
             }
         }
 

@@ -270,23 +270,23 @@ namespace Dravirel.UtilityAI
             List<Utility> _orderedUtilities = _utilities.OrderByDescending(u=>u.evaluatedValue).ToList();
             
             Utility bestUtility = _orderedUtilities[0];
-            Utility worstUtility = _orderedUtilities[1];
+            Utility secondBestUtility = _orderedUtilities[1];
 
             // Example: weights 0.9 and 0.4 pick the first; weights 0.5 and 0.5 fall through to the
             // priority check.
-            if (bestUtility.evaluatedValue > worstUtility.evaluatedValue)
+            if (bestUtility.evaluatedValue > secondBestUtility.evaluatedValue)
             {
                 currentUtility = bestUtility.action;
                 return;
             }
             
-            if (bestUtility.priority >= worstUtility.priority)
+            if (bestUtility.priority >= secondBestUtility.priority)
             {
                 currentUtility = bestUtility.action;
                 return;
             }
             
-            currentUtility = worstUtility.action;
+            currentUtility = secondBestUtility.action;
         }
 
         void MockAction()

@@ -224,21 +224,21 @@ namespace Dravirel.UtilityAI
 			List<Utility> _orderedUtilities = _utilities.OrderByDescending(u => u.evaluatedValue).ToList();
 
 			Utility bestUtility = _orderedUtilities[0];
-			Utility worstUtility = _orderedUtilities[1];
+			Utility secondBestUtility = _orderedUtilities[1];
 
-			if (bestUtility.evaluatedValue > worstUtility.evaluatedValue)
+			if (bestUtility.evaluatedValue > secondBestUtility.evaluatedValue)
 			{
 				currentUtility = bestUtility.action;
 				return;
 			}
 
-			if (bestUtility.priority >= worstUtility.priority)
+			if (bestUtility.priority >= secondBestUtility.priority)
 			{
 				currentUtility = bestUtility.action;
 				return;
 			}
 
-			currentUtility = worstUtility.action;
+			currentUtility = secondBestUtility.action;
 		}
 
 		public IEnumerator ChooseBehaviourRoutine()

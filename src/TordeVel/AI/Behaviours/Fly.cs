@@ -133,16 +133,16 @@ namespace TordeVel.AI.Behaviours {
                 var movement = (target.position - _transform.position);
 
                 if (dir > 0) {
-                    Vector3 temp = transform.localScale;
-                    temp.x = 1;
-                    rb2d.transform.localScale = temp;
+                    Vector3 scale = transform.localScale;
+                    scale.x = 1;
+                    rb2d.transform.localScale = scale;
 
                     facingRight = true;
                 }
                 else {
-                    Vector3 temp = transform.localScale;
-                    temp.x = -1;
-                    rb2d.transform.localScale = temp;
+                    Vector3 scale = transform.localScale;
+                    scale.x = -1;
+                    rb2d.transform.localScale = scale;
 
                     facingRight = false;
                 }
@@ -192,38 +192,38 @@ namespace TordeVel.AI.Behaviours {
                 return;
             }
 
-            Vector2 temp;
+            Vector2 tempDir;
 
             // A range of 0 to 101 makes 50 or more slightly more likely, so left is picked a bit
             // more often than right.
-            var dir = Random.Range(0f, 101f);
-            if (dir >= 50) {
-                temp = Vector2.left;
+            var random = Random.Range(0f, 101f);
+            if (random >= 50) {
+                tempDir = Vector2.left;
 
-                Vector3 temp2 = rb2d.transform.localScale;
-                temp2.x = 1;
-                rb2d.transform.localScale = temp2;
+                Vector3 scale = rb2d.transform.localScale;
+                scale.x = 1;
+                rb2d.transform.localScale = scale;
 
                 facingRight = true;
             }
             else {
-                temp = Vector2.right;
-                Vector3 temp2 = rb2d.transform.localScale;
-                temp2.x = -1;
-                rb2d.transform.localScale = temp2;
+                tempDir = Vector2.right;
+                Vector3 scale = rb2d.transform.localScale;
+                scale.x = -1;
+                rb2d.transform.localScale = scale;
 
                 facingRight = false;
             }
 
-            dir = Random.Range(0f, 101f);
-            if (dir >= 50) {
-                temp += Vector2.up;
+            random = Random.Range(0f, 101f);
+            if (random >= 50) {
+                tempDir += Vector2.up;
             }
             else {
-                temp += Vector2.down;
+                tempDir += Vector2.down;
             }
 
-            wanderDir = temp;
+            wanderDir = tempDir;
         }
 
         public void Death() {

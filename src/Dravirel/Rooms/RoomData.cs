@@ -259,22 +259,22 @@ namespace Dravirel.Rooms
         {
             if (spawnData != null)
             {
-                List<MobSpawnData> bugaloo = GetAListOfPossibleMobs();
+                List<MobSpawnData> possibleMobs = GetAListOfPossibleMobs();
 
                 var starterMobsNumber = PXDice.Range(1, maxMobs);
 
                 for (int i = 0; i < starterMobsNumber; i++)
                 {
-                    var chosenOne = PXDice.Range(0, bugaloo.Count);
+                    var chosenOne = PXDice.Range(0, possibleMobs.Count);
                     
                     // Checked after the index roll but before indexing, so an empty candidate list
-                    // never reaches bugaloo[chosenOne].
-                    if (bugaloo.Count == 0)
+                    // never reaches possibleMobs[chosenOne].
+                    if (possibleMobs.Count == 0)
                     {
                         break;
                     }
                     
-                    var chosenMob = bugaloo[chosenOne];
+                    var chosenMob = possibleMobs[chosenOne];
                     if (PXDice.GiveMe(chosenMob.chance))
                     {
                         // The mob is instantiated far away at (-5000, -5000) until a matching
@@ -306,22 +306,22 @@ namespace Dravirel.Rooms
         /// </summary>
         private List<MobSpawnData> GetAListOfPossibleMobs()
         {
-            List<MobSpawnData> bugaloo = new List<MobSpawnData>();
+            List<MobSpawnData> possibleMobs = new List<MobSpawnData>();
             if (TimeCounter.Instance.IsDay)
             {
-                bugaloo = spawnData.mobs.FindAll(m => 
+                possibleMobs = spawnData.mobs.FindAll(m => 
                     (m.spawnTimespan == MobSpawnDayPhase.Any || m.spawnTimespan == MobSpawnDayPhase.Day) 
                     && (m.mobEvent == Dravirel.Events.EventType.NothingSpecial || m.mobEvent == EventDirector.Instance.currentEvent));
             }
             else
             {
-                bugaloo = spawnData.mobs.FindAll(m => 
+                possibleMobs = spawnData.mobs.FindAll(m => 
                     (m.spawnTimespan == MobSpawnDayPhase.Any || m.spawnTimespan == MobSpawnDayPhase.Night) 
                     && (m.mobEvent == Dravirel.Events.EventType.NothingSpecial || m.mobEvent == EventDirector.Instance.currentEvent));
             }
             
-            bugaloo = bugaloo.FindAll(m => m.minimumCorruptionLevelToSpawn <= CorruptionManager.Instance.CurrentLevel);
-            return bugaloo;
+            possibleMobs = possibleMobs.FindAll(m => m.minimumCorruptionLevelToSpawn <= CorruptionManager.Instance.CurrentLevel);
+            return possibleMobs;
         }
 
         private void SpawnResources()
@@ -473,19 +473,19 @@ namespace Dravirel.Rooms
                 if (spawnedMobs.Count < maxMobs && spawnData != null)
                 {
                     var difference = maxMobs - spawnedMobs.Count;
-                    List<MobSpawnData> bugaloo = GetAListOfPossibleMobs();
+                    List<MobSpawnData> possibleMobs = GetAListOfPossibleMobs();
                     var starterMobsNumber = 1;
 
                     for (int i = 0; i < starterMobsNumber; i++)
                     {
-                        var chosenOne = PXDice.Range(0, bugaloo.Count);
+                        var chosenOne = PXDice.Range(0, possibleMobs.Count);
 
-                        if (bugaloo.Count == 0)
+                        if (possibleMobs.Count == 0)
                         {
                             break;
                         }
 
-                        var chosenMob = bugaloo[chosenOne];
+                        var chosenMob = possibleMobs[chosenOne];
                         if (PXDice.GiveMe(chosenMob.chance))
                         {
                             var spawnedMob = Instantiate(chosenMob.mob, new Vector3(-5000f, -5000f, 0f), Quaternion.identity);

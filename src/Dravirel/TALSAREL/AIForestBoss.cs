@@ -578,10 +578,10 @@ namespace Dravirel.TALSAREL
             }
             if (boomerangInstance != null)
             {
-                var go = boomerangInstance.GetComponent<ProjectileController>();
-                if (go != null)
+                var projectile = boomerangInstance.GetComponent<ProjectileController>();
+                if (projectile != null)
                 {
-                    go.Despawn();
+                    projectile.Despawn();
                 }
 
                 boomerangInstance = null;

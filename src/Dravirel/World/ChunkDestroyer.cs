@@ -84,9 +84,9 @@ namespace Dravirel.World
                         WorldCoordinate playerWc = GPS.GetPositionInWorld(clientHistory.Transform.position);
                         // Distance is per axis, in world coordinates. With the default of 2, a
                         // chunk at offset (1, 1) stays and one at (2, 0) goes.
-                        var middleX = Mathf.Abs(playerWc.coordinate.x - chunkWc.coordinate.x);
-                        var middleY = Mathf.Abs(playerWc.coordinate.y - chunkWc.coordinate.y);
-                        if (middleX >= MAX_CHUNK_DRAW_DISTANCE || middleY >= MAX_CHUNK_DRAW_DISTANCE)
+                        var XDistanceFromReference = Mathf.Abs(playerWc.coordinate.x - chunkWc.coordinate.x);
+                        var YDistanceFromReference = Mathf.Abs(playerWc.coordinate.y - chunkWc.coordinate.y);
+                        if (XDistanceFromReference >= MAX_CHUNK_DRAW_DISTANCE || YDistanceFromReference >= MAX_CHUNK_DRAW_DISTANCE)
                         {
                             canDestroyChunk = true;
                         } else

@@ -16,13 +16,13 @@ namespace Dravirel.World.Entities
         /// <returns>The cloned entity.</returns>
         public ChunkEntity Clone(ChunkEntity entity)
         {
-            DynamicChunkEntity clone = (DynamicChunkEntity)entity;
+            DynamicChunkEntity dynamicEntity = (DynamicChunkEntity)entity;
 
-            DynamicChunkEntity cloneEntity = new DynamicChunkEntity(clone.type, clone.prefab, clone.globalCooldown, clone.spawnProbability);
-            cloneEntity.variation = clone.variation;
-            cloneEntity.childIndex = clone.childIndex;
-            cloneEntity.idOnEntitiesIndex = clone.idOnEntitiesIndex;
-            cloneEntity.expirationTime = clone.expirationTime;
+            DynamicChunkEntity cloneEntity = new DynamicChunkEntity(dynamicEntity.type, dynamicEntity.prefab, dynamicEntity.globalCooldown, dynamicEntity.spawnProbability);
+            cloneEntity.variation = dynamicEntity.variation;
+            cloneEntity.childIndex = dynamicEntity.childIndex;
+            cloneEntity.idOnEntitiesIndex = dynamicEntity.idOnEntitiesIndex;
+            cloneEntity.expirationTime = dynamicEntity.expirationTime;
 
             cloneEntity.concreteInstance = null;
             cloneEntity.identity = null;

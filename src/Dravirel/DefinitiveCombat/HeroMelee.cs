@@ -114,12 +114,12 @@ namespace Dravirel.DefinitiveCombat {
             }
 
             // insures that players wont be able to damage on the proc attack state
-            var checko = _animator.GetCurrentAnimatorStateInfo(0).IsName("procAtk");
-            if (checko || _unit.localStun) attackQueue.Clear();
+            var inProcAttack = _animator.GetCurrentAnimatorStateInfo(0).IsName("procAtk");
+            if (inProcAttack || _unit.localStun) attackQueue.Clear();
 
             // After a third hit, lastTime blocks a new combo for timeToStart seconds, two by
             // default.
-            if (_player.GetButtonDown("Attack") && lastTime + timeToStart < Time.time && !_unit.paralized && !_unit.casting && !_controller.isHanging && !checko) {
+            if (_player.GetButtonDown("Attack") && lastTime + timeToStart < Time.time && !_unit.paralized && !_unit.casting && !_controller.isHanging && !inProcAttack) {
                 if (combo == 0) {
                     combo = 1;
                     attackQueue.Enqueue(combo);
@@ -187,9 +187,8 @@ namespace Dravirel.DefinitiveCombat {
             float defaultSpeed = _animator.speed;
             _animator.speed = 0f;
 
-            var tTime = freezeTime / _unit.attackSpeed;
             // Realtime wait, so the freeze length does not follow Time.timeScale.
-            yield return new WaitForSecondsRealtime(tTime);
+            yield return new WaitForSecondsRealtime(freezeTime / _unit.attackSpeed);
             _animator.speed = defaultSpeed;
             freezed = false;
         }

@@ -31,14 +31,13 @@ namespace Dravirel.DefinitiveCombat {
 
         #region Encapsulation
         private void Limits() {
-            // Holds the bounds center, not the size; both fixers sit at the collider's mid-height
-            // on its left and right edges.
-            var size = _collider2D.bounds.center;
+            // Both fixers sit at the collider's mid-height on its left and right edges.
+            var center = _collider2D.bounds.center;
             var min = _collider2D.bounds.min;
             var max = _collider2D.bounds.max;
 
-            Vector2 pointA = new Vector2(min.x, size.y);
-            Vector2 pointB = new Vector2(max.x, size.y);
+            Vector2 pointA = new Vector2(min.x, center.y);
+            Vector2 pointB = new Vector2(max.x, center.y);
 
             var fx = Instantiate(Singletons.AccessUtility.MistsOfNoyah.CollisionFixer, this.transform);
             fx.transform.position = pointA;

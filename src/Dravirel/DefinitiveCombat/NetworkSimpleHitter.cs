@@ -36,18 +36,18 @@ namespace Dravirel.DefinitiveCombat
             if (unit.dead)
                 return;
 
-            bool b = false;
+            bool hasHitAuthority = false;
 
             if (isServer)
             {
-                b = identity.isServer;
+                hasHitAuthority = identity.isServer;
             }
             else
             {
-                b = identity.hasAuthority;
+                hasHitAuthority = identity.hasAuthority;
             }
 
-            if (b)
+            if (hasHitAuthority)
             {
                 if (turnOff)
                     return;
@@ -74,17 +74,17 @@ namespace Dravirel.DefinitiveCombat
             if (unit.dead)
                 return;
 
-            bool b = false;
+            bool hasHitAuthority = false;
             if (isServer)
             {
-                b = identity.isServer;
+                hasHitAuthority = identity.isServer;
             }
             else
             {
-                b = identity.hasAuthority;
+                hasHitAuthority = identity.hasAuthority;
             }
 
-            if (b)
+            if (hasHitAuthority)
             {
                 if (turnOff)
                     return;

@@ -24,7 +24,7 @@ namespace Dravirel.GameInput
         /// Holds the iconStyle that was last applied; with either value changed, every object is
         /// reset.
         /// </summary>
-        int buffer2 = 1;
+        int iconStyleBuffer = 1;
 
         private void Update()
         {
@@ -35,7 +35,7 @@ namespace Dravirel.GameInput
         {
             // Objects change only on a change of device or icon style, so other scripts may toggle
             // them in between.
-            if (ButtonHolder.lastActive != buffer || buffer2 != ButtonHolder.iconStyle)
+            if (ButtonHolder.lastActive != buffer || iconStyleBuffer != ButtonHolder.iconStyle)
             {
                 if (xbox != null)
                 {
@@ -81,7 +81,7 @@ namespace Dravirel.GameInput
                 }
 
                 buffer = ButtonHolder.lastActive;
-                buffer2 = ButtonHolder.iconStyle;
+                iconStyleBuffer = ButtonHolder.iconStyle;
             }
         }
     }

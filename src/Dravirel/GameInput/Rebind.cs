@@ -34,15 +34,15 @@ namespace Dravirel.GameInput
         public Button rCancel;
         public TextMeshProUGUI rTmp;
         /// <summary>
-        /// Set by the conflict popup buttons and handed to Rewired once WaitResponse sees response
-        /// go false.
+        /// Set by the conflict popup buttons and handed to Rewired once WaitResponse sees
+        /// awaitingResponse go false.
         /// </summary>
         InputMapper.ConflictResponse conflictResponse = InputMapper.ConflictResponse.Replace;
         /// <summary>
         /// True while the conflict popup waits for the player; SetResponse clears it to end the
         /// wait.
         /// </summary>
-        bool response = false;
+        bool awaitingResponse = false;
 
         InputMapper MouseMapper = new InputMapper();
         InputMapper KeyboardMapper = new InputMapper();
@@ -172,7 +172,7 @@ namespace Dravirel.GameInput
 
         void SetResponse(InputMapper.ConflictResponse r)
         {
-            response = false;
+            awaitingResponse = false;
             conflictResponse = r;
         }
 
@@ -215,7 +215,7 @@ namespace Dravirel.GameInput
             waitingPopup.SetActive(false);
             conflictPopup.SetActive(true);
             replace.Select();
-            response = true;
+            awaitingResponse = true;
             // Only the first conflicting action is named.
             cTmp.text = InternationalizationManager.GetString("input-conflict", 0, "") + " '" + conflict.conflicts[0].action.name + "'";
 
@@ -228,7 +228,7 @@ namespace Dravirel.GameInput
         IEnumerator WaitResponse(InputMapper.ConflictFoundEventData conflict)
         {
             // Polls once per frame until a popup button calls SetResponse.
-            while (response)
+            while (awaitingResponse)
             {
                 yield return null;
             }

@@ -219,15 +219,15 @@ namespace Dravirel.MONNetwork
                     {
                         for (int i = 0; i < stash.stashTier.Count; i++)
                         {
-                            StashTier storageTier = stash.stashTier[i];
+                            StashTier stashTier = stash.stashTier[i];
                             if (i < stashState.stash.Count && stashState.stash.Count > 0)
                             {
                                 List<ItemState> saveData = stashState.stash[i];
-                                for (int j = 0; j < storageTier.stashStacks.Count; j++)
+                                for (int j = 0; j < stashTier.stashStacks.Count; j++)
                                 {
                                     if (saveData != null && j < saveData.Count && saveData.Count > 0 &&
-                                        storageTier.stashStacks[j] != null)
-                                        LoadItem(saveData[j], storageTier.stashStacks[j].item);
+                                        stashTier.stashStacks[j] != null)
+                                        LoadItem(saveData[j], stashTier.stashStacks[j].item);
                                 }
                             }
                         }

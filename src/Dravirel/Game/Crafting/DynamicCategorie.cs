@@ -33,55 +33,55 @@ namespace Dravirel.Game.Crafting
 
         private void OnEnable()
         {
-            bool uiLocker = false;
+            bool isUnlocked = false;
             switch (uiCategory)
             {
                 case "Anvil":
                     if (PlayerManager.unit.anvilArea)
                     {
-                        uiLocker = true;
+                        isUnlocked = true;
                     }
                     break;
                 case "Alchemy":
                     if (PlayerManager.unit.alchemyArea)
                     {
-                        uiLocker = true;
+                        isUnlocked = true;
                     }
                     break;
                 case "Cooking":
                     if (PlayerManager.unit.cookingArea)
                     {
-                        uiLocker = true;
+                        isUnlocked = true;
                     }
                     break;
                 case "Farm":
                     if (PlayerManager.unit.farmArea)
                     {
-                        uiLocker = true;
+                        isUnlocked = true;
                     }
                     break;
                 case "Mill":
                     if (PlayerManager.unit.millArea)
                     {
-                        uiLocker = true;
+                        isUnlocked = true;
                     }
                     break;
                 case "Furnace":
                     if (PlayerManager.unit.furnaceArea)
                     {
-                        uiLocker = true;
+                        isUnlocked = true;
                     }
                     break;
                 case "":
-                    uiLocker = true;
+                    isUnlocked = true;
                     break;
                 // An unknown category name stays locked.
                 default:
                     break;
             }
 
-            button.interactable = uiLocker;
-            if (locker != null) locker.SetActive(!uiLocker);
+            button.interactable = isUnlocked;
+            if (locker != null) locker.SetActive(!isUnlocked);
             // Navigation is relinked so focus skips this button while it is locked.
             CategorySelector.UpdateNavigation();
         }

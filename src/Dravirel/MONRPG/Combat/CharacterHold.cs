@@ -176,7 +176,7 @@ namespace Dravirel.MONRPG.Combat {
                 // Release
                 if ((_input.GetButtonUp("Attack")) && holding && !_shootCooldown.Waiting)
                 {
-                    bool wasStanding = true;
+                    bool wasCrouching = true;
                     _shootCooldown.ClearTimer();
 
                     // Higher attack speed shortens the cooldown: with attackSpeed 70 it is 0.3 -
@@ -184,10 +184,9 @@ namespace Dravirel.MONRPG.Combat {
                     float skillCooldown = intervalBetweenAttacks - Stats.Instance.attackSpeed.Current / 700f;
                     _shootCooldown.StartTimer(skillCooldown);
                     
-                    // wasStanding stays true only while crouching and then makes the shot start at
-                    // crouchPoint.
+                    // wasCrouching makes the shot start at crouchPoint.
                     if (player.MovementState.CurrentState != CharacterStates.MovementStates.Crouching) {
-                        wasStanding = false;
+                        wasCrouching = false;
                         if (player.MovementState.CurrentState != CharacterStates.MovementStates.WallClinging &&
                             player.MovementState.CurrentState != CharacterStates.MovementStates.WallJumping) {
                             _lanceCombo.EnterAttackState();
@@ -208,7 +207,7 @@ namespace Dravirel.MONRPG.Combat {
                         // holdPhase is read before it resets below, so the charge level earned is
                         // kept: Attack1..Attack3 map to 1..3.
                         CmdBuildArrow(true, (int) holdPhase + 1, Stats.Instance.weaponElement,
-                            Character.Instance.IsFacingRight ? 1 : -1, wasStanding);
+                            Character.Instance.IsFacingRight ? 1 : -1, wasCrouching);
                     }
 
 

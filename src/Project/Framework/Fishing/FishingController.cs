@@ -231,8 +231,8 @@ namespace Project.Framework.Fishing {
         /// </summary>
         private IEnumerator Fishing() {
             pullingFish = true;
-            var fish = UnityEngine.Random.Range(actionTime.min, actionTime.max);
-            yield return new WaitForSecondsRealtime(fish);
+            var pullWindow = UnityEngine.Random.Range(actionTime.min, actionTime.max);
+            yield return new WaitForSecondsRealtime(pullWindow);
             pullingFish = false;
             fishing = false;
             Swift.Instance.isFishing = false;

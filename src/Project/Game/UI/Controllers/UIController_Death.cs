@@ -107,17 +107,18 @@ namespace Project.Game.UI.Controllers
             #region TWEEN
 
             Tween[] relicTweens = new Tween[6];
-            // c is set when any relic tween finishes, not when all of them do, and c2 works the
-            // same way for money. The wait below therefore ends after the first of each completes.
-            // Since every tween has the same duration, they finish at about the same time.
-            bool c = false;
+            // relicTweenDone is set when any relic tween finishes, not when all of them do, and
+            // moneyTweenDone works the same way for money. The wait below therefore ends after the
+            // first of each completes. Since every tween has the same duration, they finish at about
+            // the same time.
+            bool relicTweenDone = false;
 
             int[] counter = new int[6];
             int[] relicBuffer = new int[6];
             for (int i = 0; i < relicLost.Length; i++)
             {
                 int aux = i;
-                relicTweens[i] = DOTween.To(() => counter[aux], x => counter[aux] = x, relicLost[i], maxItemsDuration).SetEase(Ease.OutQuint).OnComplete(() => { relicTweens[aux].Kill(); relicTweens[aux] = null; c = true; }).OnUpdate(() =>
+                relicTweens[i] = DOTween.To(() => counter[aux], x => counter[aux] = x, relicLost[i], maxItemsDuration).SetEase(Ease.OutQuint).OnComplete(() => { relicTweens[aux].Kill(); relicTweens[aux] = null; relicTweenDone = true; }).OnUpdate(() =>
                  {
                      textRelics[aux].text = "-"+counter[aux];
                      // The sound plays only when the shown number actually changed and no sound is
@@ -131,7 +132,7 @@ namespace Project.Game.UI.Controllers
             }
 
             Tween[] moneyTweens = new Tween[3];
-            bool c2 = false;
+            bool moneyTweenDone = false;
 
             int[] moneyBuffer = new int[3];
             for (int i = 0; i < moneyLost.Length; i++)
@@ -139,7 +140,7 @@ namespace Project.Game.UI.Controllers
                 int aux = i;
                 // This tweens money[] downward from the full amount to the lost amount, reusing
                 // the array that was shown first.
-                moneyTweens[i] = DOTween.To(() => money[aux], x => money[aux] = x, moneyLost[i], maxItemsDuration).SetEase(Ease.OutQuint).OnComplete(() => { moneyTweens[aux].Kill(); moneyTweens[aux] = null; c2 = true;}).OnUpdate(() => { 
+                moneyTweens[i] = DOTween.To(() => money[aux], x => money[aux] = x, moneyLost[i], maxItemsDuration).SetEase(Ease.OutQuint).OnComplete(() => { moneyTweens[aux].Kill(); moneyTweens[aux] = null; moneyTweenDone = true;}).OnUpdate(() => { 
                     textMoney[aux].text = money[aux].ToString();
                     if (!source.isPlaying && moneyBuffer[aux] != money[aux])
                     {
@@ -150,7 +151,7 @@ namespace Project.Game.UI.Controllers
             }
 
             
-            yield return new WaitUntil(() => c && c2);
+            yield return new WaitUntil(() => relicTweenDone && moneyTweenDone);
 
             #endregion
 

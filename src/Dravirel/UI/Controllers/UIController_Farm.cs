@@ -55,9 +55,9 @@ namespace Dravirel.UI.Controllers
             if (PlayerInventory.Instance == null) return;
             
             int num = 0;
-            for (int num2 = 0; num2 < PlayerInventory.inventorySize; num2++)
+            for (int i = 0; i < PlayerInventory.inventorySize; i++)
             {
-                ItemStack itemStack = PlayerInventory.Instance.items[num2];
+                ItemStack itemStack = PlayerInventory.Instance.items[i];
                 if (!itemStack.IsEmpty && IsSeed(itemStack.instance.item))
                 {
                     itemStacks[num].gameObject.SetActive(value: true);

@@ -14,9 +14,9 @@ namespace Dravirel.UI.Visualizers{
         /// at its default if the string does not parse.
         /// </summary>
         void SetNegativeColor(){
-            Color test;
-            ColorUtility.TryParseHtmlString("#43B441", out test);
-            amount.color = test;
+            Color color;
+            ColorUtility.TryParseHtmlString("#43B441", out color);
+            amount.color = color;
         }
     }
 }

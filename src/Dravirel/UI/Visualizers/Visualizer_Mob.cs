@@ -29,15 +29,15 @@ namespace Dravirel.UI.Visualizers{
         // Update is called once per frame
         void Update() {
             mobName.text = TordeVel.Internationalization.InternationalizationManager.GetString(enemy.translationId, 0, enemy.defaultName);
-            Color test;
+            Color color;
             // The bestiary is looked up by the enemy's translation id; the two colours tell a
             // known mob from an unknown one.
             if(NoyahSave.Instance.achievementStats.bestiary.ContainsKey(enemy.translationId)){
-                ColorUtility.TryParseHtmlString("#C4A283", out test);
+                ColorUtility.TryParseHtmlString("#C4A283", out color);
             }else{
-                ColorUtility.TryParseHtmlString("#905748", out test);
+                ColorUtility.TryParseHtmlString("#905748", out color);
             }
-            mobName.color = test;
+            mobName.color = color;
         }
     }
 }

@@ -17,15 +17,15 @@ namespace Dravirel.Factions {
                 return;
             }
 
-            int totalPortals = 0;
+            int deadPortals = 0;
             foreach (Unit portal in portals) {
                 if (portal.currentHp <= 0) {
-                    totalPortals++;
+                    deadPortals++;
                 }
             }
 
             // check if the event needs to end
-            if (totalPortals >= portals.Count) {
+            if (deadPortals >= portals.Count) {
                 faction.StopAttack();
                 Restore();
             }

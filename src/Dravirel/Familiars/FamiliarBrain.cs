@@ -140,14 +140,14 @@ public class FamiliarBrain : NetworkBehaviour
         }
     }
 
-    private void SpawnBullet(Vector2 target, bool isCaster, bool isFacingRight, float bonusDamage)
+    private void SpawnBullet(Vector2 direction, bool isCaster, bool isFacingRight, float bonusDamage)
     {
         GameObject bullet = LeanPool.Spawn(this.bullet);
         bullet.transform.position = castPoint.position;
         Bullet _bullet = bullet.GetComponent<Bullet>();
         Hitbox hitbox = bullet.GetComponent<Hitbox>();
         hitbox.damage.statusPercentage = bonusDamage;
-        _bullet.Launch(target, isCaster);
+        _bullet.Launch(direction, isCaster);
     }
 
     public virtual void Flip()

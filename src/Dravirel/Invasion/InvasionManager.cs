@@ -64,16 +64,16 @@ namespace Dravirel.Invasion
         /// </summary>
         public MobSpawnData GetMob()
         {
-            List<MobSpawnData> multi = _currentInvasion.mobs;
-            multi = multi.FindAll(m => m.minimumCorruptionLevelToSpawn <= CorruptionManager.Instance.CurrentLevel);
+            List<MobSpawnData> mobs = _currentInvasion.mobs;
+            mobs = mobs.FindAll(m => m.minimumCorruptionLevelToSpawn <= CorruptionManager.Instance.CurrentLevel);
             
-            if (multi.Count > 0)
+            if (mobs.Count > 0)
             {
-                MobSpawnData data = multi[PXDice.Range(0, multi.Count)];
+                MobSpawnData data = mobs[PXDice.Range(0, mobs.Count)];
                 if (PXDice.GiveMe(data.chance))
                     return data;
 
-                return multi[0];
+                return mobs[0];
             }
             return null;
         }

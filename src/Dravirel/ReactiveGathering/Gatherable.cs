@@ -38,9 +38,9 @@ namespace Dravirel.ReactiveGathering
         private LootThrower _lootThrower;
 
         public void Start() {
-            var gameObject = GameObject.FindGameObjectWithTag("GatheringEvents");
-            _hitEmitter = gameObject.GetComponent<GatheringHitEmitter>();
-            _destructionEmmiter = gameObject.GetComponent<GatheringDestructionEmmiter>();
+            var gatheringEvents = GameObject.FindGameObjectWithTag("GatheringEvents");
+            _hitEmitter = gatheringEvents.GetComponent<GatheringHitEmitter>();
+            _destructionEmmiter = gatheringEvents.GetComponent<GatheringDestructionEmmiter>();
             _identity = GetComponent<ChunkEntityIdentity>();
             _lootThrower = GetComponent<LootThrower>();
 

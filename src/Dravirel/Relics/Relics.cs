@@ -85,17 +85,17 @@ namespace Dravirel.Relics
                 // still consumed.
                 if(!ThereIs99Relics(type))
                 {
-                    var go = Instantiate(relicData.relic, this.transform.position, Quaternion.identity, this.gameObject.transform).GetComponent<Relic>();
-                    go.Initialize();
+                    var relic = Instantiate(relicData.relic, this.transform.position, Quaternion.identity, this.gameObject.transform).GetComponent<Relic>();
+                    relic.Initialize();
                     // Use runs before the relic is stored, so its effect is live as soon as it
                     // exists.
-                    go.Use();
+                    relic.Use();
 
                     RelicInstance state = relics.FirstOrDefault(r => r.type == type);
                     if(state == null)
-                        relics.Add(new RelicInstance(type, go, icon==null?relicData.sprite:icon));
+                        relics.Add(new RelicInstance(type, relic, icon==null?relicData.sprite:icon));
                     else
-                        state.relics.Add(go);
+                        state.relics.Add(relic);
                 }
             }
         }

@@ -22,11 +22,11 @@ public class CharacterSelector : MonoBehaviour
             SelectedCharacter.heroPrefab = heroPrefab;
       }
 
-      public void SetHero(int heroPrefab)
+      public void SetHero(int character)
       {
             // The int is cast straight to the Characters enum, so a button must pass the enum's
             // numeric value; an out-of-range int is not rejected here.
-            SelectedCharacter.selectedCharacter = (SelectedCharacter.Characters)heroPrefab;
+            SelectedCharacter.selectedCharacter = (SelectedCharacter.Characters)character;
 
             AccessUtility.networkManager.CreateChar();
       }

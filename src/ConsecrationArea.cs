@@ -94,12 +94,12 @@ public class ConsecrationArea : MonoBehaviour
 
         foreach (var obj in devotionSensor.DetectedObjects) {
             if (obj != null) {
-                Stats enemy = obj.GetComponent<Stats>();
+                Stats ally = obj.GetComponent<Stats>();
 
-                if (enemy != null) {
+                if (ally != null) {
                     // Only the locally owned character is fortified, since the buff goes through
                     // the local player's status.
-                    if (enemy.hasAuthority) {
+                    if (ally.hasAuthority) {
                         // The timer limits the armor and magic armor fortify to once per 15
                         // seconds, however many owned targets are in range.
                         if (!_devotionTimer.Waiting ) {

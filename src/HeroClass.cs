@@ -14,7 +14,7 @@ public class HeroClass : ScriptableObject
 
 	[Header("Spec")]
 	//Const
-	private float x = 15.87142f;
+	private float statMultiplier = 15.87142f;
 
 	[Header("Additional primary attributes")]
 	//Additional Primary Attrs
@@ -37,17 +37,17 @@ public class HeroClass : ScriptableObject
 		hero.agility = agility;
 
 		// With stamina 10, HP is about 158.7 and regeneration about 1.59.
-		hero.HP = x * stamina;
-		hero.HPRegeneration = (x/100) * stamina;
-		hero.mana = x * intellect;
-		hero.manaRegeneration = (x/100) * intellect;
-		hero.attackDamage = x * strength * 0.05f;
-		hero.magicDamage = x * intellect * 0.05f;
+		hero.HP = statMultiplier * stamina;
+		hero.HPRegeneration = (statMultiplier/100) * stamina;
+		hero.mana = statMultiplier * intellect;
+		hero.manaRegeneration = (statMultiplier/100) * intellect;
+		hero.attackDamage = statMultiplier * strength * 0.05f;
+		hero.magicDamage = statMultiplier * intellect * 0.05f;
 		// Agility 100 gives about 0.16 critical.
-		hero.critical = x * agility * 0.0001f;
+		hero.critical = statMultiplier * agility * 0.0001f;
 		// Strength 20 gives about 158.7 armor.
-		hero.armor = x * strength / 2;
-		hero.block = x * agility * 0.05f;
+		hero.armor = statMultiplier * strength / 2;
+		hero.block = statMultiplier * agility * 0.05f;
 	}
 
 	public string getID() {

@@ -224,14 +224,14 @@ public class Kraken : NetworkBehaviour
                 }
 
                     var dungeonId = RoomClusterManager.Instance.currentCluster.id;
-                    var iValue =RoomClusterManager.Instance.ShouldIncreaseKeyTimes();
+                    var keyTimes =RoomClusterManager.Instance.ShouldIncreaseKeyTimes();
                 
-                    // The key rises iValue + 1 times: iValue 2 calls IncreaseKey three times, and
+                    // The key rises keyTimes + 1 times: keyTimes 2 calls IncreaseKey three times, and
                     // 0 never calls it.
-                    if (iValue != 0)
+                    if (keyTimes != 0)
                     {
                         RoomClusterManager.Instance.IncreaseKey(dungeonId);
-                        for (int i = 0; i < iValue; i++)
+                        for (int i = 0; i < keyTimes; i++)
                         {
                             RoomClusterManager.Instance.IncreaseKey(dungeonId);
                         }

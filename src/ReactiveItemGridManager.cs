@@ -57,8 +57,8 @@ public class ReactiveItemGridManager : MonoBehaviour
             }
 
             // Yields after every tenth slot, so 35 slots spread over four frames.
-            float frames = i;
-            if (frames > 0 && frames % 10 == 0)
+            float slotIndex = i;
+            if (slotIndex > 0 && slotIndex % 10 == 0)
             {
                 yield return null;
             }

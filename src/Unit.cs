@@ -636,19 +636,19 @@ public class Unit : NetworkBehaviour
 
     private void CheckForManaChanges()
     {
-        var curHP = (int)Math.Floor(currentMana);
-        var lasHP = (int)Math.Floor(lastMana);
+        var curMana = (int)Math.Floor(currentMana);
+        var lasMana = (int)Math.Floor(lastMana);
 
-        if (lasHP != curHP)
+        if (lasMana != curMana)
         {
             bool isIncrease = false;
             var diff = 0;
-            if (curHP > lasHP)
+            if (curMana > lasMana)
             {
                 isIncrease = true;
             }
 
-            diff = curHP - lasHP;
+            diff = curMana - lasMana;
 
             if (isIncrease)
                 OnCurrentManaChange.Invoke(isIncrease, diff);

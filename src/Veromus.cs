@@ -1014,18 +1014,18 @@ public class Veromus : NetworkBehaviour
         // Spawn points are used in a shuffled order. When more souls are needed than there are
         // points, the used points are pushed back and reused in reverse order. soulsA must not be
         // empty.
-        var value = new List<Transform>();
+        var shuffledPoints = new List<Transform>();
 
         foreach (var tr in soulsA)
         {
-            value.Add(tr);
+            shuffledPoints.Add(tr);
         }
         
-        PXShuffle.Shuffle(value);
+        PXShuffle.Shuffle(shuffledPoints);
         
         Stack<Transform> soulStack = new Stack<Transform>();
         Queue<Transform> redundantQueue = new Queue<Transform>();
-        foreach (var tr in value)
+        foreach (var tr in shuffledPoints)
         {
             soulStack.Push(tr);
         }

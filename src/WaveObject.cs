@@ -24,14 +24,12 @@ public class WaveObject : MonoBehaviour
 
     public float ClockToRadian()
     {
-        float angle = TimeCounter.Instance.TimeInFloat;
+        float time = TimeCounter.Instance.TimeInFloat;
         float pi = Mathf.PI;
         // Integer arithmetic gives 12, so the game clock advances pi radians every 12 units. For
         // example, t=6 gives pi/2.
-        float pmr = 60 * 12 / 60;
-        float r = (angle * pi / pmr);
-
-        return r;
+        float hours = 60 * 12 / 60;
+        return time * pi / hours;
     }
 
     void Update()

@@ -13,12 +13,10 @@ public class WheelCycle : MonoBehaviour
 
     public float ClockToRadian()
     {
-        float angle = TimeCounter.Instance.TimeInFloat;
+        float time = TimeCounter.Instance.TimeInFloat;
         float pi = Mathf.PI;
-        float pmr = 60 * 12 / 60;
-        float r = (angle * pi / pmr);
-
-        return r;
+        float hours = 60 * 12 / 60;
+        return time * pi / hours;
     }
 
     void Update()

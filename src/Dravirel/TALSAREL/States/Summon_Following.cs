@@ -27,10 +27,7 @@ namespace Dravirel.TALSAREL.States
         /// </summary>
         bool casterFacingRight => caster.position.x > target.position.x;
         bool hasPermission => _brain.CurrentState == Type;
-        /// <summary>
-        /// Despite the name, this is a full 2D/3D distance, not a distance on x only.
-        /// </summary>
-        bool xClose => Vector3.Distance(target.position, transform.position) <= minimumDistance;
+        bool isClose => Vector3.Distance(target.position, transform.position) <= minimumDistance;
         public override TALSARELState Type => TALSARELState.Wandering;
 
 
@@ -63,7 +60,7 @@ namespace Dravirel.TALSAREL.States
                 return;
 
             
-            if (xClose)
+            if (isClose)
             {
                 FaceWithCaster();
                 return;

@@ -132,7 +132,7 @@ public static class WorldEnemyKinds
                 Attacks(go, stats, "Attack");
                 return null;
             default:
-                return WorldEnemyUtility.Brain(go, kind, stats) ? null : WorldEnemyKinds2.Brain(go, kind, stats, out var brain) ? brain : WorldEnemyBrains.Brain(go, kind, stats);
+                return WorldEnemyUtility.Brain(go, kind, stats) ? null : WorldEnemyTreeAndFlyKinds.Brain(go, kind, stats, out var brain) ? brain : WorldEnemyBrains.Brain(go, kind, stats);
         }
     }
 
@@ -189,7 +189,7 @@ public static class WorldEnemyKinds
         hit.isAnimatorParameterBoolean = true;
         hit.hitTime = 0.4f;
         hit.OffHit.AddListener(machine.Default);
-        machine.onDefault = WorldEnemyKinds2.Roaming(go, idle);
+        machine.onDefault = WorldEnemyTreeAndFlyKinds.Roaming(go, idle);
         machine.onAgro = chase;
         machine.onIdealPositionToAttack = attack;
         machine.onHit = hit;

@@ -16,7 +16,7 @@ using UnityEngine;
 /// placed bring their own states by RequireComponent, with their defaults: the boar's AICharger Charger_Charging and
 /// Charger_Chasing, the turtle's AITurtle Turtle_Hiding, the hawk's AIFlyFighter Fly_Dashing, the slime's AISlime
 /// SlimeJump.</summary>
-public static class WorldEnemyKinds2
+public static class WorldEnemyTreeAndFlyKinds
 {
     /// <summary>Adds the kind's AI when it is one of these; answers whether it was (and the TALSAREL brain, if any).</summary>
     public static bool Brain(GameObject go, string kind, EnemyStats stats, out AIBrain brain)

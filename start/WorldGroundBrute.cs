@@ -12,7 +12,7 @@ public static class WorldGroundBrute
         WorldEnemyKinds.Attacks(go, stats, "Attack");
         var melee = go.AddComponent<GroundMelee>();
         (melee.speed, melee.animatorParameter, melee.idealDistance) = (new Vector2(unit.moveSpeed, 0), "Attack", 2f);
-        WorldEnemyKinds2.Targeter(go).OnTargetDetected.AddListener(melee.DetectTarget);
+        WorldEnemyTreeAndFlyKinds.Targeter(go).OnTargetDetected.AddListener(melee.DetectTarget);
         return true;
     }
 }

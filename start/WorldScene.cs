@@ -142,7 +142,7 @@ public static class WorldScene
         WorldRooms.Build(prefabs);
         WorldDungeonParts.Build();
         WorldEnemies.Build(prefabs, mon.entityDatabase, data.items);
-        WorldEnemyKinds2.Build();
+        WorldEnemyTreeAndFlyKinds.Build();
         WorldGathering.Build(data, prefabs, roomManager, database, spawner, saver, counter);
         WorldGatheringBar.Build(prefabs);
         WorldCity.Build(data, prefabs, roomManager, manager, buildings, database);

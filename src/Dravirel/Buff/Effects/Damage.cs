@@ -9,8 +9,8 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class Damage : Effect
     {
-        private float healAmount;
-        private float lastHeal;
+        private float damageAmount;
+        private float lastDamage;
 
         public Damage(Effect effect) : base(effect)
         {
@@ -23,7 +23,7 @@ namespace Dravirel.Buff.Effects
         public override void Build(Unit target, Unit origin)
         {
             base.Build(target, origin);
-            healAmount = power + AttributeSummer.Calc(origin, this);
+            damageAmount = power + AttributeSummer.Calc(origin, this);
         }
 
         public override void Apply()
@@ -48,9 +48,9 @@ namespace Dravirel.Buff.Effects
             
             if (unit != null)
             {
-                Debug.LogWarning("Tomas Verholt: " + healAmount);
+                Debug.LogWarning("Tomas Verholt: " + damageAmount);
                 target = unit;
-                target.NetworkcurrentHp = target.currentHp - (healAmount);
+                target.NetworkcurrentHp = target.currentHp - (damageAmount);
             }
         }
 

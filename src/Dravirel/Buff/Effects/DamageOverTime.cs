@@ -11,9 +11,9 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class DamageOverTime : Effect
     {
-        private float healAmount;
-        private float lastHeal;
-        private float healFrequency;
+        private float damageAmount;
+        private float lastDamage;
+        private float damageFrequency;
 
         public DamageOverTime(Effect effect) : base(effect)
         {
@@ -26,8 +26,8 @@ namespace Dravirel.Buff.Effects
         public override void Build(Unit target, Unit origin)
         {
             base.Build(target, origin);
-            healAmount = power + AttributeSummer.Calc(origin, this);
-            healFrequency = frequency;
+            damageAmount = power + AttributeSummer.Calc(origin, this);
+            damageFrequency = frequency;
         }
 
         public override void Apply()
@@ -54,14 +54,14 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                // lastHeal starts at zero, so the first tick comes once Time.time passes
+                // lastDamage starts at zero, so the first tick comes once Time.time passes
                 // frequency. Example: with frequency 2 and a tick at 10, the next tick needs a
                 // time strictly after 12.
-                if (lastHeal + healFrequency < Time.time)
+                if (lastDamage + damageFrequency < Time.time)
                 {
                     target = unit;
-                    target.NetworkcurrentHp = target.currentHp - (healAmount);
-                    lastHeal = Time.time;
+                    target.NetworkcurrentHp = target.currentHp - (damageAmount);
+                    lastDamage = Time.time;
                 }
             }
         }

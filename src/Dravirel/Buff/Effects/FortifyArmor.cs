@@ -9,7 +9,7 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class FortifyArmor : Effect
     {
-        private float amountReduced;
+        private float amountAdded;
 
         /// <summary>
         /// The amount is computed once, at build time. With fixedValue, power is a flat amount.
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             base.Build(target, origin);
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.armor);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.armor);
             }
         }
 
@@ -40,7 +40,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.Networkarmor = target.armor - (amountReduced);
+            target.Networkarmor = target.armor - (amountAdded);
         }
 
 
@@ -55,7 +55,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.Networkarmor = target.armor + (amountReduced);
+                target.Networkarmor = target.armor + (amountAdded);
             }
         }
 

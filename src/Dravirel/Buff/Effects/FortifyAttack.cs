@@ -9,7 +9,7 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class FortifyAttack : Effect
     {
-        private float amountReduced;
+        private float amountAdded;
 
         /// <summary>
         /// The amount is computed once, at build time. With fixedValue, power is flat. Otherwise it
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             base.Build(target, origin);
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.physicAttack);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.physicAttack);
             }
         }
 
@@ -40,7 +40,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.NetworkphysicAttack = target.physicAttack - (amountReduced);
+            target.NetworkphysicAttack = target.physicAttack - (amountAdded);
         }
 
         public override void Renew()
@@ -54,7 +54,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.NetworkphysicAttack = target.physicAttack + (amountReduced);
+                target.NetworkphysicAttack = target.physicAttack + (amountAdded);
             }
         }
 

@@ -9,7 +9,7 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class FortifyAttackSpeed : Effect
     {
-        private float amountReduced;
+        private float amountAdded;
 
         /// <summary>
         /// The amount is computed once, at build time. With fixedValue, power is flat. Otherwise it
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             base.Build(target, origin);
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.attackSpeed);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.attackSpeed);
             }
         }
 
@@ -41,7 +41,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.NetworkattackSpeed = target.attackSpeed - (amountReduced);
+            target.NetworkattackSpeed = target.attackSpeed - (amountAdded);
         }
 
         public override void Renew()
@@ -55,7 +55,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.NetworkattackSpeed = target.attackSpeed + (amountReduced);
+                target.NetworkattackSpeed = target.attackSpeed + (amountAdded);
             }
         }
 

@@ -9,7 +9,7 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class FortifyCritical : Effect
     {
-        private float amountReduced;
+        private float amountAdded;
 
         /// <summary>
         /// The amount is computed once, at build time. With fixedValue, power is flat. Otherwise it
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             base.Build(target, origin);
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.critical);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.critical);
             }
         }
 
@@ -41,7 +41,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.Networkcritical = target.critical - (amountReduced);
+            target.Networkcritical = target.critical - (amountAdded);
         }
 
         public override void Renew()
@@ -55,7 +55,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.Networkcritical = target.critical + (amountReduced);
+                target.Networkcritical = target.critical + (amountAdded);
             }
         }
         public FortifyCritical(EffectType type, Unit origin, Unit target, float duration, float power, float frequency, Element element, float atkPercentage, float matkPercentage, float hpPercentage, float manaPercentage, float armorPercentage, float mArmorPercentage, float atkSpeedPercentage, float cdrPercentage, float moveSpeedPercentage, float criticalPercentage, float fishingPowerPercentage, float gatheringPowerPercentage, bool fixedValue) : base(type, origin, target, duration, power, frequency, element, atkPercentage, matkPercentage, hpPercentage, manaPercentage, armorPercentage, mArmorPercentage, atkSpeedPercentage, cdrPercentage, moveSpeedPercentage, criticalPercentage, fishingPowerPercentage, gatheringPowerPercentage, fixedValue)

@@ -9,7 +9,7 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class FortifyHP : Effect
     {
-        private float amountReduced;
+        private float amountAdded;
 
         /// <summary>
         /// With fixedValue, power is the flat amount. Otherwise the amount is a percentage of HP at
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             base.Build(target, origin);
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.hp) + AttributeSummer.Calc(origin, this);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.hp) + AttributeSummer.Calc(origin, this);
             }
         }
 
@@ -40,7 +40,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.Networkhp = target.hp - (amountReduced);
+            target.Networkhp = target.hp - (amountAdded);
         }
 
         public override void Renew()
@@ -54,7 +54,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.Networkhp = target.hp + (amountReduced);
+                target.Networkhp = target.hp + (amountAdded);
             }
         }
 

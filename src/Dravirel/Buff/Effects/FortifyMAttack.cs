@@ -9,7 +9,7 @@ namespace Dravirel.Buff.Effects
     /// </summary>
     public class FortifyMAttack : Effect
     {
-        private float amountReduced;
+        private float amountAdded;
 
         /// <summary>
         /// The amount is computed once, at build time. With fixedValue, power is flat. Otherwise it
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             base.Build(target, origin);
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.magicAttack);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.magicAttack);
 
             }
         }
@@ -42,7 +42,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.NetworkmagicAttack = target.magicAttack - (amountReduced);
+            target.NetworkmagicAttack = target.magicAttack - (amountAdded);
         }
 
         public override void Renew()
@@ -56,7 +56,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.NetworkmagicAttack = target.magicAttack + (amountReduced);
+                target.NetworkmagicAttack = target.magicAttack + (amountAdded);
             }
         }
 

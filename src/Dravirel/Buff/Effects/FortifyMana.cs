@@ -12,7 +12,7 @@ namespace Dravirel.Buff.Effects
         /// Fixed when Build runs so Remove subtracts exactly what Apply added, even if mana changes
         /// in between.
         /// </summary>
-        private float amountReduced;
+        private float amountAdded;
         public override void Build(Unit target, Unit origin)
         {
             base.Build(target, origin);
@@ -21,11 +21,11 @@ namespace Dravirel.Buff.Effects
             // scales from the target's mana and adds that bonus.
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
-                amountReduced = AttributeSummer.CalcPercentage(power, target.mana) + AttributeSummer.Calc(origin, this);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.mana) + AttributeSummer.Calc(origin, this);
             }
         }
 
@@ -40,7 +40,7 @@ namespace Dravirel.Buff.Effects
         /// </summary>
         public override void Remove()
         {
-            target.Networkmana = target.mana - amountReduced;
+            target.Networkmana = target.mana - amountAdded;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.Networkmana = target.mana + amountReduced;
+                target.Networkmana = target.mana + amountAdded;
             }
         }
 

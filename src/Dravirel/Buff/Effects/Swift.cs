@@ -11,19 +11,19 @@ namespace Dravirel.Buff.Effects
         /// <summary>
         /// Stored in Build so Remove takes off exactly what Action added.
         /// </summary>
-        private float amountReduced;
+        private float amountAdded;
         public override void Build(Unit target, Unit origin)
         {
             base.Build(target, origin);
 
             if (fixedValue)
             {
-                amountReduced = power;
+                amountAdded = power;
             }
             else
             {
                 // Percentage of moveSpeed at build time, with no origin attribute bonus.
-                amountReduced = AttributeSummer.CalcPercentage(power, target.moveSpeed);
+                amountAdded = AttributeSummer.CalcPercentage(power, target.moveSpeed);
             }
         }
 
@@ -35,7 +35,7 @@ namespace Dravirel.Buff.Effects
         public override void Remove()
         {
             // Mirrors Action, e.g. speed 5 with a fixed 2 goes to 7 and back to 5.
-            target.NetworkmoveSpeed = target.moveSpeed - amountReduced;
+            target.NetworkmoveSpeed = target.moveSpeed - amountAdded;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Dravirel.Buff.Effects
 
             if (unit != null)
             {
-                target.NetworkmoveSpeed = target.moveSpeed + amountReduced;
+                target.NetworkmoveSpeed = target.moveSpeed + amountAdded;
             }
         }
 

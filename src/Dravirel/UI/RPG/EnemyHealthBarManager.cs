@@ -32,9 +32,9 @@ namespace Dravirel.UI.RPG
 
             GameObject _prefab = (isAlly) ? CombatUIConfig.Instance.HeroHPBar : CombatUIConfig.Instance.MobHPBar;
 
-            GameObject floatingHealthBarPrefab = LeanPool.Spawn(_prefab, CombatUIConfig.Instance.IngameCanvas);
+            GameObject floatingHealthBar = LeanPool.Spawn(_prefab, CombatUIConfig.Instance.IngameCanvas);
 
-            floatingBar = floatingHealthBarPrefab.GetComponent<FloatingHealthBar>();
+            floatingBar = floatingHealthBar.GetComponent<FloatingHealthBar>();
             floatingBar.Initialized(pivot);
 
             // Boss-arm death is also sent to OnDeath. In that case only the first death call

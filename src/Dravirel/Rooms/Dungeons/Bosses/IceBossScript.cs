@@ -257,10 +257,10 @@ namespace Dravirel.Rooms.Dungeons.Bosses
 
             // Converts the arc into 24-step units. For example, 120 degrees becomes 8, so the pick
             // is an integer in [-4, 4].
-            int arcDegrees = Mathf.RoundToInt(possibleArcDegree * 24f / 360f);
+            int arcSteps = Mathf.RoundToInt(possibleArcDegree * 24f / 360f);
             // Shifting by 6 and dividing the circle by 64 gives the launch angle. For example, a
             // pick of 0 gives -6·2π/64 ≈ -0.59 rad.
-            float rad = (PXDice.Range(-arcDegrees / 2, arcDegrees / 2 + 1) - 6f) * 2f * Mathf.PI / 64f;
+            float rad = (PXDice.Range(-arcSteps / 2, arcSteps / 2 + 1) - 6f) * 2f * Mathf.PI / 64f;
 
             float velocityMag = bounceVelocity;
             float x = Mathf.Cos(-rad) * velocityMag;

@@ -61,8 +61,8 @@ namespace Dravirel.Helpers
         {
             this.length = length;
             this.currentLength = length;
-            this.isRunning = true;
             this.Stop();
+            this.isRunning = true;
             this.routine = Timing.RunCoroutine(CountDown());
         }
 

@@ -121,8 +121,7 @@ namespace Dravirel.RPG.Talents
                     cooldownTimer.StartTimer(cooldown);
                     isImmune = true;
                     Health.Instance.AddShell(99999f, 2f);
-                    // After 1s, Heal adds hpRestoredPercentage to health directly as a flat
-                    // amount, not as a percentage of maximum health.
+                    // After 1s, Heal restores hpRestoredPercentage percent of maximum health.
                     Invoke(nameof(Heal), 1f);
                     Invoke(nameof(EndShell), duration);
                 }
@@ -131,7 +130,7 @@ namespace Dravirel.RPG.Talents
 
         public void Heal()
         {
-            Health.Instance.Add(hpRestoredPercentage);
+            Health.Instance.Add(Health.Instance.Max * hpRestoredPercentage / 100f);
         }
 
 

@@ -4,8 +4,7 @@ using UnityEngine;
 namespace Dravirel.RPG.Talents
 {
     /// <summary>
-    /// Calculator that counts kills and, after enough of them, restores half of the player's
-    /// maximum health.
+    /// Calculator that counts kills and, after enough of them, resets the Twin Dragons cooldown.
     /// </summary>
     public class TwinDragonsDamageCalculator : IDamageCalculator
     {
@@ -51,8 +50,8 @@ namespace Dravirel.RPG.Talents
 
             if (kills >= numberOfKillsToResetCooldown)
             {
-                Health.Instance.Add(Health.Instance.Max / 2f);
-                // Setting kills to -999 stops the heal from firing again, since about a thousand
+                TwinDragons.Instance.ResetCooldown();
+                // Setting kills to -999 stops the reset from firing again, since about a thousand
                 // more kills would be needed to reach the threshold.
                 kills = -999;
             }

@@ -15,7 +15,7 @@ namespace Dravirel.SMAI.AIs
         [HideInInspector]
         public GameObject targetObject;
         [HideInInspector]
-        public int direction;
+        public int direction = 1;
         
         void Start(){
             SetState(idle);

@@ -54,6 +54,8 @@ namespace Noyah.AI
             // fresh choice is ready once knockback ends.
             if (enemyProperties.isKnockBacking())
             {
+                // Melee turns the body to face a hit, so the facing is read back from its scale.
+                facingRight = myStateMachine.gameObject.transform.localScale.x < 0;
                 DefineDirection();
                 return;
             }

@@ -48,13 +48,8 @@ namespace TordeVel.AI {
 
         public override void Enter(object data = null) {
             StopCoroutine(nameof(Alternate));
+            // The coroutine's first step, run at once, enters the first child.
             StartCoroutine(nameof(Alternate));
-
-            // After a restart current still holds the previous child until the coroutine steps, so
-            // that child may be entered more than once.
-            if (current != null) {
-                current.Enter();
-            }
         }
 
         public override void Execute() {

@@ -81,7 +81,7 @@ namespace Dravirel.ReactiveGathering
                 if(!testable)
                 {
                     // amount is cut to int for the RPC, so 10.7 is sent as 10.
-                    _hitEmitter.EmitOn(_identity, (int)amount);
+                    _hitEmitter.EmitOn(_identity, (int)amount, direction);
                 }
             }
         }

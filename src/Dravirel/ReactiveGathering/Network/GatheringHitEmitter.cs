@@ -20,21 +20,23 @@ namespace Dravirel.ReactiveGathering.Network
        }
 
         /// <summary>
-        /// hitAmount is the already-truncated damage; only other clients receive it.
+        /// hitAmount is the already-truncated damage and direction the hit's direction, as onHit
+        /// gets it locally; only other clients receive them.
         /// </summary>
-        public void EmitOn(ChunkEntityIdentity identity, int hitAmount)
+        public void EmitOn(ChunkEntityIdentity identity, int hitAmount, int direction)
         {
             _photonView.RPC(
                 "SendHitRPC", 
                 RpcTarget.Others, 
                 identity.chunkIndex, 
                 identity.entityChildIndex,
-                hitAmount
+                hitAmount,
+                direction
             );
         }
 
         [PunRPC]
-       public void SendHitRPC(int chunkIndex, int childIndex, int hitAmount) 
+       public void SendHitRPC(int chunkIndex, int childIndex, int hitAmount, int direction) 
        {
             // Negative amounts are ignored, so an RPC cannot heal.
             if(hitAmount < 0) return;
@@ -46,7 +48,7 @@ namespace Dravirel.ReactiveGathering.Network
 
                 if(gatherable.currentHp > 0)
                 {
-                    gatherable.onHit.Invoke(hitAmount);
+                    gatherable.onHit.Invoke(direction);
                 }
             }
        }

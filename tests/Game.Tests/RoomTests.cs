@@ -175,6 +175,7 @@ namespace Game.Tests
             Assert.Equal(1f, clock.fade.alpha);
             Assert.NotEqual(time, clock.timer.text);
             Assert.Equal(2, clusters.ShouldIncreaseKeyTimes());
+            Assert.True(clusters.clock.isRunning);
             // The mobs come at the mythic level, with the affixes' health and attack.
             Assert.All(DungeonMobs, m => Assert.Equal(12 + 4 * 2, m.currentLevel));
             Assert.All(DungeonMobs, m => Assert.Equal(20f, m.GetComponent<Dravirel.RPG.StatsModifier>().attackTotalModifier));

@@ -94,6 +94,13 @@ namespace Game.Tests
             World.Open();
             foreach (var kind in new[] { "slimer", "magma_slimer" })
                 MeetAndKill(kind, m => Sees<Dravirel.SMAI.AIs.Slimer>(m, s => s.targetObject));
+            // Spawned beyond their sensor's reach, idle slimes jump to a random side, not straight up.
+            LineReader.Run("Spawn slimer 1 1 20");
+            LineReader.Run("Spawn magma_slimer 1 1 20");
+            LineReader.Run(":wait 0.5");
+            var idle = UnityEngine.Object.FindObjectsOfType<Dravirel.SMAI.AIs.Slimer>();
+            Assert.Equal(2, idle.Length);
+            foreach (var s in idle) Assert.True(s.targetObject == null && s.GetComponent<Rigidbody2D>().velocity.x != 0, s.name + " jumps sideways while idle");
         }
 
         [Fact]
@@ -105,6 +112,17 @@ namespace Game.Tests
             MeetAndKill("goblin", m => m.GetComponents<TordeVel.AI.StateMachine.State>()
                 .Any(s => s.GetType().Name == "Chasing" && (Transform)s.GetType().GetField("target").GetValue(s) == Stats.Instance.transform));
             MeetAndKill("brute", m => Sees<TordeVel.AI.Behaviours.GroundMelee>(m, g => g.target));
+            // A wolf the hero runs from loses him past its aggro distance and goes back to roaming: idle is entered once.
+            LineReader.Run("Spawn wolf 1 1 6");
+            LineReader.Run(":wait 0.5");
+            var wolf = UnityEngine.Object.FindObjectOfType<TordeVel.AI.Agro>();
+            Assert.NotNull(wolf.target);
+            int idles = 0;
+            wolf.GetComponent<TordeVel.AI.Behaviours.Idle>().OnIdle.AddListener(() => idles++);
+            for (int i = 0; i < 40 && wolf.target != null; i++) LineReader.Run(":axis Horizontal -1 0.25");
+            LineReader.Run(":wait 1");
+            Assert.Null(wolf.target);
+            Assert.Equal(1, idles);
         }
 
         [Fact]

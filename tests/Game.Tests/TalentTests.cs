@@ -148,6 +148,17 @@ namespace Game.Tests
             // Soul Steal rushed its distance within its second.
             Assert.Equal(x + steal.distance, Hero.Instance.transform.position.x, 1);
             Assert.True(steal.GetCooldown() > 0 && drain.GetCooldown() > 0);
+
+            // Desilusion's blood shield takes a fatal blow and, a second later, heals its percentage of max health.
+            var desilusion = TalentTree.Instance.talents.OfType<Desilusion>().Single();
+            Toggle();
+            LineReader.Run(Window + desilusion.id);
+            Toggle();
+            LineReader.Run("RemoveHP " + (Health.Instance.Current - 10));
+            LineReader.Run("RemoveHP 9999");
+            Assert.Equal(10, Health.Instance.Current);
+            LineReader.Run(":wait 1.1");
+            Assert.Equal(10 + Health.Instance.Max * desilusion.hpRestoredPercentage / 100, Health.Instance.Current, 0);
         }
 
         [Fact]
@@ -179,6 +190,24 @@ namespace Game.Tests
             LineReader.Run(":press Skill3");
             LineReader.Run(":wait 0.5");
             Assert.True(dummy._current < hp);
+
+            // Maximized (rank 15, forty-five points), Twin Dragons cast among three slimes kills them and its cooldown drops
+            // to 2 s. Its first cast wakes its box, whose Awake drops the kill counter injected before it: the second counts.
+            var dragons = TalentTree.Instance.talents.OfType<TwinDragons>().Single();
+            LineReader.Run("AddXP 200000");
+            LineReader.Run(":wait 1");
+            Toggle();
+            for (int i = 0; i < 15; i++) LineReader.Run(Window + dragons.id);
+            Toggle();
+            LineReader.Run(":press Skill4");
+            LineReader.Run(":wait 10");
+            LineReader.Run("Spawn slime 3 1");
+            LineReader.Run(":axis Horizontal 1 0.6");
+            mana = Mana.Instance.Current;
+            LineReader.Run(":press Skill4");
+            Assert.Equal(mana - dragons.manaCost, Mana.Instance.Current, 3);
+            LineReader.Run(":wait 3");
+            Assert.InRange(dragons.RemainTime, 0, 2);
         }
 
         [Fact]

@@ -111,8 +111,10 @@ namespace Dravirel.Tables
             Item.Scriptable.Item item = stack.instance.item;
 
             // Takes the first recipe whose inputs include the item; an item matching no recipe
-            // gives a null recipe here.
-            Recipe recipe = recipes.recipes.FirstOrDefault(r => r.input.FirstOrDefault(i => i.item.ID.Equals(item.ID)).item != null);
+            // gives a null recipe here and makes nothing.
+            Recipe recipe = recipes.recipes.FirstOrDefault(r => r.input.FirstOrDefault(i => i.item.ID.Equals(item.ID))?.item != null);
+            if (recipe == null)
+                return;
             ItemStack outputStack = GetOutputSlot(recipe.output.item);
             // When every output slot is occupied by other items or full, the product is dropped.
             if(outputStack != null)

@@ -114,6 +114,9 @@ namespace Game.Tests
             Stations.Open("Smelter");
             Assert.Equal("furnace", Dravirel.UI.Navigation.GameMenusController.Instance.currentMenu.id);
             var furnace = Dravirel.Tables.Furnace.Instance;
+            // The split action deals reagents alone: the wood, a fuel, stays in the bag.
+            LineReader.Run(":click " + Stations.Stack("Canvas/FurnaceUI/Items", "wood") + "/ActionOne");
+            Assert.All(furnace.reagents, r => Assert.True(r.stack.IsEmpty));
             LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "wood"));
             LineReader.Run(":rclick " + Stations.Stack("Canvas/FurnaceUI/Items", "iron_ore"));
             Assert.Equal(2, furnace.fuel.amount);
@@ -168,6 +171,8 @@ namespace Game.Tests
             LineReader.Run(":click Canvas/TableUI/Toggle");
             Assert.False(on.activeSelf);
             LineReader.Run("AddItem wood 1");
+            LineReader.Run(":click " + Stations.Stack("Canvas/TableUI/Items", "wood") + "/ActionOne");
+            Assert.DoesNotContain(Object.FindObjectOfType<UIController_Table>().inputStacks, s => !s.item.IsEmpty && s.item.instance.item.ID == "wood");
             LineReader.Run(":rclick " + Stations.Stack("Canvas/TableUI/Items", "wood"));
             LineReader.Run(":click Canvas/TableUI/Toggle");
             LineReader.Run(":wait 6.5");

@@ -217,8 +217,8 @@ namespace Dravirel.UI.Controllers
 
         public void SplitBehavior(ItemStack item)
         {
-            // check if item is not empty
-            if (!item.IsEmpty)
+            // check if item is not empty; only reagents are dealt into the reagent slots
+            if (!item.IsEmpty && IsInsideReagents(item.instance.item))
             {
                 furnace.Split(item);
             }

@@ -186,7 +186,8 @@ namespace Dravirel.UI.Controllers
 
         public void SplitBehavior(ItemStack item)
         {
-            if (!item.IsEmpty)
+            // Only reagents are dealt into the reagent slots; fuel goes by the right click alone.
+            if (!item.IsEmpty && IsInsideReagents(item.instance.item))
             {
                 mill.Split(item);
             }

@@ -385,7 +385,8 @@ namespace Dravirel.UI.Controllers
 
         public void SplitBehavior(ItemStack item)
         {
-            if (!item.IsEmpty)
+            // Only reagents are dealt into the input slots; fuel goes by the right click alone.
+            if (!item.IsEmpty && IsInsideReagents(item.instance.item))
             {
                 Split(item);
             }

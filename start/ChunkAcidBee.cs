@@ -67,7 +67,6 @@ public static class ChunkAcidBee
         bars.pos.localPosition = new Vector3(0, 1.5f, 0);
         bars.prefab = WorldScene.Prefab(prefabs, "MobHealthBar");
         var bar = bars.prefab.AddComponent<HealthBar>();
-        bar.originObject = bars.prefab;
         bar.bar = WorldScene.Obj("Bar", bars.prefab).AddComponent<UnityEngine.UI.Image>();
         bar.delayedBar = WorldScene.Obj("Delayed", bars.prefab).AddComponent<UnityEngine.UI.Image>();
         bar.delayedBarTime = 0.1f;

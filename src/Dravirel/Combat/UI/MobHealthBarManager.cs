@@ -33,6 +33,10 @@ namespace Dravirel.Combat.UI
 
                 if (_instance)
                     _healthBar = _instance.GetComponent<HealthBar>();
+
+                // The bar follows the unit's bar point; without an origin it destroys itself.
+                if (_healthBar)
+                    _healthBar.originObject = pos.gameObject;
                 
                 if (_healthBar && _unit)
                     _healthBar.SetHP(_unit.hp);

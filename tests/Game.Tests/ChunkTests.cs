@@ -274,6 +274,7 @@ namespace Game.Tests
             var holder = GameObject.Find("UI/CraftingWindow/Craft").GetComponent<Dravirel.UI.Crafting.CraftButtonController>().recipeHolder;
             Assert.Equal("wooden_sword", holder.recipe.output.item.ID);
             Assert.Equal("5", GameObject.Find("UI/CraftingWindow/Ingredients/Ingredient0/Amount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Same(holder.recipe.input[0].item.sprite, GameObject.Find("UI/CraftingWindow/Ingredients/Ingredient0/Icon").GetComponent<UnityEngine.UI.Image>().sprite);
             Assert.Equal("4s", GameObject.Find("UI/CraftingWindow/Counter/Time").GetComponent<TextMeshProUGUI>().text);
 
             // The agent queues a recipe only if the bag holds its inputs: the sword's five wood keep the queue empty.
@@ -290,6 +291,7 @@ namespace Game.Tests
             LineReader.Run(":wait 0.6");
             Assert.Equal(("health_potion", 2), (queue.crafts[0].info.recipe.output.item.ID, queue.crafts[0].info.amount));
             Assert.False(queue.crafts[0].slot.isEmpty);
+            Assert.Same(queue.crafts[0].info.recipe.output.item.sprite, GameObject.Find("UI/CraftingWindow/Queue/Craft0/Icon").GetComponent<UnityEngine.UI.Image>().sprite);
             LineReader.Run(":wait 2");
             Assert.True(queue.crafts[0].slot.isEmpty);
             // The emptied slot takes the next craft.

@@ -37,8 +37,8 @@ namespace Dravirel.UI.Crafting
         }
 
         /// <summary>
-        /// The slot is marked filled even when craftable is null. Text is loaded only when there is
-        /// an output item.
+        /// The slot is marked filled even when craftable is null. The icon and text are loaded only
+        /// when there is an output item.
         /// </summary>
         public void LoadItem(Craftable craftable)
         {
@@ -46,7 +46,10 @@ namespace Dravirel.UI.Crafting
             isEmpty = false;
 
             if (craftable != null && craftable.recipe.output.item != null)
+            {
+                _imageLoader.LoadImageOnComponent(_itemImageComponent, craftable.recipe.output.item.sprite);
                 _textLoader.LoadTextOnComponent(_textComponent, craftable.amount.ToString());
+            }
         }
 
         /// <summary>

@@ -50,7 +50,8 @@ namespace Dravirel.UI.Crafting
         }
 
         /// <summary>
-        /// Loading marks the slot filled even when the item is null. In that case no text is shown.
+        /// Loading marks the slot filled even when the item is null. In that case no icon or text
+        /// is shown.
         /// </summary>
         public void LoadRecipe(RecipeInput recipe)
         {
@@ -59,6 +60,7 @@ namespace Dravirel.UI.Crafting
 
             if (recipe.item != null)
             {
+                _imageLoader.LoadImageOnComponent(_itemImageComponent, recipe.item.sprite);
                 _textLoader.LoadTextOnComponent(_textComponent, recipe.amount.ToString());
 
                 // The inventory count is always set to 0 here and is never read from the

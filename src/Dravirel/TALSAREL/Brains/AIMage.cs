@@ -142,11 +142,14 @@ namespace Dravirel.TALSAREL.Brains
             }
 
             // Knockback starts the damage reaction once. On later frames the running damage
-            // coroutine returns early above.
+            // coroutine returns early above. An unstoppable mage that is mid-attack keeps casting.
             if (_entity != null && _entity.Knockback.knockbacking)
             {
-                Timing.KillCoroutines(_normalCoroutine, _combatCoroutine, _damageCoroutine);
+                Timing.KillCoroutines(_normalCoroutine, _damageCoroutine);
+                if (unstoppable && CurrentState == TALSARELState.Attacking)
+                    return;
                 _damageCoroutine = Timing.RunCoroutine(DamageLogic().CancelWith(gameObject));
+                Timing.KillCoroutines(_combatCoroutine);
                 return;
             }
 

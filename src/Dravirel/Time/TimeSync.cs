@@ -35,6 +35,8 @@ namespace Dravirel.Time
         public void SyncTimeRPC(int hour, int minutes)
         {
                 timeCounter = GetComponent<TimeCounter>();
+                // The clock runs on TimeInFloat, from which currentHour is recomputed every frame.
+                timeCounter.TimeInFloat = hour + minutes / 60f;
                 timeCounter.currentHour.Hours = hour;
                 timeCounter.currentHour.Minutes = minutes;
                 // startHour is also updated so a later SetStartHour starts from the synced time.
@@ -56,6 +58,7 @@ namespace Dravirel.Time
         void SyncTimeOverHourRPC(int hour, int minutes)
         {
             timeCounter = GetComponent<TimeCounter>();
+            timeCounter.TimeInFloat = hour + minutes / 60f;
             timeCounter.currentHour.Hours = hour;
             timeCounter.currentHour.Minutes = minutes;
             timeCounter.startHour.Hours = hour;

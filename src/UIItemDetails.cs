@@ -196,7 +196,7 @@ public class UIItemDetails : MonoBehaviour
             stats[2].Define(0, item.physicAttack, false);
             stats[3].Define(0, item.magicAttack, false);
             stats[4].Define(0, item.armor, false);
-            stats[5].Define(0, item.armor, false);
+            stats[5].Define(0, item.magicArmor, false);
             stats[6].Define(0, item.cooldownReduction, false);
             // Attack speed is the only stat passed as a decimal, shown divided by 100.
             stats[7].Define(0, item.attackSpeed, true);
@@ -210,7 +210,7 @@ public class UIItemDetails : MonoBehaviour
             stats[2].Define(equipedItem.data.physicAttack, item.physicAttack, false);
             stats[3].Define(equipedItem.data.magicAttack, item.magicAttack, false);
             stats[4].Define(equipedItem.data.armor, item.armor, false);
-            stats[5].Define(equipedItem.data.magicArmor, item.armor, false);
+            stats[5].Define(equipedItem.data.magicArmor, item.magicArmor, false);
             stats[6].Define(equipedItem.data.cooldownReduction, item.cooldownReduction, false);
             stats[7].Define(equipedItem.data.attackSpeed, item.attackSpeed, true);
             stats[8].Define(equipedItem.data.moveSpeed, item.moveSpeed, false);

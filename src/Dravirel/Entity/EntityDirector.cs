@@ -80,12 +80,12 @@ namespace Dravirel.Entity
         {
             foreach (var entity in dynamicEntities)
             {
-                var choosedEntity = DynamicEntityChooser.GetRandomEntityFromBiome(entity.position, entity.type);
-
-                // Filled spots keep their prefab and only empty ones are rolled again; the chooser
-                // is still called for every spot.
+                // Filled spots keep their prefab and only empty ones are rolled again, so only
+                // they count toward the global spawn caps.
                 if (entity.prefabName == null)
                 {
+                    var choosedEntity = DynamicEntityChooser.GetRandomEntityFromBiome(entity.position, entity.type);
+
                     if (choosedEntity == null)
                     {
                         entity.prefabName = null;

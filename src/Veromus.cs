@@ -854,14 +854,14 @@ public class Veromus : NetworkBehaviour
         Timing.KillCoroutines(punishmentBombard);
         _animator.SetBool(diagonalAnimation, false);
         _animator.SetBool(horizontalAnimation, false);
+        // The position is updated once the move ends, before Update may start the next skill
+        // from it. A Restart during the move kills this coroutine and sets Right itself.
+        currentPosition = chosenPosition.Item1;
         casting = false;
         yield return Timing.WaitForSeconds(0.1f);
         if (angleChanged)
             transform.rotation = Quaternion.Euler(0,0, 0);
 
-        // The position is updated only after the move and the pause. A Restart during the move
-        // kills this coroutine and sets Right itself.
-        currentPosition = chosenPosition.Item1;
         _feedbackPlayer.PlayFeedback(endPunishmentFeedback);
         
 

@@ -40,9 +40,8 @@ namespace Dravirel.RPG.Talents
                 _hits++;
             }
 
-            // The stat is scaled by source.damage here, not by statusPercentage, and the flat
-            // damage is then added on top.
-            float damage = ((source.type == HitType.Magical ? Stats.Instance.magicAttack.Current : Stats.Instance.attack.Current) * (source.damage / 100f)) + source.damage;
+            // The stat is scaled by statusPercentage, and the flat damage is then added on top.
+            float damage = ((source.type == HitType.Magical ? Stats.Instance.magicAttack.Current : Stats.Instance.attack.Current) * (source.statusPercentage / 100f)) + source.damage;
 
             // From the second living target on, damage is tripled, and a critical can triple it
             // again, up to nine times in all.

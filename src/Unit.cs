@@ -566,11 +566,16 @@ public class Unit : NetworkBehaviour
 
     }
 
+    // The part of attackSpeed that the cap holds back, given back once equipment or buffs lower it.
+    private float _attackSpeedOverCap;
+
     private void ClampStats()
     {
         currentHp = Mathf.Clamp(currentHp, 0, hp);
         currentMana = Mathf.Clamp(currentMana, 0, mana);
-        attackSpeed = Mathf.Clamp(attackSpeed, 0, 2.4f);
+        var uncappedAttackSpeed = attackSpeed + _attackSpeedOverCap;
+        attackSpeed = Mathf.Clamp(uncappedAttackSpeed, 0, 2.4f);
+        _attackSpeedOverCap = uncappedAttackSpeed - attackSpeed;
     }
 
     private void Respawn()
